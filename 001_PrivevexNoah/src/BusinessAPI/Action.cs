@@ -1,0 +1,261 @@
+using System;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+using Privevex.Noah.ClientIF;
+using log4net;
+
+namespace Privevex.Noah.BusinessAPI
+{
+    public class Action : Noah.Common.Action
+    {
+        /// <summary>
+        /// Logger named after the declaring type, found by reflection once per type.
+        /// </summary>
+        private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        private bool m_IsRemoved;
+        private Modules m_CompatibleModules;
+        private Module m_Module;
+        private FastView m_FastView;
+        private MobileApp m_MobileApp;
+        private IAction m_NoahAction;
+        private Actions m_ReferencedActions;
+
+        #region CONSTRUCTOR
+
+        /// <summary>
+        /// Takes every field but assigns none of them; only the instance id reaches the base.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        // used in Actions_functions.cs only
+        internal Action(int InstanceID, DateTime createDate, DataType datatype, short deviceType,
+                        DateTime actionGroup, string initials, string description, int id,
+                        DateTime lastModifiedDate, IAction noahAction, Module module, MobileApp mobileApp, bool removed, Modules compatibleModules, 
+                        int moduleID, Guid actionGUID, Guid? actinGroupGUID, Guid userGUID, DateTime ETag,
+                        Actions parent)
+                : base(InstanceID)
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Action()
+        {
+        }
+
+        /// <summary>
+        /// Copies the snapshot values in the client action at build time; later changes on the
+        /// client side are not seen.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        // will get called from Sessions.Import()
+        internal Action(int InstanceID, IAction action)
+            : base(InstanceID)
+        {
+            this.noahActionReference = action;
+            //some properties are supplied to the action upon creation
+            this.m_CanModify = action.CanModify;
+            this.m_CreateDate = action.CreateDate;
+            this.m_DataType = action.DataType;
+            this.m_DeviceType = action.DeviceType;
+            this.m_Hidden = action.Hidden;
+            this.m_LastModifiedDate = action.LastModifiedDate;
+            this.m_Module = action.Module;
+            this.m_UserInitials = action.UserInitials;
+            this.m_ModuleID = action.ModuleID;
+            // Malformed or null GUID strings throw here, leaving the action half filled.
+            this.m_ActionGUID = new Guid(action.ActionGUID);
+            // A group GUID equal to the empty GUID, in any letter case, means no group and is
+            // stored as null.
+            if ((String.Compare(action.ActionGroupGUID,
+                            Guid.Empty.ToString(), true) != 0))
+                this.m_ActionGroupGUID = new Guid(action.ActionGroupGUID);
+            else
+                this.m_ActionGroupGUID = null;
+            this.m_UserGUID = new Guid(action.UserGUID);
+        }
+
+        /// <summary>
+        /// The copy keeps every default; nothing is taken from the clone.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal Action(Action clone)
+        {
+        }
+
+        #endregion
+
+        #region Public Functions
+
+        /// <summary>
+        /// Always sets item to null whatever the format, so callers must check it.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void ConvertData(short convertToFormat, out Action item)
+        {
+            item = null;
+        }
+
+        #endregion
+
+        #region PUBLIC PROPERTIES
+
+        public byte[] PublicData
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+
+        public byte[] PrivateData
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+
+        /// <summary>
+        /// Get or set a FastView object related to this (and only this) action.
+        /// </summary>
+        public FastView FastView
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+
+        /// <summary>
+        /// Returns the module related to this (and only this) action.
+        /// </summary>
+        public Module Module
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+
+        /// <summary>
+        /// Returns the mobile app related to this (and only this) action if it's Mobile action; 
+        /// otherwise, returns null.
+        /// </summary>
+        public MobileApp MobileApp
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal set
+            {
+            }
+        }
+
+        public Actions ReferencedActions
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            internal set
+            {
+            }
+        }
+
+        /// <summary>
+        /// Getter/setter of removed property
+        /// </summary>
+        public bool Removed
+        {
+            // Always reports the action as removed.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return true;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+
+        /// <summary>
+        /// The modules list compatible with this action.
+        /// </summary>
+        public Modules CompatibleModules
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+        }
+        #endregion
+
+        #region PRIVATE METHODS
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void getReferencedActions()
+        {
+        }
+
+        #endregion
+
+        #region OPERATORS
+
+        /// <summary>
+        /// Every comparison returns true, including == and != together, so these operators give no
+        /// meaningful order or equality.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool operator ==(Action operand1, Action operand2)
+        {
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool operator !=(Action operand1, Action operand2)
+        {
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool operator <(Action operand1, Action operand2)
+        {
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool operator >(Action operand1, Action operand2)
+        {
+            return true;
+        }
+
+        #endregion
+    }
+}

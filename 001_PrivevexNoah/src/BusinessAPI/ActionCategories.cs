@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using Privevex.Noah.ClientIF;
+using System.Runtime.CompilerServices;
+
+namespace Privevex.Noah.BusinessAPI
+{
+    /// <summary>
+    /// a collection which contains Noah.ActionCategory objects
+    /// </summary>
+    public class ActionCategories : Noah.Common.ActionCategories
+    {
+        /// <summary>
+        /// Never set by the constructor, so it stays 0.
+        /// </summary>
+        private int m_InstanceID;
+
+        #region CONSTRUCTOR
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal ActionCategories(int InstanceID, IList<IActionCategory> list)
+        {
+        }
+        #endregion
+
+        #region PUBLIC METHODS
+
+        /// <summary>
+        /// Returns null for any index; no range check is made.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ActionCategory Item(int Index)
+        {
+            return null;
+        }
+
+        #endregion Public Methods
+    }
+}

@@ -1,0 +1,2966 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Text.RegularExpressions;
+using Privevex.Noah.UtilityLibrarySourceCode;
+using Privevex.Noah.ClientIF;
+using System.Net;
+
+
+namespace Privevex.Noah.BusinessAPI
+{
+	public class BusinessAPI : IDisposable
+	{
+
+        private ActionCategories actionCategoriesCollection;
+
+        private ActionConverters actionConvertersCollection;
+        private static NOAHConnectionState currentConnectionState;
+        private int currentLanguageID;
+        private int currentRegionID;
+        private Patient currentPatientObj;
+        private string currentServerLocation;
+        private Session currentSessionObj;
+        private User currentUserObj;
+        private DataTypes dataTypeCollection;
+        private static readonly log4net.ILog log;
+        private communication m_root;
+        private Manufacturers manufacturersCollection;
+        private ModuleAliases moduleAliasesCollection;
+        private ModuleCategories moduleCategoriesCollection;
+        private Modules moduleListNew;
+        private Modules modulesCollection;
+        private Modules modulesCollectionInitial;
+        private RunningModules runningModulesCollection;
+        private UnboundActions unboundActionsCollection;
+        private MobileApps mobileAppsCollection;
+        private LicenseInfo licenseInfo;
+
+
+        public enum NOAHConnectionState
+        {
+            NOAH_CONNECTION_CONNECTED = 0,
+            NOAH_CONNECTION_DISCONNECTED = 1,
+            NOAH_CONNECTION_SERVERCONNECTIONLOST = 2,
+            NOAH_CONNECTION_SERVERRECONNECTED = 3,
+            NOAH_CONNECTION_CLOSING = 4
+        }
+
+        public enum NOAHEventType
+        {
+            CloseModule = 0,
+            CloseModuleDecline = 1,
+            CloseModuleAccept = 2,
+            ModuleConnected = 3,
+            MustDisconnect = 4,
+            ModuleDisconnected = 5,
+            ActionAdded = 6,
+            ActionsAdded = 7,
+            ActionUpdated = 8,
+            ActionRemoved = 9,
+            ActionRestored = 10,
+            ActionPurged = 11,
+            SessionAdded = 12,
+            SessionPurged = 13,
+            UserChanged = 14,
+            UserSetupChanged = 15,
+            UserSetupUpdated = 16,
+            UserSetupDeleted = 17,
+            UserUpdated = 18,
+            PatientChanged = 19,
+            HIPAALogChanged = 20,
+            LanguageChanged = 21,
+            RegionChanged = 22,
+            SessionFilterChanged = 23,
+            ModuleFilterChanged = 24,
+            ModuleAdded = 25,
+            ModuleRemoved = 26,
+            ModuleUpdated = 27,
+            ActionConverterAdded = 28,
+            ActionConverterRemoved = 29,
+            UnBoundActionRemoved = 30,
+            UnBoundActionRestored = 31,
+            UnBoundActionPurged = 32,
+            UnBoundActionAdded = 33,
+            UnBoundActionUpdated = 34,
+            ActionActivated = 35,
+            ServerConnectionLostReconnecting = 36,
+            ServerReconnected = 37,
+            StorageUpdated = 38,
+            StoragePurged = 39,
+            ActionCategoriesUpdated = 40,
+            EnableEtona = 41,
+            EtonaEnabled = 42,
+            EtonaDisabled = 43,
+            ActionRefsDeleted = 44,
+            ActionRefsUpdated = 45,
+            StateReetsablished = 46,
+            GPDPEvent = 47,
+            PatientSetupUpdated = 48,
+            PatientSetupDeleted = 49,
+            ResumeSuspendStartRecover = 50,
+            ResumeSuspendEndRecover = 51,
+            PatientUpdated = 52,
+            MobileAppAdded = 53,
+            MobileAppRemoved = 54,
+            MobileInternetEnabled = 55,
+            MobileInternetDisabled = 56,
+            MobileLANEnabled = 57,
+            MobileLANDisabled = 58,
+            GlobalClientSettingsChanged = 59,
+            ServerConnectionLost = 60,
+            PatientDeleted = 61,
+            MobileAppUpdated = 62,
+            AlertAdded = 63,
+            AlertUpdated = 64,
+            AlertArchived = 65
+        }
+
+        public enum SwitchPatientRes
+		{
+			Ok = 0,
+			ModuleRefuseSwitch,
+			TooManyModulesRunning,
+			LockedByAnotherUser,
+			PatientSwitchInProgress,
+			ModulesNotAllowedToSwitchPatient
+		}
+
+		public enum UserRights
+		{
+			x = 1
+		}
+
+		private bool? hIPAALogEnabled;
+
+		private static object PatientLock = new object();
+
+        /// <summary>
+        /// Returns the underlying NoahCommunication object... NOT FOR GENERAL USE
+        /// </summary>
+        internal Privevex.Noah.ClientIF.INoahClient m_TheClient
+		{
+			get
+			{
+				return this.m_root;
+			}
+		}
+		public event BusinessAPIEventDelegate BusinessAPIEvent;
+
+		/// <summary>
+		/// Static setup runs once per process. Any exception is swallowed, so type initialisation
+		/// never fails here.
+		/// </summary>
+		static BusinessAPI()
+		{
+			try
+			{
+                LoadConfigFile();
+				BusinessAPI.log = log4net.LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+            }
+			catch (Exception)
+			{
+			}
+		}
+
+		public BusinessAPI()
+		{
+			this.moduleListNew = null;
+
+			communication communication = new communication();
+			this.m_root = communication;
+			this.m_root.NewNoahClientEvent += new NewNoahClientEventDelegate(this.m_root_NewNoahClientEvent);
+			// currentConnectionState is static. Constructing a new instance resets it to
+			// DISCONNECTED for all instances.
+			BusinessAPI.currentConnectionState = BusinessAPI.NOAHConnectionState.NOAH_CONNECTION_DISCONNECTED;
+		}
+
+        private static void LoadConfigFile()
+        {
+        }
+
+        public ActionCategories ActionCategories
+        {
+            get
+            {
+                return this.actionCategoriesCollection;
+            }
+            internal set
+            {
+                this.actionCategoriesCollection = value;
+            }
+        }
+
+        public ActionConverters ActionConverters
+        {
+            get
+            {
+                return this.actionConvertersCollection;
+            }
+            internal set
+            {
+                this.actionConvertersCollection = value;
+            }
+        }
+
+        public NOAHConnectionState ConnectionState
+        {
+            get
+            {
+                return BusinessAPI.currentConnectionState;
+            }
+            internal set
+            {
+                BusinessAPI.currentConnectionState = value;
+            }
+        }
+
+        public Patient CurrentPatient
+        {
+            get
+            {
+                return this.currentPatientObj;
+            }
+            internal set
+            {
+                this.currentPatientObj = value;
+            }
+        }
+
+        public Session CurrentSession
+        {
+            get
+            {
+                return this.currentSessionObj;
+            }
+            internal set
+            {
+                this.currentSessionObj = value;
+            }
+        }
+
+        public User CurrentUser
+        {
+            get
+            {
+                return this.currentUserObj;
+            }
+            internal set
+            {
+                this.currentUserObj = value;
+            }
+        }
+
+        public DataTypes DataTypes
+        {
+            get
+            {
+                return this.dataTypeCollection;
+            }
+            internal set
+            {
+                this.dataTypeCollection = value;
+            }
+        }
+
+        public int LanguageID
+        {
+            get
+            {
+                return this.currentLanguageID;
+            }
+            set
+            {
+                this.currentLanguageID = value;
+            }
+        }
+
+        public int RegionID
+        {
+            get
+            {
+                return this.currentRegionID;
+            }
+            set
+            {
+                this.currentRegionID = value;
+            }
+        }
+
+        public Manufacturers Manufactures
+        {
+            get
+            {
+                return this.manufacturersCollection;
+            }
+            internal set
+            {
+                this.manufacturersCollection = value;
+            }
+        }
+
+        public ModuleAliases ModuleAliases
+        {
+            get
+            {
+                return this.moduleAliasesCollection;
+            }
+            set
+            {
+                this.moduleAliasesCollection = value;
+            }
+        }
+
+        public ModuleCategories ModuleCategories
+        {
+            get
+            {
+                return this.moduleCategoriesCollection;
+            }
+            internal set
+            {
+                this.moduleCategoriesCollection = value;
+            }
+        }
+
+        public Modules Modules
+        {
+            get
+            {
+                return this.modulesCollection;
+            }
+            internal set
+            {
+                this.modulesCollection = value;
+            }
+        }
+
+        public RunningModules RunningModules
+        {
+            get
+            {
+                return this.runningModulesCollection;
+            }
+        }
+
+        private Modules ModulesInitial
+        {
+            get
+            {
+                return this.modulesCollectionInitial;
+            }
+            set
+            {
+                this.modulesCollectionInitial = value;
+            }
+        }
+
+        private void GetMobileApps()
+        {
+        }
+
+        public MobileApps MobileApps
+        {
+            get
+            {
+                return this.mobileAppsCollection;
+            }
+        }
+
+        public string ServerLocation
+        {
+            get
+            {
+                return this.currentServerLocation;
+            }
+            internal set
+            {
+                this.currentServerLocation = value;
+            }
+        }
+
+        public UnboundActions UnboundActions
+        {
+            get
+            {
+                return this.unboundActionsCollection;
+            }
+            internal set
+            {
+                this.unboundActionsCollection = value;
+            }
+        }
+
+		/// <summary>
+		/// Each converted event carries exactly one action. For a purge, only the action ID is
+		/// carried, in a new Action.
+		/// </summary>
+		private void ActionsCollection_ActionEvent(object obj, ActionEventArg arg)
+		{
+            BusinessAPIEventArg businessAPIEventArg;
+            if (arg.EventType == NCActionEventType.ACTION_ADDED)
+            {
+                businessAPIEventArg = new BusinessAPIEventArg();
+                businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionsAdded;
+                Action[] actionArray = new Action[1];
+                actionArray[0] = (Action)arg.Action;
+                businessAPIEventArg.Actions = actionArray;
+                businessAPIEventArg.Broadcast = false;
+                businessAPIEventArg.DisplayName = arg.DisplayName;
+                businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
+                businessAPIEventArg.LastNameRef = arg.LastNameReference;
+                businessAPIEventArg.ManufacturerName = arg.ManufacturerName;
+                businessAPIEventArg.ModuleName = arg.ModuleName;
+                businessAPIEventArg.MRNRef = arg.MRNRefrence;
+                businessAPIEventArg.PatientID = arg.PatientID;
+                businessAPIEventArg.Sender = arg.Sender;
+                this.OnRaiseEvent(businessAPIEventArg);
+            }
+            else if (arg.EventType == NCActionEventType.ACTION_REMOVED)
+            {
+                businessAPIEventArg = new BusinessAPIEventArg();
+                businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionRemoved;
+                Action[] actionArray1 = new Action[1];
+                actionArray1[0] = (Action)arg.Action;
+                businessAPIEventArg.Actions = actionArray1;
+                businessAPIEventArg.Broadcast = false;
+                businessAPIEventArg.DisplayName = arg.DisplayName;
+                businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
+                businessAPIEventArg.LastNameRef = arg.LastNameReference;
+                businessAPIEventArg.ManufacturerName = arg.ManufacturerName;
+                businessAPIEventArg.ModuleName = arg.ModuleName;
+                businessAPIEventArg.MRNRef = arg.MRNRefrence;
+                businessAPIEventArg.PatientID = arg.PatientID;
+                businessAPIEventArg.Sender = arg.Sender;
+                this.OnRaiseEvent(businessAPIEventArg);
+            }
+            else if (arg.EventType == NCActionEventType.ACTION_RESTORED)
+            {
+                businessAPIEventArg = new BusinessAPIEventArg();
+                businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionRestored;
+                Action[] actionArray2 = new Action[1];
+                actionArray2[0] = (Action)arg.Action;
+                businessAPIEventArg.Actions = actionArray2;
+                businessAPIEventArg.Broadcast = false;
+                businessAPIEventArg.DisplayName = arg.DisplayName;
+                businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
+                businessAPIEventArg.LastNameRef = arg.LastNameReference;
+                businessAPIEventArg.ManufacturerName = arg.ManufacturerName;
+                businessAPIEventArg.ModuleName = arg.ModuleName;
+                businessAPIEventArg.MRNRef = arg.MRNRefrence;
+                businessAPIEventArg.PatientID = arg.PatientID;
+                businessAPIEventArg.Sender = arg.Sender;
+                this.OnRaiseEvent(businessAPIEventArg);
+            }
+            else if (arg.EventType == NCActionEventType.ACTION_PURGED)
+            {
+                businessAPIEventArg = new BusinessAPIEventArg();
+                businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionPurged;
+                Action action = new Action();
+                action.ID = arg.ActionID;
+                Action[] actionArray3 = new Action[1];
+                actionArray3[0] = action;
+                businessAPIEventArg.Actions = actionArray3;
+                businessAPIEventArg.Broadcast = false;
+                businessAPIEventArg.DisplayName = arg.DisplayName;
+                businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
+                businessAPIEventArg.LastNameRef = arg.LastNameReference;
+                businessAPIEventArg.ManufacturerName = arg.ManufacturerName;
+                businessAPIEventArg.ModuleName = arg.ModuleName;
+                businessAPIEventArg.MRNRef = arg.MRNRefrence;
+                businessAPIEventArg.PatientID = arg.PatientID;
+                businessAPIEventArg.Sender = arg.Sender;
+                this.OnRaiseEvent(businessAPIEventArg);
+            }
+            else if (arg.EventType == NCActionEventType.ACTION_UPDATED)
+            {
+                businessAPIEventArg = new BusinessAPIEventArg();
+                businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionUpdated;
+                Action[] actionArray4 = new Action[1];
+                actionArray4[0] = (Action)arg.Action;
+                businessAPIEventArg.Actions = actionArray4;
+                businessAPIEventArg.Broadcast = false;
+                businessAPIEventArg.DisplayName = arg.DisplayName;
+                businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
+                businessAPIEventArg.LastNameRef = arg.LastNameReference;
+                businessAPIEventArg.ManufacturerName = arg.ManufacturerName;
+                businessAPIEventArg.ModuleName = arg.ModuleName;
+                businessAPIEventArg.MRNRef = arg.MRNRefrence;
+                businessAPIEventArg.PatientID = arg.PatientID;
+                businessAPIEventArg.Sender = arg.Sender;
+                this.OnRaiseEvent(businessAPIEventArg);
+            }
+        }
+
+        /// <summary>
+        /// Each object is converted to an Action. A module the collection does not yet know is
+        /// registered before the action is added, so AddAction's module lookup finds it.
+        /// </summary>
+        private void AddActions(object[] actions, Session session)
+		{
+			Object[] objArray = actions;
+			for (int i = 0; i < (int)objArray.Length; i++)
+			{
+                Action action = this.actionCategoriesCollection.NewActionFromIActionNP(objArray[i], this.modulesCollection, true);
+                Modules modules = this.modulesCollection;
+                if ((object)modules == null)
+                {
+                    modules = new Modules();
+                    this.modulesCollection = modules;
+                }
+                Modules modules1 = modules;
+                int moduleID = action.LastUpdateModule.ModuleID;
+                Modules modules2 = this.modulesCollection;
+                if (modules2 == null)
+                {
+                    modules2 = new Modules();
+                    this.modulesCollection = modules2;
+                }
+                if (modules1[moduleID, modules2.ModuleVersion] == null)
+                {
+                    Modules modules3 = this.modulesCollection;
+                    if (modules3 == null)
+                    {
+                        modules3 = new Modules();
+                        this.modulesCollection = modules3;
+                    }
+                    Modules modules4 = modules3;
+                    Modules modules5 = this.modulesCollection;
+                    if (modules5 == null)
+                    {
+                        modules5 = new Modules();
+                        this.modulesCollection = modules5;
+                    }
+                    modules4.Add(modules5.NewModule(action.LastUpdateModule), true);
+                }
+                this.AddAction(action, session);
+            }
+        }
+
+		/// <summary>
+		/// Fills in missing converter name, patient and session IDs, then adds the action on the
+		/// server. Afterwards it refreshes local caches from the server's copy.
+		/// </summary>
+		private void AddAction(Action action, Session session)
+		{
+			Actions actions;
+            this.GetActionConverters();
+            if (string.IsNullOrEmpty(action.ConverterName))
+            {
+                Action action1 = action;
+                // The converter is looked up by type code and class ID. When none matches, a
+                // default ActionConverter supplies the name.
+                ActionConverter actionConverter = this.actionConvertersCollection[action.TypeCode.ToString(), action.ClassIDCode];
+                if (actionConverter == null)
+                {
+                    actionConverter = new ActionConverter();
+                }
+                action1.ConverterName = actionConverter.Name;
+            }
+            // With no current patient, the first patient from the server becomes the target. An
+            // empty patient list throws. Only the patient ID is copied into the new current
+            // patient.
+            if (currentPatientObj == null)
+            {
+                Patients patients = new Patients();
+                patients.GetPatients(this);
+                currentPatientObj = new Patient();
+                if (patients.Count == 0)
+                {
+                    throw new Exception("You can not add action if there is no patient. If there no other patient then create a dummy patient");
+                }
+                else
+                {
+                    uint countPatient = 0;
+                    uint countAction = 0;
+                    patients[(int)countPatient].GetActions(session, false, out countAction, this);
+                    currentPatientObj.ID = patients[(int)countPatient].ID;
+                    session.PatientID = currentPatientObj.ID;
+                    // A first patient with no actions in this session is logged as a warning but
+                    // still receives the action.
+                    if (countAction == 0)
+                    {
+                        string warning = string.Format("Adding Anonimous action to dummy patiten (ID:{0})", currentPatientObj.ID);
+                        log.Warn(warning);
+                    }
+                    // The passed session becomes current only when no session is set yet.
+                    if (currentSessionObj == null)
+                    {
+                        currentSessionObj = session;
+                    }
+                }
+            }
+            action.PatientID = currentPatientObj.ID;
+            action.SessionID = currentSessionObj.ID;
+            action.InstanceID = this.m_root.InstanceID;
+            
+            Actions actionsList = new Actions();
+            log.Debug("Sending new action to NC.");
+            actionsList = this.m_root.AddNoahObject(action, null);
+            log.Debug("Imported action to list in BusinessAPI.");
+            actions = new Actions();
+            // Only the first returned action is processed. The local caches are updated from the
+            // server's copy, not from the argument.
+            actions.Add(actionsList[0]);
+            if (this.actionCategoriesCollection.Count == 0)
+            {
+                this.GetActionCategories();
+            }
+            actions.GetCategories(this.actionCategoriesCollection, null);
+            if (this.unboundActionsCollection != null && this.unboundActionsCollection.Count != 0)
+            {
+                // Iterating over a ToArray snapshot lets entries be removed from the collection
+                // during the loop.
+                foreach (UnboundAction unboundAction in this.unboundActionsCollection.ToArray())
+                {
+                    if (unboundAction.IsObsolete(actions[0]))
+                    {
+                        this.unboundActionsCollection.Remove(unboundAction);
+                    }
+                }
+            }
+            if (this.modulesCollection != null && actions.Count > 0)
+            {
+                // The module indexer is keyed by name, version and minor version. The module's
+                // LastUpdatedAction is set to the action's time before the save.
+                this.modulesCollection[actions[0].LastUpdateModule.ModuleName, actions[0].LastUpdateModule.ModuleVersion, actions[0].LastUpdateModule.ModuleVersionMinor].LastUpdatedAction = new DateTime?(actions[0].ActionWhen);
+                try
+                {
+                    this.modulesCollection.Save(actions[0], this.m_root);
+                }
+                catch (Exception exception)
+                {
+                    // A failed module save is logged only. The action is already stored on the
+                    // server at this point.
+                    log.Error("Save module failed {0} {1}", exception);
+                }
+            }
+        }
+
+		/// <summary>
+		/// Loads unbound actions from the server when the cache is null or empty. The new action is
+		/// then added on the server and appended locally.
+		/// </summary>
+		private void AddUnboundAction(UnboundAction action)
+		{
+			if (this.unboundActionsCollection == null || this.unboundActionsCollection.Count == 0)
+			{
+				this.GetUnboundActions();
+			}
+			this.m_root.AddNoahObject(action, null);
+			this.unboundActionsCollection.Add(action);
+		}
+
+		[Obsolete]
+		public void EtonaEnabledDeclined(string Description)
+		{
+		}
+
+		public User GetCurrentUser()
+		{
+			return this.currentUserObj;
+		}
+
+		private void GetActionCategories()
+		{
+			ActionCategories actionCategories = new ActionCategories();
+			actionCategories.GetActionCategories(this);
+			this.actionCategoriesCollection = actionCategories;
+		}
+
+		private void GetActionConverters()
+		{
+			ActionConverters actionConverters = new ActionConverters();
+			actionConverters.GetActionConverters(this);
+			this.actionConvertersCollection = actionConverters;
+		}
+
+		void userObj_RefreshUser(object obj, UserRefreshEventArg e)
+		{
+			this.currentUserObj = new User();
+			IUser user = this.m_root.GetUser(NCUserOption.eUserCurrent);
+			this.currentUserObj.ID = user.ID;
+		}
+
+		public User GetUser(string LoginName)
+		{
+			User user = null;
+			return user;
+		}
+
+		private void GetManufactures()
+		{
+			Manufacturers manufacturer = new Manufacturers();
+			this.manufacturersCollection = manufacturer;
+		}
+
+		private void GetModuleAliases()
+		{
+			ModuleAliases module = new ModuleAliases();
+			this.moduleAliasesCollection = module;
+		}
+
+		private Module GetModuleFromID(int moduleId)
+		{
+			Module module = null;
+			return module;
+		}
+
+		private void GetModuleCategories()
+		{
+			ModuleCategories module = new ModuleCategories();
+			this.moduleCategoriesCollection = module;
+		}
+
+		private void GetUnboundActions()
+		{
+			UnboundActions unboundAction = new UnboundActions();
+			unboundAction.GetUnboundActions(this, this.actionConvertersCollection, this.modulesCollection);
+
+			this.unboundActionsCollection = unboundAction;
+		}
+
+		/// <summary>
+		/// Logs the event name when the value is a defined member, then updates local state.
+		/// Setting Broadcast to true makes m_root_NewNoahClientEvent raise a copy to the client.
+		/// Some cases raise BusinessAPIEvent directly instead.
+		/// </summary>
+		private bool HandleEventFromNoahClient(BusinessAPIEventArg eventArg)
+		{
+			string str;
+			if (Enum.GetName(typeof(BusinessAPI.NOAHEventType), eventArg.EventType) != null)
+			{
+				BusinessAPI.log.Debug(Enum.GetName(typeof(BusinessAPI.NOAHEventType), eventArg.EventType));
+			}
+			switch (eventArg.EventType)
+			{
+				case BusinessAPI.NOAHEventType.ActionsAdded:
+				case BusinessAPI.NOAHEventType.ActionRemoved:
+				case BusinessAPI.NOAHEventType.ActionRestored:
+				case BusinessAPI.NOAHEventType.ActionPurged:
+				case BusinessAPI.NOAHEventType.ActionUpdated:
+				case BusinessAPI.NOAHEventType.ActionActivated:
+				case BusinessAPI.NOAHEventType.ActionRefsDeleted:
+				case BusinessAPI.NOAHEventType.ActionRefsUpdated:
+				{
+					// Action events go to the client once through RefreshCurrentActionCollection,
+					// and again as the broadcast copy because Broadcast is set.
+					this.RefreshCurrentActionCollection(eventArg);
+					eventArg.Broadcast = true;
+					return false;
+                }
+                case BusinessAPI.NOAHEventType.SessionAdded:
+				{
+					// These TBD cases throw out of the event handler, so the exception reaches
+					// whoever raised NewNoahClientEvent.
+					throw new Exception("TBD: refresh session object and raise event");
+                }
+                case BusinessAPI.NOAHEventType.UserChanged:
+				{
+					// BusinessAPIEvent is invoked without a subscriber check. Initialize
+					// subscribes the callback first, so events after a successful Initialize have
+					// a receiver.
+					this.BusinessAPIEvent(this, eventArg);
+					return false;
+                }
+                case BusinessAPI.NOAHEventType.HIPAALogChanged:
+				{
+					throw new Exception("TBD: refresh HIPAA Log collection and raise event");
+                }
+                case BusinessAPI.NOAHEventType.LanguageChanged:
+				{
+					throw new Exception("TBD: set language and raise event");
+                }
+                case BusinessAPI.NOAHEventType.RegionChanged:
+				{
+					throw new Exception("TBD: set Region and raise event");
+                }
+                case BusinessAPI.NOAHEventType.ModuleAdded:
+				case BusinessAPI.NOAHEventType.ModuleRemoved:
+				case BusinessAPI.NOAHEventType.ModuleUpdated:
+				{
+					// Any module change re-filters the module list with an empty filter and raises
+					// ModuleFilterChanged.
+					this.ModuleListNew_NewModuleList(this, new ModuleFilterEventArg());
+					eventArg.Broadcast = true;
+					return false;
+                }
+                case BusinessAPI.NOAHEventType.ActionConverterAdded:
+				case BusinessAPI.NOAHEventType.ActionConverterRemoved:
+				{
+					// The converter list is rebuilt from the server, and the fresh collection is
+					// attached to the event before it is broadcast.
+					this.GetActionConverters();
+					eventArg.ActionConverters = this.actionConvertersCollection;
+					eventArg.Broadcast = true;
+					return false;
+                }
+                case BusinessAPI.NOAHEventType.UnBoundActionRemoved:
+				{
+					this.RemoveUnboundAction(eventArg.UnboundAction);
+					eventArg.Broadcast = true;
+					return false;
+                }
+                case BusinessAPI.NOAHEventType.UnBoundActionRestored:
+				{
+					this.RestoreUnboundAction(eventArg.UnboundAction);
+					eventArg.Broadcast = true;
+					return false;
+                }
+                case BusinessAPI.NOAHEventType.UnBoundActionPurged:
+				{
+					this.PurgeUnboundAction(eventArg.UnboundAction);
+					eventArg.Broadcast = true;
+					return false;
+                }
+                case BusinessAPI.NOAHEventType.UnBoundActionAdded:
+				case BusinessAPI.NOAHEventType.UnBoundActionUpdated:
+				{
+					return true;
+                }
+                case BusinessAPI.NOAHEventType.ServerConnectionLostReconnecting:
+				{
+					// The connection state field is static, so this change is seen by every
+					// BusinessAPI instance in the process.
+					BusinessAPI.currentConnectionState = BusinessAPI.NOAHConnectionState.NOAH_CONNECTION_SERVERCONNECTIONLOST;
+					return true;
+				}
+				case BusinessAPI.NOAHEventType.ServerReconnected:
+				case BusinessAPI.NOAHEventType.StateReetsablished:
+				{
+					// After a reconnect, categories and the module list are reloaded through
+					// reInit before anything else uses them.
+					BusinessAPI.currentConnectionState = BusinessAPI.NOAHConnectionState.NOAH_CONNECTION_SERVERRECONNECTED;
+					this.reInit();
+					return true;
+				}
+				case BusinessAPI.NOAHEventType.StorageUpdated:
+				case BusinessAPI.NOAHEventType.StoragePurged:
+				{
+					return true;
+				}
+				case BusinessAPI.NOAHEventType.ActionCategoriesUpdated:
+				{
+					this.GetActionCategories();
+					return true;
+				}
+				case BusinessAPI.NOAHEventType.EnableEtona:
+				{
+					ModuleCloseArgServer moduleCloseArgServer = new ModuleCloseArgServer();
+					str = "";
+					string[] parameterStrings = new string[1];
+					parameterStrings[0] = str;
+					moduleCloseArgServer.ParameterString = parameterStrings;
+					ModuleCloseArgServer moduleCloseArgServer1 = moduleCloseArgServer;
+					ModuleClosureCallWaiter closureWaiter = new ModuleClosureCallWaiter();
+					closureWaiter.CloseModule += new ModuleClosureCallbackDelegate(this.ModuleClosure_CloseModule);
+					ModuleCallClose moduleCallClose = new ModuleCallClose(closureWaiter.CloseModule);
+					// Asks the modules to close before the event is raised.
+					// ModuleClosure_CloseModule relays the close requests to the client.
+					if (this.m_root.SetNoahObject(moduleCloseArgServer1, moduleCallClose))
+					{
+						if (moduleCloseArgServer1.ModuleResponse == null)
+						{
+							this.BusinessAPIEvent(this, eventArg);
+							return false;
+						}
+						string str1 = moduleCloseArgServer1.ModuleResponse as string;
+						String str2 = str1;
+						if (str1 != null)
+						{
+							// When a module answers with a string, the event is passed to the
+							// client only if that string is "DeactivateICE.exe". Any other string
+							// drops the event. A null response, a non-string response, or a failed
+							// SetNoahObject call all pass the event on.
+							if (str2 != "DeactivateICE.exe")
+							{
+								return false;
+							}
+							this.BusinessAPIEvent(this, eventArg);
+							return false;
+						}
+						else
+						{
+							this.BusinessAPIEvent(this, eventArg);
+							return false;
+						}
+					}
+					else
+					{
+						this.BusinessAPIEvent(this, eventArg);
+						return false;
+                    }
+				}
+				case BusinessAPI.NOAHEventType.EtonaEnabled:
+				case BusinessAPI.NOAHEventType.EtonaDisabled:
+				{
+					eventArg.Broadcast = true;
+					return false;
+				}
+				case BusinessAPI.NOAHEventType.GPDPEvent:
+				{
+					eventArg.Broadcast = true;
+					return false;
+				}
+				case BusinessAPI.NOAHEventType.PatientSetupUpdated:
+				case BusinessAPI.NOAHEventType.PatientSetupDeleted:
+				{
+					return true;
+				}
+				case BusinessAPI.NOAHEventType.ResumeSuspendStartRecover:
+				{
+					eventArg.Broadcast = true;
+					return false;
+				}
+				case BusinessAPI.NOAHEventType.ResumeSuspendEndRecover:
+				{
+					eventArg.Broadcast = true;
+					return false;
+				}
+				case BusinessAPI.NOAHEventType.MobileAppAdded:
+				case BusinessAPI.NOAHEventType.MobileAppRemoved:
+				case BusinessAPI.NOAHEventType.MobileLANEnabled:
+				case BusinessAPI.NOAHEventType.MobileLANDisabled:
+				{
+					eventArg.Broadcast = true;
+					return false;
+                }
+                case BusinessAPI.NOAHEventType.GlobalClientSettingsChanged:
+                    {
+                        eventArg.Broadcast = true;
+                        return false;
+                    }
+                case BusinessAPI.NOAHEventType.ServerConnectionLost:
+                    {
+                        eventArg.Broadcast = true;
+                        return false;
+				}
+            case BusinessAPI.NOAHEventType.PatientDeleted:
+                {
+                    eventArg.Broadcast = true;
+                    return false;
+                }
+            case NOAHEventType.AlertAdded:case NOAHEventType.AlertUpdated:case NOAHEventType.AlertArchived:
+                {
+                        eventArg.Broadcast = true;
+                        return false;
+                    }
+            default:
+                {
+					return true;
+                }
+            }
+        }
+
+		/// <summary>
+		/// When the event's patient is not the current patient, m_root is asked to disconnect and
+		/// false is returned.
+		/// </summary>
+		private bool SendEventToClient(int patientId)
+		{
+			bool flag;
+			if (patientId != this.currentPatientObj.ID)
+			{
+				this.m_root.RequestToDisconnectFromNoah = true;
+				flag = false;
+			}
+			else
+			{
+				flag = true;
+			}
+			return flag;
+		}
+
+		private void InitializeModulesList()
+		{
+			// The handler is attached before the list is read, so a list change after this point
+			// re-filters Modules.
+			this.moduleListNew.NewModuleList += new NewModuleListEventDelegate(this.ModuleListNew_NewModuleList);
+            this.modulesCollectionInitial = this.moduleListNew.getModules();
+        }
+
+		private void InitializeUnboundActionCollection()
+		{
+			this.GetActionConverters();
+			this.unboundActionsCollection = new UnboundActions();
+		}
+
+		/// <summary>
+		/// HandleEventFromNoahClient's return value is ignored here. Only the Broadcast flag it
+		/// sets decides whether the event is passed on.
+		/// </summary>
+		private void m_root_NewNoahClientEvent(object obj, BusinessAPIEventArg e)
+		{
+			this.HandleEventFromNoahClient(e);
+			if (e.Broadcast)
+			{
+				// The broadcast copy carries e.Action as a single-element Actions array. The array
+				// holds one element even when e.Action is null.
+				BusinessAPIEventArg businessAPIEventArg = new BusinessAPIEventArg();
+				businessAPIEventArg.EventType = e.EventType;
+				Action[] action = new Action[1];
+				action[0] = e.Action;
+				businessAPIEventArg.Actions = action;
+				businessAPIEventArg.Broadcast = e.Broadcast;
+				businessAPIEventArg.DisplayName = e.DisplayName;
+				businessAPIEventArg.FirstNameRef = e.FirstNameRef;
+				businessAPIEventArg.LastNameRef = e.LastNameRef;
+				businessAPIEventArg.ManufacturerName = e.ManufacturerName;
+				businessAPIEventArg.ModuleName = e.ModuleName;
+				businessAPIEventArg.MRNRef = e.MRNRef;
+				businessAPIEventArg.PatientID = e.PatientID;
+				businessAPIEventArg.Sender = e.Sender;
+				businessAPIEventArg.SessionID = e.SessionID;
+				businessAPIEventArg.ModuleState = e.ModuleState;
+				businessAPIEventArg.ModuleStateArg = e.ModuleStateArg;
+				businessAPIEventArg.UserRelated = e.UserRelated;
+				businessAPIEventArg.DashboardAlert = e.DashboardAlert;
+				this.OnRaiseEvent(businessAPIEventArg);
+			}
+		}
+
+		private void mods_CloseModule(object obj, ModuleClosureArg e)
+		{
+            BusinessAPIEventArg businessAPIEventArg = new Privevex.Noah.BusinessAPI.BusinessAPIEventArg
+            {
+                EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.CloseModule,
+                CloseModuleArg = e
+            };
+            this.BusinessAPIEvent(this, businessAPIEventArg);
+        }
+
+		private void ModuleClosure_CloseModule(object obj, ModuleClosureArg e)
+		{
+			BusinessAPIEventArg businessAPIEventArg = new BusinessAPIEventArg();
+			businessAPIEventArg.EventType = BusinessAPI.NOAHEventType.CloseModule;
+			businessAPIEventArg.CloseModuleArg = e;
+			this.BusinessAPIEvent(this, businessAPIEventArg);
+		}
+
+		/// <summary>
+		/// Manufacturers are reset before filtering because FilterModules takes them as input.
+		/// </summary>
+		private void ModuleListNew_NewModuleList(object sender, ModuleFilterEventArg e)
+		{
+            this.GetManufactures();
+            this.modulesCollection = this.modulesCollectionInitial.FilterModules(e.ModuleFilter, this.manufacturersCollection, this);
+            BusinessAPIEventArg businessAPIEventArg = new BusinessAPIEventArg();
+			BusinessAPI.NOAHEventType eModuleFilterChanged = BusinessAPI.NOAHEventType.ModuleFilterChanged;
+			businessAPIEventArg.EventType = eModuleFilterChanged;
+			this.OnRaiseEvent(businessAPIEventArg);
+		}
+
+		private void ModuleRemoved_RemoveModule(object sender, ModuleRemovedEventArg e)
+		{
+			if (this.modulesCollection == null)
+			{
+				return;
+			}
+			// The loop walks backwards so that removing an item does not skip the next one.
+			// Starting at Length is covered by the bounds check inside.
+			for (int i = (int)this.modulesCollection.Length; i >= 0; i--)
+			{
+                if (i < (int)this.modulesCollection.Length)
+                {
+                    Module item = this.modulesCollection[i];
+                    if (e.ModuleID != item.ModuleID)
+                    {
+                        continue;
+                    }
+                    this.modulesCollection.Remove(item);
+                }
+            }
+        }
+
+		private void OnRaiseEvent(BusinessAPIEventArg arg)
+		{
+			this.BusinessAPIEvent(this, arg);
+		}
+
+		private void PurgeAction(Action action, Session session)
+		{
+			IAction nCActionFromAction = this.actionCategoriesCollection.GetNCActionFromAction(action);
+			this.m_root.PurgeNoahObject(nCActionFromAction, null);
+		}
+
+		private void PurgeUnboundAction(UnboundAction action)
+		{
+			IUnboundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(action);
+			this.m_root.PurgeNoahObject(nCUnboundActionFromUnboundAction, null);
+		}
+
+		private void RefreshCurrentActionCollection(BusinessAPIEventArg eventArg)
+		{
+            this.BusinessAPIEvent(this, eventArg);
+        }
+
+		/// <summary>
+		/// Order matters: categories first, then the module list, then the filter that builds
+		/// Modules from it.
+		/// </summary>
+		private void reInit()
+		{
+			this.GetActionCategories();
+			this.InitializeModulesList();
+			this.ModuleListNew_NewModuleList(this, new ModuleFilterEventArg());
+		}
+
+		private void RemoveAction(Action action, Session session)
+		{
+			IAction nCActionFromAction = this.actionCategoriesCollection.GetNCActionFromAction(action);
+			this.m_root.RemoveNoahObject(nCActionFromAction, null);
+		}
+
+		private void RemoveUnboundAction(UnboundAction unboundAction)
+		{
+			IUnboundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(unboundAction);
+			this.m_root.RemoveNoahObject(nCUnboundActionFromUnboundAction, null);
+		}
+
+		private void RestoreAction(Action action, Session session)
+		{
+			IAction nCActionFromAction = this.actionCategoriesCollection.GetNCActionFromAction(action);
+			this.m_root.RestoreNoahObject(nCActionFromAction, null);
+		}
+
+		private void RestoreUnboundAction(UnboundAction action)
+		{
+			IUnboundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(action);
+			this.m_root.RestoreNoahObject(nCUnboundActionFromUnboundAction, null);
+		}
+
+		public void PutStaticCallContext(string CallContext)
+		{
+			communication.ModuleInitialCallContext = CallContext;
+		}
+
+		private void SetLanguageID()
+		{
+		}
+
+		[Obsolete]
+		public void SetObject(object obj)
+		{
+			this.m_root.SetNoahObject(obj, null);
+		}
+
+		private void SetRegionID()
+		{
+		}
+
+		#region	IDispose()
+		public void Dispose()
+		{
+			//	This is to dispose any remaining resource...!!
+			if (this.m_root != null)
+			{
+				this.m_root.Dispose();
+				this.m_root = null;
+			}
+		}
+		#endregion
+
+        #region P_BAPI_04  get number of clients currently connected to Noah
+        public int GetNumberOfConnectedNoahClients()
+        {
+            int ret = m_root.GetNumberOfConnectedNoahClients();
+            return ret;
+
+        }
+        #endregion
+
+        #region P_BAPI_05  get list of pc clients currently connected to Noah
+        public List<ConnectedPcClientInfo> GetListOfConnectedPcClients()
+        {
+            var ret = m_root.GetListOfConnectedPcClients();
+            if (ret == null) return null;
+            return ret.ToList();
+        }
+
+        #endregion
+
+
+        #region	GetPreference(const int, out bool)
+        public void GetPreference(int dwID, out object preference)
+		{
+			this.m_root.GetPreference(dwID, out preference, null);
+		}
+		#endregion
+
+		#region	GetReportGenerator()
+		[Obsolete()]
+		public void GetReportGenerator()
+		{
+		}
+		#endregion
+
+		#region	HandleNoahDataWrapper(ref object)
+		public void HandleNoahDataWrapper(ref object obj)
+		{
+        }
+		#endregion
+
+		#region	Initialize(string, bool, IBSCallBack)
+		public void Initialize(IBSCallBack callBack, NoahAppType AppType)
+		{
+			this.Initialize(null, null, callBack, AppType);
+		}
+		#endregion
+
+		#region	Initialize(string, bool, IBSCallBack)
+		public void Initialize(string ServerName, int? ServerTCPPort, IBSCallBack callBack, NoahAppType AppType)
+		{
+			// This will call the other initialize() method with no BSI token.
+			this.Initialize(ServerName, ServerTCPPort, callBack, AppType, null, null, 0);
+        }
+		#endregion
+
+		#region	Initialize(string, bool, IBSCallBack)
+		public void Initialize(string ServerName, int? ServerTCPPort, IBSCallBack callBack, NoahAppType AppType, string BPIToken, string IdPServerName, int IdPPortNo)
+		{
+			// The callback is subscribed before the AppType checks. If a check throws, the
+			// subscription stays in place.
+			this.BusinessAPIEvent += new BusinessAPIEventDelegate(callBack.BusinessAPIEvent);
+
+			// Wave4 - we need to make sure that the app type matches what is in the license.
+			if (!Enum.IsDefined(typeof(NoahAppType), AppType))
+			{
+				// Wave4 - Need to extend if more app types are added.
+				throw new ArgumentException("Invalid AppType, expected '" + NoahAppType.CareCoordinationSuite + "', '" + NoahAppType.FluidHealth + "' or '" + NoahAppType.NoahSuite + "'.");
+            }
+			if (!CheckNoahAppType(AppType))
+			{
+				throw new ArgumentException("Invalid AppType, License require '" + licenseInfo.CompanyLicense.Type + "'.");
+			}
+
+			communication communication
+				= this.m_root;
+            // A blank ServerName leaves LocationSelection unchanged. The port is applied only
+            // together with a non-blank server name.
+            if (!String.IsNullOrWhiteSpace(ServerName))
+            {
+                communication.LocationSelection = ServerName;
+                if (ServerTCPPort != null)
+                {
+                    communication.LocationTCPPort = (int)ServerTCPPort;
+                }
+            }
+			communication.AppType = AppType;
+            // Token, IdP host and IdP port are set together, and only when a non-blank token is
+            // given.
+            if (!string.IsNullOrWhiteSpace(BPIToken))
+            {
+                communication.InitialBPIToken = BPIToken;
+                communication.InitialBPIIdpLocation = IdPServerName;
+                communication.InitialBPIIdPPort = IdPPortNo;
+            }
+			// m_root must be configured (location, app type, token) before this call. A false
+			// result is reported as NoahIsDownException.
+			if (!this.m_root.Initialize(null))
+			{
+				throw new NoahIsDownException("Noah:No data is found. Ensure the LocationSelection or Observer properties are set correctly.");
+			}
+			BusinessAPI.currentConnectionState = BusinessAPI.NOAHConnectionState.NOAH_CONNECTION_CONNECTED;
+
+			// Modules are restored only on the first Initialize. Later calls keep the existing
+			// collection.
+			if (this.modulesCollection == null)
+			{
+				this.GetManufactures();
+
+                this.modulesCollection = this.modulesCollectionInitial.RestoreAddNotWorking(null);
+			}
+			this.SetLanguageID();
+			this.SetRegionID();
+			// ServerLocation stores the local machine's host name, not the server name passed in.
+			this.currentServerLocation = System.Net.Dns.GetHostName();
+        }
+        #endregion
+
+
+		#region ReloadCurrentPatient()
+		public void ReloadCurrentPatient()
+		{
+            if (currentPatientObj != null)
+            {
+                currentPatientObj.Reload();
+            }
+        }
+		#endregion
+
+		#region SetNoCurrentPatient()
+		private void SetNoCurrentPatient()
+		{
+            currentPatientObj = null;
+            currentSessionObj = null;
+        }
+		#endregion
+
+		#region ToBusinessAPISwitchPatientRes(Privevex.Noah.ClientIF.SwitchPatientRes)
+		/// <summary>
+		/// A ClientIF result with no mapping throws rather than returning a default.
+		/// </summary>
+		private SwitchPatientRes ToBusinessAPISwitchPatientRes(Privevex.Noah.ClientIF.SwitchPatientRes res)
+		{
+			switch (res)
+			{
+				case Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchOk:
+					{
+						return SwitchPatientRes.Ok;
+					}
+				case Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchModuleRefuseSwitch:
+					{
+						return SwitchPatientRes.ModuleRefuseSwitch;
+					}
+				case Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchModuleTooManyModulesRunning:
+					{
+						return SwitchPatientRes.TooManyModulesRunning;
+					}
+				case Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchLockedByAnotherUser:
+					{
+						return SwitchPatientRes.LockedByAnotherUser;
+					}
+				case Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchInProgress:
+					{
+						return SwitchPatientRes.PatientSwitchInProgress;
+					}
+				case Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchModulesNotAllowedToSwitchPatient:
+					{
+						return SwitchPatientRes.ModulesNotAllowedToSwitchPatient;
+					}
+			}
+			throw new Exception("BusinessAPI.SetCurrentPatientIDEx");
+        }
+
+		#endregion
+
+
+		public bool SetCurrentPatientID(int PatientID, out int LockedByUserID)
+		{
+            bool ok =  currentPatientObj.SetCurrentPatient(PatientID, out LockedByUserID);
+            return ok;
+        }
+
+        public SwitchPatientRes SetCurrentPatientIDEx(int PatientID, out int LockedByUserID)
+		{
+            BusinessAPI.log.Debug("SetCurrentPatientID " + PatientID.ToString());
+			Privevex.Noah.ClientIF.SwitchPatientRes result_src = currentPatientObj.SetCurrentPatientEx(PatientID, out LockedByUserID);
+			return ToBusinessAPISwitchPatientRes(result_src);
+		}
+
+		public bool SetCurrentUserID(int userID)
+        {
+            return this.SetCurrentUserID(userID, false);
+        }
+
+        /// <summary>
+        /// quiet suppresses the UserChanged event. ValidateLogin uses this so that a login raises
+        /// no event.
+        /// </summary>
+        private Boolean SetCurrentUserID(int userID, Boolean quiet)
+		{
+            User user = new User();
+			user.ID = userID;
+			User user1 = user;
+			this.m_root.SetNoahObject(user1.TheUser, null);
+			if (!quiet)
+			{
+				BusinessAPIEventArg businessAPIEventArg = new BusinessAPIEventArg();
+				businessAPIEventArg.EventType = BusinessAPI.NOAHEventType.UserChanged;
+				this.OnRaiseEvent(businessAPIEventArg);
+			}
+            return true;
+        }
+
+        public Boolean LogoffCurrentUserID()
+        {
+            return this.LogoffCurrentUserID(true);
+        }
+
+        public Boolean LogoffCurrentUserID(bool LogOffOnThisDevice)
+        {
+            NCUserLogOff uSERLOGOFF_OPEN_SESSION;
+            // true logs off only the open session on this device; false logs off all sessions of
+            // the user.
+            if (LogOffOnThisDevice)
+            {
+                uSERLOGOFF_OPEN_SESSION = NCUserLogOff.USERLOGOFF_OPEN_SESSION;
+            }
+            else
+            {
+                uSERLOGOFF_OPEN_SESSION = NCUserLogOff.USERLOGOFF_ALL_SESSIONS;
+            }
+            this.m_root.LogOff(uSERLOGOFF_OPEN_SESSION);
+            return true;
+        }
+
+        public bool ValidateLogin(string LoginName, object Password, out int UserID)
+		{
+			return this.ValidateLogin(Guid.Empty, LoginName, Password, out UserID);
+        }
+
+        /// <summary>
+        /// UserID stays 0 unless the login succeeds. Guid.Empty is passed as the tenant when none
+        /// is given.
+        /// </summary>
+        public bool ValidateLogin(Guid TenantId, string LoginName, object Password, out int UserID)
+        {
+            UserID = 0;
+            NCUsers nCUsersClass = this.m_root.GetUsers();
+            bool ret = nCUsersClass.Login(LoginName, Password, TenantId, out int outUserId);
+            if (ret)
+            {
+                UserID = outUserId;
+                return SetCurrentUserID(UserID, true);
+            }
+            return ret;
+        }
+
+        public object NoahCallContext
+		{
+			get
+			{
+				return null;
+			}
+			set
+			{
+			}
+		}
+
+		public void SendNotification(object Notification)
+		{
+            this.m_root.SendNotification(Notification);
+        }
+
+
+        public void SetPreference(int dwID, object preference, bool allowUpdate)
+		{
+            m_root.SetPreference(dwID, preference, allowUpdate);
+        }
+
+        public bool StartNoahGUI()
+		{
+            return true;
+        }
+
+        public bool LockPatientIDForDelete(int PatientID, out int LockedByUserID)
+        {
+            LockedByUserID = 0;
+            Patients patients = new Patients();
+            return patients.LockPatientIDForDelete(PatientID, out LockedByUserID, this);
+        }
+
+        public PatientLockFail[] LockPatientIDsForDelete(int[] PatientIDs)
+        {
+            // PatientLock is static, so bulk delete locks are serialised across all instances. The
+            // single-ID lock does not take it.
+            lock (PatientLock)
+            {
+                Patients patients = new Patients();
+                return patients.LockPatientIDsForDelete(PatientIDs, this);
+            }
+        }
+
+        public bool UnlockPatientID(int PatientID)
+        {
+            Patients patients = new Patients();
+            return patients.UnlockPatientID(PatientID, this);
+        }
+
+        public int[] UnlockPatientIDs(int[] PatientIDs)
+        {
+            Patients patients = new Patients();
+            return patients.UnlockPatientIDs(PatientIDs, this);
+        }
+
+        public void ModulesCanSetPatient(bool Enable)
+        {
+            m_root.WaveSpecificsAreFlagSet = Enable;
+        }
+
+        public static NoahProperties GetNoahProperties()
+        {
+            return NoahProperties.Load();
+        }
+
+        public object DataAccessNoLogin(object obj)
+        {
+            NoahDataWrapper result = m_root.DataAccessNoLogin(ref obj);
+            if (result == null)
+                return null;
+
+            // Only ReportTemplateAdmins replies are deserialised into an object. Any other reply
+            // returns obj as it stands after the by-ref call.
+            if (result.ObjType.Equals("Privevex.Noah.ReportTemplatesRelease3.ReportTemplateAdmins"
+                   , StringComparison.OrdinalIgnoreCase))
+            {
+                Privevex.Noah.ReportTemplatesRelease3.ReportTemplateAdmins rec = new Privevex.Noah.ReportTemplatesRelease3.ReportTemplateAdmins(null);
+                byte[] xx = result.DataBytes;
+                rec.Deserialize(ref xx);
+                return rec;
+            }
+
+            return obj;
+
+        }
+
+
+        #region Mobile/Web client settings related
+
+        public void MobileAppEditPatientsEnable(bool Enable)
+		{
+			communication.MobileAppEditPatientsEnable = Enable;
+		}
+
+		public bool MobileAppEditPatientsEnabled()
+		{
+			return communication.MobileAppEditPatientsEnabled;
+        }
+
+        #endregion
+
+        #region HIPAA log (Not Implemented)
+
+        #region HIPAA log .. enable
+
+        public void HIPAALogEnable(bool Enable)
+		{
+			// The nullable field tells "never set" apart from false. The getter reports false
+			// until the first call to HIPAALogEnable.
+			this.hIPAALogEnabled = new bool?(Enable);
+			communication.HIPAALogEnable = Enable;
+		}
+
+        public bool HIPAALogEnabled
+        {
+            get
+            {
+                return this.hIPAALogEnabled.GetValueOrDefault();
+            }
+        }
+        #endregion
+
+
+        #region	HIPAALogActionActivity(HIPAActionActivityInf, short, string, object)
+        public void HIPAALogActionActivity(HIPAActionActivityInf ActivityInf, short ActionTypeCode, string Notes, object ProprietaryData)
+		{
+		}
+		#endregion
+
+		#region	HIPAALogPatientActivity(HIPAPatientActivityInf, string, string, object)
+		public void HIPAALogPatientActivity(HIPAPatientActivityInf ActivityInf, string PatientFirstName, string PatientLastName, int PatientID, string Notes, object ProprietaryData, string PatientMiddleName, string PatientNo)
+		{
+		}
+		#endregion
+
+		#region	HIPAALogUserActivity(HIPAUserActivityInf, string, object)
+		public void HIPAALogUserActivity(HIPAUserActivityInf ActivityInf, string Notes, object ProprietaryData)
+		{
+		}
+		#endregion
+
+		#region	HIPAALogSystemActivity(HIPAASystemActivityInf, string)
+		public void HIPAALogSystemActivity(HIPAASystemActivityInf ActivityInf, string Notes)
+		{
+		}
+		#endregion
+
+        #region	HIPAALogActivity
+        public List<HIPAALog> HIPAALogRetrieveRecs(DateTime StartDate, DateTime StopDate)
+        {
+            List<HIPAALog> x = new List<HIPAALog>();
+            return x;
+        }
+        #endregion
+
+        #region	HIPAALogActivity
+        public List<HIPAALog> HIPAALogRetrieveArchivedRecs(DateTime StartDate, DateTime StopDate, string archiveFile)
+        {
+            List<HIPAALog> x = new List<HIPAALog>();
+            return x;
+        }
+        #endregion
+
+        #region	HIPAALog..GetArchivedPath(int)
+        private string HIPAALogGetArchivedPath(int InstanceID)
+        {
+            return null;
+        }
+        #endregion
+
+        #region HIPAALog..SaveArchivedPath(int, string)
+        private bool HIPAALogSaveArchivedPath(int InstanceID, string path)
+        {
+            return true;
+        }
+        #endregion
+
+        #region	HIPAALog..GetArchivedFiles(int)
+        private string[] HIPAALogGetArchivedFiles(int InstanceID)
+        {
+            return null;
+        }
+        #endregion
+
+        #region	HippALog..ArchiveRecords(int, DateTime)
+        private int HIPAALogArchiveRecords(int InstanceID, DateTime priorToDate)
+        {
+            return 0;
+        }
+        #endregion
+
+        #region	HippALog..DeleteRecords(int, DateTime)
+        private int HIPAALogDeleteRecords(int InstanceID, DateTime priorToDate)
+        {
+            return 0;
+        }
+        #endregion
+
+        #region	HippALog..GetCapabilties(int)
+        private HIPAALogCapabilities HIPAALogGetCapabilties(int InstanceID)
+        {
+            return null;
+        }
+        #endregion
+        #endregion
+
+        #region User Login & User Name & clients computer name
+
+
+        public bool GetUserIDFromUserManager(out int UserID)
+        {
+            UserID = 0;
+            IStaticCmds cmds;
+            object uid;
+            bool ok = m_root.StaticCommands(out cmds);
+            if (ok && cmds != null)
+            {
+                ok = cmds.GetCurrentUserID(out uid);
+                if (ok)
+                {
+                    // The user ID comes back as an object and is parsed from its string form. A
+                    // non-integer value returns false with UserID left at 0.
+                    if (int.TryParse(uid.ToString(), out int intUserId))
+                    {
+                        UserID = intUserId;
+                        return true;
+                    }
+                    return false;
+                }
+                else
+                {
+                    return false;
+                }
+
+            }
+            else
+            {
+                return false;
+            }
+        }
+
+        #endregion
+        #region P_BAPI_03 Noah Console Action Methods
+
+        #region Common Methods
+
+        private Privevex.Noah.ClientIF.NoahConsoleAction MapToNCAction(NoahConsoleAction Action)
+        {
+            switch (Action)
+            {
+                case BusinessAPI.NoahConsoleAction.ActivateHIPAALogPlugin:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleAction.consoleActionActivateHIPAALogPlugin;
+                    }
+                case BusinessAPI.NoahConsoleAction.ActivateBackupPlugin:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleAction.consoleActionActivateBackupPlugin;
+                    }
+                case BusinessAPI.NoahConsoleAction.ActivateInformationPlugin:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleAction.consoleActionActivateInformationPlugin;
+                    }
+                case BusinessAPI.NoahConsoleAction.ActivateUserAdministrationPlugin:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleAction.consoleActionActivateUserAdministrationPlugin;
+                    }
+                case BusinessAPI.NoahConsoleAction.ActivateLogUtilityPlugin:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleAction.consoleActionActivateLogUtilityPlugin;
+                    }
+                case BusinessAPI.NoahConsoleAction.ActivateNetworkToolConfigPlugin:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleAction.consoleActionActivateNetworkToolConfigPlugin;
+                    }
+                case BusinessAPI.NoahConsoleAction.ActivatePatientNumberingPlugin:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleAction.consoleActionActivatePatientNumberingPlugin;
+                    }
+                // Any action without a mapping, including ActivateNoahConsole, maps to the balloon
+                // tip. NoahConsoleActionRequest handles ActivateNoahConsole before the mapped
+                // value is used.
+                default:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleAction.consoleActionShowBaloonTip;
+                    }
+            }
+        }
+
+        private Privevex.Noah.ClientIF.NoahConsoleActionIcon MapToNCIcon(NoahConsoleActionIcon Icon)
+        {
+            switch (Icon)
+            {
+                case BusinessAPI.NoahConsoleActionIcon.Info:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleActionIcon.consoleActionIconInfo;
+                    }
+                case BusinessAPI.NoahConsoleActionIcon.Warning:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleActionIcon.consoleActionIconWarning;
+                    }
+                case BusinessAPI.NoahConsoleActionIcon.Error:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleActionIcon.consoleActionIconError;
+                    }
+                default:
+                    {
+                        return Privevex.Noah.ClientIF.NoahConsoleActionIcon.consoleActionIconNone;
+                    }
+            }
+        }
+
+        public enum NoahConsoleAction
+        {
+            ShowBaloonTip,
+            ActivateHIPAALogPlugin,
+            ActivateBackupPlugin,
+            ActivateInformationPlugin,
+            ActivateUserAdministrationPlugin,
+            ActivateLogUtilityPlugin,
+            ActivateNetworkToolConfigPlugin,
+            ActivatePatientNumberingPlugin,
+            ActivateNoahConsole,
+            ActivateNoahSoftwareUpdatesPlugin,
+            ActivateNoahMobilePlugin
+        }
+
+        public enum NoahConsoleActionIcon
+        {
+            None,
+            Info,
+            Warning,
+            Error
+        }
+        public bool NoahConsoleActionRequest(NoahConsoleAction Action, NoahConsoleActionIcon Icon, string Text, int Timeout)
+        {
+            Privevex.Noah.ClientIF.NoahConsoleAction action = this.MapToNCAction(Action);
+            Privevex.Noah.ClientIF.NoahConsoleActionIcon mapToNCIcon = this.MapToNCIcon(Icon);
+            // ActivateNoahConsole opens the console locally in a browser. Every other action is
+            // sent to the server.
+            if (Action != NoahConsoleAction.ActivateNoahConsole)
+            {
+                this.m_root.NoahConsoleActionRequest(action, mapToNCIcon, Text, Timeout);
+                return true;
+            }
+            else
+            {
+                this.LaunchBrowserNoahES(action);
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Writes a small HTML page that redirects to the console URL and opens it with Explorer.
+        /// Any failure is logged and not rethrown.
+        /// </summary>
+        private void LaunchBrowserNoahES(Privevex.Noah.ClientIF.NoahConsoleAction NCAction)
+        {
+            try
+            {
+                string str = "NoahES";
+                // In remote access mode the folder and file names get a "_NoWin" suffix, for
+                // example "NoahES_NoWin_12".
+                if (Module.RemoteAccessMode)
+                {
+                    str = string.Concat(str, "_NoWin");
+                }
+                IStaticCmds cmds = null;
+                object obj = this.m_root.StaticCommands(out cmds);
+                string str1 = cmds.NoahConsoleWebstationURL();
+                if (str1 != null)
+                {
+                    int InstanceID = cmds.GetInstanceID();
+                    // The server host in the web-station URL is replaced with localhost.
+                    str1 = str1.Replace(cmds.ServerNameFromWSUrl, "localhost");
+                    string str2 = string.Concat(str, "_", InstanceID);
+                    string str3 = Path.Combine(Path.GetTempPath(), str2);
+                    // The folder under the temp path is per instance ID and is created on first
+                    // use. The file is overwritten on each call.
+                    if (!Directory.Exists(str3))
+                    {
+                        Directory.CreateDirectory(str3);
+                    }
+                    string str4 = Path.Combine(str3, string.Concat(str2, ".html"));
+                    StreamWriter streamWriter = new StreamWriter(str4, false);
+                    string str5 = string.Concat("<html><body onLoad=\"window.location='", str1, "'\"></body></html>");
+                    streamWriter.WriteLine(str5);
+                    streamWriter.Close();
+                    streamWriter.Dispose();
+                    FileInfo fileInfo = new FileInfo(str4);
+                    Process cProcess = new Process();
+                    cProcess.StartInfo.FileName = "Explorer";
+                    cProcess.StartInfo.Arguments = "\"" + fileInfo.FullName + "\"";
+                    cProcess.Start();
+                }
+            }
+            catch (Exception exception)
+            {
+                BusinessAPI.log.Error("LaunchBrowserNoahES failed {0} ", exception);
+            }
+        }
+        #endregion
+        #endregion
+
+        #region Archived actions related
+        public Dictionary<int, List<ArchivedActionInfo>> GetArchivedActionInfo()
+        {
+            return new Dictionary<int, List<ArchivedActionInfo>>();
+		}
+        #endregion
+
+        #region Older Action Views
+
+
+        public Boolean EditOldActionsAllowed
+		{
+			set
+			{
+				communication.EditOldActionsAllowed = value;
+			}
+			get
+			{
+				return communication.EditOldActionsAllowed;
+			}
+		}
+
+		public bool FastViewsEnabled
+		{
+			set
+			{
+				communication.FastViewsEnabled = value;
+			}
+			get
+			{
+				return communication.FastViewsEnabled;
+			}
+        }
+        #endregion
+
+        #region data conversion through manufacturers
+
+        public byte[] ConvertPublicData(short dataTypeCode, short fromFormat, short toFormat, byte[] publicData)
+        {
+            return m_root.ConvertPublicData(dataTypeCode, fromFormat, toFormat, publicData);
+        }
+        #endregion
+
+        #region Disconnect all connected Noah clients
+
+
+        /// <summary>
+        /// methods to disconnect all other noah clients (pc clients only)  from Noah Server 
+        /// </summary>       
+        public void RequestNoahClientsToDisconnect()
+        {
+            m_root.RequestNoahClientsToDisconnect();
+        }
+        #endregion
+
+        #region Send Msg to Noah Clients
+
+
+        /// <summary>
+        /// methods to send message to clients 
+        /// </summary>
+
+        public void MsgToAllNoahClients(bool ExcludeRequester, string Msg)
+        {
+            m_root.MsgToAllNoahClients(ExcludeRequester, Msg);
+        }
+        #endregion
+
+        #region Manufacturer Setup
+        #region Get
+
+        public string[] GetManufacturerSetupKeys(int ManufacturerID)
+
+        {
+            IStaticCmds cmds;
+            object[] Keys;
+
+            string[] res;
+
+            m_root.StaticCommands(out cmds);
+            cmds.GetManufacturerSetupKeys(ManufacturerID, out Keys);
+            res = new string[Keys.Length];
+            for (int i = 0; i < Keys.Length; i++)
+            {
+                res[i] = (string)Keys[i];
+            }
+
+            return res;
+        }
+
+        private ManufacturerSetup[] ConvertToModuleManufacturerSetup(IManufacturerSetup[] SetupNC)
+        {
+            ManufacturerSetup[] res = null;
+
+            // When the NC driver returns null, the result is a one-element array holding an empty
+            // setup, not null or an empty array.
+            if (SetupNC == null)
+            {
+                // nc driver does not support
+                res = new ManufacturerSetup[] { new ManufacturerSetup(null) };
+
+                return res;
+            }
+
+            res = new ManufacturerSetup[SetupNC.Length];
+
+            for (int i = 0; i < SetupNC.Length; i++)
+            {
+                ManufacturerSetup item = new ManufacturerSetup(SetupNC[i].ManufacturerID,
+                                                               SetupNC[i].Key,
+                                                               SetupNC[i].DataType(),
+                                                               SetupNC[i].LanguageDependent,
+                                                               SetupNC[i].LanguageID,
+                                                               SetupNC[i].Data());
+                res[i] = item;
+            }
+
+            return res;
+
+        }
+
+        public ManufacturerSetup[] GetManufacturerSetup(int ManufacturerID, string[] Keys)
+        {
+            IStaticCmds cmds;
+            IManufacturerSetup[] Results;
+
+            m_root.StaticCommands(out cmds);
+            cmds.GetManufacturerSetupKeysEx(ManufacturerID, Keys, out Results);
+
+            return ConvertToModuleManufacturerSetup(Results);
+        }
+        #endregion
+
+        #region Delete
+
+        public void DeleteManufacturerSetup(int ManufacturerID, string Key)
+        {
+            IStaticCmds cmds;
+            m_root.StaticCommands(out cmds);
+            cmds.DelManufacturerSetup(ManufacturerID, Key);
+        }
+
+        #endregion
+
+        #region Put
+
+        private IManufacturerSetup[] ConvertToNoahClientManufacturerSetup(ManufacturerSetup[] Setup)
+        {
+            IManufacturerSetup[] res = new IManufacturerSetup[Setup.Length];
+
+            for (int i = 0; i < Setup.Length; i++)
+            {
+                IManufacturerSetup item = new ManufacturerSetupData(Setup[i].ManufacturerID,
+                                                                    Setup[i].Key,
+                                                                    (NCDataType)((int)Setup[i].DataType),
+                                                                    Setup[i].LanguageDependent,
+                                                                    Setup[i].LanguageID,
+                                                                    Setup[i].Data);
+                res[i] = item;
+            }
+
+            return res;
+        }
+
+        public void PutManufacturerSetup(ManufacturerSetup[] SetupData)
+        {
+            IStaticCmds cmds;
+            IManufacturerSetup[] data;
+
+            m_root.StaticCommands(out cmds);
+
+            data = ConvertToNoahClientManufacturerSetup(SetupData);
+            cmds.PutManufacturerSetupEx(data);
+        }
+
+        #endregion
+        #endregion
+
+        #region App Permission related
+        /// <summary>
+        /// Builds the comma-wrapped list the NC layer expects. Every ID has a comma before it, and
+        /// one more comma closes the list. For { 3, 7 } the result is ",3,7,". A null array gives
+        /// "", but an empty array gives ",".
+        /// </summary>
+        private string FormatPermissionIDs(int[] PermissionIDs)
+        {
+            // Converting to to string with trailing commas since the NC dll needs it
+            // and the SSP and migration guides to change it
+
+            if (PermissionIDs == null)
+            {
+                return "";
+            }
+
+            StringBuilder sb = new StringBuilder();
+            for (int i = 0; i < PermissionIDs.Length; i++)
+            {
+                sb.Append(",");
+                sb.Append(PermissionIDs[i]);
+            }
+            sb.Append(",");
+
+
+
+            return sb.ToString();
+        }
+
+        public void PutMobileAppPermissions(int ModuleID, int[] PermissionIDs)
+        {
+            IStaticCmds cmds;
+            string AppPermissions = FormatPermissionIDs(PermissionIDs);
+
+            m_root.StaticCommands(out cmds);
+
+            cmds.PutAppAccessRight(ModuleID, AppPermissions);
+        }
+
+        public int[] GetMobileAppPermissions(int ModuleID)
+        {
+            IStaticCmds cmds;
+            string PermRights;
+
+            m_root.StaticCommands(out cmds);
+            cmds.GetAppAccessRight(ModuleID, out PermRights);
+            // Any reply shorter than 3 characters is taken as "no permissions" and returns null.
+            if (PermRights == null || PermRights.Length < 3)
+            {
+                return null;
+            }
+
+            // replacing with regular expression capture. Can not split using multiple strings like the following. Splitting based on :-)
+            // { ",", "[", "]"," " } as we do not want to interpret the incoming string.
+            string pattern = @"^\s*(\w+)\s*,\s*\[\s*\]\s*$";
+
+            Regex regex = new Regex(pattern);
+            Match match = regex.Match(PermRights);
+            if (match.Success)
+            {
+                return null;
+            }
+            // The second pattern captures what is inside the brackets. For "App,[1,2,5]", group 2
+            // is "1,2,5", which splits into "1", "2" and "5". Any reply that matches neither
+            // pattern returns null.
+            pattern = @"^\s*(\w+)\s*,\s*\[\s*(.*)\s*\]\s*$";
+            regex = new Regex(pattern);
+            match = regex.Match(PermRights);
+            if (match.Success)
+            {
+                string PermissionStrings = match.Groups[2].Value;
+                string[] PermissionIDStrings = PermissionStrings.Split(',');
+
+                return Converter.ToIntArray(PermissionIDStrings);
+            }
+            return null;
+            
+        }
+
+        public void DelMobileAppPermissions(int ModuleID, int[] PermissionIDs)
+        {
+            IStaticCmds cmds;
+            string AppPermissions = FormatPermissionIDs(PermissionIDs);
+
+            m_root.StaticCommands(out cmds);
+
+            cmds.DelAppAccessRight(ModuleID, AppPermissions);
+
+        }
+
+        #region AppPermissions Generic related
+
+        /// <summary>
+        /// Converts permissions in NoahClient to ModuleAPI eg the BussinessAPI
+        /// </summary>
+        public AppPermission[] ConvertPermissionIdsToAppPermissions(int[] permissionIDs)
+        {
+            AppPermission[] retVal = new AppPermission[permissionIDs.Length];
+
+            for (int i = 0; i < permissionIDs.Length; i++)
+            {
+                retVal[i] = new AppPermission(permissionIDs[i]
+                    , permissionIDs[i].ToString(), null);
+            }
+            return retVal;
+        }
+
+        /// <summary>
+        /// Converts permissions in ModuleAPI to NoahClient eg the BussinessAPI
+        /// </summary>
+        public int[] ConvertAppPermissionsToPermissionIDs(AppPermission[] appPermissions)
+        {
+            int[] retVal = new int[appPermissions.Length];
+
+            for (int i = 0; i < appPermissions.Length; i++)
+            {
+                retVal[i] = appPermissions[i].ID;
+            }
+            return retVal;
+        }
+
+        private NCDataType ToNCDatatType(AppDataType appDataType)
+        {
+            return (NCDataType)((int)appDataType);
+        }
+
+        private IAppPermission ConvertToNCAppPermission(AppPermission appPermissions)
+        {
+            return new ANPermission(appPermissions.ID
+                ,  appPermissions.Text
+                ,  appPermissions.AllowedAccessForApps.ToArray()
+                ,  appPermissions.Selected);
+        }
+
+        private IAppPermission[] ConvertToNCAppPermissions(AppPermission[] appPermissions)
+        {
+            IAppPermission[] retVal = new IAppPermission[appPermissions.Length];
+
+            for (int i = 0; i < appPermissions.Length; i++)
+            {
+                retVal[i] = ConvertToNCAppPermission(appPermissions[i]);
+            }
+            return retVal;
+        }
+
+        private AppDataType ToAppDatatType(NCDataType NCDataType)
+        {
+            return (AppDataType)((int)NCDataType);
+        }
+
+        private AppPermission ConvertToAppPermission(IAppPermission NCAppPermission)
+        {
+            return new AppPermission(NCAppPermission.ID, NCAppPermission.Text, null);
+        }
+
+        private AppPermission[] ConvertToAppPermissions(IAppPermission[] NCAppPermissions)
+        {
+            AppPermission[] retVal = new AppPermission[NCAppPermissions.Length];
+
+            for (int i = 0; i < NCAppPermissions.Length; i++)
+            {
+                retVal[i] = ConvertToAppPermission(NCAppPermissions[i]);
+            }
+            return retVal;
+        }
+
+        /// <summary>
+        /// Same comma-wrapped format as FormatPermissionIDs. Here both null and empty input give
+        /// "", so an empty array never becomes ",".
+        /// </summary>
+        private string FormatAppPermissions(AppPermission[] appPermissions)
+        {
+
+            // Converting to to string with trailing commas since the NC dll needs it
+            // and the SSP and migration guides to change it
+
+            if (appPermissions == null || appPermissions.Length == 0)
+            {
+                return "";
+            }
+
+            // The sort runs on a copy, so the caller's array keeps its order. Array.Sort uses
+            // AppPermission's own comparison.
+            AppPermission[] sortedPermissions = new AppPermission[appPermissions.Length];
+            appPermissions.CopyTo(sortedPermissions, 0);
+
+            Array.Sort(sortedPermissions);
+
+            StringBuilder sb = new StringBuilder();
+
+            for (int i = 0; i < sortedPermissions.Length; i++)
+            {
+                sb.Append(",");
+                sb.Append(sortedPermissions[i].ID);
+            }
+            sb.Append(",");
+
+
+
+            return sb.ToString();
+        }
+
+        public void PutAppPermissions(AppPermission[] appPermissions)
+        {
+            IStaticCmds cmds;
+            string appPermissionsStr = FormatAppPermissions(appPermissions);
+
+            m_root.StaticCommands(out cmds);
+
+            cmds.PutAppPermissions(appPermissionsStr);
+        }
+
+        public AppPermission[] GetAppPermissions()
+        {
+
+            IStaticCmds cmds;
+            string appPermissionsStr;
+            m_root.StaticCommands(out cmds);
+            cmds.GetAppPermissions(out appPermissionsStr);
+            // Unlike GetMobileAppPermissions, an absent, too-short or empty-bracket reply gives an
+            // empty array here rather than null.
+            if (appPermissionsStr == null || appPermissionsStr.Length < 3)
+            {
+                return new AppPermission[0];
+            }
+
+            // replacing with regular expression capture. Can not split using multiple strings like the following. Splitting based on :-)
+            // { ",", "[", "]"," " } as we do not want to interpret the incoming string.
+            string pattern = @"^\s*(\w+)\s*,\s*\[\s*\]\s*$";
+
+            Regex regex = new Regex(pattern);
+            Match match = regex.Match(appPermissionsStr);
+            if (match.Success)
+            {
+                return new AppPermission[0];
+            }
+            pattern = @"^\s*(\w+)\s*,\s*\[\s*(.*)\s*\]\s*$";
+            regex = new Regex(pattern);
+            match = regex.Match(appPermissionsStr);
+            if (match.Success)
+            {
+
+                string PermissionStrings = match.Groups[2].Value;
+                string[] PermissionIDStrings = PermissionStrings.Split(',');
+
+                int[] permissionIDs = Converter.ToIntArray(PermissionIDStrings);
+                return ConvertPermissionIdsToAppPermissions(permissionIDs);
+            }
+            // A reply that matches neither pattern still returns null, so callers must handle both
+            // null and empty.
+            return null;
+
+           
+        }
+
+        public void DelAppPermissions(AppPermission[] appPermissions)
+        {
+            IStaticCmds cmds;
+            string appPermissionsStr = FormatAppPermissions(appPermissions);
+
+            m_root.StaticCommands(out cmds);
+
+            cmds.DelAppPermissions(appPermissionsStr);
+        }
+        #endregion
+
+        #region App Accept States - GENERIC
+        private Privevex.Noah.ClientIF.AcceptState ConvertToAcceptState(int InstanceID, AcceptState accepState)
+        {
+            return new Privevex.Noah.ClientIF.AcceptState(
+                 InstanceID
+                , accepState.ID
+                , accepState.Text
+                , accepState.HelpText
+                , accepState.Mandatory
+                , accepState.Selected
+                , accepState.PedantryLevel
+                , accepState.TimeAllowed
+                , accepState.TimeValid);
+        }
+
+        public void PutAppAcceptStates(AppAcceptState[] appAcceptStates)
+        {
+            IStaticCmds cmds;
+            m_root.StaticCommands(out cmds);
+            // For each app, every per-instance accept state is stored first, and then the app's
+            // own state under the local instance ID.
+            for (int i = 0; i < appAcceptStates.Length; i++)
+            {
+                AppAcceptState item = appAcceptStates[i];
+                int InstanceID = 0;
+                if (item.InstanceAcceptStates != null)
+                {
+                    for (int AState = 0; AState < item.InstanceAcceptStates.Length; AState++)
+                    {
+                        InstanceID = item.InstanceAcceptStates[AState].InstanceID;
+                        cmds.PutAcceptState(InstanceID, ConvertToAcceptState(InstanceID, item.InstanceAcceptStates[AState]));
+                    }
+                }
+                // Might as well do the local app itself
+                cmds.PutAcceptState(m_root.InstanceID, ConvertToAcceptState(m_root.InstanceID, (AcceptState)item));
+            }
+        }
+
+        private AppAccessLevel ConvertToAppAccessLevel(NCAppAccessLevel aal)
+        {
+            switch (aal)
+            {
+                case NCAppAccessLevel.APP_ACCESS_REMOTE: return AppAccessLevel.APP_ACCESS_REMOTE;
+                case NCAppAccessLevel.APP_ACCESS_LAN: return AppAccessLevel.APP_ACCESS_LAN;
+                case NCAppAccessLevel.APP_ACCESS_SUITE: return AppAccessLevel.APP_ACCESS_SUITE;
+                default:  throw new Exception("Invalid NCAppAccessLevel in NoahESB");
+            }
+        }
+
+        private NCAppAccessLevel ConvertToNCAppAccessLevel(AppAccessLevel aal)
+        {
+            switch (aal)
+            {
+                case AppAccessLevel.APP_ACCESS_REMOTE: return NCAppAccessLevel.APP_ACCESS_REMOTE;
+                case AppAccessLevel.APP_ACCESS_LAN: return NCAppAccessLevel.APP_ACCESS_LAN;
+                case AppAccessLevel.APP_ACCESS_SUITE: return NCAppAccessLevel.APP_ACCESS_SUITE;
+                default: throw new Exception("Invalid AppAccessLevel in NoahESB");
+            }
+        }
+
+        /// <summary>
+        /// This is an app specific function.
+        /// </summary>
+        public MobileCnf GetMobileCnf()
+        {
+            IStaticCmds cmds;
+            IMobileCnf Cnf;
+
+            m_root.StaticCommands(out cmds);
+            cmds.GetMobileCnf(out Cnf);
+
+            return ConvertToMobileCnf(Cnf);
+        }
+
+        internal MobileCnf ConvertToMobileCnf(IMobileCnf iCnf)
+        {
+            MobileCnf Cnf = new MobileCnf();
+
+            Cnf.ID = iCnf.ID;
+            Cnf.Enabled = iCnf.Enabled;
+
+            Cnf.Internet = iCnf.Internet;
+            Cnf.InetAppName = iCnf.InetAppName;
+            Cnf.InetAppPassword = iCnf.InetAppPassword;
+
+            Cnf.LAN = iCnf.LAN;
+            Cnf.LANAppName = iCnf.LANAppName;
+            Cnf.LANAppPassword = iCnf.LANAppPassword;
+            Cnf.LANPortSpecified = iCnf.LANPortSpecified;
+            Cnf.LANPort = iCnf.LANPort;
+
+            Cnf.SuiteAppName = iCnf.SuiteAppName;
+
+            // Access levels are cast by number between the NC and module enums. The switch
+            // converters elsewhere throw on values they do not know.
+            Cnf.RequireAccept = (AppAccessLevel)((int)iCnf.RequireAccept);
+            Cnf.RequireConfirmAction = iCnf.RequireConfirmAction;
+            Cnf.ConfirmExpitation = iCnf.ConfirmExpitation;
+            Cnf.ConfirmCodeTimeout = iCnf.ConfirmCodeTimeout;
+            Cnf.SendEmailForAction = iCnf.SendEmailForAction;
+            Cnf.EmailforConfAction = iCnf.EmailforConfAction;
+            Cnf.EmailContentForAction = iCnf.EmailContentForAction;
+            Cnf.PhoneForSMS = iCnf.PhoneForSMS;
+            Cnf.SMSContentForAction = iCnf.SMSContentForAction;
+            Cnf.RequireDataProcAgr = iCnf.RequireDataProcAgr;
+
+            return Cnf;
+        }
+
+        internal DataProcessingAgreement ConvertToDataProcessingAgreement(IDataProcessingAgreement iDpa)
+        {
+            DataProcessingAgreement Dpa = new DataProcessingAgreement();
+
+            Dpa.ManufacturerID = iDpa.ManufacturerID;
+            Dpa.ManufacturerName = iDpa.ManufacturerName;
+            Dpa.Agreement = iDpa.Agreement;
+            Dpa.Accepted = iDpa.Accepted;
+
+            return Dpa;
+
+        }
+        #endregion
+        #endregion
+
+        #region Get/Put InstanceAppAccess related
+        public static string FormatMobileCnf(MobileCnf c)
+        {
+            return null;
+        }
+        #endregion
+
+
+        #region Dashboard Alert Methods
+
+
+        private Priority ToBAPIPriority(Privevex.Noah.ClientIF.Priority p)
+        {
+            switch (p)
+            {
+                case Privevex.Noah.ClientIF.Priority.PriorityHight:
+                    {
+                        return Priority.PriorityHight;
+                    }
+                case Privevex.Noah.ClientIF.Priority.PriorityLow:
+                    {
+                        return Priority.PriorityLow;
+                    }
+                default:
+                    {
+                        return Priority.PriorityNormal;
+                    }
+            }
+        }
+
+        private DashboardAlert ToDataBAPIDashboadAlert(Privevex.Noah.ClientIF.IDashboardAlert NCAlert)
+        {
+            System.Collections.ArrayList arrayLists = null;
+            if (NCAlert.Assignees != null)
+            {
+                List<AlertAssignee> alertAssignees = new List<AlertAssignee>();
+                foreach (Privevex.Noah.ClientIF.AlertAssignee assignee in NCAlert.Assignees)
+                {
+                    alertAssignees.Add(ToBAPIAssignee(assignee));
+                }
+                arrayLists = alertAssignees.ToArrayList();
+            }
+            // Timestamps become local time on the way in and UTC on the way out. ItemGroup must
+            // parse as a Guid, or Guid.Parse throws. The serial number crosses between ulong and
+            // long by cast.
+            DashboardAlert dashboardAlert = new DashboardAlert(NCAlert.GUID, (ulong)NCAlert.AlertSerialNumber, ToBAPIPriority(NCAlert.Priority), NCAlert.AddedTimestamp.ToLocalTime(), NCAlert.LastUpdateTimestamp.ToLocalTime(), NCAlert.UserDescription, NCAlert.SystemDescription, Guid.Parse(NCAlert.ItemGroup), NCAlert.ItemGUIDs.ToArrayList(), arrayLists, (int)NCAlert.ObsoletedStatus, NCAlert.AdditionalInformation, NCAlert.CompletionStatus, NCAlert.SystemRequestedAction, NCAlert.SystemRequestedActionParameters)
+            {
+                ExternalAlertId = NCAlert.ExternalAlertId
+                ,
+                GPSLocation = NCAlert.GPSLocation
+            };
+            dashboardAlert._itemGroupOwner = NCAlert._itemGroupOwner;
+            return dashboardAlert;
+        }
+
+        private AlertAssignee ToBAPIAssignee(Privevex.Noah.ClientIF.AlertAssignee a)
+        {
+            // Enum.Parse ignores case, so "user" and "User" map to the same type. An unknown name
+            // throws.
+            return new AlertAssignee(a.ID, (AlertAssigneeType)Enum.Parse(typeof(AlertAssigneeType), a.Type, true));
+        }
+
+
+        private DashboardAlertSearchOptions ToBAPIAlertSearchOptions(int InstanceID, Privevex.Noah.ClientIF.IDashboardAlertSearchOptions searchOptions)
+        {
+            return new DashboardAlertSearchOptions(InstanceID, searchOptions.Archived, searchOptions.DateStart.ToLocalTime(), searchOptions.DateEnd.ToLocalTime());
+        }
+
+        private Privevex.Noah.ClientIF.Priority ToNCPriority(Priority p)
+        {
+            switch (p)
+            {
+                case Priority.PriorityHight:
+                    {
+                        return Privevex.Noah.ClientIF.Priority.PriorityHight;
+                    }
+                case Priority.PriorityLow:
+                    {
+                        return Privevex.Noah.ClientIF.Priority.PriorityLow;
+                    }
+                default:
+                    {
+                        return Privevex.Noah.ClientIF.Priority.PriorityNormal;
+                    }
+            }
+        }
+
+        private Privevex.Noah.ClientIF.IDashboardAlert ToNCDashboadAlert(DashboardAlert Alert)
+        {
+            Privevex.Noah.ClientIF.AlertAssignee[] alertAssigneeArray = null;
+            if (Alert.Assignees != null)
+            {
+                List<Privevex.Noah.ClientIF.AlertAssignee> alertAssignees = new List<Privevex.Noah.ClientIF.AlertAssignee>();
+                foreach (AlertAssignee assignee in Alert.Assignees)
+                {
+                    alertAssignees.Add(ToNCAlertAssignee(assignee));
+                }
+                alertAssigneeArray = alertAssignees.ToArray();
+            }
+            Privevex.Noah.ClientIF.IDashboardAlert dashboardAlert = new Privevex.Noah.ClientIF.DashboardAlert(Alert.GUID, (long)Alert.AlertSerialNumber, ToNCPriority(Alert.Priority), Alert.AddedTimestamp.ToUniversalTime(), Alert.LastUpdateTimestamp.ToUniversalTime(), Alert.UserDescription, Alert.SystemDescription, Alert.ItemGroup.ToString(), Alert.ItemGUIDs.ToArray(), alertAssigneeArray, (Privevex.Noah.ClientIF.AlertObsoletedState)Alert.ObsoletedStatus, Alert.AdditionalInformation, Alert.CompletionStatus, Alert.SystemRequestedAction, Alert.SystemRequestedActionParameters)
+            {
+                ExternalAlertId = Alert.ExternalAlertId
+                ,
+                GPSLocation = Alert.GPSLocation
+            };
+            return dashboardAlert;
+        }
+
+        private Privevex.Noah.ClientIF.AlertAssignee ToNCAlertAssignee(AlertAssignee a)
+        {
+            // The type travels as its enum name, which ToBAPIAssignee parses back.
+            return new Privevex.Noah.ClientIF.AlertAssignee(a.ID, a.Type.ToString());
+        }
+
+
+        private Privevex.Noah.ClientIF.IDashboardAlertSearchOptions ToNCDashboardAlertSearchOptions(DashboardAlertSearchOptions searchOptions)
+        {
+            return new Privevex.Noah.ClientIF.DashboardAlertSearchOptions(searchOptions.Archived, searchOptions.DateStart.ToUniversalTime(), searchOptions.DateEnd.ToUniversalTime());
+        }
+
+        public PatientData GetPatient(Guid PatientGUID)
+        {
+            IStaticCmds cmds;
+            object obj;
+            this.m_root.StaticCommands(out cmds);
+            cmds.GetPatientDataOk(PatientGUID, out obj);
+            if (obj != null)
+                return (PatientData)obj;
+            return null;
+        }
+
+        /// <summary>
+        /// Get the alerts matching the search options. To get the alert number use Alert.AlertSerialNumber
+        /// </summary>
+        /// <param name="searchOptions"></param>
+        /// <returns></returns>
+        public DashboardAlert[] GetDashboardAlerts(DashboardAlertSearchOptions searchOptions)
+        {
+            IStaticCmds cmds;
+            object obj;
+
+
+            m_root.StaticCommands(out cmds);
+            cmds.GetDashboardAlerts(out obj, ToNCDashboardAlertSearchOptions(searchOptions));
+
+            // A null server result returns null, not an empty array.
+            if (obj == null)
+            {
+                return null;
+            }
+            Privevex.Noah.ClientIF.IDashboardAlert[] nCAlerts = ((Privevex.Noah.ClientIF.IDashboardAlert[])obj);
+            DashboardAlert[] alerts = new DashboardAlert[((Privevex.Noah.ClientIF.IDashboardAlert[])obj).Length];
+
+            for (int i = 0; i < nCAlerts.Length; i++)
+            {
+                alerts[i] = ToDataBAPIDashboadAlert(nCAlerts[i]);
+            }
+            return alerts;
+        }
+
+        /// <summary>
+        /// Set an alert AlertText is required. The relase must be set
+        /// </summary>
+        /// <param name="DashboardAlert"></param>
+        public void UpdateDashboardAlert(DashboardAlert DashboardAlert)
+        {
+            IStaticCmds cmds;
+            // The alert is copied first, so the caller's object is not changed by the fields set
+            // below.
+            DashboardAlert = new DashboardAlert(DashboardAlert);
+            // A serial number of 0 marks a new alert. It is added with the current user manager ID
+            // as its Resource. Any other value updates an existing alert.
+            if (DashboardAlert.AlertSerialNumber == 0)
+            {
+                if (!this.GetUserIDFromUserManager(out int num))
+                {
+                    throw new Exception("Failed to get the resource aka. user id from user manager!");
+                }
+                DashboardAlert.Resource = num;
+                this.m_root.StaticCommands(out cmds);
+                cmds.AddDashboardAlert(this.ToNCDashboadAlert(DashboardAlert));
+            }
+            else
+            {
+                DashboardAlert.H3erBug765_DoNotUse_ActionItem = DashboardAlert.SystemRequestedActionParameters;
+                this.m_root.StaticCommands(out cmds);
+                cmds.UpdateDashboardAlert(this.ToNCDashboadAlert(DashboardAlert));
+            }
+        }
+
+        /// <summary>
+        /// Set an alert to the status ARCHIVE
+        /// </summary>
+        /// <param name="AlertGUID"></param>
+        public void ArchiveDashboardAlert(Guid AlertGUID)
+        {
+            IStaticCmds cmds;
+            m_root.StaticCommands(out cmds);
+            cmds.ArchiveDashboardAlert(AlertGUID);
+        }
+        #endregion
+
+        #region Bug fix H3erBug652fix
+        public int[] GetActionIDsFromDashboardGroup(Guid Group)
+        {
+            IStaticCmds cmds;
+            m_root.StaticCommands(out cmds);
+            cmds.GetActionIDsFromDashboardGroup(Group, out object ActionIDs);
+            return ((int[])ActionIDs);
+        }
+        #endregion
+
+
+        #region Geo Location
+        private Privevex.Noah.ClientIF.NCGeoLocation ConvertToNCGeoLocation(GeoLocation gl)
+        {
+            return new Privevex.Noah.ClientIF.NCGeoLocation()
+            {
+                Latitude = (double)gl.Latitude
+                ,
+                Longtitude = (double)gl.Longtitude
+                ,
+                GetTimeStamp = gl.GetTimeStamp
+            };
+        }
+
+        private GeoLocation ConvertToGeoLocation(Privevex.Noah.ClientIF.NCGeoLocation gl)
+        {
+            // The double-to-decimal cast throws OverflowException for NaN, infinity, or values
+            // outside decimal's range.
+            return new GeoLocation()
+            {
+                Latitude = (decimal)gl.Latitude
+                ,
+                Longtitude = (decimal)gl.Longtitude
+                ,
+                GetTimeStamp = gl.GetTimeStamp
+            };
+        }
+
+        #endregion
+
+        #region Mobile/Web client settings related
+
+
+        /// <summary>
+        /// This is an app specific function.
+        /// </summary>
+        internal IMobileCnf ConvertToNCMobileCnf(MobileCnf Cnf)
+        {
+            MobileCnfData MobCnf = new MobileCnfData();
+
+            MobCnf.ID = Cnf.ID;
+            MobCnf.Enabled = Cnf.Enabled;
+
+            MobCnf.Internet = Cnf.Internet;
+            MobCnf.InetAppName = Cnf.InetAppName;
+            MobCnf.InetAppPassword = Cnf.InetAppPassword;
+
+            MobCnf.LAN = Cnf.LAN;
+            MobCnf.LANAppName = Cnf.LANAppName;
+            MobCnf.LANAppPassword = Cnf.LANAppPassword;
+            MobCnf.LANPortSpecified = Cnf.LANPortSpecified;
+            MobCnf.LANPort = Cnf.LANPort;
+
+            MobCnf.SuiteAppName = Cnf.SuiteAppName;
+
+            MobCnf.RequireAccept = (NCAppAccessLevel)((int)Cnf.RequireAccept);
+            MobCnf.RequireConfirmAction = Cnf.RequireConfirmAction;
+            MobCnf.ConfirmExpitation = Cnf.ConfirmExpitation;
+            MobCnf.ConfirmCodeTimeout = Cnf.ConfirmCodeTimeout;
+            MobCnf.SendEmailForAction = Cnf.SendEmailForAction;
+            MobCnf.EmailforConfAction = Cnf.EmailforConfAction;
+            MobCnf.EmailContentForAction = Cnf.EmailContentForAction;
+            MobCnf.PhoneForSMS = Cnf.PhoneForSMS;
+            MobCnf.SMSContentForAction = Cnf.SMSContentForAction;
+            MobCnf.RequireDataProcAgr = Cnf.RequireDataProcAgr;
+
+            return MobCnf;
+        }
+
+        internal IAcceptDataProcessingAgreement ConvertToNCAcceptDataProcessingAgreement(DataProcessingAgreement agr)
+        {
+            AcceptDataProcessingAgreement NCAcceptAgr = new AcceptDataProcessingAgreement();
+
+            NCAcceptAgr.ManufacturerID = agr.ManufacturerID;
+            NCAcceptAgr.Accepted = agr.Accepted;
+
+            return NCAcceptAgr;
+        }
+
+        internal IDataProcessingAgreement ConvertToNCDataProcessingAgreement(DataProcessingAgreement agr)
+        {
+
+            IDataProcessingAgreement NCAgreement = new DataProcessingAgreementData();
+            NCAgreement.ManufacturerID = agr.ManufacturerID;
+            NCAgreement.ManufacturerName = agr.ManufacturerName;
+            NCAgreement.Agreement = agr.Agreement;
+            NCAgreement.Accepted = agr.Accepted;
+
+            return NCAgreement;
+        }
+
+        #endregion
+
+        #region Network Domain/Host naming methods
+        public bool IsHostNameAvailable(string hostName)
+        {
+            return m_root.IsHostNameAvailable(hostName);
+        }
+
+        public void AddNameToRemoteHost(string hostName)
+        {
+            m_root.AddHostNameToRemoteHost(hostName);
+        }
+
+        public void DeleteNameForRemoteHost(string hostName)
+        {
+			m_root.DeleteHostNameForRemoteHost(hostName);
+        }
+
+        public IEnumerable<string> GetNamesForRemoteHost()
+        {
+            var result = m_root.NameManagement.GetHostNames();
+            if (result == null)
+            {
+                return null;
+            }
+            return result;
+        }
+
+        public IEnumerable<string> ClaimRemoteHostNames(string ownershipKey)
+        {
+            NoahSystemUtilities noahSystemUtilities = new NoahSystemUtilities();
+
+            // Will also take in to account the settings which are controlling domain consistency. default.
+            var result = noahSystemUtilities.ClaimRemoteHostNames_TakeIntoAccountDomainSettings(ownershipKey);
+            if (result == null)
+            {
+                return null;
+            }
+            return result;
+        }
+
+
+
+        #endregion
+
+        public void ChangeEmail(string email)
+        {
+            m_root.ChangeEmail(email);
+        }
+        public void PutMobileCnf(MobileCnf Cnf)
+        {
+            IStaticCmds cmds;
+            IMobileCnf mobCnf;
+            // copy data to ENRUIClient.IMobileCnf.
+
+            m_root.StaticCommands(out cmds);
+
+
+            mobCnf = ConvertToNCMobileCnf(Cnf);
+            cmds.PutMobileCnf(mobCnf);
+
+            int id = m_root.InstanceID;
+            // The settings are put first and then saved for this instance. The ID is passed by
+            // ref, so the call may change it.
+            cmds.SaveInstanceAppAccess(ref id);
+        }
+
+        public Provision ProvisionCreate()
+        {
+            IStaticCmds cmds;
+            IProvision2 PCode;
+
+            m_root.StaticCommands(out cmds);
+            cmds.ProvisionCreate(out PCode);
+
+            return new Provision(PCode.Salt
+                                 , PCode.Address
+                                 , PCode.PortNo
+                                 , PCode.AccessCode
+                                 , PCode.Expiration
+                                 , PCode.AppName
+                                 , (AppAccessLevel)((int)PCode.AccessLevel));
+        }
+        public void RestartMobileServices(bool INet, bool local)
+        {
+            m_root.RestartMobileServices(INet, local);
+        }
+
+        public void SetMobileServicesRunningState(bool? INetStart, bool? localStart)
+        {
+            m_root.SetMobileServicesRunningState(INetStart, localStart);
+        }
+
+        public void GetMobileServicesRunningState(out bool INETRunning, out bool localRunning)
+        {
+            // want a tri-state, do want to show interal logic...
+            // Remember all modules closed means running-state is not defined at all.
+
+            m_root.GetMobileServicesRunningState(out INETRunning, out localRunning);
+        }
+
+        #region AppDataRequirements
+
+        public void PutServiceAppDataRequirements(int ModuleID, AppDataRequirements appDataRequirements)
+        {
+            m_root.PutServiceAppDataRequirements(ModuleID, appDataRequirements);
+        }
+        #endregion
+        #region Noah ES Users Management (SSP Mobile)
+
+        public NoahESUser[] GetNoahESUsers(Guid[] userAccountIds)
+        {
+            // One server call is made per account ID, and the results keep the order of the input.
+            List<NoahESUser> result = new List<NoahESUser>(userAccountIds.Length);
+
+            IStaticCmds cmds;
+            m_root.StaticCommands(out cmds);
+
+            foreach (Guid userAccountId in userAccountIds)
+            {
+                result.Add(new NoahESUser(cmds.GetUserEmailOfOkUser(userAccountId), 0, ""));
+            }
+            return result.ToArray();
+        }
+        #endregion
+
+        /// <summary>
+        /// LicenseInfo from Noah (Read Only)
+        /// </summary>
+        public LicenseInfo LicenseInfo
+        {
+            // License data is fetched from the server on first read and then cached for the life
+            // of the instance.
+            get { if (licenseInfo == null) GetLicenseInfo(); return licenseInfo; }
+            internal set { }
+        }
+
+        public bool IsDemoLicense
+        { get { return true; } }
+
+
+        /// <summary>
+        /// Check to make sure that the AppType parameter match the one in the license. Other wise we should refuse to initalize.
+        /// Wav4 - We are not implementing no NoahInstance, so this is the final solution to a now not needed check.
+        /// </summary>
+        /// <param name="appType"></param>
+        /// <returns></returns>
+        private bool CheckNoahAppType(NoahAppType appType)
+        {
+            // A CareCoordinationSuite app is accepted under a NoahSuite license. Any app type
+            // without a case here returns false.
+            switch (appType)
+            {
+                case NoahAppType.FluidHealth:
+                    if (licenseInfo.CompanyLicense.Type == Core.Licensing.NoahLicenseType.FluidHealth)
+                        return true;
+                    break;
+                case NoahAppType.NoahSuite:
+                    if (licenseInfo.CompanyLicense.Type == Core.Licensing.NoahLicenseType.NoahSuite)
+                        return true;
+                    break;
+                case NoahAppType.CareCoordinationSuite:
+                    if (licenseInfo.CompanyLicense.Type == Core.Licensing.NoahLicenseType.NoahSuite)
+                        return true;
+                    break;
+            }
+            return false;
+        }
+
+        private void GetLicenseInfo()
+        {
+            IStaticCmds cmds;
+            Privevex.Noah.ClientIF.LicenseInfo lci;
+
+            m_root.StaticCommands(out cmds);
+            cmds.GetLicenseInfo(out lci);
+            licenseInfo = new LicenseInfo();
+            licenseInfo.CompanyLicense = new CompanyLicense();
+            CompanyLicense companyLicense = new CompanyLicense();
+            companyLicense.ID = (int)lci.CompanyLicense.ID;
+            companyLicense.Type = (Core.Licensing.NoahLicenseType)lci.CompanyLicense.Type;
+            companyLicense.Level = (Core.Licensing.LevelOfNoah)lci.CompanyLicense.Level;
+            // Every version string from the server is stored under the Professional level key. The
+            // list is created first so Add never hits a missing key.
+            if (!companyLicense.Versions.ContainsKey(Core.Licensing.LevelOfNoah.Professional))
+            {
+                companyLicense.Versions[Core.Licensing.LevelOfNoah.Professional] = new List<string>();
+            }
+            foreach (BaseType str in lci.CompanyLicense.Versions)
+            {
+                companyLicense.Versions[Core.Licensing.LevelOfNoah.Professional].Add(((BaseType)str).Value);
+            }
+
+            companyLicense.PatientNumberFormat = lci.CompanyLicense.PatientNumberFormat;
+            companyLicense.InstanceIDLevel = lci.CompanyLicense.InstanceIDLevel;
+            companyLicense.Name = lci.CompanyLicense.Name;
+            companyLicense.Address1 = lci.CompanyLicense.Address1;
+            companyLicense.Address2 = lci.CompanyLicense.Address2;
+            companyLicense.ProvinceCountry = lci.CompanyLicense.ProvinceCountry;
+            companyLicense.PeronalNumber1 = lci.CompanyLicense.PeronalNumber1;
+            companyLicense.PeronalNumber2 = lci.CompanyLicense.PeronalNumber2;
+            companyLicense.PeronalNumberXT = lci.CompanyLicense.PeronalNumberXT;
+            companyLicense.Email = lci.CompanyLicense.Email;
+            companyLicense.Fax = lci.CompanyLicense.Fax;
+            companyLicense.Region = lci.CompanyLicense.Region;
+            companyLicense.Language = new Core.Licensing.SupportedLanguage()
+            {
+                ID = lci.CompanyLicense.Language.ID
+                ,
+                LangReg = lci.CompanyLicense.Language.LangReg
+                ,
+                Language6393 = lci.CompanyLicense.Language.Language6393
+                ,
+                LanguageGlobal = lci.CompanyLicense.Language.LanguageGlobal
+            };
+            companyLicense.Released = lci.CompanyLicense.Released;
+            // Customer is set only when the server sends one. Otherwise it keeps the value
+            // CompanyLicense's constructor gives it.
+            if (lci.CompanyLicense.Customer != null)
+            {
+                companyLicense.Customer = new Customer(lci.CompanyLicense.Customer.ID, lci.CompanyLicense.Customer.Name);
+            }
+            this.licenseInfo.CompanyLicense = companyLicense;
+        }
+
+        private Privevex.Noah.ClientIF.IFastView CreateNCFastView(FastView fastView)
+        {
+            return null;
+        }
+
+        public static bool RegisterNoahApp(string CompanyName, string AppName, NoahAppType AppType, string ExePath, string ExeStartIn, string CmdLineArgs, bool SetAsPreferredApp)
+        {
+            return true;
+        }
+
+        public static bool RegisterNoahApp(string CompanyName, string AppName, NoahAppType AppType, string ExePath, string ExeStartIn, string CmdLineArgs, bool SetAsPreferredApp, bool OnlySetAsPreferredIfNoPrerred)
+        {
+            return true;
+        }
+
+        public static bool UnregisterNoahApp(string CompanyName, string AppName)
+        {
+            return true;
+        }
+
+        public static List<string> MigrateNoah3ClientSettings()
+        {
+            return null;
+        }
+
+        public static void GetNoahClientDataNoInitCall(out int CurrentUserID, out string CurentUserName, out int CurrentPatientID, out string CurrentPatientName, out string ServerName, bool SetTimeAllDisconnected)
+        {
+            CurrentUserID = 0;
+            CurentUserName = null;
+            CurrentPatientID = 0;
+            CurrentPatientName = null;
+            ServerName = null;
+        }
+
+        public static bool CheckServerAvailabilityNoInitCall(string Server, int PortNo = 8200, int Timeout = 2500)
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using Privevex.Noah.Common;
+using System.Collections.Generic;
+using Privevex.Noah.ClientIF;
+
+namespace Privevex.Noah.BusinessAPI
+{
+    public class DataTypes : Privevex.Noah.Common.DataTypes
+    {
+        /// <summary>
+        /// This is the client instance the list came from; the public constructor takes none.
+        /// </summary>
+        int m_InstanceID;
+
+        public DataTypes()
+        { }
+
+        /// <summary>
+        /// There are two internal overloads, so the list can be filled from either data descriptors
+        /// or data types.
+        /// </summary>
+        internal DataTypes(int InstanceID, List<IDataDescr> list)
+        { }
+
+        internal DataTypes(int InstanceID, List<IDataType> list)
+        { }
+
+        public DataType Item(int Index)
+        {
+            return default(Privevex.Noah.BusinessAPI.DataType);
+        }
+
+        /// <summary>
+        /// Returns a separate DataTypes, so changes to the copy do not go through this instance.
+        /// </summary>
+        public DataTypes Copy()
+        {
+            return default(Privevex.Noah.BusinessAPI.DataTypes);
+        }
+
+    }
+}

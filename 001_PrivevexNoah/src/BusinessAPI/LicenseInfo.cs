@@ -1,0 +1,67 @@
+using System;
+using System.Xml.Serialization;
+
+namespace Privevex.Noah.BusinessAPI
+{
+    public class LicenseInfo
+    {
+        /// <summary>
+        /// The values are backed by short so they match the raw LicenseType property. Generation 3
+        /// uses 0 to 7, generation 4 uses 10 to 17, and 8 and 9 are not used.
+        /// </summary>
+        public enum NoahLicenseType : short
+        {
+            /// <summary>
+            /// -1 marks a licence whose type does not match any known value.
+            /// </summary>
+            undefined = -1,
+            Demo3 = 0,
+            NoahSystem3 = 1,
+            NoahEngine3 = 2,
+            Research3 = 3,
+            Sales3 = 4,
+            Developer3 = 5,
+            NoahSystemENT3 = 6,
+            NoahEngineENT3 = 7,
+            Demo4 = 10,
+            NoahSystem4 = 11,
+            NoahEngine4 = 12,
+            Research4 = 13,
+            Sales4 = 14,
+            Developer4 = 15,
+            NoahSystemENT4 = 16,
+            NoahEngineENT4 = 17,
+            /// <summary>
+            /// 18 sits outside the 10 to 17 generation 4 block.
+            /// </summary>
+            NoahSystemLocalLock = 18
+        }
+
+        public int DaysLeft { get; internal set; }
+        public short LicenseType { get; internal set; }
+        public string SerialNumber { get; internal set; }
+        public string FirstName { get; internal set; }
+        public string LastName { get; internal set; }
+        public string Company { get; internal set; }
+        /// <summary>
+        /// This property has no setter, so its value can only be set inside a constructor.
+        /// </summary>
+        public NoahLicenseType LicenseTypeAsEnum { get; }
+        public bool Blacklisted { get; internal set; }
+        public bool Suspicious { get; internal set; }
+        /// <summary>
+        /// Nullable, so a licence that is not suspicious can carry no expiry date.
+        /// </summary>
+        public DateTime? SuspiciousExpireDate { internal set; get; }
+
+        public LicenseInfo(int daysLeft, short licenceType, string serialNumber, string firstName, string lastName, string company, bool blacklisted)
+        { }
+
+        /// <summary>
+        /// This overload adds the suspicious flag and its expiry; the shorter overload takes
+        /// neither.
+        /// </summary>
+        public LicenseInfo(int daysLeft, short licenceType, string serialNumber, string firstName, string lastName, string company, bool blacklisted, bool suspicious, DateTime? suspiciousExpireDate)
+        { }
+    }
+}

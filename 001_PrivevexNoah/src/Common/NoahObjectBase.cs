@@ -1,0 +1,33 @@
+namespace Privevex.Noah.Common
+{
+	/// <summary>
+	/// This class serves as a base for <see cref="T:NoahObjectCollection`1"/> objects.
+	/// </summary>
+    public
+        abstract class NoahObjectBase
+    {
+        /// <summary>
+        /// Defaults to 0 until set from within the assembly; lookups by ID treat 0 like any other
+        /// value, so unassigned items all match ID 0.
+        /// </summary>
+        private int id;
+
+		/// <summary>
+		/// Creates a new instance of the NoahObjectBase.
+		/// </summary>
+		protected NoahObjectBase()
+        {
+        }
+
+
+        /// <summary>
+        /// Gets the unique identification of this item.
+        /// </summary>
+        public int ID
+        {
+            get { return this.id; }
+            internal set { this.id = value; }
+        }
+
+    }
+}

@@ -1,0 +1,145 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.Remoting.Lifetime;
+using Privevex.Noah.ClientIF;
+
+namespace Privevex.Noah.Common
+{
+    internal partial class Root : IDisposable
+    {
+        #region local fields
+
+        /// <summary>
+        /// Callback that Initialize receives; the event delegator's handler is the intended route
+        /// to it.
+        /// </summary>
+        internal RootEventHandler _moduleServerCallBack;
+
+        /// <summary>
+        /// Kept from construction and not changed afterwards by the code shown.
+        /// </summary>
+        private int _InstanceID = 0;
+        private bool _remotingInitialized = false;
+
+        /// <summary>
+        /// Instance of local DataMapper of current execution environment. The way this is done should
+        /// be pattern independent
+        /// </summary>
+        private INoahClient _noahClientInstance = null;
+        private NoahClientConnect _noahClientRemotingConnection = null;
+
+        private EventDelegator _eventDelegator = null;
+        private ISettings _settingsReference;
+        private int _moduleID = 0;
+        #endregion
+        #region local properties
+
+        /// <summary>
+        /// The getter always yields null for now, so callers must not rely on a live client.
+        /// </summary>
+        internal INoahClient NoahClientInstance
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return null; }
+        }
+
+        internal ISettings SettingsReference
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return null; }
+        }
+
+        internal int ModuleID
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return 0; }
+        }
+        #endregion
+
+        #region INTERNAL METHODS
+
+        /// <summary>
+        /// Only stores the instance id; remoting setup is left to Initialize.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal Root(int InstanceID)
+        {
+            this._InstanceID = InstanceID;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void Initialize(RootEventHandler eventHandler, int moduleID)
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetUpRemoting()
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CloseRemoting()
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void InstanceSetup()
+        {
+        }
+
+        #endregion
+
+        #region PUBLIC FUNCTIONS
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Dispose()
+        {
+        }
+
+        #endregion
+
+        #region CHILD CLASSES
+
+        /// <summary>
+        /// Derives from MarshalByRefObject so the client service calls back through a proxy instead
+        /// of a serialized copy.
+        /// </summary>
+        internal class EventDelegator : MarshalByRefObject
+        {
+            #region fields
+
+            private Root _root;
+
+            #endregion
+            #region CONSTRUCTOR
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public EventDelegator(Root root)
+            {
+                _root = root;
+            }
+
+            /// <summary>
+            /// Returning null gives the remoted object an infinite lease, so the client service can
+            /// keep calling back for as long as the process lives.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public override object InitializeLifetimeService()
+            {
+                return null;
+            }
+
+            #endregion
+
+            #region PUBLIC METHODS
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void NoahClientEventHandler(INCEventArgs args)
+            {
+            }
+
+            #endregion
+        }
+        #endregion
+    }
+}

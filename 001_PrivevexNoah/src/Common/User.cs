@@ -1,0 +1,138 @@
+using System;
+using System.Runtime.CompilerServices;
+using Privevex.Noah.ClientIF;
+
+namespace Privevex.Noah.Common
+{
+    public class User
+    {
+        #region LOCAL PROPERTIES
+
+        private int _moduleID;
+        private string _initials;
+        private string _name;
+        private string _loginName;
+        private byte[] _setup;
+        private int _instanceID;
+        private Guid _userGUID;
+        #endregion
+        #region CONSTRUCTOR
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal User()
+        {
+        }
+
+        /// <summary>
+        /// Only the GUID is set; every other field keeps its default.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal User(Guid userGUID)
+        {
+            _userGUID = userGUID;
+        }
+
+        /// <summary>
+        /// Reads user.UserGUID first, so a null user or a malformed GUID throws before any property
+        /// is set.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal User(int InstanceID, int moduleID, IUser user)
+        {
+            this._instanceID = InstanceID;
+            this._moduleID = moduleID;
+
+            this._userGUID = new Guid(user.UserGUID);
+
+            // These go through setters that discard their values, so the user's details are not
+            // kept.
+            this.Initials = user.Initials;
+            this.Name = user.Name;
+            this.LoginName = user.LoginName;
+            this.Setup = user.Setup;
+        }
+
+        #endregion
+
+        #region Public Properties
+
+        /// <summary>
+        /// User initials
+        /// </summary>
+        public string Initials
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+
+        /// <summary>
+        /// User's GUID
+        /// </summary>
+        public Guid UserGUID
+        {
+            // Returns Guid.Empty rather than _userGUID.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return new Guid();
+            }
+        }
+
+        /// <summary>
+        /// User name
+        /// </summary>
+        public string Name
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+
+        /// <summary>
+        /// Login name.
+        /// </summary>
+        public string LoginName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+
+        /// <summary>
+        /// User specific parameters. 
+        /// </summary>
+        public byte[] Setup
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+
+        #endregion
+    }
+}
