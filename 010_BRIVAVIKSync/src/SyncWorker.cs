@@ -123,9 +123,9 @@ namespace BRIVAVIK.Sync
             //If file already exists, rename the existing backup appending a unique id to its name
             if (File.Exists(backUpFile))
             {
-                // The older backup is renamed with a 32-character hex GUID before ".xml"; the path
-                // is lowercased, so ".XML" names match too.
-                File.Move(backUpFile, backUpFile.ToLower().Replace(".xml", "_" + Guid.NewGuid().ToString().Replace("-", "") + ".xml"));
+                // The older backup is renamed with a 32-character hex GUID before ".xml"; the file
+                // name is lowercased, so ".XML" names match too.
+                File.Move(backUpFile, Path.Combine(Config.SyncServiceBackupFolderFullPath, Path.GetFileName(file).ToLower().Replace(".xml", "_" + Guid.NewGuid().ToString().Replace("-", "") + ".xml")));
             }
             File.Move(file, backUpFile);
             VerboseLog("Backing up " + file);

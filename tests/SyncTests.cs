@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.ServiceProcess;
+using System.Threading;
+using BRIVAVIK.Sync;
+using EVDERIA.Common;
+using Xunit;
+
+namespace NoahSync4.Tests
+{
+    public class SyncTests : IDisposable
+    {
+        readonly string _received = Path.Combine(Path.GetTempPath(), "received-" + Guid.NewGuid().ToString("N"));
+        readonly int _port = FreePort();
+        readonly UploadServer.UploadServer _server;
+
+        public SyncTests()
+        {
+            foreach (string folder in new[] { Config.SyncServiceWorkingFolderFullPath, Config.SyncServiceBackupFolderFullPath })
+                foreach (string file in Directory.GetFiles(folder))
+                    File.Delete(file);
+            _server = new UploadServer.UploadServer(_port, _received);
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            _server.Stop();
+        }
+
+        static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        string Url { get { return "http://127.0.0.1:" + _port + "/evderia_xml_upload.php"; } }
+
+        static string Queue(string name, string xml)
+        {
+            string path = Path.Combine(Config.SyncServiceWorkingFolderFullPath, name);
+            File.WriteAllText(path, "<?xml version=\"1.0\"?>" + xml);
+            return path;
+        }
+
+        static string Backup(string name)
+        {
+            return Path.Combine(Config.SyncServiceBackupFolderFullPath, name);
+        }
+
+        [Fact]
+        public void TheServicePostsQueuedFilesOnItsTimer()
+        {
+            string queued = Queue("12.xml", "<EVDERIA postURL=\"" + Url + "\"><Client ClientID=\"12\"/></EVDERIA>");
+            EVDERIA.SyncService.SyncService service = new EVDERIA.SyncService.SyncService();
+            Assert.Equal("IxdaviaSyncService4", service.ServiceName);
+            MethodInfo onStart = typeof(ServiceBase).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance);
+            MethodInfo onStop = typeof(ServiceBase).GetMethod("OnStop", BindingFlags.NonPublic | BindingFlags.Instance);
+            onStart.Invoke(service, new object[] { new string[0] });
+            try
+            {
+                for (int i = 0; i < 100 && File.Exists(queued); i++)
+                    Thread.Sleep(100);
+            }
+            finally
+            {
+                onStop.Invoke(service, null);
+            }
+
+            Assert.False(File.Exists(queued));
+            string kept = Directory.GetFiles(_received).Single();
+            Assert.Contains("ClientID=\"12\"", File.ReadAllText(kept));
+        }
+
+        [Fact]
+        public void ARejectedFileMovesToBackupKeepingTheOlderBackup()
+        {
+            File.WriteAllText(Backup("5.xml"), "older");
+            string queued = Queue("5.xml", "<NotEvderia><EVDERIA postURL=\"" + Url + "\"/></NotEvderia>");
+
+            new SyncWorker(false).Sincronize();
+
+            Assert.False(File.Exists(queued));
+            Assert.Contains("NotEvderia", File.ReadAllText(Backup("5.xml")));
+            Assert.Single(Directory.GetFiles(Config.SyncServiceBackupFolderFullPath, "5_*.xml"), f => File.ReadAllText(f) == "older");
+        }
+
+        [Fact]
+        public void AnUnreachableUrlLeavesTheFileQueued()
+        {
+            string queued = Queue("6.xml", "<EVDERIA postURL=\"http://127.0.0.1:" + FreePort() + "/\"/>");
+
+            new SyncWorker(true).Sincronize();
+
+            Assert.True(File.Exists(queued));
+            Assert.Empty(Directory.GetFiles(Config.SyncServiceBackupFolderFullPath));
+        }
+
+        [Fact]
+        public void OneUrlOfACommaListAnsweringOkCountsAsPosted()
+        {
+            string queued = Queue("7.xml", "<EVDERIA postURL=\"http://127.0.0.1:" + FreePort() + "/," + Url + "\"/>");
+
+            new SyncWorker(true).Sincronize();
+
+            Assert.False(File.Exists(queued));
+            Assert.Empty(Directory.GetFiles(Config.SyncServiceBackupFolderFullPath));
+            Assert.Single(Directory.GetFiles(_received));
+        }
+
+        [Fact]
+        public void AFileWithoutPostUrlGoesToBackup()
+        {
+            string queued = Queue("8.xml", "<EVDERIA/>");
+
+            new SyncWorker(false).Sincronize();
+
+            Assert.False(File.Exists(queued));
+            Assert.True(File.Exists(Backup("8.xml")));
+        }
+    }
+}
