@@ -446,7 +446,7 @@ namespace EVDERIA.ManagedDB
             IxdaviaCommand cmd = (IxdaviaCommand)noahDataObjectWrapper;
             DatabaseNotification dbno = null;
 
-            if (cmd.CommandType == IxdaviaCommandType.GetPatientIDs)
+            if (cmd.CommandType == IxdaviaCommandType.GetClientIDs)
             {
                 // Get all patient's Ids
                 int[] patientIds = GetPatientIds();
@@ -460,7 +460,7 @@ namespace EVDERIA.ManagedDB
                 return dbno;
             }
 
-            else if (cmd.CommandType == IxdaviaCommandType.PatientAdd)
+            else if (cmd.CommandType == IxdaviaCommandType.PutPatient)
             {
                 // Update the patient in the database
                 Patient p = (Patient)cmd.Parameter;
@@ -485,7 +485,7 @@ namespace EVDERIA.ManagedDB
                     dbnotificationLayerDelegate(dbno);
             }
 
-            else if (cmd.CommandType == IxdaviaCommandType.DeleteEegExam)
+            else if (cmd.CommandType == IxdaviaCommandType.DeleteAction)
             {
                 int actionId = (int)cmd.Parameter;
                 // Sets Removed on the action instead of deleting the row. An unknown actionId
@@ -732,7 +732,7 @@ namespace EVDERIA.ManagedDB
 
 			String sql =
 				"SELECT setupData, ClientID FROM [client setup] WHERE ClientID= " + patientId +
-				"and  ModuleID = " + moduleID.ToString();
+				" and  ModuleID = " + moduleID.ToString();
 
 			Byte[] data = null;
 			IDataReader reader = this.ExecuteQuery(sql);

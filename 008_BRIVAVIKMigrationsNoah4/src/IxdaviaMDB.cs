@@ -93,7 +93,7 @@ namespace BRIVAVIK.Migrations.Noah4
             //Retrieve IDs of all patients.
             System.Object cmd;
             IxdaviaCommand command = new IxdaviaCommand();
-            command.CommandType = IxdaviaCommandType.RetrieveNoahAllIDs;
+            command.CommandType = IxdaviaCommandType.GetClientIDs;
             cmd = command;
             // The command is passed by ref as object; the result is assumed to carry an int array
             // and the cast throws otherwise.
