@@ -226,7 +226,7 @@ namespace BRIVAVIK.CustomActions
 
         private void PrepareConfigFile()
         {
-            string configFileDefaults = Config.ConfigFilePath.ToLower().Replace(".config", "_Defaults.config");
+            string configFileDefaults = Config.ConfigFilePath.Replace(".Config", "_Defaults.config");
 
             EVDERIA.Common.EventLog.WriteToEventLog("Looking for configuration file " + Config.ConfigFilePath,
                 EventLogEntryType.Information);
