@@ -224,9 +224,7 @@ namespace EVDERIA.Common
         {
             get
             {
-                // This is the entry assembly's version, not the EvderiaID setting that
-                // SetInstallationParams stores.
-                return System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString();
+                return ReadParam("EvderiaID", "");
             }
         }
 
