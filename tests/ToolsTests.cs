@@ -12,7 +12,7 @@ using Xunit;
 namespace NoahSync4.Tests
 {
     /// <summary>Jobs T1 and T2 through Tools, with the sample SCL that ships with the example.</summary>
-    public class ToolsTests
+    public class ToolsTests : IDisposable
     {
         const int ClientID = 4711;
         static readonly string Here = AppDomain.CurrentDomain.BaseDirectory;
@@ -29,6 +29,12 @@ namespace NoahSync4.Tests
             File.Delete(Path.Combine(Config.SyncServiceBackupFolderFullPath, ClientID + ".xml"));
             Tools.Instance.SilentMode = silent;
             return Tools.Instance;
+        }
+
+        /// <summary>Leaves no queued file behind for the sync service.</summary>
+        public void Dispose()
+        {
+            File.Delete(Pending);
         }
 
         static List<string> Rows(string sql)
