@@ -122,7 +122,15 @@ namespace System.Data.OleDb
         {
             using (SqliteCommand cmd = Build())
             {
-                return cmd.ExecuteNonQuery();
+                try
+                {
+                    return cmd.ExecuteNonQuery();
+                }
+                catch (SqliteException ex) when (ex.ErrorCode == SQLiteErrorCode.Constraint)
+                {
+                    // Jet reports a key violation with this text, which callers look for.
+                    throw new InvalidOperationException("The changes you requested to the table were not successful because they would create duplicate values in the index, primary key, or relationship.", ex);
+                }
             }
         }
 
