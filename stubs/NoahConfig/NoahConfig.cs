@@ -38,7 +38,6 @@ namespace NoahConfig
                 }
                 node.InnerText = dbif;
                 doc.Save(ServerSettings.FilePath);
-                Console.WriteLine("Database layer set to " + dbif);
                 return 0;
             }
             Console.Error.WriteLine("usage: NoahConfig.exe -dbif=\"<database layer assembly>\"");

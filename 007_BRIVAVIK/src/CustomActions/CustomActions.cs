@@ -47,7 +47,8 @@ namespace BRIVAVIK.CustomActions
                 string pf = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
                 if (String.IsNullOrEmpty(pf))
                     pf = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
-                return pf;
+                // Where the system has no program files folder, paths start at the current directory.
+                return Path.Combine(Environment.CurrentDirectory, pf);
             }
         }
         private string NoahAppDataFolder
@@ -455,7 +456,7 @@ namespace BRIVAVIK.CustomActions
             string filePath = Path.Combine(NoahAppDataFolder, "ServerSettings.xml.bk");
             if(File.Exists(filePath))
             {
-                File.Copy(filePath,filePath.Replace(".bk",""));
+                File.Copy(filePath,filePath.Replace(".bk",""),true);
                 System.Diagnostics.EventLog.WriteEntry("BRIVAVIK4","Original ServerSettings.xml restored.");
             }
             StartNoahServices();
