@@ -15,7 +15,7 @@ namespace NoahSync4.Tests
     {
         static void NameDatabaseLayer(string settings)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(ServerSettings.FilePath));
+            NoahFolders.Prepare();
             File.WriteAllText(ServerSettings.FilePath, "<ServerSettings>" + settings + "</ServerSettings>");
         }
 
