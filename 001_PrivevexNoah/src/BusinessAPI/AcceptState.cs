@@ -1,13 +1,19 @@
 namespace Privevex.Noah.BusinessAPI
 {
 	/// <summary>
-	/// Undefined is 0, so a default or unset value reads as Undefined.
+	/// One accept state of an app, as PutAppAcceptStates hands it to the Noah client.
 	/// </summary>
-	public enum AcceptState
+	[System.Serializable]
+	public class AcceptState
 	{
-		Undefined,
-		Waiting,
-		Accepted,
-		Rejected
+		public int InstanceID { get; set; }
+		public int ID { get; set; }
+		public string Text { get; set; }
+		public string HelpText { get; set; }
+		public bool Mandatory { get; set; }
+		public bool Selected { get; set; }
+		public int PedantryLevel { get; set; }
+		public int TimeAllowed { get; set; }
+		public System.DateTime TimeValid { get; set; }
 	}
 }

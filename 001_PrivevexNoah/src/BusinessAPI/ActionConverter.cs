@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Reflection;
 using System.Linq;
-using Privevex.Noah.BusinessAPI.localException;
 using NoahCommon = Privevex.Noah.Common;
 
 namespace Privevex.Noah.BusinessAPI

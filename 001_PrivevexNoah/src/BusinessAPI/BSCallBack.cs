@@ -9,7 +9,7 @@ namespace Privevex.Noah.BusinessAPI
     /// Serializable so an accept state can cross process or app-domain boundaries.
     /// </summary>
     [Serializable]
-    public class AppAcceptState
+    public class AppAcceptState : AcceptState
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private int m_ModuleID;
@@ -28,6 +28,13 @@ namespace Privevex.Noah.BusinessAPI
             set { m_AccepState = value; }
         }
 
+    }
+
+    /// <summary>
+    /// A business system's request to connect to the Noah client, as PreInit receives it.
+    /// </summary>
+    public class RequestBSConnectNC
+    {
     }
 
     /// <summary>

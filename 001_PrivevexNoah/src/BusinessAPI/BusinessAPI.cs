@@ -176,7 +176,7 @@ namespace Privevex.Noah.BusinessAPI
 
 			communication communication = new communication();
 			this.m_root = communication;
-			this.m_root.NewNoahClientEvent += new NewNoahClientEventDelegate(this.m_root_NewNoahClientEvent);
+			this.m_root.NewNoahClientEvent += new NoahClientToBSEventHandler(this.m_root_NewNoahClientEvent);
 			// currentConnectionState is static. Constructing a new instance resets it to
 			// DISCONNECTED for all instances.
 			BusinessAPI.currentConnectionState = BusinessAPI.NOAHConnectionState.NOAH_CONNECTION_DISCONNECTED;

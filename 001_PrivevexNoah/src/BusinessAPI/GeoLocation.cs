@@ -1,17 +1,13 @@
 namespace Privevex.Noah.BusinessAPI
 {
 	/// <summary>
-	/// None is 0; adding a member anywhere but the end renumbers the ones after it.
+	/// A position with the time it was taken.
 	/// </summary>
-	public enum GeoLocation
+	[System.Serializable]
+	public class GeoLocation
 	{
-		None,
-		CentralUS,
-		SouthCentralUS,
-		NorthCentralUS,
-		WestUS,
-		EastUS,
-		NorthEurope,
-		WestEurope
+		public decimal Latitude { get; set; }
+		public decimal Longtitude { get; set; }
+		public System.DateTime GetTimeStamp { get; set; }
 	}
 }

@@ -1,5 +1,7 @@
 namespace Privevex.Noah.BusinessAPI
 {
+	using NOAHEventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType;
+
 	/// <summary>
 	/// Read-only event data passed between the core and its modules.
 	/// </summary>

@@ -227,7 +227,7 @@ namespace Privevex.Noah.BusinessAPI
 				if (manfacturersList.Item(module.manufacturerID) != null)
 				{
 					// Index is set to int.MaxValue.
-					BusinessAPI.Module module1 = new BusinessAPI.Module(InstanceID, module.moduleCanMake, module.moduleCanShow, modCategory, module.typeName, module.moduleCode, module.helpPath, module.imcServer, module.installedDate, module.logoDLLPath, manfacturersList.Item(module.manufacturerID), module.moduleID, module.manufacturerModuleID, module.moduleName, path, module.printHandler, module.typeName, protocols, module.show, null, (NoahVersionType) module.noahVersion, this, 2147483647, module.moduleVersion, null);
+					Module module1 = new Module(InstanceID, module.moduleCanMake, module.moduleCanShow, modCategory, module.typeName, module.moduleCode, module.helpPath, module.imcServer, module.installedDate, module.logoDLLPath, manfacturersList.Item(module.manufacturerID), module.moduleID, module.manufacturerModuleID, module.moduleName, path, module.printHandler, module.typeName, protocols, module.show, null, (NoahVersionType) module.noahVersion, this, 2147483647, module.moduleVersion, null);
 					
 					// The running count is the number of descriptors with this module's ID; a null
 					// list leaves it at zero.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Privevex.Noah.Common;
-using CommonUtil = Privevex.Noah.Util;
 using System.Xml.Schema;
 using System.IO;
 using Privevex.Noah.ClientIF;
@@ -245,7 +244,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             if (ActionEvent != null)
             {
-                ActionEvent(eventType, action, session);
+                ActionEvent(this, new ActionEventArg(eventType, -1, new Object[] { action }, session));
 
             }
         }
@@ -254,7 +253,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             if (ActionEvent != null)
             {
-                ActionEvent(eventType, actions, session);
+                ActionEvent(this, new ActionEventArg(eventType, -1, actions, session));
 
             }
         }
@@ -263,7 +262,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             if (ActionEvent != null)
             {
-                ActionEvent(eventType, index, act, session);
+                ActionEvent(this, new ActionEventArg(eventType, index, new Object[] { act }, session));
 
             }
         }

@@ -1,6 +1,5 @@
 using System;
 using Privevex.Noah.Common;
-using CommonUtil = Privevex.Noah.Util;
 using System.Xml.Schema;
 
 namespace Privevex.Noah.BusinessAPI

@@ -1,6 +1,7 @@
 using System;
 using Privevex.Noah.Common;
 using System.Security;
+using NOAHEventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType;
 
 namespace Privevex.Noah.BusinessAPI
 {
@@ -8,12 +9,27 @@ namespace Privevex.Noah.BusinessAPI
 	/// Delegate to notify NOAH Event
 	/// </summary>
 	[CLSCompliant(false)]
-	public delegate void NoahEvent(object source, Common.IBusinessAPIEventArg e);
+	public delegate void NoahEvent(object source, IBusinessAPIEventArg e);
+
+	/// <summary>
+	/// Delegate of BusinessAPI.BusinessAPIEvent, which IBSCallBack.BusinessAPIEvent receives
+	/// </summary>
+	public delegate void BusinessAPIEventDelegate(object source, IBusinessAPIEventArg e);
+
+	/// <summary>
+	/// Delegate of the action events that a Sessions collection raises
+	/// </summary>
+	internal delegate void HandleAction(object source, ActionEventArg e);
+
+	/// <summary>
+	/// Delegate of the events an UnboundActions collection raises; item is the unbound action or its index
+	/// </summary>
+	internal delegate void HandleUnboundAction(string eventType, object item, UnboundActions source);
 	
 	/// <summary>
 	/// Class for NOAH Event Argument
 	/// </summary>
-	internal class BusinessAPIEventArg : Common.IBusinessAPIEventArg
+	internal class BusinessAPIEventArg : IBusinessAPIEventArg
     {
         private String m_Description;
         private Int32 m_UserId;

@@ -8,6 +8,7 @@ namespace Privevex.Noah.BusinessAPI
     using System.IO;
     using System.Reflection;
     using System.Runtime.CompilerServices;
+    using NOAHConnectionState = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHConnectionState;
 
     /// <summary>
     /// Connection state is held in a static field, so every instance shares one value and a set

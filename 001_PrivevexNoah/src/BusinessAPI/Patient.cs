@@ -1,6 +1,5 @@
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.Common;
-using Privevex.Noah.DataInterfaces;
 using Privevex.Noah.ClientIF;
 using System.Runtime.CompilerServices;
 

@@ -7,6 +7,9 @@ namespace Privevex.Noah.BusinessAPI
 	{
 		Undefined,
 		Normal,
-		High = 2
+		High = 2,
+		PriorityNormal = Normal,
+		PriorityHight = High,
+		PriorityLow
 	}
 }

@@ -5,6 +5,11 @@ using Microsoft.Win32;
 
 namespace Privevex.Noah.BusinessAPI
 {
+    /// <summary>
+    /// Delegate of communication.NewNoahClientEvent
+    /// </summary>
+    internal delegate void NoahClientToBSEventHandler(object source, BusinessAPIEventArg e);
+
     internal partial class communication : MarshalByRefObject, IDisposable
     {
         /// <summary>

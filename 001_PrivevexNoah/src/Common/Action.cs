@@ -313,11 +313,11 @@ namespace Privevex.Noah.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void Update(string description, short? devicetype, int? moduleid, byte[] publicdata, byte[] privatedata, IFastView fastView, int[] refactionids, DateTime? actionGroup, Guid? actionGroupGUID, DateTime ETag)
         {
-            bool is_suspend = ((BusinessAPI.Root)(this.GetRoot())).ETag_Generated_On_Off == false;
+            bool is_suspend = ((Root)(this.GetRoot())).ETag_Generated_On_Off == false;
             if (is_suspend)
             {
                 this.ReportMessage("Resuming _OnOffForETagsGeneration by recieving event NCEventType.FieldContentChanged.", LogLevel.DEBUG, 11003);
-                ((BusinessAPI.Root)(this.GetRoot())).ETag_Generated_On_Off = true;
+                ((Root)(this.GetRoot())).ETag_Generated_On_Off = true;
             }
 
             int retryCount = Root._DEADLOCK_VICTIM_RETRY_COUNT;
@@ -353,7 +353,7 @@ namespace Privevex.Noah.Common
             if (is_suspend)
             {
                 this.ReportMessage("Suspend again to recieving event NCEventType.FieldContentChanged.", LogLevel.DEBUG, 11003);
-                ((BusinessAPI.Root)(this.GetRoot())).ETag_Generated_On_Off = false;
+                ((Root)(this.GetRoot())).ETag_Generated_On_Off = false;
             }
         }
 

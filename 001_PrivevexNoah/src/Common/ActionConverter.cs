@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using NOAHIF = Privevex.Noah.ClientIF;
-using Privevex.Utility;
 
 namespace Privevex.Noah.Common
 {

@@ -1,5 +1,4 @@
 using Privevex.Noah.ClientIF;
-using BO = Privevex.Noah.BaseInterfaces;
 using System.Runtime.CompilerServices;
 
 namespace Privevex.Noah.Common

@@ -1,6 +1,5 @@
 using System;
 using Privevex.Noah.ClientIF;
-using BO = Privevex.Noah.BaseInterfaces;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

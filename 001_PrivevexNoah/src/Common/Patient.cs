@@ -1,7 +1,5 @@
 using System;
 using Privevex.Noah.ClientIF;
-using BO = Privevex.Noah.BaseInterfaces;
-using Privevex.Noah.DataInterface;
 using System.Runtime.CompilerServices;
 
 namespace Privevex.Noah.Common

@@ -1,6 +1,5 @@
 using System;
 using Privevex.Noah.ClientIF;
-using BO = Privevex.Noah.BaseInterfaces;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -10,7 +9,7 @@ namespace Privevex.Noah.Common
     /// <summary>
     /// Protocols belonging to one Module; only this assembly can set Parent.
     /// </summary>
-    public class Protocols : NoahCollectionClass<Privevex.Noah.BusinessAPI.Protocol>, IEnumerable<Privevex.Noah.BusinessAPI.Protocol>
+    public class Protocols : NoahCollectionClass<Protocol>, IEnumerable<Protocol>
     {
         private Module m_Parent = null;
 

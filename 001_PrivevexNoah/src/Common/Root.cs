@@ -5,6 +5,11 @@ using Privevex.Noah.ClientIF;
 
 namespace Privevex.Noah.Common
 {
+    /// <summary>
+    /// Receives the Noah client's events that Root passes on.
+    /// </summary>
+    internal delegate void RootEventHandler(INCEventArgs args);
+
     internal partial class Root : IDisposable
     {
         #region local fields

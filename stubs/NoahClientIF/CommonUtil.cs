@@ -1,0 +1,11 @@
+// Stands in for Noah's PRIVEVEX.Noah.CommonUtil assembly: the command-line types LaunchInfo of
+// 001_PrivevexNoah uses. Only the types and members 001 calls are here.
+using System;
+
+namespace PRIVEVEX.Noah.CommonUtil
+{
+    public static class CmdLineBusinessAPI
+    {
+        public enum AppToConnectType { }
+    }
+}
