@@ -527,5 +527,33 @@ namespace Privevex.Noah.ClientIF
         public NCCompanyLicense CompanyLicense { get; set; }
     }
 
+    public enum NCUserOption { eUserCurrent }
+
+    /// <summary>
+    /// The users the Noah client knows, with their login check.
+    /// </summary>
+    public interface NCUsers
+    {
+        bool Login(string LoginName, object Password, Guid TenantId, out int UserID);
+    }
+
+    /// <summary>
+    /// The host names the Noah client keeps for remote access.
+    /// </summary>
+    public interface INameManagement
+    {
+        string[] GetHostNames();
+    }
+
+    /// <summary>
+    /// A reply of the Noah client's data access: the type name of the object and its serialised bytes.
+    /// </summary>
+    [Serializable]
+    public class NoahDataWrapper
+    {
+        public string ObjType { get; set; }
+        public byte[] DataBytes { get; set; }
+    }
+
     public enum NCUserLogOff { USERLOGOFF_OPEN_SESSION, USERLOGOFF_ALL_SESSIONS }
 }

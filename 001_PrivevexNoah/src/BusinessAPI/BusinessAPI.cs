@@ -149,7 +149,7 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			get
 			{
-				return this.m_root;
+				return this.m_root._noahClient;
 			}
 		}
 		public event BusinessAPIEventDelegate BusinessAPIEvent;

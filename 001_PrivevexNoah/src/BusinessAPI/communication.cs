@@ -144,4 +144,156 @@ namespace Privevex.Noah.BusinessAPI
         public void Dispose()
         { }
     }
+
+    /// <summary>
+    /// The settings the business API gives before connecting, and the Noah client calls it makes
+    /// through this connection.
+    /// </summary>
+    internal partial class communication
+    {
+        internal static string LocationSelection;
+        internal static int LocationTCPPort = 8200;
+        internal static NoahAppType AppType;
+        internal static string InitialBPIToken;
+        internal static string InitialBPIIdpLocation;
+        internal static int InitialBPIIdPPort;
+        internal static object ModuleInitialCallContext;
+        internal static bool MobileAppEditPatientsEnable;
+        internal static bool HIPAALogEnable;
+        internal static bool EditOldActionsAllowed;
+        internal static bool FastViewsEnabled;
+
+        internal static bool MobileAppEditPatientsEnabled
+        {
+            get { return MobileAppEditPatientsEnable; }
+        }
+
+        internal bool WaveSpecificsAreFlagSet;
+        internal bool RequestToDisconnectFromNoah;
+
+        public communication()
+            : this(AppType)
+        { }
+
+        internal int InstanceID
+        {
+            get { return _noahClientInstanceId; }
+        }
+
+        // The members below are calls to the Noah client; the issues of the jobs N1-N7 finish them.
+        internal bool Initialize(IBSCallBack callBack)
+        {
+            return false;
+        }
+
+        internal bool StaticCommands(out IStaticCmds cmds)
+        {
+            cmds = null;
+            return false;
+        }
+
+        internal Actions AddNoahObject(object obj, object context)
+        {
+            return null;
+        }
+
+        internal void SetNoahObject(object obj, object context)
+        { }
+
+        internal void RemoveNoahObject(object obj, object context)
+        { }
+
+        internal void RestoreNoahObject(object obj, object context)
+        { }
+
+        internal void PurgeNoahObject(object obj, object context)
+        { }
+
+        internal IUser GetUser(NCUserOption option)
+        {
+            return null;
+        }
+
+        internal NCUsers GetUsers()
+        {
+            return null;
+        }
+
+        internal void LogOff(NCUserLogOff logOff)
+        { }
+
+        internal void GetPreference(int dwID, out object preference, object context)
+        {
+            preference = null;
+        }
+
+        internal void SetPreference(int dwID, object preference, bool allowUpdate)
+        { }
+
+        internal int GetNumberOfConnectedNoahClients()
+        {
+            return 0;
+        }
+
+        internal IEnumerable<ConnectedPcClientInfo> GetListOfConnectedPcClients()
+        {
+            return null;
+        }
+
+        internal void SendNotification(object notification)
+        { }
+
+        internal NoahDataWrapper DataAccessNoLogin(ref object obj)
+        {
+            return null;
+        }
+
+        internal void NoahConsoleActionRequest(NoahConsoleAction action, NoahConsoleActionIcon icon, string text, int timeout)
+        { }
+
+        internal byte[] ConvertPublicData(short dataTypeCode, short fromFormat, short toFormat, byte[] publicData)
+        {
+            return null;
+        }
+
+        internal void RequestNoahClientsToDisconnect()
+        { }
+
+        internal void MsgToAllNoahClients(bool excludeRequester, string msg)
+        { }
+
+        internal bool IsHostNameAvailable(string hostName)
+        {
+            return false;
+        }
+
+        internal void AddHostNameToRemoteHost(string hostName)
+        { }
+
+        internal void DeleteHostNameForRemoteHost(string hostName)
+        { }
+
+        internal INameManagement NameManagement
+        {
+            get { return null; }
+        }
+
+        internal void ChangeEmail(string email)
+        { }
+
+        internal void RestartMobileServices(bool iNet, bool local)
+        { }
+
+        internal void SetMobileServicesRunningState(bool? iNetStart, bool? localStart)
+        { }
+
+        internal void GetMobileServicesRunningState(out bool iNetRunning, out bool localRunning)
+        {
+            iNetRunning = false;
+            localRunning = false;
+        }
+
+        internal void PutServiceAppDataRequirements(int moduleID, AppDataRequirements appDataRequirements)
+        { }
+    }
 }
