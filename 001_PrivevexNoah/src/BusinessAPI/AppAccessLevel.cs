@@ -7,6 +7,9 @@ namespace Privevex.Noah.BusinessAPI
 	{
 		Full,
 		Limited,
-		None
+		None,
+		APP_ACCESS_REMOTE,
+		APP_ACCESS_LAN,
+		APP_ACCESS_SUITE
 	}
 }

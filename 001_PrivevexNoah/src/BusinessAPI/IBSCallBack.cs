@@ -10,5 +10,7 @@ namespace Privevex.Noah.BusinessAPI
 		bool GetPatientIDsByInfo(object PatientInfo, out int[] PatientID);
 
 		bool Login(out int UserID);
+
+		void BusinessAPIEvent(object source, IBusinessAPIEventArg e);
 	}
 }

@@ -28,6 +28,16 @@ namespace Privevex.Noah.BusinessAPI
 		ServerAdministrationPlugin = 33554432L,
 		SoftwareUpdatePlugin = 67108864L,
 		DuplicatePatientSearchPlugin = 536870912L,
-		NoahMobilePlugin = 1073741824L
+		NoahMobilePlugin = 1073741824L,
+		FluidHealth = 0x100000000L,
+		NoahSuite = 0x200000000L,
+		CareCoordinationSuite = 0x400000000L,
+		IntegratedDE = 0x800000000L,
+		WebClient = 0x1000000000L,
+		MedicalDocumentSystem = 0x2000000000L,
+		IntegratedAdministrator = 0x4000000000L,
+		IntegratedDMS = 0x8000000000L,
+		IntegratedILS = 0x10000000000L,
+		IntegratedPDE = 0x20000000000L
 	}
 }

@@ -43,6 +43,10 @@ namespace Privevex.Noah.BusinessAPI
         private NOAHEventType m_EventType;
 
         #region methods
+        internal BusinessAPIEventArg()
+        {
+        }
+
         /// <summary>
         /// Fields not set by a constructor stay 0 or null; a handler reading PatientId from the
         /// shorter constructors gets 0.
@@ -92,7 +96,7 @@ namespace Privevex.Noah.BusinessAPI
         public Int32 ActionId { get { return m_ActionId; } }
         public Int32 RunningModuleHandle { get { return m_RunningModuleHandle; } }
         public Int32 PatientId { get { return m_PatientId; } }
-        public NOAHEventType EventType { get { return m_EventType; } }
+        public NOAHEventType EventType { get { return m_EventType; } internal set { m_EventType = value; } }
 
         /// <summary>
         /// The only field that can be set after construction, and only inside this assembly.
@@ -102,6 +106,27 @@ namespace Privevex.Noah.BusinessAPI
             get { return m_Data; }
             internal set { m_Data = value; }
         }
+
+        // Set by the business API when it passes a Noah client event on.
+        internal bool Broadcast { get; set; }
+        internal Action Action { get; set; }
+        internal Action[] Actions { get; set; }
+        internal UnboundAction UnboundAction { get; set; }
+        internal ActionConverters ActionConverters { get; set; }
+        internal string DisplayName { get; set; }
+        internal string FirstNameRef { get; set; }
+        internal string LastNameRef { get; set; }
+        internal string ManufacturerName { get; set; }
+        internal string ModuleName { get; set; }
+        internal string MRNRef { get; set; }
+        internal object Sender { get; set; }
+        internal object ModuleState { get; set; }
+        internal object ModuleStateArg { get; set; }
+        internal bool UserRelated { get; set; }
+        internal DashboardAlert DashboardAlert { get; set; }
+        internal ModuleClosureArg CloseModuleArg { get; set; }
+        internal Int32 PatientID { get { return m_PatientId; } set { m_PatientId = value; } }
+        internal Int32 SessionID { get { return m_SessionId; } set { m_SessionId = value; } }
         #endregion
     }
 }
