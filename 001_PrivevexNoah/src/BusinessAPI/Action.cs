@@ -14,6 +14,7 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         private bool m_IsRemoved;
+        private bool m_CanModify;
         private Modules m_CompatibleModules;
         private Module m_Module;
         private FastView m_FastView;
@@ -54,24 +55,24 @@ namespace Privevex.Noah.BusinessAPI
             this.noahActionReference = action;
             //some properties are supplied to the action upon creation
             this.m_CanModify = action.CanModify;
-            this.m_CreateDate = action.CreateDate;
-            this.m_DataType = action.DataType;
-            this.m_DeviceType = action.DeviceType;
-            this.m_Hidden = action.Hidden;
-            this.m_LastModifiedDate = action.LastModifiedDate;
+            this._createDate = action.CreateDate;
+            this._dataType = new DataType(InstanceID, action);
+            this._deviceType = action.DeviceType;
+            this._hidden = action.Hidden;
+            this._lastModifiedDate = action.LastModifiedDate;
             this.m_Module = action.Module;
-            this.m_UserInitials = action.UserInitials;
-            this.m_ModuleID = action.ModuleID;
+            this._userInitials = action.UserInitials;
+            this._moduleID = action.ModuleID;
             // Malformed or null GUID strings throw here, leaving the action half filled.
-            this.m_ActionGUID = new Guid(action.ActionGUID);
+            this._actionGUID = new Guid(action.ActionGUID);
             // A group GUID equal to the empty GUID, in any letter case, means no group and is
             // stored as null.
             if ((String.Compare(action.ActionGroupGUID,
                             Guid.Empty.ToString(), true) != 0))
-                this.m_ActionGroupGUID = new Guid(action.ActionGroupGUID);
+                this._actionGroupGUID = new Guid(action.ActionGroupGUID);
             else
-                this.m_ActionGroupGUID = null;
-            this.m_UserGUID = new Guid(action.UserGUID);
+                this._actionGroupGUID = null;
+            this._userGUID = new Guid(action.UserGUID);
         }
 
         /// <summary>

@@ -24,6 +24,9 @@ namespace Privevex.Noah.BusinessAPI
 		private int m_InstanceID;
 		internal List<NoahProcess> m_RunningMods = new List<NoahProcess>();
 		internal List<RunningModule> m_RunningModules = new List<RunningModule>();
+		// The module's record at the Noah client and its Czech name, when it was read from there.
+		internal Privevex.Noah.ClientIF.IModule m_Module;
+		private string m_CzechName;
 		#endregion
 		/// <summary>
 		/// Builds a module from values already fetched by the caller; subModules and parent are
@@ -37,14 +40,14 @@ namespace Privevex.Noah.BusinessAPI
 			CanMake = canMake;
 			CanShow = canShow;
 			Category = category;
-			COMObjectID = clsid;
+			CLSID = clsid;
 			Code = code;
 			HelpPath = helpPath;
 			IMCServer = imcServer;
-			InstalledDate = installedDate;
+			RegistrationDate = installedDate;
 			LogoDLLPath = logoDLLPath;
 			Manufacturer = manufacturer;
-			ModuleId = moduleId;
+			ModuleID = moduleId;
 			ManufacturerModuleID = manufacturerModuleID;
 			Name = name;
 			Path = path;
@@ -54,11 +57,11 @@ namespace Privevex.Noah.BusinessAPI
 			Show = show;
 			// A null subModules passes through the cast as null; any other type throws
 			// InvalidCastException.
-			SubModules = (Privevex.Noah.Common.Modules)subModules;
-			NoahVersion = noahVersionType;
+			subModules = (Privevex.Noah.Common.Modules)subModules;
+			NoahVersionType = noahVersionType;
 			Parent = (Modules)parent;
 			Index = index;
-			m_ModuleVersion = moduleVersionNo;
+			ModuleVersionNo = moduleVersionNo;
 		}
 		/// <summary>
 		/// Loads the module's reference data by manufacturer and module code, going through the
@@ -102,7 +105,7 @@ namespace Privevex.Noah.BusinessAPI
 			CanMake = (DataTypes) module.canMake;
 			CanShow = (DataTypes) module.canShow;
 			Category = new ModuleCategory(module.category);
-			COMObjectID = module.clsid;
+			CLSID = module.clsid;
 			Code = module.code;
 			HelpPath = module.helpPath;
 			IMCServer = module.imcServer;
@@ -113,25 +116,25 @@ namespace Privevex.Noah.BusinessAPI
 			{
 				DateTime result;
 				if (DateTime.TryParse(module.installedDate, out result))
-					InstalledDate = result;
+					RegistrationDate = result;
 				else
-					InstalledDate = DateTime.Now;
+					RegistrationDate = DateTime.Now;
 			}
 
 			LogoDLLPath = module.logoDLLPath;
 			// The manufacturer name is taken from the global manufacturer list, so that list must
 			// already hold module.manufacturerID.
 			Manufacturer = new Manufacturer(InstanceID, Managers.NoahManager.Manufacturers.Item(module.manufacturerID).Name, module.manufacturerID);
-			ModuleId = module.moduleID;
+			ModuleID = module.moduleID;
 			ManufacturerModuleID = module.manufacturerModuleID;
 			Name = module.name;
 			Path = Managers.NoahManager.GetExeFileName(module.filename, ApplicationTypes.MODULE);
 			PrintHandler = module.printHandler;
 			ProgID = module.typeName;
 			Show = module.show;
-			NoahVersion = (NoahVersionType)module.noahVersion;
+			NoahVersionType = (NoahVersionType)module.noahVersion;
 			Index = module.index;
-			m_ModuleVersion = module.moduleVersion;
+			ModuleVersionNo = module.moduleVersion;
 			m_CzechName = module.czechName;
 		}
 

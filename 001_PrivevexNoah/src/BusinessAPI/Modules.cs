@@ -235,7 +235,7 @@ namespace Privevex.Noah.BusinessAPI
 					{
 						foreach (IRunningModuleDescr item in listRunningModules)
 						{
-							if (item.ModuleID == module1.ModuleId)
+							if (item.ModuleID == module1.ModuleID)
 								module1.RunningInstances = module1.RunningInstances + 1;
 						}
 					}
@@ -424,7 +424,7 @@ namespace Privevex.Noah.BusinessAPI
 			{
 				Module module = (Module)iter.GetCurrentObject();
 				// Counts by enumerating, so the list only has to support iteration.
-				IList<IRunningModuleDescr> listIRunningModuleDescr = NoahManager.instance.getSessionObject().LocalBusinessInstance.MessagingServiceInstance.GetRunningModulesByID(module.ModuleId);
+				IList<IRunningModuleDescr> listIRunningModuleDescr = NoahManager.instance.getSessionObject().LocalBusinessInstance.MessagingServiceInstance.GetRunningModulesByID(module.ModuleID);
 				int currentRunningCount = 0;
 
 				foreach (var item in listIRunningModuleDescr)
@@ -466,7 +466,7 @@ namespace Privevex.Noah.BusinessAPI
 			while (!iter.IsDone())
 			{
 				Module module = (Module)iter.GetCurrentObject();
-				IList<IRunningModuleDescr> listIRunningModuleDescr = NoahManager.instance.getSessionObject().LocalBusinessInstance.MessagingServiceInstance.GetRunningModulesByID(module.ModuleId);
+				IList<IRunningModuleDescr> listIRunningModuleDescr = NoahManager.instance.getSessionObject().LocalBusinessInstance.MessagingServiceInstance.GetRunningModulesByID(module.ModuleID);
 				int currentRunningCount = 0;
 
 				foreach (IRunningModuleDescr item in listIRunningModuleDescr)

@@ -36,7 +36,7 @@ namespace Privevex.Noah.Common
         internal byte[] _publicData;
         internal FastView _fastView;
         internal int[] _referencedActions;
-        private string _userInitials;
+        internal string _userInitials;
         internal bool _Removed = false;
         internal Guid _actionGUID;
         internal Guid _userGUID;
