@@ -108,9 +108,13 @@ namespace Privevex.Noah.BusinessAPI
             }
         }
 
+        /// <summary>
+        /// The strings behind these ids are not kept in this assembly (as in NoahRemoteLogUtil,
+        /// where the same code has them empty), so every id gives an empty string.
+        /// </summary>
         private static string DecodeString(int id)
         {
-            return lCDAsW5mfE1qB1o2W5.nLvrU8AQJDKRRZAB7e.VSb8aYHvXo(id);
+            return string.Empty;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
