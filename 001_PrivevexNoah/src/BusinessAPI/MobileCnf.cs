@@ -72,6 +72,33 @@ namespace Privevex.Noah.BusinessAPI
             LocalWEBAPIResourceAddr = localWEBAPIResourceAddr;
             ServiceAppsEnabled = serviceAppsEnabled;
         }
+
+        public MobileCnf()
+        {
+        }
+
+        // The Noah client's mobile settings, as GetMobileCnf and PutMobileCnf copy them.
+        public int ID { get; set; }
+        public bool Enabled { get; set; }
+        public bool Internet { get; set; }
+        public string InetAppName { get; set; }
+        public string InetAppPassword { get; set; }
+        public bool LAN { get; set; }
+        public string LANAppName { get; set; }
+        public string LANAppPassword { get; set; }
+        public bool LANPortSpecified { get; set; }
+        public int LANPort { get; set; }
+        public string SuiteAppName { get; set; }
+        public AppAccessLevel RequireAccept { get; set; }
+        public bool RequireConfirmAction { get; set; }
+        public int ConfirmExpitation { get; set; }
+        public int ConfirmCodeTimeout { get; set; }
+        public bool SendEmailForAction { get; set; }
+        public string EmailforConfAction { get; set; }
+        public string EmailContentForAction { get; set; }
+        public string PhoneForSMS { get; set; }
+        public string SMSContentForAction { get; set; }
+        public bool RequireDataProcAgr { get; set; }
     }
 
 }

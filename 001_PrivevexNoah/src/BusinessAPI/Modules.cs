@@ -53,6 +53,14 @@ namespace Privevex.Noah.BusinessAPI
 		internal object Parent;
 
 		/// <summary>
+		/// The number of modules in the collection.
+		/// </summary>
+		public int Length
+		{
+			get { return Count; }
+		}
+
+		/// <summary>
 		/// Rebuilds the list from scratch. In proxy mode the remote service is queried by access
 		/// protocol; otherwise the local service is queried using the current filter.
 		/// </summary>

@@ -142,5 +142,22 @@ namespace Privevex.Noah.BusinessAPI
         {
             return default(Privevex.Noah.Common.Root);
         }
+
+        // Calls to the Noah client; the issue of job N2 finishes them through communication.
+        internal bool SetCurrentPatient(int PatientID, out int LockedByUserID)
+        {
+            LockedByUserID = 0;
+            return false;
+        }
+
+        internal Privevex.Noah.ClientIF.SwitchPatientRes SetCurrentPatientEx(int PatientID, out int LockedByUserID)
+        {
+            LockedByUserID = 0;
+            return Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchInProgress;
+        }
+
+        internal void Reload()
+        {
+        }
     }
 }
