@@ -1092,7 +1092,7 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void PurgeUnboundAction(UnboundAction action)
 		{
-			IUnboundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(action);
+			IUnBoundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(action);
 			this.m_root.PurgeNoahObject(nCUnboundActionFromUnboundAction, null);
 		}
 
@@ -1120,7 +1120,7 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void RemoveUnboundAction(UnboundAction unboundAction)
 		{
-			IUnboundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(unboundAction);
+			IUnBoundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(unboundAction);
 			this.m_root.RemoveNoahObject(nCUnboundActionFromUnboundAction, null);
 		}
 
@@ -1132,7 +1132,7 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void RestoreUnboundAction(UnboundAction action)
 		{
-			IUnboundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(action);
+			IUnBoundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(action);
 			this.m_root.RestoreNoahObject(nCUnboundActionFromUnboundAction, null);
 		}
 
