@@ -8,6 +8,25 @@ namespace Privevex.Noah.ClientIF
     public interface INoahClient { }
 
     /// <summary>
+    /// A Noah client object with its named fields.
+    /// </summary>
+    public interface IObject
+    {
+        System.Collections.Generic.IDictionary<string, object> Fields { get; }
+    }
+
+    /// <summary>
+    /// A data type as the Noah client stores it in an object's fields.
+    /// </summary>
+    [Serializable]
+    public struct DataType
+    {
+        public short Code;
+        public short Format;
+        public short FormatExt;
+    }
+
+    /// <summary>
     /// The Noah client's commands that need no login.
     /// </summary>
     public interface IStaticCmds
@@ -63,7 +82,7 @@ namespace Privevex.Noah.ClientIF
         string ActionGUID { get; }
         string ActionGroupGUID { get; }
         string UserGUID { get; }
-        object FastView { get; }
+        IFastView FastView { get; }
         Exception ValidationException { get; }
         void ValidateData(ActionValidationType ValidationType);
         void ReceiveEvent(object Sender, NCEventType EventType);
@@ -97,9 +116,9 @@ namespace Privevex.Noah.ClientIF
 
     public interface IModuleCategory
     {
-        short Code { get; }
-        string Name { get; }
-        int Cardinality { get; }
+        short Code { get; set; }
+        string Name { get; set; }
+        Cardinality Cardinality { get; set; }
         string CzechName { get; }
         void AddModuleCategory();
     }
@@ -109,7 +128,7 @@ namespace Privevex.Noah.ClientIF
     public interface IModule
     {
         int[] moduleAccessList { get; }
-        int moduleCategory { get; }
+        short moduleCategory { get; }
         string filename { get; }
         int manufacturerID { get; }
         string typeName { get; }
@@ -167,6 +186,7 @@ namespace Privevex.Noah.ClientIF
     public interface IManufacture { }
     public interface IFastView
     {
+        string Contents { get; set; }
         byte[] PrivateContents { get; }
         byte[] PublicContents { get; }
     }
@@ -196,7 +216,7 @@ namespace Privevex.Noah.ClientIF
         string Initials { get; }
         string Name { get; }
         string LoginName { get; }
-        int Setup { get; }
+        byte[] Setup { get; }
     }
 
     public interface IProtocol { }
@@ -248,6 +268,7 @@ namespace Privevex.Noah.ClientIF
     public interface IMobileApp { }
 
     public enum NCDataType { }
+    public enum Cardinality { SINGEL, MULTIPLE }
     public enum NCAppAccessLevel { APP_ACCESS_REMOTE, APP_ACCESS_LAN, APP_ACCESS_SUITE }
     public enum FastViewDataFormat { }
     public enum NCEventType { FieldContentChanged }

@@ -6,3 +6,31 @@ namespace Privevex.Noah.Common.Utility
 {
     internal static class Placeholder { }
 }
+
+namespace Privevex.Noah.Common.Utility
+{
+    /// <summary>Walks a list from its first element to its end.</summary>
+    public interface IListIterator
+    {
+        void First();
+        void Next();
+        bool IsDone();
+        object GetCurrentObject();
+    }
+
+    public class ListIterator : IListIterator
+    {
+        private readonly System.Collections.IList m_List;
+        private int m_Position;
+
+        public ListIterator(System.Collections.IList list)
+        {
+            m_List = list ?? new System.Collections.ArrayList();
+        }
+
+        public void First() { m_Position = 0; }
+        public void Next() { m_Position++; }
+        public bool IsDone() { return m_Position >= m_List.Count; }
+        public object GetCurrentObject() { return m_List[m_Position]; }
+    }
+}

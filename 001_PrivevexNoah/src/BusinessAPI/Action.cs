@@ -7,8 +7,23 @@ using log4net;
 
 namespace Privevex.Noah.BusinessAPI
 {
+    /// <summary>
+    /// The kind of an action: Noah's own data, a file kept by Noah, or another file.
+    /// </summary>
+    public enum ActionType
+    {
+        NOAH,
+        NOAH_OTHER_FILE,
+        OTHER_FILE
+    }
+
     public class Action : Noah.Common.Action
     {
+        /// <summary>
+        /// The kind of this action; decides how a module launches or prints it.
+        /// </summary>
+        public ActionType ActionType { get; set; }
+
         /// <summary>
         /// Logger named after the declaring type, found by reflection once per type.
         /// </summary>
@@ -60,7 +75,7 @@ namespace Privevex.Noah.BusinessAPI
             this._deviceType = action.DeviceType;
             this._hidden = action.Hidden;
             this._lastModifiedDate = action.LastModifiedDate;
-            this.m_Module = action.Module;
+            this.m_Module = new Module() { ModuleID = action.Module };
             this._userInitials = action.UserInitials;
             this._moduleID = action.ModuleID;
             // Malformed or null GUID strings throw here, leaving the action half filled.

@@ -10,8 +10,17 @@ namespace Privevex.Noah.BusinessAPI
     {
         public DataType() { }
 
+        /// <summary>
+        /// No data type, as a filter value.
+        /// </summary>
+        public static readonly DataType None = new DataType();
+
         public DataType(short code, short format)
                 : base(code, format)
+        { }
+
+        internal DataType(int InstanceID, Privevex.Noah.ClientIF.IAction action)
+                : base(InstanceID, action)
         { }
 
         public DataType(short code, short format, short formatExt)

@@ -26,5 +26,9 @@ namespace Privevex.Noah.BusinessAPI
         public Manufacturer(short Code)
                 : base(Code)
         { }
+
+        internal Manufacturer(int InstanceID, string Name, short Code)
+                : base(Code, Name, null)
+        { }
     }
 }

@@ -16,6 +16,10 @@ namespace Privevex.Noah.BusinessAPI
         {
         }
 
+        public Manufacturers()
+        {
+        }
+
         /// <summary>
         /// Overridden so the count comes from this subclass rather than the Common base.
         /// </summary>

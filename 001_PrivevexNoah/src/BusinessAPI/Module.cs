@@ -125,7 +125,7 @@ namespace Privevex.Noah.BusinessAPI
 			// The manufacturer name is taken from the global manufacturer list, so that list must
 			// already hold module.manufacturerID.
 			Manufacturer = new Manufacturer(InstanceID, Managers.NoahManager.Manufacturers.Item(module.manufacturerID).Name, module.manufacturerID);
-			ModuleID = module.moduleID;
+			this.ModuleID = module.moduleID;
 			ManufacturerModuleID = module.manufacturerModuleID;
 			Name = module.name;
 			Path = Managers.NoahManager.GetExeFileName(module.filename, ApplicationTypes.MODULE);
@@ -145,6 +145,43 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			m_Parent = null;
 			m_RunningInstances = 0;
+		}
+
+		/// <summary>
+		/// True in a remote (terminal server) session, where Noah windows are not shown.
+		/// </summary>
+		public static bool RemoteAccessMode
+		{
+			get { return SystemInformation.TerminalServerSession; }
+		}
+
+		/// <summary>
+		/// True when the module has the given access protocol.
+		/// </summary>
+		internal bool CompatibleWithActiveProtocols(Protocol protocol)
+		{
+			for (int i = 0; Protocols != null && i < Protocols.Count; i++)
+				if (Protocols[i] != null && Protocols[i].Number == protocol.Number)
+					return true;
+			return false;
+		}
+
+		/// <summary>
+		/// The records of the other modules of the parent collection that share this module's category.
+		/// </summary>
+		internal IList<Privevex.Noah.ClientIF.IModule> CompatibleModules
+		{
+			get
+			{
+				List<Privevex.Noah.ClientIF.IModule> list = new List<Privevex.Noah.ClientIF.IModule>();
+				for (int i = 0; m_Parent != null && i < m_Parent.Count; i++)
+				{
+					Module module = m_Parent.Item(i);
+					if (module != this && module.m_Module != null && module.Category != null && Category != null && module.Category.Code == Category.Code)
+						list.Add(module.m_Module);
+				}
+				return list;
+			}
 		}
 
 		#region module properties

@@ -17,8 +17,31 @@ namespace Privevex.Noah.BusinessAPI
 
 		// Instance scope of object
 		private int m_InstanceID;
+		// The interface categories by code.
+		internal Dictionary<short, IModuleCategory> ModuleCategoriesList = new Dictionary<short, IModuleCategory>();
 
 		#endregion
+
+		public ModuleCategories()
+			: this(0, new List<IModuleCategory>())
+		{
+		}
+
+		internal ModuleCategoryProxy ExtendedModuleCategoryProxy
+		{
+			get { return new ModuleCategoryProxy(); }
+		}
+
+		/// <summary>
+		/// The position of the category with the given code, or -1.
+		/// </summary>
+		public int IndexOf(int code)
+		{
+			for (int i = 0; i < Count; i++)
+				if (Item(i).Code == code)
+					return i;
+			return -1;
+		}
 
 		/// <summary>
 		/// Wraps each interface category in a ModuleCategory; list must not be null.
@@ -31,6 +54,7 @@ namespace Privevex.Noah.BusinessAPI
 				IModuleCategory interfaceModCat = (IModuleCategory) list[i];
 				ModuleCategory moduleCategory = new ModuleCategory(interfaceModCat.Code, interfaceModCat.Name, (int) interfaceModCat.Cardinality, this);
 				moduleCategory.CzechName = interfaceModCat.CzechName;
+				ModuleCategoriesList[interfaceModCat.Code] = interfaceModCat;
 				base.Add(moduleCategory);
 			}
 		}
@@ -49,7 +73,7 @@ namespace Privevex.Noah.BusinessAPI
 			// Valid indices are 0 to Count - 1; anything else throws with both values in the
 			// message.
 			if(Index >= 0 && Index < base.Count)
-				retVal = (ModuleCategory) ((IListFacade) base.List)[Index];
+				retVal = (ModuleCategory) base._innerArray[Index];
 			else
 			{
 				throw new IndexOutOfRangeException("Index: " + Index + ", Count: " + Count);

@@ -11,13 +11,20 @@ namespace Privevex.Noah.BusinessAPI
     public class ModuleCategory : Privevex.Noah.Common.ModuleCategory
     {
 		/// <summary>
+		/// The category that stands for all categories in a filter.
+		/// </summary>
+		public static readonly ModuleCategory AllCategories = new ModuleCategory(0, "All", 0, null);
+
+		public string CzechName { get; set; }
+
+		/// <summary>
 		/// Parent is accepted but not stored.
 		/// </summary>
 		public ModuleCategory(short Code, string Name, int Cardinalitet, ModuleCategories Parent)
 		{
 			base.Code = Code;
 			base.Name = Name;
-			base.Cardinality = Cardinalitet;
+			base.Cardinalitet = Cardinalitet;
 		}
 		/// <summary>
 		/// Looks the code up in the global category list; that list must already contain the code.
@@ -28,7 +35,7 @@ namespace Privevex.Noah.BusinessAPI
 			IModuleCategory interfaceModCat = modulecategories.ModuleCategoriesList[Code];
 			base.Code = interfaceModCat.Code;
 			base.Name = interfaceModCat.Name;
-			base.Cardinality = (int)interfaceModCat.Cardinality;
+			base.Cardinalitet = (int)interfaceModCat.Cardinality;
         }
 
     }

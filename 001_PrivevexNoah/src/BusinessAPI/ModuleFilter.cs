@@ -7,6 +7,22 @@ namespace Privevex.Noah.BusinessAPI
 	/// </summary>
     public class ModuleFilter : Privevex.Noah.Common.ModuleFilter
     {
+		private Common.DataType m_CanMake;
+
+		/// <summary>
+		/// The data types the module should be able to make.
+		/// </summary>
+		public Common.DataType CanMake
+		{
+			get { return m_CanMake; }
+			set { m_CanMake = value; }
+		}
+
+		internal void SetParent(Modules parent) { Parent = parent; }
+		internal void SetCategory(Common.ModuleCategory category) { base.Category = category; }
+		internal void SetCanShow(Common.DataType dataType) { base.CanShow = dataType; }
+		internal void SetCanMake(Common.DataType dataType) { m_CanMake = dataType; }
+
 		/// <summary>Constructs a new instance of ModuleFilter class with default value
 		/// </summary>
         public ModuleFilter()
@@ -59,9 +75,9 @@ namespace Privevex.Noah.BusinessAPI
 		}
 		public new ModuleCategory Category
         {
-			get { return (ModuleCategory)m_Category;  }
+			get { return (ModuleCategory)base.Category;  }
 			set {
-			m_Category = value;
+			base.Category = value;
 			}
 		}
 		#endregion
@@ -72,7 +88,7 @@ namespace Privevex.Noah.BusinessAPI
 		/// <returns>nothing</returns>
         public new void OnFilterUpdate()
         {
-			m_Parent.SetFilter(this);
+			Parent.Filter = this; Parent.setFilter();
         }
 		#endregion
 

@@ -10,6 +10,7 @@ using Privevex.Noah.ClientIF;
 using System.Security.Cryptography;
 using Privevex.Noah.Common.Data;
 using Privevex.Noah.Common.Utility;
+using Privevex.Noah.Managers;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Privevex.Noah.BusinessAPI
@@ -51,6 +52,9 @@ namespace Privevex.Noah.BusinessAPI
 		#endregion
 
 		internal object Parent;
+
+		// The running modules that this collection was told of.
+		internal List<RunningModule> m_RunningModules = new List<RunningModule>();
 
 		/// <summary>
 		/// The number of modules in the collection.
@@ -160,10 +164,10 @@ namespace Privevex.Noah.BusinessAPI
 			else
 			{
 				// With no filter set, local mode leaves the list empty.
-				if (m_Filter != null)
+				if (Filter != null)
 				{
 					//Create the collection from my local business
-					Modules list = myLocalBusiness.MessagingServiceInstance.GetModules(m_Filter.CanShow, m_Filter.CanMake, m_Filter.Category.Code, null, Protocol.ALL_MODULES);
+					Modules list = myLocalBusiness.MessagingServiceInstance.GetModules(Filter.CanShow, Filter.CanMake, Filter.Category.Code, null, Protocol.ALL_MODULES);
 					
 					foreach(Module modobject in list)
 					{
@@ -235,7 +239,7 @@ namespace Privevex.Noah.BusinessAPI
 				if (manfacturersList.Item(module.manufacturerID) != null)
 				{
 					// Index is set to int.MaxValue.
-					Module module1 = new Module(InstanceID, module.moduleCanMake, module.moduleCanShow, modCategory, module.typeName, module.moduleCode, module.helpPath, module.imcServer, module.installedDate, module.logoDLLPath, manfacturersList.Item(module.manufacturerID), module.moduleID, module.manufacturerModuleID, module.moduleName, path, module.printHandler, module.typeName, protocols, module.show, null, (NoahVersionType) module.noahVersion, this, 2147483647, module.moduleVersion, null);
+					Module module1 = new Module(InstanceID, new DataTypes(InstanceID, new List<IDataDescr>(module.moduleCanMake)), new DataTypes(InstanceID, new List<IDataDescr>(module.moduleCanShow)), modCategory, module.typeName, module.moduleCode, module.helpPath, module.imcServer, module.installedDate, module.logoDLLPath, manfacturersList.Item(module.manufacturerID), module.moduleID, module.manufacturerModuleID, module.moduleName, path, module.printHandler, module.typeName, protocols, module.show, null, (NoahVersionType) module.noahVersion, this, 2147483647, module.moduleVersion, null);
 					
 					// The running count is the number of descriptors with this module's ID; a null
 					// list leaves it at zero.
@@ -262,16 +266,16 @@ namespace Privevex.Noah.BusinessAPI
 		public new Module Item(int Index)
 		{
 			if (Index >= 0 && Index < base.Count)
-				return (Module)((IListFacade) base.List)[Index];
+				return (Module)base._innerArray[Index];
 
 			throw new IndexOutOfRangeException("Index: " + Index + ", Count: " + Count);
 		}
 
 		public ModuleFilter ModuleFilter	
 		{
-			get { return (ModuleFilter)m_Filter; }
+			get { return (ModuleFilter)Filter; }
 			set {
-				m_Filter = value;
+				Filter = value;
 			}
 		}
 
@@ -296,7 +300,7 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			// Closes the running instances of the module at Index; it does not take the module out
 			// of this list.
-			OnRemoveModule(_List[Index] as Module);
+			OnRemoveModule(_innerArray[Index] as Module);
 		}
 
 

@@ -24,7 +24,7 @@ namespace Privevex.Noah.BusinessAPI
         /// <summary>
         /// Static, so every instance of this class shares one connection state.
         /// </summary>
-        private static BusinessAPI.NOAHConnectionState currentConnectionState = null;
+        private static BusinessAPI.NOAHConnectionState currentConnectionState;
         private static readonly log4net.ILog log;
         communication _root;
         internal INoahClient _TheClient;

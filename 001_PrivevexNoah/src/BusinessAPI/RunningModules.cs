@@ -8,6 +8,28 @@ namespace Privevex.Noah.BusinessAPI
 	/// </summary>
 	public class RunningModule
 	{
+		internal RunningModule(Privevex.Noah.ClientIF.IRunningModuleDescr descr)
+		{
+			ModuleID = descr.ModuleID;
+			IsStillAlive = true;
+		}
+
+		public int RunningModuleID { get; internal set; }
+		public int ModuleID { get; internal set; }
+		public bool ModuleHaveNoahDocument { get; internal set; }
+		public int NoahDocumentID { get; internal set; }
+		public object ClientState { get; internal set; }
+		public Patient Patient { get; internal set; }
+		public User User { get; internal set; }
+		public object AppInfo { get; internal set; }
+		internal bool IsStillAlive { get; set; }
+		/// <summary>The running module whose closure this one has been told of.</summary>
+		internal RunningModule ClosureInformation { get; private set; }
+
+		internal void AddClosureInformation(RunningModule closing)
+		{
+			ClosureInformation = closing;
+		}
 	}
 
 	/// <summary>
@@ -23,6 +45,11 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			m_InstanceID = InstanceID;
 			m_Parent = parent;
+		}
+
+		internal RunningModules(int InstanceID, IList<Privevex.Noah.ClientIF.IRunningModuleDescr> list, object parent)
+			: this(InstanceID, new List<Privevex.Noah.ClientIF.IRunningModuleDescr>(list).ConvertAll(d => new RunningModule(d)), parent)
+		{
 		}
 	}
 }

@@ -194,6 +194,16 @@ namespace Privevex.Noah.Common
         {
         }
 
+        internal Action(int InstanceID)
+        {
+            _InstanceID = InstanceID;
+        }
+
+        internal override void SetParent(object parent)
+        {
+            this.parent = parent as Actions;
+        }
+
         /// <summary>
         /// Class constructor that assigns IAction reference object.
         /// </summary>
@@ -238,7 +248,7 @@ namespace Privevex.Noah.Common
             _dataType = clone._dataType;
             _privateData = clone._privateData;
             _publicData = clone._publicData;
-            _fastView = new FastView(clone.FastView, this);
+            _fastView = new FastView(clone._fastView, this);
             _actionGUID = clone._actionGUID;
             _userGUID = clone._userGUID;
             if (clone._actionGroupGUID != null)
@@ -707,6 +717,51 @@ namespace Privevex.Noah.Common
         }
         #endregion
 
+        private static readonly log4net.ILog actionLog = log4net.LogManager.GetLogger(typeof(Action));
+
+        /// <summary>
+        /// Writes a message of the action to the log, with its number.
+        /// </summary>
+        internal void ReportMessage(string message, LogLevel level, int number)
+        {
+            string text = number + ": " + message;
+            switch (level)
+            {
+                case LogLevel.DEBUG: actionLog.Debug(text); break;
+                case LogLevel.INFO: actionLog.Info(text); break;
+                case LogLevel.WARN: actionLog.Warn(text); break;
+                default: actionLog.Error(text); break;
+            }
+        }
+
+        /// <summary>
+        /// Drops the cached properties, so they are read again from the client action.
+        /// </summary>
+        private void _Update()
+        {
+            _propertyCached.Clear();
+            if (noahActionReference != null)
+                RetriveProperties();
+        }
+
+        /// <summary>
+        /// Takes the given values; a null value leaves its property unchanged.
+        /// </summary>
+        private void _Update(bool hasDescription, string description, short? devicetype, int? moduleid, byte[] publicdata, byte[] privatedata, IFastView fastView, int[] refactionids, DateTime? actionGroup, Guid? actionGroupGUID, DateTime eTag)
+        {
+            if (hasDescription) _description = description;
+            if (devicetype.HasValue) _deviceType = devicetype.Value;
+            if (moduleid.HasValue) _moduleID = moduleid.Value;
+            if (publicdata != null) _publicData = publicdata;
+            if (privatedata != null) _privateData = privatedata;
+            if (fastView != null) _fastView = new FastView(this, _dataType, fastView, GetRoot());
+            if (refactionids != null) _referencedActions = refactionids;
+            if (actionGroup.HasValue) _actionGroup = actionGroup.Value;
+            if (actionGroupGUID.HasValue) _actionGroupGUID = actionGroupGUID;
+            ETag = eTag;
+            _lastModifiedDate = DateTime.Now;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void InvalidateCashedProperty(string propertyName)
         {
@@ -804,6 +859,42 @@ namespace Privevex.Noah.Common
         #endregion
     }
     #endregion
+
+	/// <summary>
+	/// Levels of the messages an action reports.
+	/// </summary>
+	internal enum LogLevel
+	{
+		DEBUG,
+		INFO,
+		WARN,
+		ERROR
+	}
+
+	/// <summary>
+	/// The actions recorded in a deleted-action object's public XML: each child element of the root
+	/// gives one action with its LastModifiedDate and ETag.
+	/// </summary>
+	internal class DeletedActions : List<BusinessAPI.Action>
+	{
+		internal DeletedActions(byte[] xml, Root root)
+		{
+			System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+			document.Load(new System.IO.MemoryStream(xml));
+			foreach (System.Xml.XmlNode node in document.DocumentElement.ChildNodes)
+			{
+				if (!(node is System.Xml.XmlElement))
+					continue;
+				BusinessAPI.Action action = new BusinessAPI.Action();
+				System.Xml.XmlNode modified = node.SelectSingleNode("LastModifiedDate");
+				System.Xml.XmlNode etag = node.SelectSingleNode("ETag");
+				if (modified != null)
+					action._lastModifiedDate = System.Xml.XmlConvert.ToDateTime(modified.InnerText, System.Xml.XmlDateTimeSerializationMode.RoundtripKind);
+				action.ETag = etag == null ? DateTime.MinValue : System.Xml.XmlConvert.ToDateTime(etag.InnerText, System.Xml.XmlDateTimeSerializationMode.RoundtripKind);
+				Add(action);
+			}
+		}
+	}
 
 	#region ActionCategories
 	/// <summary>Base class for ActionCategories</summary>

@@ -46,6 +46,41 @@ namespace Privevex.Noah.Common
             : base()
         {
         }
+
+        internal Actions(int InstanceID)
+            : base()
+        {
+        }
+
+        internal Actions(int InstanceID, Session parent)
+            : base(parent as BusinessAPI.Session)
+        {
+        }
+
+        /// <summary>
+        /// Builds the actions of a session from the client's actions.
+        /// </summary>
+        internal Actions(int InstanceID, IList<NOAHIF.IAction> list, BusinessAPI.Modules moduleList, BusinessAPI.MobileApps mobileApps, BusinessAPI.Session session)
+            : base(session)
+        {
+            if (list != null)
+                foreach (NOAHIF.IAction action in list)
+                    Add(new BusinessAPI.Action(InstanceID, action));
+        }
+
+        /// <summary>
+        /// Guards the actions while one of them is updated.
+        /// </summary>
+        internal readonly System.Threading.ReaderWriterLock ActionsLock = new System.Threading.ReaderWriterLock();
+
+        /// <summary>
+        /// Adds the actions of another collection, as copies when copy is set.
+        /// </summary>
+        internal void Import(Actions source, bool copy)
+        {
+            foreach (BusinessAPI.Action action in source)
+                Add(copy ? new BusinessAPI.Action(action) : action);
+        }
         #endregion
     }
 }

@@ -40,6 +40,51 @@ namespace Privevex.Noah.Common
         /// </summary>
         public DataType() {}
 
+        public DataType(short code, short format)
+            : this(code, format, 0)
+        {
+        }
+
+        public DataType(short code, short format, short formatExt)
+        {
+            m_code = code;
+            m_format = format;
+            m_formatExt = formatExt;
+        }
+
+        // Create a new DataType object from the data type stored in a client object's fields.
+        internal DataType(Privevex.Noah.ClientIF.DataType dataType, Root root)
+            : this(dataType.Code, dataType.Format, dataType.FormatExt)
+        {
+        }
+
+        public static explicit operator Privevex.Noah.ClientIF.DataType(DataType dataType)
+        {
+            Privevex.Noah.ClientIF.DataType result = new Privevex.Noah.ClientIF.DataType();
+            result.Code = dataType.Code;
+            result.Format = dataType.Format;
+            result.FormatExt = dataType.FormatExt;
+            return result;
+        }
+
+        /// <summary>
+        /// The format code of data kept as XML.
+        /// </summary>
+        internal const short XmlFormat = 500;
+
+        /// <summary>
+        /// The data type of the objects that record deleted actions.
+        /// </summary>
+        internal static readonly DataType NoahDeletedActionObject = new DataType(0, XmlFormat);
+
+        /// <summary>
+        /// True when the data is kept as XML.
+        /// </summary>
+        public bool IsXML
+        {
+            get { return m_format == XmlFormat; }
+        }
+
         // Create a new DataType object from this instance data.
         internal DataType(int instanceID, Privevex.Noah.ClientIF.IAction noahAction)
         {
@@ -389,6 +434,32 @@ namespace Privevex.Noah.Common
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private byte[] m_Data;
 
+        /// <summary>
+        /// The change marks of the public data.
+        /// </summary>
+        internal FastViewTable table = new FastViewTable();
+
+        public FastView() { }
+
+        // A FastView of an action, from the client's fast view.
+        internal FastView(Action action, DataType dataType, Privevex.Noah.ClientIF.IFastView fastView, Root root)
+        {
+            if (fastView != null)
+                m_Data = fastView.PublicContents;
+        }
+
+        // A copy of clone for the given action.
+        internal FastView(FastView clone, Action action)
+        {
+            if (clone == null)
+                return;
+            m_CreateDate = clone.m_CreateDate;
+            m_LastModifiedDate = clone.m_LastModifiedDate;
+            m_Format = clone.m_Format;
+            m_Version = clone.m_Version;
+            m_Data = clone.m_Data;
+        }
+
         #region Public attribute accessors/modifiers
 
         /// <summary>
@@ -483,6 +554,26 @@ namespace Privevex.Noah.Common
     /// <summary>
     /// Represents a manufacturer.
     /// </summary>
+    /// <summary>
+    /// Keeps the public XML read from a FastView, so the last one can be dropped again.
+    /// </summary>
+    internal class FastViewTable
+    {
+        private readonly List<byte[]> m_Changes = new List<byte[]>();
+
+        internal byte[] getPublicXMLFromBytes(byte[] bytes)
+        {
+            m_Changes.Add(bytes);
+            return bytes;
+        }
+
+        internal void _removeLastChange()
+        {
+            if (m_Changes.Count > 0)
+                m_Changes.RemoveAt(m_Changes.Count - 1);
+        }
+    }
+
     public abstract class Manufacturer :
         NoahInformationHolder,
         IComparable<Manufacturer>
@@ -515,6 +606,17 @@ namespace Privevex.Noah.Common
         {
             m_Code = code;
             m_Name = name;
+        }
+
+        protected Manufacturer(short code, string name, object parent)
+            : this(code, name)
+        {
+            Parent = parent;
+        }
+
+        protected Manufacturer(short code)
+        {
+            m_Code = code;
         }
         #endregion Constructor part
 
@@ -1281,6 +1383,12 @@ namespace Privevex.Noah.Common
         private long m_ModuleID;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private long m_CanReplaceModuleID;
+
+        protected ModuleAlias(long moduleID, long canReplaceModuleID)
+        {
+            m_ModuleID = moduleID;
+            m_CanReplaceModuleID = canReplaceModuleID;
+        }
 
         #region Public attribute accessors/modifiers
 

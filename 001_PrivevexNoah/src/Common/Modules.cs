@@ -24,6 +24,11 @@ namespace Privevex.Noah.Common
 
         public virtual void setFilter() { }
 
+        internal Utility.IListIterator GetListIterator()
+        {
+            return new Utility.ListIterator(_innerArray);
+        }
+
         #region Helpers
 
         /// <summary>

@@ -29,5 +29,25 @@ namespace Privevex.Noah.Common
             internal set { this.id = value; }
         }
 
+        /// <summary>
+        /// Sets the collection the object belongs to; the derived classes keep it in their own field.
+        /// </summary>
+        internal object Parent
+        {
+            set { SetParent(value); }
+        }
+
+        internal virtual void SetParent(object parent) { }
+
+        /// <summary>
+        /// True once the object has been deleted from its collection.
+        /// </summary>
+        internal bool Deleted { get; private set; }
+
+        internal void Delete()
+        {
+            Deleted = true;
+        }
+
     }
 }

@@ -13,6 +13,12 @@ namespace Privevex.Noah.Common
 
         internal Protocol() { }
         internal Protocol(Protocol clone) { }
+        internal Protocol(short number) { m_Number = number; }
+
+        public const short ALL_MODULES = Common.NoahIF.NoahProtocol.ALL_MODULES;
+        public const short FULL_UI = Common.NoahIF.NoahProtocol.FULL_UI;
+        public const short INFO_ONLY = Common.NoahIF.NoahProtocol.INFO_ONLY;
+        public const short NO_UI = Common.NoahIF.NoahProtocol.NO_UI;
 
         #endregion
         #region Copy - needed to implement value semantics

@@ -36,6 +36,14 @@ namespace Privevex.Noah.Common
         private EventDelegator _eventDelegator = null;
         private ISettings _settingsReference;
         private int _moduleID = 0;
+
+        internal const int _LOCK_TIMEOUT = 30000;
+        internal const int _DEADLOCK_VICTIM_RETRY_COUNT = 3;
+
+        /// <summary>
+        /// False while ETag generation on field-content events is suspended.
+        /// </summary>
+        internal bool ETag_Generated_On_Off = true;
         #endregion
         #region local properties
 

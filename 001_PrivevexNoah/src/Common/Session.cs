@@ -83,6 +83,11 @@ namespace Privevex.Noah.Common
         }
         #endregion
 
+        internal override void SetParent(object parent)
+        {
+            this._parent = parent as Sessions;
+        }
+
         #region Internal Functions
 
         internal object GetActionById(int instanceId, int actionId)
