@@ -65,7 +65,8 @@ namespace Privevex.Noah.ClientIF
     public interface ISession
     {
         DateTime CreateDate { get; }
-        object OnEventActions { get; }
+        bool IsRemoved { get; }
+        System.Collections.Generic.IList<IAction> OnEventActions { get; }
     }
 
     public interface IAction
@@ -207,7 +208,14 @@ namespace Privevex.Noah.ClientIF
     }
 
     public interface IActionCategory { }
-    public interface IActionConverter { }
+    public interface IActionConverter
+    {
+        string CLSID { get; }
+        short DataType { get; }
+        short FromDataFmt { get; }
+        short ToDataFmt { get; }
+        bool ValidateFlag { get; }
+    }
 
     public interface IUser
     {

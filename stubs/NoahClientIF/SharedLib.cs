@@ -7,5 +7,27 @@ namespace NoahSystemCS_SharedLib
     public enum Noah4EngineCommandEnum { }
 
     [Serializable]
-    public class NoahESUser { }
+    public class NoahESUser
+    {
+        public bool IsDeleted { get; set; }
+        public Guid UserAccountId { get; set; }
+        public int LegacyUserId { get; set; }
+        public string Initials { get; set; }
+        public bool IsEmailVerified { get; set; }
+        public Guid? DefaultStoreId { get; set; }
+        public bool IsActive { get; set; }
+        public bool IsLocked { get; set; }
+        public DateTime? LastPasswordReset { get; set; }
+        public DateTime? LastLogin { get; set; }
+        public DateTime Created { get; set; }
+        public DateTime Updated { get; set; }
+        public string EmailAddress { get; set; }
+        public int NoahRoleId { get; set; }
+        public string FirstName { get; set; }
+        public string MiddleName { get; set; }
+        public string LastName { get; set; }
+        public string Image { get; set; }
+        public string Notes { get; set; }
+        public string PhoneNumber { get; set; }
+    }
 }

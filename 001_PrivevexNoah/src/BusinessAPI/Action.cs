@@ -25,6 +25,24 @@ namespace Privevex.Noah.BusinessAPI
         public ActionType ActionType { get; set; }
 
         /// <summary>
+        /// The date the action was completed; empty while it is not.
+        /// </summary>
+        public string CompleteDate { get; set; }
+
+        /// <summary>
+        /// The client action that this action wraps, which validation works on.
+        /// </summary>
+        internal IAction MutableData
+        {
+            get { return noahActionReference; }
+        }
+
+        internal IAction WrappedAction
+        {
+            get { return noahActionReference; }
+        }
+
+        /// <summary>
         /// Logger named after the declaring type, found by reflection once per type.
         /// </summary>
         private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);

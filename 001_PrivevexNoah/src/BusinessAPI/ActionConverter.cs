@@ -116,6 +116,10 @@ namespace Privevex.Noah.BusinessAPI
         /// The list is handed to the base unchanged; only the instance id is kept here for trace
         /// output.
         /// </summary>
+        internal ActionConverters() : this(0, new System.Collections.Generic.List<Noah.IActionConverter>())
+        {
+        }
+
         internal ActionConverters(int InstanceID, System.Collections.Generic.IList<Noah.IActionConverter> list) : base(list)
         {
             // this will always be a 1 based collection.
@@ -207,6 +211,48 @@ namespace Privevex.Noah.BusinessAPI
         }
 
     }
+    /// <summary>
+    /// An action event for the business system: its type and the position it concerns.
+    /// </summary>
+    internal class BSEventArgs : EventArgs
+    {
+        internal BSEventArgs(BusinessSystem businessSystem, string eventType, int index)
+        {
+            BusinessSystem = businessSystem;
+            EventType = eventType;
+            Index = index;
+        }
+
+        internal BusinessSystem BusinessSystem { get; private set; }
+        internal string EventType { get; private set; }
+        internal int Index { get; private set; }
+    }
+
+    /// <summary>
+    /// The business system of an instance, to which action events go.
+    /// </summary>
+    internal class BusinessSystem
+    {
+        /// <summary>
+        /// Raised for each action event of any instance.
+        /// </summary>
+        internal static event EventHandler<BSEventArgs> ActionEvent;
+
+        internal BusinessSystem(int InstanceID)
+        {
+            this.InstanceID = InstanceID;
+        }
+
+        internal int InstanceID { get; private set; }
+
+        internal void Internal_OnAction(BSEventArgs arg)
+        {
+            EventHandler<BSEventArgs> handler = ActionEvent;
+            if (handler != null)
+                handler(this, arg);
+        }
+    }
+
     public class Actions : Privevex.Noah.Common.Actions
     {
         // this class inherit stuff from the base class. the below set of calls are 
@@ -217,6 +263,37 @@ namespace Privevex.Noah.BusinessAPI
         internal Actions(Session parent) : base(parent)
         {
 
+        }
+
+        internal Actions() : base()
+        {
+        }
+
+        internal Actions(Session session, System.Collections.Generic.IList<Noah.IAction> list, Modules moduleList, MobileApps mobileApps)
+            : this(session == null ? 0 : session.InstanceID, list, moduleList, mobileApps, session)
+        {
+        }
+
+        /// <summary>
+        /// A collection of parent's that holds the actions of clone.
+        /// </summary>
+        internal Actions(Session parent, Actions clone, Type type) : base(parent)
+        {
+            Import(clone, false);
+        }
+
+        internal int Instance
+        {
+            get { return m_InstanceID; }
+        }
+
+        /// <summary>
+        /// Passes an event on one of these actions to the sessions of the parent session.
+        /// </summary>
+        internal void OnEventReceived(string eventType, Action action)
+        {
+            if (Parent != null && Parent.Parent is Sessions)
+                ((Sessions)Parent.Parent).OnEvent(eventType, action, Parent);
         }
 
         /// <summary>

@@ -188,6 +188,11 @@ namespace Privevex.Noah.BusinessAPI
 			m_InstanceID = InstanceID;
 		}
 
+		internal Modules(int InstanceID, bool load)
+		{
+			m_InstanceID = InstanceID;
+		}
+
 		public Modules()
 		{
 		}

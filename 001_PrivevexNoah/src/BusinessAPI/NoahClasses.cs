@@ -17,6 +17,39 @@ namespace Privevex.Noah.BusinessAPI
         private Modules m_ModuleList;
         private MobileApps m_MobileApps;
         private int m_InstanceID;
+        // The session of each instance that events go to.
+        private static readonly Dictionary<int, Session> s_Instances = new Dictionary<int, Session>();
+
+        internal int InstanceID
+        {
+            get { return m_InstanceID; }
+        }
+
+        /// <summary>
+        /// The context of the event being handled: session, source, actions and event type.
+        /// </summary>
+        internal BSEventContext EventContext { get; set; }
+
+        /// <summary>
+        /// The validation failure of the last action event.
+        /// </summary>
+        internal Exception LastValidationException { get; set; }
+
+        public bool IsRemoved
+        {
+            get { return NoahSession != null && NoahSession.IsRemoved; }
+        }
+
+        /// <summary>
+        /// The session events of the instance go to; a new one when the instance has none yet.
+        /// </summary>
+        internal static Session GetInstance(int InstanceID)
+        {
+            Session session;
+            if (!s_Instances.TryGetValue(InstanceID, out session))
+                s_Instances[InstanceID] = session = new Session();
+            return session;
+        }
 
         /// <summary>
         /// The constructor for the Privevex.Noah.BusinessAPI.Session class.
@@ -36,6 +69,7 @@ namespace Privevex.Noah.BusinessAPI
             m_InstanceID = InstanceID;
             m_ModuleList = moduleList;
             m_MobileApps = mobileApps;
+            s_Instances[InstanceID] = this;
         }
 
         /// <summary>
@@ -65,8 +99,8 @@ namespace Privevex.Noah.BusinessAPI
             set
             {
                 actions = value;
-                if (((BaseActions)actions).ParentObject != null)
-                    ((Session)((BaseActions)actions).ParentObject).actions = new Actions(((BaseActions)actions).ParentObject, value, value.GetType());
+                if (((Common.Actions)actions).Parent != null)
+                    ((Session)((Common.Actions)actions).Parent).actions = new Actions(((Common.Actions)actions).Parent, value, value.GetType());
             }
         }
 
@@ -84,7 +118,7 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         private Actions PopulateActions(ISession noahSessionRef)
         {
-            return ((OnEventActions)(new Actions(this, noahSessionRef.OnEventActions, m_ModuleList, m_MobileApps))).Sort();
+            return (new Actions(this, noahSessionRef.OnEventActions, m_ModuleList, m_MobileApps)).Sort();
         }
 
         /// <summary>
@@ -310,7 +344,17 @@ namespace Privevex.Noah.BusinessAPI
     /// <summary>
     /// Class for the representation of unbound actions
     /// </summary>
-    public class UnboundAction : Common.UnboundAction
+    /// <summary>
+    /// An object that can be removed, restored and purged.
+    /// </summary>
+    internal interface UpdateableObject
+    {
+        bool Removed { get; set; }
+        void Restore();
+        void Purge();
+    }
+
+    public class UnboundAction : Common.UnboundAction, UpdateableObject
     {
         private bool m_IsRemoved;
         private Modules m_CompatibleModules;
@@ -321,6 +365,27 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         public UnboundAction()
         {
+        }
+
+        internal UnboundAction(int InstanceID, IUnBoundAction unboundAction)
+            : base(InstanceID, unboundAction)
+        {
+        }
+
+        /// <summary>
+        /// True once the unbound action has been purged.
+        /// </summary>
+        internal bool Purged { get; private set; }
+
+        void UpdateableObject.Restore()
+        {
+            m_IsRemoved = false;
+        }
+
+        void UpdateableObject.Purge()
+        {
+            m_IsRemoved = true;
+            Purged = true;
         }
 
         /// <summary>

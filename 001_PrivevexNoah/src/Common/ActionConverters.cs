@@ -17,6 +17,21 @@ namespace Privevex.Noah.Common
 		protected ActionConverters()
         {
         }
+
+		/// <summary>
+		/// Holds a converter for each of the client's converters.
+		/// </summary>
+		protected ActionConverters(System.Collections.Generic.IList<NOAHIF.IActionConverter> list)
+        {
+            _innerArray = new System.Collections.ArrayList();
+            foreach (NOAHIF.IActionConverter converter in list)
+                _innerArray.Add(new BusinessAPI.ActionConverter(converter.CLSID, converter.DataType, converter.FromDataFmt, converter.ToDataFmt, converter.ValidateFlag, this));
+        }
+
+        protected BusinessAPI.ActionConverter Item(int index)
+        {
+            return (BusinessAPI.ActionConverter)_innerArray[index];
+        }
         #endregion
     }
 }

@@ -71,6 +71,69 @@ namespace Privevex.Noah.Common
         /// <summary>
         /// Guards the actions while one of them is updated.
         /// </summary>
+        internal int ConvertOneBasedToZeroBasedIndex(int index)
+        {
+            return index - 1;
+        }
+
+        /// <summary>
+        /// Adds a business action for a client action.
+        /// </summary>
+        internal void Add(NOAHIF.IAction action)
+        {
+            Add(new BusinessAPI.Action(Parent == null ? 0 : Parent.InstanceID, action));
+        }
+
+        internal BusinessAPI.Action Item(int index)
+        {
+            return this[index];
+        }
+
+        /// <summary>
+        /// Reads or replaces the action at a position.
+        /// </summary>
+        [System.Runtime.CompilerServices.IndexerName("Element")]
+        internal BusinessAPI.Action this[long index]
+        {
+            get { return this[(int)index]; }
+            set
+            {
+                value.Parent = this;
+                internalList[(int)index] = value;
+            }
+        }
+
+        internal void Insert(int index, BusinessAPI.Action action)
+        {
+            action.Parent = this;
+            internalList.Insert(index, action);
+        }
+
+        /// <summary>
+        /// Orders the actions by create date.
+        /// </summary>
+        internal BusinessAPI.Actions Sort()
+        {
+            internalList.Sort();
+            return (BusinessAPI.Actions)this;
+        }
+
+        /// <summary>
+        /// The position of the session of these actions in its sessions, or -1.
+        /// </summary>
+        internal int GetIndexOfThis()
+        {
+            int index = 0;
+            if (Parent != null && Parent.Parent != null)
+                foreach (BusinessAPI.Session session in Parent.Parent)
+                {
+                    if (ReferenceEquals(session, Parent))
+                        return index;
+                    index++;
+                }
+            return -1;
+        }
+
         internal readonly System.Threading.ReaderWriterLock ActionsLock = new System.Threading.ReaderWriterLock();
 
         /// <summary>

@@ -83,6 +83,25 @@ namespace Privevex.Noah.Common
         }
         #endregion
 
+        internal Session(DateTime createDate, BusinessAPI.Actions actions, int id, Sessions parent, ISession session, BusinessAPI.Modules moduleList)
+        {
+            Init(createDate, actions, id, parent, session, moduleList);
+        }
+
+        internal void Init(DateTime createDate, BusinessAPI.Actions actions, int id, Sessions parent, ISession session, BusinessAPI.Modules moduleList)
+        {
+            this._createDate = createDate;
+            this._actions = actions;
+            this.ID = id;
+            this._parent = parent;
+            this.noahSessionReference = session;
+        }
+
+        internal ISession NoahSession
+        {
+            get { return noahSessionReference; }
+        }
+
         internal override void SetParent(object parent)
         {
             this._parent = parent as Sessions;

@@ -38,6 +38,39 @@ namespace Privevex.Noah.Common
         {
         }
 
+        /// <summary>
+        /// A session for each of the client's sessions, belonging to patient.
+        /// </summary>
+        internal Sessions(int InstanceID, System.Collections.Generic.IList<ISession> list, BusinessAPI.Modules moduleList, BusinessAPI.MobileApps mobileApps, BusinessAPI.Patient patient)
+            : base(patient)
+        {
+            foreach (ISession session in list)
+                Add(new BusinessAPI.Session(InstanceID, session));
+        }
+
+        private BusinessAPI.PropertyFilter m_BaseFilter;
+
+        /// <summary>
+        /// The filter the sessions are shown through.
+        /// </summary>
+        internal BusinessAPI.PropertyFilter BaseFilter
+        {
+            get { return m_BaseFilter; }
+            set
+            {
+                m_BaseFilter = value;
+                Filter = value == null ? null : new System.Predicate<BusinessAPI.Session>(value.Matches);
+            }
+        }
+
+        /// <summary>
+        /// Drops the filtered view built for the current filter.
+        /// </summary>
+        internal void ClearCache()
+        {
+            Filter = null;
+        }
+
         #endregion
         #region LOCAL METHODS
 

@@ -70,6 +70,65 @@ namespace Privevex.Noah.Common
             this._userGUID = new Guid(unboundAction.UserGUID);
         }
 
+        internal UnboundAction(int instanceID, DateTime actionGroup, DateTime createDate, DataType dataType, string description,
+            short deviceType, Module module, int moduleID, DateTime lastModifiedDate, bool hidden, int actionID, string userInit,
+            Guid userGUID, Guid actionGUID, Guid? actionGroupGUID, IUnBoundAction unboundNoahAction, UnboundActions parent)
+            : this(instanceID)
+        {
+            _actionGroup = actionGroup;
+            _createDate = createDate;
+            _dataType = dataType;
+            _description = description;
+            _deviceType = deviceType;
+            _module = module;
+            _moduleID = moduleID;
+            _lastModifiedDate = lastModifiedDate;
+            _hidden = hidden;
+            ID = actionID;
+            _userInitials = userInit;
+            _userGUID = userGUID;
+            _actionGUID = actionGUID;
+            _actionGroupGUID = actionGroupGUID;
+            noahUnboundActionReference = unboundNoahAction;
+            this.parent = parent;
+        }
+
+        /// <summary>
+        /// Sets the values of a new unbound action; the data type is made of code, format and formatExt.
+        /// </summary>
+        internal void Init(DateTime actionGroup, int moduleID, short deviceType, short format, short formatExt, string description,
+            short code, byte[] publicData, byte[] privateData, int[] referencedActions, bool hidden, Guid? actionGroupGUID)
+        {
+            _actionGroup = actionGroup;
+            _createDate = DateTime.Now;
+            _moduleID = moduleID;
+            _deviceType = deviceType;
+            _dataType = new DataType(code, format, formatExt);
+            _description = description;
+            _publicData = publicData;
+            _privateData = privateData;
+            _referencedActions = referencedActions;
+            _hidden = hidden;
+            _actionGroupGUID = actionGroupGUID;
+        }
+
+        internal byte[] LoPublicData
+        {
+            get { return _publicData; }
+            set { _publicData = value; }
+        }
+
+        internal byte[] LoPrivateData
+        {
+            get { return _privateData; }
+            set { _privateData = value; }
+        }
+
+        /// <summary>
+        /// The unbound actions this one refers to.
+        /// </summary>
+        internal UnboundActions LoReferencedUnboundActions { get; set; }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal UnboundAction(UnboundAction clone)
         {

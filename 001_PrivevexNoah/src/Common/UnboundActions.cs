@@ -17,6 +17,15 @@ namespace Privevex.Noah.Common
         public UnboundActions()
         {
         }
+
+        /// <summary>
+        /// An unbound action for each of the client's unbound actions.
+        /// </summary>
+        internal UnboundActions(int InstanceID, System.Collections.Generic.IList<IUnBoundAction> list, BusinessAPI.Modules modules)
+        {
+            foreach (IUnBoundAction action in list)
+                Add(new BusinessAPI.UnboundAction(InstanceID, action));
+        }
         #endregion
     }
 }

@@ -32,6 +32,14 @@ namespace Privevex.Noah.Common
             _userGUID = userGUID;
         }
 
+        internal User(string name, string loginName, string initials, Guid userGUID)
+        {
+            _name = name;
+            _loginName = loginName;
+            _initials = initials;
+            _userGUID = userGUID;
+        }
+
         /// <summary>
         /// Reads user.UserGUID first, so a null user or a malformed GUID throws before any property
         /// is set.
