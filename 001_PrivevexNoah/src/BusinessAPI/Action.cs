@@ -30,6 +30,50 @@ namespace Privevex.Noah.BusinessAPI
         public string CompleteDate { get; set; }
 
         /// <summary>
+        /// The module that last updated the action.
+        /// </summary>
+        public Module LastUpdateModule
+        {
+            get { return m_Module; }
+            set { m_Module = value; }
+        }
+
+        /// <summary>
+        /// The name of the converter for the action's data.
+        /// </summary>
+        public string ConverterName { get; set; }
+
+        /// <summary>
+        /// The data type code and format, which select the converter.
+        /// </summary>
+        public short TypeCode
+        {
+            get { return _dataType == null ? (short)0 : _dataType.Code; }
+        }
+
+        public short ClassIDCode
+        {
+            get { return _dataType == null ? (short)0 : _dataType.Format; }
+        }
+
+        public int PatientID { get; set; }
+        public int SessionID { get; set; }
+
+        public int InstanceID
+        {
+            get { return _InstanceID; }
+            set { _InstanceID = value; }
+        }
+
+        /// <summary>
+        /// The time of the action: its create date.
+        /// </summary>
+        public DateTime ActionWhen
+        {
+            get { return _createDate; }
+        }
+
+        /// <summary>
         /// The client action that this action wraps, which validation works on.
         /// </summary>
         internal IAction MutableData

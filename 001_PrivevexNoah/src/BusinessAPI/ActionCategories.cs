@@ -21,6 +21,34 @@ namespace Privevex.Noah.BusinessAPI
         internal ActionCategories(int InstanceID, IList<IActionCategory> list)
         {
         }
+
+        internal ActionCategories()
+        {
+        }
+
+        /// <summary>
+        /// Loads the categories from the Noah client through the connection.
+        /// </summary>
+        internal void GetActionCategories(BusinessAPI api)
+        {
+            api.Communication.GetActionCategories();
+        }
+
+        /// <summary>
+        /// Wraps a client action (an IAction) in a business action.
+        /// </summary>
+        internal Action NewActionFromIActionNP(object obj, Modules modules, bool np)
+        {
+            return new Action(m_InstanceID, (IAction)obj);
+        }
+
+        /// <summary>
+        /// The client action a business action wraps.
+        /// </summary>
+        internal IAction GetNCActionFromAction(Action action)
+        {
+            return action.WrappedAction;
+        }
         #endregion
 
         #region PUBLIC METHODS

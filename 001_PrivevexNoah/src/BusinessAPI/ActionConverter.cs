@@ -39,6 +39,18 @@ namespace Privevex.Noah.BusinessAPI
             // InvalidCastException here.
             m_Parent = (ActionConverters)Parent;
         }
+        public ActionConverter() : base()
+        {
+        }
+
+        /// <summary>
+        /// The converter's name: its class path.
+        /// </summary>
+        public string Name
+        {
+            get { return m_CLSID; }
+        }
+
         public string CLSID
         {
             get
@@ -116,14 +128,39 @@ namespace Privevex.Noah.BusinessAPI
         /// The list is handed to the base unchanged; only the instance id is kept here for trace
         /// output.
         /// </summary>
-        internal ActionConverters() : this(0, new System.Collections.Generic.List<Noah.IActionConverter>())
-        {
-        }
-
         internal ActionConverters(int InstanceID, System.Collections.Generic.IList<Noah.IActionConverter> list) : base(list)
         {
             // this will always be a 1 based collection.
             m_InstanceID = InstanceID;
+        }
+
+        internal ActionConverters() : this(0, new System.Collections.Generic.List<Noah.IActionConverter>())
+        {
+        }
+
+        /// <summary>
+        /// The converter for a data type code (as text) and a from-format, or null.
+        /// </summary>
+        [System.Runtime.CompilerServices.IndexerName("Converter")]
+        internal ActionConverter this[string typeCode, short fromFormat]
+        {
+            get
+            {
+                foreach (ActionConverter converter in _innerArray)
+                    if (converter.DataType.ToString() == typeCode && converter.FromDataFmt == fromFormat)
+                        return converter;
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Loads the converters from the Noah client through the connection.
+        /// </summary>
+        internal void GetActionConverters(BusinessAPI api)
+        {
+            api.Communication.GetActionConverters();
+            if (api.Communication._actionConverters != null)
+                Fill(api.Communication._actionConverters);
         }
 
         public new ActionConverter Item(int Index)
@@ -161,6 +198,16 @@ namespace Privevex.Noah.BusinessAPI
             m_EventType = eventType;
 
         }
+
+        public string DisplayName { get; set; }
+        public string FirstNameReference { get; set; }
+        public string LastNameReference { get; set; }
+        public string ManufacturerName { get; set; }
+        public string ModuleName { get; set; }
+        public string MRNRefrence { get; set; }
+        public int PatientID { get; set; }
+        public object Sender { get; set; }
+        public int ActionID { get; set; }
 
         public Session Session
         {

@@ -32,6 +32,14 @@ namespace Privevex.Noah.BusinessAPI
         private DataTypes dataTypeCollection;
         private static readonly log4net.ILog log;
         private communication m_root;
+
+        /// <summary>
+        /// The connection to the Noah client, for the collections that load through it.
+        /// </summary>
+        internal communication Communication
+        {
+            get { return m_root; }
+        }
         private Manufacturers manufacturersCollection;
         private ModuleAliases moduleAliasesCollection;
         private ModuleCategories moduleCategoriesCollection;
@@ -410,7 +418,7 @@ namespace Privevex.Noah.BusinessAPI
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionsAdded;
                 Action[] actionArray = new Action[1];
-                actionArray[0] = (Action)arg.Action;
+                actionArray[0] = (Action)arg.Action[0];
                 businessAPIEventArg.Actions = actionArray;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
@@ -428,7 +436,7 @@ namespace Privevex.Noah.BusinessAPI
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionRemoved;
                 Action[] actionArray1 = new Action[1];
-                actionArray1[0] = (Action)arg.Action;
+                actionArray1[0] = (Action)arg.Action[0];
                 businessAPIEventArg.Actions = actionArray1;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
@@ -446,7 +454,7 @@ namespace Privevex.Noah.BusinessAPI
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionRestored;
                 Action[] actionArray2 = new Action[1];
-                actionArray2[0] = (Action)arg.Action;
+                actionArray2[0] = (Action)arg.Action[0];
                 businessAPIEventArg.Actions = actionArray2;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
@@ -484,7 +492,7 @@ namespace Privevex.Noah.BusinessAPI
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionUpdated;
                 Action[] actionArray4 = new Action[1];
-                actionArray4[0] = (Action)arg.Action;
+                actionArray4[0] = (Action)arg.Action[0];
                 businessAPIEventArg.Actions = actionArray4;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
@@ -982,7 +990,7 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			// The handler is attached before the list is read, so a list change after this point
 			// re-filters Modules.
-			this.moduleListNew.NewModuleList += new NewModuleListEventDelegate(this.ModuleListNew_NewModuleList);
+			this.moduleListNew.NewModuleList += new Modules.ModuleFilterUpdateHandler(this.ModuleListNew_NewModuleList);
             this.modulesCollectionInitial = this.moduleListNew.getModules();
         }
 
@@ -1070,7 +1078,7 @@ namespace Privevex.Noah.BusinessAPI
                 if (i < (int)this.modulesCollection.Length)
                 {
                     Module item = this.modulesCollection[i];
-                    if (e.ModuleID != item.ModuleID)
+                    if (e.RemovedModule.ModuleID != item.ModuleID)
                     {
                         continue;
                     }
@@ -1626,7 +1634,7 @@ namespace Privevex.Noah.BusinessAPI
         #region	HippALog..GetCapabilties(int)
         private HIPAALogCapabilities HIPAALogGetCapabilties(int InstanceID)
         {
-            return null;
+            return default(HIPAALogCapabilities);
         }
         #endregion
         #endregion

@@ -15,6 +15,9 @@ namespace Privevex.Noah.BusinessAPI
         internal ModuleAliases(int InstanceID, IList<IModuleAlias> list)
         { }
 
+        internal ModuleAliases()
+        { }
+
         public override int Count
         {
             get

@@ -16,6 +16,11 @@ namespace Privevex.Noah.BusinessAPI
 		/// <summary>
 		/// Carries the filter that changed to handlers of a filter update.
 		/// </summary>
+		internal ModuleFilterEventArg()
+			: this(null)
+		{
+		}
+
 		internal ModuleFilterEventArg(ModuleFilter moduleFilter)
         {
             m_ModuleFilter = moduleFilter;

@@ -31,6 +31,11 @@ namespace Privevex.Noah.BusinessAPI
         internal BSEventContext EventContext { get; set; }
 
         /// <summary>
+        /// The patient the session belongs to.
+        /// </summary>
+        public int PatientID { get; internal set; }
+
+        /// <summary>
         /// The validation failure of the last action event.
         /// </summary>
         internal Exception LastValidationException { get; set; }
@@ -377,6 +382,14 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         internal bool Purged { get; private set; }
 
+        /// <summary>
+        /// True when action is the bound form of this unbound action (same GUID).
+        /// </summary>
+        internal bool IsObsolete(Action action)
+        {
+            return action != null && (object)action != null && action._actionGUID == _actionGUID;
+        }
+
         void UpdateableObject.Restore()
         {
             m_IsRemoved = false;
@@ -616,6 +629,29 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         internal UnboundActions(int InstanceID)
         {
+        }
+
+        internal UnboundActions()
+        {
+        }
+
+        /// <summary>
+        /// Loads the unbound actions from the Noah client through the connection.
+        /// </summary>
+        internal void GetUnboundActions(BusinessAPI api, ActionConverters converters, Modules modules)
+        {
+            api.Communication.GetUnboundActions();
+            if (api.Communication._unBoundActions != null)
+                foreach (IUnBoundAction action in api.Communication._unBoundActions)
+                    Add(new UnboundAction(api.Communication.InstanceID, action));
+        }
+
+        /// <summary>
+        /// The client unbound action a business unbound action wraps.
+        /// </summary>
+        internal IUnBoundAction GetNCUnboundActionFromUnboundAction(UnboundAction action)
+        {
+            return action.noahUnboundActionReference;
         }
 
         internal UnboundActions(int InstanceID,IList<IUnBoundAction> list, Modules modules)

@@ -302,6 +302,28 @@ namespace Privevex.Noah.BusinessAPI
         {
             get { return m_UserID; }
         }
+
+        internal User()
+            : this(0, null, null, null, 0, Guid.Empty)
+        {
+        }
+
+        /// <summary>
+        /// The id of the user, set when the user is made from the current user's id.
+        /// </summary>
+        internal int ID
+        {
+            get { return m_UserID; }
+            set { m_UserID = value; }
+        }
+
+        /// <summary>
+        /// The user as it is handed to the Noah client.
+        /// </summary>
+        internal object TheUser
+        {
+            get { return this; }
+        }
     }
 
     /// <summary>

@@ -28,6 +28,10 @@ namespace Privevex.Noah.BusinessAPI
         /// <summary>
         /// Internal constructors, so patients are created only inside this assembly.
         /// </summary>
+        internal Patient()
+        {
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Patient(int InstanceID)
         {

@@ -23,6 +23,11 @@ namespace Privevex.Noah.Common
 		/// </summary>
 		protected ActionConverters(System.Collections.Generic.IList<NOAHIF.IActionConverter> list)
         {
+            Fill(list);
+        }
+
+        protected void Fill(System.Collections.Generic.IList<NOAHIF.IActionConverter> list)
+        {
             _innerArray = new System.Collections.ArrayList();
             foreach (NOAHIF.IActionConverter converter in list)
                 _innerArray.Add(new BusinessAPI.ActionConverter(converter.CLSID, converter.DataType, converter.FromDataFmt, converter.ToDataFmt, converter.ValidateFlag, this));

@@ -84,6 +84,16 @@ namespace Privevex.Noah.Common
             Add(new BusinessAPI.Action(Parent == null ? 0 : Parent.InstanceID, action));
         }
 
+        /// <summary>
+        /// The action categories the actions are sorted into.
+        /// </summary>
+        internal BusinessAPI.ActionCategories Categories { get; private set; }
+
+        internal void GetCategories(BusinessAPI.ActionCategories categories, object filter)
+        {
+            Categories = categories;
+        }
+
         internal BusinessAPI.Action Item(int index)
         {
             return this[index];
