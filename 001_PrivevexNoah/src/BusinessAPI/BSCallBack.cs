@@ -28,6 +28,11 @@ namespace Privevex.Noah.BusinessAPI
             set { m_AccepState = value; }
         }
 
+        /// <summary>
+        /// The app's accept states in the other Noah instances.
+        /// </summary>
+        public AcceptState[] InstanceAcceptStates { get; set; }
+
     }
 
     /// <summary>
@@ -76,6 +81,18 @@ namespace Privevex.Noah.BusinessAPI
             this.m_MinLength = minLength;
             this.m_MaxLength = maxLength;
         }
+
+        /// <summary>
+        /// A permission as the Noah client stores it: id, text and the apps it is allowed for.
+        /// </summary>
+        public AppPermission(int permissionID, string text, int[] allowedAccessForApps)
+            : this(permissionID, text, default(AppDataType), false, false, false, 0, 0)
+        {
+            AllowedAccessForApps = allowedAccessForApps ?? new int[0];
+        }
+
+        public int[] AllowedAccessForApps { get; set; }
+        public bool Selected { get; set; }
 
         public int PermissionID
         {

@@ -2130,7 +2130,7 @@ namespace Privevex.Noah.BusinessAPI
 
             for (int i = 0; i < appPermissions.Length; i++)
             {
-                retVal[i] = appPermissions[i].ID;
+                retVal[i] = appPermissions[i].PermissionID;
             }
             return retVal;
         }
@@ -2142,8 +2142,8 @@ namespace Privevex.Noah.BusinessAPI
 
         private IAppPermission ConvertToNCAppPermission(AppPermission appPermissions)
         {
-            return new ANPermission(appPermissions.ID
-                ,  appPermissions.Text
+            return new ANPermission(appPermissions.PermissionID
+                ,  appPermissions.Name
                 ,  appPermissions.AllowedAccessForApps.ToArray()
                 ,  appPermissions.Selected);
         }
@@ -2207,7 +2207,7 @@ namespace Privevex.Noah.BusinessAPI
             for (int i = 0; i < sortedPermissions.Length; i++)
             {
                 sb.Append(",");
-                sb.Append(sortedPermissions[i].ID);
+                sb.Append(sortedPermissions[i].PermissionID);
             }
             sb.Append(",");
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Privevex.Noah.ClientIF;
+using Privevex.Noah.UtilityLibrarySourceCode;
 
 namespace Privevex.Noah.BusinessAPI
 {
@@ -10,6 +11,74 @@ namespace Privevex.Noah.BusinessAPI
     /// </summary>
     public class DashboardAlert
     {
+        public DashboardAlert()
+        {
+        }
+
+        /// <summary>
+        /// An alert as the Noah client keeps it.
+        /// </summary>
+        internal DashboardAlert(Guid guid, ulong alertSerialNumber, Priority priority, DateTime addedTimestamp, DateTime lastUpdateTimestamp,
+            string userDescription, string systemDescription, Guid itemGroup, System.Collections.ArrayList itemGUIDs,
+            System.Collections.ArrayList assignees, int obsoletedStatus, string additionalInformation, int completionStatus,
+            string systemRequestedAction, string systemRequestedActionParameters)
+        {
+            GUID = guid;
+            AlertSerialNumber = alertSerialNumber;
+            Priority = priority;
+            AddedTimestamp = addedTimestamp;
+            LastUpdateTimestamp = lastUpdateTimestamp;
+            UserDescription = userDescription;
+            SystemDescription = systemDescription;
+            ItemGroup = itemGroup;
+            ItemGUIDs = itemGUIDs == null ? new System.Collections.Generic.List<Guid>() : itemGUIDs.Cast<Guid>().ToList();
+            Assignees = assignees == null ? null : assignees.Cast<AlertAssignee>().ToList();
+            ObsoletedStatus = obsoletedStatus;
+            AdditionalInformation = additionalInformation;
+            CompletionStatus = completionStatus;
+            SystemRequestedAction = systemRequestedAction;
+            SystemRequestedActionParameters = systemRequestedActionParameters;
+        }
+
+        /// <summary>
+        /// A copy of alert; the lists are copied too.
+        /// </summary>
+        public DashboardAlert(DashboardAlert alert)
+            : this(alert.GUID, alert.AlertSerialNumber, alert.Priority, alert.AddedTimestamp, alert.LastUpdateTimestamp,
+                  alert.UserDescription, alert.SystemDescription, alert.ItemGroup, alert.ItemGUIDs.ToArrayList(),
+                  alert.Assignees.ToArrayList(), alert.ObsoletedStatus, alert.AdditionalInformation, alert.CompletionStatus,
+                  alert.SystemRequestedAction, alert.SystemRequestedActionParameters)
+        {
+            ExternalAlertId = alert.ExternalAlertId;
+            GPSLocation = alert.GPSLocation;
+            Resource = alert.Resource;
+            H3erBug765_DoNotUse_ActionItem = alert.H3erBug765_DoNotUse_ActionItem;
+            _itemGroupOwner = alert._itemGroupOwner;
+        }
+
+        public Guid GUID { get; set; }
+        public ulong AlertSerialNumber { get; set; }
+        public DateTime AddedTimestamp { get; set; }
+        public DateTime LastUpdateTimestamp { get; set; }
+        public string UserDescription { get; set; }
+        public string SystemDescription { get; set; }
+        public Guid ItemGroup { get; set; }
+        public System.Collections.Generic.List<Guid> ItemGUIDs { get; set; }
+        public System.Collections.Generic.List<AlertAssignee> Assignees { get; set; }
+        public int ObsoletedStatus { get; set; }
+        public string AdditionalInformation { get; set; }
+        public int CompletionStatus { get; set; }
+        public string SystemRequestedAction { get; set; }
+        public string SystemRequestedActionParameters { get; set; }
+        public string ExternalAlertId { get; set; }
+        public string GPSLocation { get; set; }
+        /// <summary>
+        /// The user (resource) that added the alert.
+        /// </summary>
+        public int Resource { get; set; }
+        public string H3erBug765_DoNotUse_ActionItem { get; set; }
+        internal Guid _itemGroupOwner { get; set; }
+
         /// <summary>
         /// Gets or sets the ID of the database object
         /// </summary>

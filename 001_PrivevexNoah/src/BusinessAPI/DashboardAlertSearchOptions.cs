@@ -24,6 +24,20 @@ namespace Privevex.Noah.BusinessAPI
         /// <summary>
         /// Gets or sets the assignee for the alerts to search for. <see cref="AlertAssignee.NotSpecified"/> means all alerts
         /// </summary>
+        internal DashboardAlertSearchOptions(int InstanceID, bool archived, System.DateTime dateStart, System.DateTime dateEnd)
+        {
+            this.Archived = archived;
+            this.DateStart = dateStart;
+            this.DateEnd = dateEnd;
+        }
+
+        /// <summary>
+        /// Archived alerts, and the period the alerts were added in.
+        /// </summary>
+        public bool Archived { get; set; }
+        public System.DateTime DateStart { get; set; }
+        public System.DateTime DateEnd { get; set; }
+
         public AlertAssignee Assignee
         {
             get;

@@ -79,6 +79,18 @@ namespace Privevex.Noah.BusinessAPI
         /// <summary>
         /// Initializes a new instance of the <see cref="DataProcessingAgreement"/> class and populates all properties.
         /// </summary>
+        internal DataProcessingAgreement()
+        {
+        }
+
+        /// <summary>
+        /// The manufacturer whose agreement this is, and whether it has been accepted.
+        /// </summary>
+        public int ManufacturerID { get; set; }
+        public string ManufacturerName { get; set; }
+        public string Agreement { get; set; }
+        public bool Accepted { get; set; }
+
         internal DataProcessingAgreement(int documentVersionNumber, int countrylcid, int languageLcid, byte[] document, string title, string name, string company, string email)
         {
             // Arguments are assigned in constructor order. The country LCID comes before the

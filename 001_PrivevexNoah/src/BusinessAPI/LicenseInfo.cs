@@ -3,6 +3,52 @@ using System.Xml.Serialization;
 
 namespace Privevex.Noah.BusinessAPI
 {
+    /// <summary>
+    /// The customer a company licence is issued to.
+    /// </summary>
+    public class Customer
+    {
+        public Customer(int id, string name)
+        {
+            ID = id;
+            Name = name;
+        }
+
+        public int ID { get; private set; }
+        public string Name { get; private set; }
+    }
+
+    /// <summary>
+    /// The licence of the company running Noah, as the Noah client reports it.
+    /// </summary>
+    public class CompanyLicense
+    {
+        public int ID { get; set; }
+        public Core.Licensing.NoahLicenseType Type { get; set; }
+        public Core.Licensing.LevelOfNoah Level { get; set; }
+        public System.Collections.Generic.Dictionary<Core.Licensing.LevelOfNoah, System.Collections.Generic.List<string>> Versions { get; private set; }
+        public string PatientNumberFormat { get; set; }
+        public int InstanceIDLevel { get; set; }
+        public string Name { get; set; }
+        public string Address1 { get; set; }
+        public string Address2 { get; set; }
+        public string ProvinceCountry { get; set; }
+        public string PeronalNumber1 { get; set; }
+        public string PeronalNumber2 { get; set; }
+        public string PeronalNumberXT { get; set; }
+        public string Email { get; set; }
+        public string Fax { get; set; }
+        public string Region { get; set; }
+        public Core.Licensing.SupportedLanguage Language { get; set; }
+        public bool Released { get; set; }
+        public Customer Customer { get; set; }
+
+        public CompanyLicense()
+        {
+            Versions = new System.Collections.Generic.Dictionary<Core.Licensing.LevelOfNoah, System.Collections.Generic.List<string>>();
+        }
+    }
+
     public class LicenseInfo
     {
         /// <summary>
@@ -56,6 +102,14 @@ namespace Privevex.Noah.BusinessAPI
 
         public LicenseInfo(int daysLeft, short licenceType, string serialNumber, string firstName, string lastName, string company, bool blacklisted)
         { }
+
+        internal LicenseInfo()
+        { }
+
+        /// <summary>
+        /// The company licence the Noah client reports.
+        /// </summary>
+        public CompanyLicense CompanyLicense { get; internal set; }
 
         /// <summary>
         /// This overload adds the suspicious flag and its expiry; the shorter overload takes

@@ -12,5 +12,38 @@ namespace Privevex.Noah.BusinessAPI
         public ManufacturerSetup(int manufacturerID, string key, byte[] data)
         { }
 
+        /// <summary>
+        /// The data type, language and data of a setup as the Noah client gives it.
+        /// </summary>
+        internal ManufacturerSetup(int manufacturerID, string key, Privevex.Noah.ClientIF.NCDataType dataType, bool languageDependent, int languageID, object data)
+        {
+            ManufacturerID = manufacturerID;
+            Key = key;
+            DataType = (int)dataType;
+            LanguageDependent = languageDependent;
+            LanguageID = languageID;
+            Data = data as byte[];
+        }
+
+        /// <summary>
+        /// An empty setup, when the client's setup is null.
+        /// </summary>
+        internal ManufacturerSetup(Privevex.Noah.ClientIF.IManufacturerSetup setup)
+        {
+            if (setup != null)
+            {
+                ManufacturerID = setup.ManufacturerID;
+                Key = setup.Key;
+                DataType = (int)setup.DataType();
+                LanguageDependent = setup.LanguageDependent;
+                LanguageID = setup.LanguageID;
+                Data = setup.Data() as byte[];
+            }
+        }
+
+        public int DataType { get; private set; }
+        public bool LanguageDependent { get; private set; }
+        public int LanguageID { get; private set; }
+
     }
 }

@@ -184,6 +184,34 @@ namespace Privevex.Noah.BusinessAPI
 			}
 		}
 
+		public string ModuleName
+		{
+			get { return Name; }
+		}
+
+		public string ModuleVersion
+		{
+			get { return ModuleVersionNo; }
+		}
+
+		/// <summary>
+		/// The part of the version after its first dot, or empty.
+		/// </summary>
+		public string ModuleVersionMinor
+		{
+			get
+			{
+				string version = ModuleVersionNo ?? string.Empty;
+				int dot = version.IndexOf('.');
+				return dot < 0 ? string.Empty : version.Substring(dot + 1);
+			}
+		}
+
+		/// <summary>
+		/// The time of the last action the module saved.
+		/// </summary>
+		public DateTime? LastUpdatedAction { get; set; }
+
 		#region module properties
 
 		public Modules Parent

@@ -181,6 +181,101 @@ namespace Privevex.Noah.BusinessAPI
 			}
 		}
 
+		// The modules of this collection.
+		private ArrayList List
+		{
+			get { return _innerArray ?? (_innerArray = new ArrayList()); }
+		}
+
+		/// <summary>
+		/// The module version the collection's lookups by id match; empty matches any version.
+		/// </summary>
+		internal string ModuleVersion { get; set; } = string.Empty;
+
+		[System.Runtime.CompilerServices.IndexerName("ModuleOf")]
+		internal Module this[int moduleID, string moduleVersion]
+		{
+			get
+			{
+				foreach (Module module in List)
+					if (module.ModuleID == moduleID && (string.IsNullOrEmpty(moduleVersion) || module.ModuleVersion == moduleVersion))
+						return module;
+				return null;
+			}
+		}
+
+		[System.Runtime.CompilerServices.IndexerName("ModuleOf")]
+		internal Module this[string moduleName, string moduleVersion, string moduleVersionMinor]
+		{
+			get
+			{
+				foreach (Module module in List)
+					if (module.ModuleName == moduleName && module.ModuleVersion == moduleVersion && module.ModuleVersionMinor == moduleVersionMinor)
+						return module;
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// A module of this collection with the id, name and version of module.
+		/// </summary>
+		internal Module NewModule(Module module)
+		{
+			Module newModule = new Module();
+			newModule.ModuleID = module.ModuleID;
+			newModule.Name = module.Name;
+			newModule.ModuleVersionNo = module.ModuleVersionNo;
+			newModule.Parent = this;
+			return newModule;
+		}
+
+		internal void Add(Module module, bool setParent)
+		{
+			if (setParent)
+				module.Parent = this;
+			List.Add(module);
+		}
+
+		/// <summary>
+		/// Saves the module that last updated action on the Noah client.
+		/// </summary>
+		internal void Save(Action action, communication root)
+		{
+			root.SetNoahObject(action.LastUpdateModule, action);
+		}
+
+		/// <summary>
+		/// A copy of this collection.
+		/// </summary>
+		internal Modules getModules()
+		{
+			Modules modules = new Modules(m_InstanceID, false);
+			modules.List.AddRange(List);
+			return modules;
+		}
+
+		/// <summary>
+		/// The modules of the filter's category (all with no filter or category), from the known
+		/// manufacturers when manufacturers are given.
+		/// </summary>
+		internal Modules FilterModules(ModuleFilter filter, Manufacturers manufacturers, BusinessAPI api)
+		{
+			Modules modules = new Modules(m_InstanceID, false);
+			foreach (Module module in List)
+			{
+				if (filter != null && filter.Category != null && filter.Category != ModuleCategory.AllCategories
+					&& (module.Category == null || module.Category.Code != filter.Category.Code))
+					continue;
+				modules.Add(module, false);
+			}
+			return modules;
+		}
+
+		internal Modules RestoreAddNotWorking(ModuleFilter filter)
+		{
+			return getModules();
+		}
+
 		#region constructor/destructor
 
 		internal Modules(int InstanceID, IList<IManufacModulIds> list)

@@ -241,6 +241,13 @@ namespace Privevex.Noah.BusinessAPI
         public NoahESUser()
         {
         }
+
+        internal NoahESUser(string emailAddress, int legacyUserId, string initials)
+        {
+            m_EmailAddress = emailAddress;
+            m_LegacyUserId = legacyUserId;
+            m_Initials = initials;
+        }
     }
 
     /// <summary>

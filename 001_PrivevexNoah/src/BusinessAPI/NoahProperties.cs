@@ -58,6 +58,14 @@ namespace Privevex.Noah.BusinessAPI
         internal NoahProperties(Privevex.Noah.ClientIF.NoahProperties np)
         {
         }
+
+        /// <summary>
+        /// Reads the properties from the Noah client without a login.
+        /// </summary>
+        internal static NoahProperties Load()
+        {
+            return new NoahProperties(new communication().GetNoahProperties());
+        }
     }
 
 }

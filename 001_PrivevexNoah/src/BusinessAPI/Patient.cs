@@ -32,6 +32,14 @@ namespace Privevex.Noah.BusinessAPI
         {
         }
 
+        /// <summary>
+        /// Counts the actions of session; the session's actions belong to this patient.
+        /// </summary>
+        internal void GetActions(Session session, bool includeRemoved, out uint count, BusinessAPI api)
+        {
+            count = session == null || session.Actions == null ? 0 : (uint)session.Actions.Count;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Patient(int InstanceID)
         {

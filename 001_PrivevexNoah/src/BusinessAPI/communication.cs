@@ -197,8 +197,10 @@ namespace Privevex.Noah.BusinessAPI
             return null;
         }
 
-        internal void SetNoahObject(object obj, object context)
-        { }
+        internal bool SetNoahObject(object obj, object context)
+        {
+            return false;
+        }
 
         internal void RemoveNoahObject(object obj, object context)
         { }
@@ -254,6 +256,37 @@ namespace Privevex.Noah.BusinessAPI
         internal byte[] ConvertPublicData(short dataTypeCode, short fromFormat, short toFormat, byte[] publicData)
         {
             return null;
+        }
+
+        internal Privevex.Noah.ClientIF.NoahProperties GetNoahProperties()
+        {
+            return null;
+        }
+
+        internal bool LockPatientIDForDelete(int patientID, out int lockedByUserID)
+        {
+            lockedByUserID = 0;
+            return false;
+        }
+
+        internal PatientLockFail[] LockPatientIDsForDelete(int[] patientIDs)
+        {
+            return new PatientLockFail[0];
+        }
+
+        internal bool UnlockPatientID(int patientID)
+        {
+            return false;
+        }
+
+        internal int[] UnlockPatientIDs(int[] patientIDs)
+        {
+            return new int[0];
+        }
+
+        internal IList<IPatient> GetPatients()
+        {
+            return new List<IPatient>();
         }
 
         internal void RequestNoahClientsToDisconnect()
