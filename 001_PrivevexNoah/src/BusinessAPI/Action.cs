@@ -7,13 +7,91 @@ using log4net;
 
 namespace Privevex.Noah.BusinessAPI
 {
+    /// <summary>
+    /// The kind of an action: Noah's own data, a file kept by Noah, or another file.
+    /// </summary>
+    public enum ActionType
+    {
+        NOAH,
+        NOAH_OTHER_FILE,
+        OTHER_FILE
+    }
+
     public class Action : Noah.Common.Action
     {
+        /// <summary>
+        /// The kind of this action; decides how a module launches or prints it.
+        /// </summary>
+        public ActionType ActionType { get; set; }
+
+        /// <summary>
+        /// The date the action was completed; empty while it is not.
+        /// </summary>
+        public string CompleteDate { get; set; }
+
+        /// <summary>
+        /// The module that last updated the action.
+        /// </summary>
+        public Module LastUpdateModule
+        {
+            get { return m_Module; }
+            set { m_Module = value; }
+        }
+
+        /// <summary>
+        /// The name of the converter for the action's data.
+        /// </summary>
+        public string ConverterName { get; set; }
+
+        /// <summary>
+        /// The data type code and format, which select the converter.
+        /// </summary>
+        public short TypeCode
+        {
+            get { return _dataType == null ? (short)0 : _dataType.Code; }
+        }
+
+        public short ClassIDCode
+        {
+            get { return _dataType == null ? (short)0 : _dataType.Format; }
+        }
+
+        public int PatientID { get; set; }
+        public int SessionID { get; set; }
+
+        public int InstanceID
+        {
+            get { return _InstanceID; }
+            set { _InstanceID = value; }
+        }
+
+        /// <summary>
+        /// The time of the action: its create date.
+        /// </summary>
+        public DateTime ActionWhen
+        {
+            get { return _createDate; }
+        }
+
+        /// <summary>
+        /// The client action that this action wraps, which validation works on.
+        /// </summary>
+        internal IAction MutableData
+        {
+            get { return noahActionReference; }
+        }
+
+        internal IAction WrappedAction
+        {
+            get { return noahActionReference; }
+        }
+
         /// <summary>
         /// Logger named after the declaring type, found by reflection once per type.
         /// </summary>
         private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         private bool m_IsRemoved;
+        private bool m_CanModify;
         private Modules m_CompatibleModules;
         private Module m_Module;
         private FastView m_FastView;
@@ -54,24 +132,24 @@ namespace Privevex.Noah.BusinessAPI
             this.noahActionReference = action;
             //some properties are supplied to the action upon creation
             this.m_CanModify = action.CanModify;
-            this.m_CreateDate = action.CreateDate;
-            this.m_DataType = action.DataType;
-            this.m_DeviceType = action.DeviceType;
-            this.m_Hidden = action.Hidden;
-            this.m_LastModifiedDate = action.LastModifiedDate;
-            this.m_Module = action.Module;
-            this.m_UserInitials = action.UserInitials;
-            this.m_ModuleID = action.ModuleID;
+            this._createDate = action.CreateDate;
+            this._dataType = new DataType(InstanceID, action);
+            this._deviceType = action.DeviceType;
+            this._hidden = action.Hidden;
+            this._lastModifiedDate = action.LastModifiedDate;
+            this.m_Module = new Module() { ModuleID = action.Module };
+            this._userInitials = action.UserInitials;
+            this._moduleID = action.ModuleID;
             // Malformed or null GUID strings throw here, leaving the action half filled.
-            this.m_ActionGUID = new Guid(action.ActionGUID);
+            this._actionGUID = new Guid(action.ActionGUID);
             // A group GUID equal to the empty GUID, in any letter case, means no group and is
             // stored as null.
             if ((String.Compare(action.ActionGroupGUID,
                             Guid.Empty.ToString(), true) != 0))
-                this.m_ActionGroupGUID = new Guid(action.ActionGroupGUID);
+                this._actionGroupGUID = new Guid(action.ActionGroupGUID);
             else
-                this.m_ActionGroupGUID = null;
-            this.m_UserGUID = new Guid(action.UserGUID);
+                this._actionGroupGUID = null;
+            this._userGUID = new Guid(action.UserGUID);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Reflection;
 using System.Linq;
-using Privevex.Noah.BusinessAPI.localException;
 using NoahCommon = Privevex.Noah.Common;
 
 namespace Privevex.Noah.BusinessAPI
@@ -40,6 +39,18 @@ namespace Privevex.Noah.BusinessAPI
             // InvalidCastException here.
             m_Parent = (ActionConverters)Parent;
         }
+        public ActionConverter() : base()
+        {
+        }
+
+        /// <summary>
+        /// The converter's name: its class path.
+        /// </summary>
+        public string Name
+        {
+            get { return m_CLSID; }
+        }
+
         public string CLSID
         {
             get
@@ -123,6 +134,35 @@ namespace Privevex.Noah.BusinessAPI
             m_InstanceID = InstanceID;
         }
 
+        internal ActionConverters() : this(0, new System.Collections.Generic.List<Noah.IActionConverter>())
+        {
+        }
+
+        /// <summary>
+        /// The converter for a data type code (as text) and a from-format, or null.
+        /// </summary>
+        [System.Runtime.CompilerServices.IndexerName("Converter")]
+        internal ActionConverter this[string typeCode, short fromFormat]
+        {
+            get
+            {
+                foreach (ActionConverter converter in _innerArray)
+                    if (converter.DataType.ToString() == typeCode && converter.FromDataFmt == fromFormat)
+                        return converter;
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Loads the converters from the Noah client through the connection.
+        /// </summary>
+        internal void GetActionConverters(BusinessAPI api)
+        {
+            api.Communication.GetActionConverters();
+            if (api.Communication._actionConverters != null)
+                Fill(api.Communication._actionConverters);
+        }
+
         public new ActionConverter Item(int Index)
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
@@ -158,6 +198,16 @@ namespace Privevex.Noah.BusinessAPI
             m_EventType = eventType;
 
         }
+
+        public string DisplayName { get; set; }
+        public string FirstNameReference { get; set; }
+        public string LastNameReference { get; set; }
+        public string ManufacturerName { get; set; }
+        public string ModuleName { get; set; }
+        public string MRNRefrence { get; set; }
+        public int PatientID { get; set; }
+        public object Sender { get; set; }
+        public int ActionID { get; set; }
 
         public Session Session
         {
@@ -208,6 +258,48 @@ namespace Privevex.Noah.BusinessAPI
         }
 
     }
+    /// <summary>
+    /// An action event for the business system: its type and the position it concerns.
+    /// </summary>
+    internal class BSEventArgs : EventArgs
+    {
+        internal BSEventArgs(BusinessSystem businessSystem, string eventType, int index)
+        {
+            BusinessSystem = businessSystem;
+            EventType = eventType;
+            Index = index;
+        }
+
+        internal BusinessSystem BusinessSystem { get; private set; }
+        internal string EventType { get; private set; }
+        internal int Index { get; private set; }
+    }
+
+    /// <summary>
+    /// The business system of an instance, to which action events go.
+    /// </summary>
+    internal class BusinessSystem
+    {
+        /// <summary>
+        /// Raised for each action event of any instance.
+        /// </summary>
+        internal static event EventHandler<BSEventArgs> ActionEvent;
+
+        internal BusinessSystem(int InstanceID)
+        {
+            this.InstanceID = InstanceID;
+        }
+
+        internal int InstanceID { get; private set; }
+
+        internal void Internal_OnAction(BSEventArgs arg)
+        {
+            EventHandler<BSEventArgs> handler = ActionEvent;
+            if (handler != null)
+                handler(this, arg);
+        }
+    }
+
     public class Actions : Privevex.Noah.Common.Actions
     {
         // this class inherit stuff from the base class. the below set of calls are 
@@ -218,6 +310,37 @@ namespace Privevex.Noah.BusinessAPI
         internal Actions(Session parent) : base(parent)
         {
 
+        }
+
+        internal Actions() : base()
+        {
+        }
+
+        internal Actions(Session session, System.Collections.Generic.IList<Noah.IAction> list, Modules moduleList, MobileApps mobileApps)
+            : this(session == null ? 0 : session.InstanceID, list, moduleList, mobileApps, session)
+        {
+        }
+
+        /// <summary>
+        /// A collection of parent's that holds the actions of clone.
+        /// </summary>
+        internal Actions(Session parent, Actions clone, Type type) : base(parent)
+        {
+            Import(clone, false);
+        }
+
+        internal int Instance
+        {
+            get { return m_InstanceID; }
+        }
+
+        /// <summary>
+        /// Passes an event on one of these actions to the sessions of the parent session.
+        /// </summary>
+        internal void OnEventReceived(string eventType, Action action)
+        {
+            if (Parent != null && Parent.Parent is Sessions)
+                ((Sessions)Parent.Parent).OnEvent(eventType, action, Parent);
         }
 
         /// <summary>

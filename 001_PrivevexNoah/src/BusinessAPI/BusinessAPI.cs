@@ -32,6 +32,14 @@ namespace Privevex.Noah.BusinessAPI
         private DataTypes dataTypeCollection;
         private static readonly log4net.ILog log;
         private communication m_root;
+
+        /// <summary>
+        /// The connection to the Noah client, for the collections that load through it.
+        /// </summary>
+        internal communication Communication
+        {
+            get { return m_root; }
+        }
         private Manufacturers manufacturersCollection;
         private ModuleAliases moduleAliasesCollection;
         private ModuleCategories moduleCategoriesCollection;
@@ -149,7 +157,7 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			get
 			{
-				return this.m_root;
+				return this.m_root._noahClient;
 			}
 		}
 		public event BusinessAPIEventDelegate BusinessAPIEvent;
@@ -176,7 +184,7 @@ namespace Privevex.Noah.BusinessAPI
 
 			communication communication = new communication();
 			this.m_root = communication;
-			this.m_root.NewNoahClientEvent += new NewNoahClientEventDelegate(this.m_root_NewNoahClientEvent);
+			this.m_root.NewNoahClientEvent += new NoahClientToBSEventHandler(this.m_root_NewNoahClientEvent);
 			// currentConnectionState is static. Constructing a new instance resets it to
 			// DISCONNECTED for all instances.
 			BusinessAPI.currentConnectionState = BusinessAPI.NOAHConnectionState.NOAH_CONNECTION_DISCONNECTED;
@@ -410,7 +418,7 @@ namespace Privevex.Noah.BusinessAPI
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionsAdded;
                 Action[] actionArray = new Action[1];
-                actionArray[0] = (Action)arg.Action;
+                actionArray[0] = (Action)arg.Action[0];
                 businessAPIEventArg.Actions = actionArray;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
@@ -428,7 +436,7 @@ namespace Privevex.Noah.BusinessAPI
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionRemoved;
                 Action[] actionArray1 = new Action[1];
-                actionArray1[0] = (Action)arg.Action;
+                actionArray1[0] = (Action)arg.Action[0];
                 businessAPIEventArg.Actions = actionArray1;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
@@ -446,7 +454,7 @@ namespace Privevex.Noah.BusinessAPI
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionRestored;
                 Action[] actionArray2 = new Action[1];
-                actionArray2[0] = (Action)arg.Action;
+                actionArray2[0] = (Action)arg.Action[0];
                 businessAPIEventArg.Actions = actionArray2;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
@@ -484,7 +492,7 @@ namespace Privevex.Noah.BusinessAPI
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionUpdated;
                 Action[] actionArray4 = new Action[1];
-                actionArray4[0] = (Action)arg.Action;
+                actionArray4[0] = (Action)arg.Action[0];
                 businessAPIEventArg.Actions = actionArray4;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
@@ -982,7 +990,7 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			// The handler is attached before the list is read, so a list change after this point
 			// re-filters Modules.
-			this.moduleListNew.NewModuleList += new NewModuleListEventDelegate(this.ModuleListNew_NewModuleList);
+			this.moduleListNew.NewModuleList += new Modules.ModuleFilterUpdateHandler(this.ModuleListNew_NewModuleList);
             this.modulesCollectionInitial = this.moduleListNew.getModules();
         }
 
@@ -1070,7 +1078,7 @@ namespace Privevex.Noah.BusinessAPI
                 if (i < (int)this.modulesCollection.Length)
                 {
                     Module item = this.modulesCollection[i];
-                    if (e.ModuleID != item.ModuleID)
+                    if (e.RemovedModule.ModuleID != item.ModuleID)
                     {
                         continue;
                     }
@@ -1092,7 +1100,7 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void PurgeUnboundAction(UnboundAction action)
 		{
-			IUnboundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(action);
+			IUnBoundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(action);
 			this.m_root.PurgeNoahObject(nCUnboundActionFromUnboundAction, null);
 		}
 
@@ -1120,7 +1128,7 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void RemoveUnboundAction(UnboundAction unboundAction)
 		{
-			IUnboundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(unboundAction);
+			IUnBoundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(unboundAction);
 			this.m_root.RemoveNoahObject(nCUnboundActionFromUnboundAction, null);
 		}
 
@@ -1132,7 +1140,7 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void RestoreUnboundAction(UnboundAction action)
 		{
-			IUnboundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(action);
+			IUnBoundAction nCUnboundActionFromUnboundAction = this.unboundActionsCollection.GetNCUnboundActionFromUnboundAction(action);
 			this.m_root.RestoreNoahObject(nCUnboundActionFromUnboundAction, null);
 		}
 
@@ -1626,7 +1634,7 @@ namespace Privevex.Noah.BusinessAPI
         #region	HippALog..GetCapabilties(int)
         private HIPAALogCapabilities HIPAALogGetCapabilties(int InstanceID)
         {
-            return null;
+            return default(HIPAALogCapabilities);
         }
         #endregion
         #endregion
@@ -2122,7 +2130,7 @@ namespace Privevex.Noah.BusinessAPI
 
             for (int i = 0; i < appPermissions.Length; i++)
             {
-                retVal[i] = appPermissions[i].ID;
+                retVal[i] = appPermissions[i].PermissionID;
             }
             return retVal;
         }
@@ -2134,8 +2142,8 @@ namespace Privevex.Noah.BusinessAPI
 
         private IAppPermission ConvertToNCAppPermission(AppPermission appPermissions)
         {
-            return new ANPermission(appPermissions.ID
-                ,  appPermissions.Text
+            return new ANPermission(appPermissions.PermissionID
+                ,  appPermissions.Name
                 ,  appPermissions.AllowedAccessForApps.ToArray()
                 ,  appPermissions.Selected);
         }
@@ -2199,7 +2207,7 @@ namespace Privevex.Noah.BusinessAPI
             for (int i = 0; i < sortedPermissions.Length; i++)
             {
                 sb.Append(",");
-                sb.Append(sortedPermissions[i].ID);
+                sb.Append(sortedPermissions[i].PermissionID);
             }
             sb.Append(",");
 

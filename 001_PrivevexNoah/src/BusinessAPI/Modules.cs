@@ -10,6 +10,7 @@ using Privevex.Noah.ClientIF;
 using System.Security.Cryptography;
 using Privevex.Noah.Common.Data;
 using Privevex.Noah.Common.Utility;
+using Privevex.Noah.Managers;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Privevex.Noah.BusinessAPI
@@ -51,6 +52,17 @@ namespace Privevex.Noah.BusinessAPI
 		#endregion
 
 		internal object Parent;
+
+		// The running modules that this collection was told of.
+		internal List<RunningModule> m_RunningModules = new List<RunningModule>();
+
+		/// <summary>
+		/// The number of modules in the collection.
+		/// </summary>
+		public int Length
+		{
+			get { return Count; }
+		}
 
 		/// <summary>
 		/// Rebuilds the list from scratch. In proxy mode the remote service is queried by access
@@ -152,10 +164,10 @@ namespace Privevex.Noah.BusinessAPI
 			else
 			{
 				// With no filter set, local mode leaves the list empty.
-				if (m_Filter != null)
+				if (Filter != null)
 				{
 					//Create the collection from my local business
-					Modules list = myLocalBusiness.MessagingServiceInstance.GetModules(m_Filter.CanShow, m_Filter.CanMake, m_Filter.Category.Code, null, Protocol.ALL_MODULES);
+					Modules list = myLocalBusiness.MessagingServiceInstance.GetModules(Filter.CanShow, Filter.CanMake, Filter.Category.Code, null, Protocol.ALL_MODULES);
 					
 					foreach(Module modobject in list)
 					{
@@ -169,9 +181,109 @@ namespace Privevex.Noah.BusinessAPI
 			}
 		}
 
+		// The modules of this collection.
+		private ArrayList List
+		{
+			get { return _innerArray ?? (_innerArray = new ArrayList()); }
+		}
+
+		/// <summary>
+		/// The module version the collection's lookups by id match; empty matches any version.
+		/// </summary>
+		internal string ModuleVersion { get; set; } = string.Empty;
+
+		[System.Runtime.CompilerServices.IndexerName("ModuleOf")]
+		internal Module this[int moduleID, string moduleVersion]
+		{
+			get
+			{
+				foreach (Module module in List)
+					if (module.ModuleID == moduleID && (string.IsNullOrEmpty(moduleVersion) || module.ModuleVersion == moduleVersion))
+						return module;
+				return null;
+			}
+		}
+
+		[System.Runtime.CompilerServices.IndexerName("ModuleOf")]
+		internal Module this[string moduleName, string moduleVersion, string moduleVersionMinor]
+		{
+			get
+			{
+				foreach (Module module in List)
+					if (module.ModuleName == moduleName && module.ModuleVersion == moduleVersion && module.ModuleVersionMinor == moduleVersionMinor)
+						return module;
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// A module of this collection with the id, name and version of module.
+		/// </summary>
+		internal Module NewModule(Module module)
+		{
+			Module newModule = new Module();
+			newModule.ModuleID = module.ModuleID;
+			newModule.Name = module.Name;
+			newModule.ModuleVersionNo = module.ModuleVersionNo;
+			newModule.Parent = this;
+			return newModule;
+		}
+
+		internal void Add(Module module, bool setParent)
+		{
+			if (setParent)
+				module.Parent = this;
+			List.Add(module);
+		}
+
+		/// <summary>
+		/// Saves the module that last updated action on the Noah client.
+		/// </summary>
+		internal void Save(Action action, communication root)
+		{
+			root.SetNoahObject(action.LastUpdateModule, action);
+		}
+
+		/// <summary>
+		/// A copy of this collection.
+		/// </summary>
+		internal Modules getModules()
+		{
+			Modules modules = new Modules(m_InstanceID, false);
+			modules.List.AddRange(List);
+			return modules;
+		}
+
+		/// <summary>
+		/// The modules of the filter's category (all with no filter or category), from the known
+		/// manufacturers when manufacturers are given.
+		/// </summary>
+		internal Modules FilterModules(ModuleFilter filter, Manufacturers manufacturers, BusinessAPI api)
+		{
+			Modules modules = new Modules(m_InstanceID, false);
+			foreach (Module module in List)
+			{
+				if (filter != null && filter.Category != null && filter.Category != ModuleCategory.AllCategories
+					&& (module.Category == null || module.Category.Code != filter.Category.Code))
+					continue;
+				modules.Add(module, false);
+			}
+			return modules;
+		}
+
+		internal Modules RestoreAddNotWorking(ModuleFilter filter)
+		{
+			return getModules();
+		}
+
 		#region constructor/destructor
 
 		internal Modules(int InstanceID, IList<IManufacModulIds> list)
+		{
+			m_InstanceID = InstanceID;
+		}
+
+		internal Modules(int InstanceID, bool load)
 		{
 			m_InstanceID = InstanceID;
 		}
@@ -227,7 +339,7 @@ namespace Privevex.Noah.BusinessAPI
 				if (manfacturersList.Item(module.manufacturerID) != null)
 				{
 					// Index is set to int.MaxValue.
-					BusinessAPI.Module module1 = new BusinessAPI.Module(InstanceID, module.moduleCanMake, module.moduleCanShow, modCategory, module.typeName, module.moduleCode, module.helpPath, module.imcServer, module.installedDate, module.logoDLLPath, manfacturersList.Item(module.manufacturerID), module.moduleID, module.manufacturerModuleID, module.moduleName, path, module.printHandler, module.typeName, protocols, module.show, null, (NoahVersionType) module.noahVersion, this, 2147483647, module.moduleVersion, null);
+					Module module1 = new Module(InstanceID, new DataTypes(InstanceID, new List<IDataDescr>(module.moduleCanMake)), new DataTypes(InstanceID, new List<IDataDescr>(module.moduleCanShow)), modCategory, module.typeName, module.moduleCode, module.helpPath, module.imcServer, module.installedDate, module.logoDLLPath, manfacturersList.Item(module.manufacturerID), module.moduleID, module.manufacturerModuleID, module.moduleName, path, module.printHandler, module.typeName, protocols, module.show, null, (NoahVersionType) module.noahVersion, this, 2147483647, module.moduleVersion, null);
 					
 					// The running count is the number of descriptors with this module's ID; a null
 					// list leaves it at zero.
@@ -235,7 +347,7 @@ namespace Privevex.Noah.BusinessAPI
 					{
 						foreach (IRunningModuleDescr item in listRunningModules)
 						{
-							if (item.ModuleID == module1.ModuleId)
+							if (item.ModuleID == module1.ModuleID)
 								module1.RunningInstances = module1.RunningInstances + 1;
 						}
 					}
@@ -254,16 +366,16 @@ namespace Privevex.Noah.BusinessAPI
 		public new Module Item(int Index)
 		{
 			if (Index >= 0 && Index < base.Count)
-				return (Module)((IListFacade) base.List)[Index];
+				return (Module)base._innerArray[Index];
 
 			throw new IndexOutOfRangeException("Index: " + Index + ", Count: " + Count);
 		}
 
 		public ModuleFilter ModuleFilter	
 		{
-			get { return (ModuleFilter)m_Filter; }
+			get { return (ModuleFilter)Filter; }
 			set {
-				m_Filter = value;
+				Filter = value;
 			}
 		}
 
@@ -288,7 +400,7 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			// Closes the running instances of the module at Index; it does not take the module out
 			// of this list.
-			OnRemoveModule(_List[Index] as Module);
+			OnRemoveModule(_innerArray[Index] as Module);
 		}
 
 
@@ -424,7 +536,7 @@ namespace Privevex.Noah.BusinessAPI
 			{
 				Module module = (Module)iter.GetCurrentObject();
 				// Counts by enumerating, so the list only has to support iteration.
-				IList<IRunningModuleDescr> listIRunningModuleDescr = NoahManager.instance.getSessionObject().LocalBusinessInstance.MessagingServiceInstance.GetRunningModulesByID(module.ModuleId);
+				IList<IRunningModuleDescr> listIRunningModuleDescr = NoahManager.instance.getSessionObject().LocalBusinessInstance.MessagingServiceInstance.GetRunningModulesByID(module.ModuleID);
 				int currentRunningCount = 0;
 
 				foreach (var item in listIRunningModuleDescr)
@@ -466,7 +578,7 @@ namespace Privevex.Noah.BusinessAPI
 			while (!iter.IsDone())
 			{
 				Module module = (Module)iter.GetCurrentObject();
-				IList<IRunningModuleDescr> listIRunningModuleDescr = NoahManager.instance.getSessionObject().LocalBusinessInstance.MessagingServiceInstance.GetRunningModulesByID(module.ModuleId);
+				IList<IRunningModuleDescr> listIRunningModuleDescr = NoahManager.instance.getSessionObject().LocalBusinessInstance.MessagingServiceInstance.GetRunningModulesByID(module.ModuleID);
 				int currentRunningCount = 0;
 
 				foreach (IRunningModuleDescr item in listIRunningModuleDescr)

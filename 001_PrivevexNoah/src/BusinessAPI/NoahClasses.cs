@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Privevex.Noah.Common;
-using CommonUtil = Privevex.Noah.Util;
 using System.Xml.Schema;
 using System.IO;
 using Privevex.Noah.ClientIF;
@@ -18,6 +17,44 @@ namespace Privevex.Noah.BusinessAPI
         private Modules m_ModuleList;
         private MobileApps m_MobileApps;
         private int m_InstanceID;
+        // The session of each instance that events go to.
+        private static readonly Dictionary<int, Session> s_Instances = new Dictionary<int, Session>();
+
+        internal int InstanceID
+        {
+            get { return m_InstanceID; }
+        }
+
+        /// <summary>
+        /// The context of the event being handled: session, source, actions and event type.
+        /// </summary>
+        internal BSEventContext EventContext { get; set; }
+
+        /// <summary>
+        /// The patient the session belongs to.
+        /// </summary>
+        public int PatientID { get; internal set; }
+
+        /// <summary>
+        /// The validation failure of the last action event.
+        /// </summary>
+        internal Exception LastValidationException { get; set; }
+
+        public bool IsRemoved
+        {
+            get { return NoahSession != null && NoahSession.IsRemoved; }
+        }
+
+        /// <summary>
+        /// The session events of the instance go to; a new one when the instance has none yet.
+        /// </summary>
+        internal static Session GetInstance(int InstanceID)
+        {
+            Session session;
+            if (!s_Instances.TryGetValue(InstanceID, out session))
+                s_Instances[InstanceID] = session = new Session();
+            return session;
+        }
 
         /// <summary>
         /// The constructor for the Privevex.Noah.BusinessAPI.Session class.
@@ -37,6 +74,7 @@ namespace Privevex.Noah.BusinessAPI
             m_InstanceID = InstanceID;
             m_ModuleList = moduleList;
             m_MobileApps = mobileApps;
+            s_Instances[InstanceID] = this;
         }
 
         /// <summary>
@@ -66,8 +104,8 @@ namespace Privevex.Noah.BusinessAPI
             set
             {
                 actions = value;
-                if (((BaseActions)actions).ParentObject != null)
-                    ((Session)((BaseActions)actions).ParentObject).actions = new Actions(((BaseActions)actions).ParentObject, value, value.GetType());
+                if (((Common.Actions)actions).Parent != null)
+                    ((Session)((Common.Actions)actions).Parent).actions = new Actions(((Common.Actions)actions).Parent, value, value.GetType());
             }
         }
 
@@ -85,7 +123,7 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         private Actions PopulateActions(ISession noahSessionRef)
         {
-            return ((OnEventActions)(new Actions(this, noahSessionRef.OnEventActions, m_ModuleList, m_MobileApps))).Sort();
+            return (new Actions(this, noahSessionRef.OnEventActions, m_ModuleList, m_MobileApps)).Sort();
         }
 
         /// <summary>
@@ -245,7 +283,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             if (ActionEvent != null)
             {
-                ActionEvent(eventType, action, session);
+                ActionEvent(this, new ActionEventArg(eventType, -1, new Object[] { action }, session));
 
             }
         }
@@ -254,7 +292,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             if (ActionEvent != null)
             {
-                ActionEvent(eventType, actions, session);
+                ActionEvent(this, new ActionEventArg(eventType, -1, actions, session));
 
             }
         }
@@ -263,7 +301,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             if (ActionEvent != null)
             {
-                ActionEvent(eventType, index, act, session);
+                ActionEvent(this, new ActionEventArg(eventType, index, new Object[] { act }, session));
 
             }
         }
@@ -311,7 +349,17 @@ namespace Privevex.Noah.BusinessAPI
     /// <summary>
     /// Class for the representation of unbound actions
     /// </summary>
-    public class UnboundAction : Common.UnboundAction
+    /// <summary>
+    /// An object that can be removed, restored and purged.
+    /// </summary>
+    internal interface UpdateableObject
+    {
+        bool Removed { get; set; }
+        void Restore();
+        void Purge();
+    }
+
+    public class UnboundAction : Common.UnboundAction, UpdateableObject
     {
         private bool m_IsRemoved;
         private Modules m_CompatibleModules;
@@ -322,6 +370,35 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         public UnboundAction()
         {
+        }
+
+        internal UnboundAction(int InstanceID, IUnBoundAction unboundAction)
+            : base(InstanceID, unboundAction)
+        {
+        }
+
+        /// <summary>
+        /// True once the unbound action has been purged.
+        /// </summary>
+        internal bool Purged { get; private set; }
+
+        /// <summary>
+        /// True when action is the bound form of this unbound action (same GUID).
+        /// </summary>
+        internal bool IsObsolete(Action action)
+        {
+            return action != null && (object)action != null && action._actionGUID == _actionGUID;
+        }
+
+        void UpdateableObject.Restore()
+        {
+            m_IsRemoved = false;
+        }
+
+        void UpdateableObject.Purge()
+        {
+            m_IsRemoved = true;
+            Purged = true;
         }
 
         /// <summary>
@@ -552,6 +629,29 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         internal UnboundActions(int InstanceID)
         {
+        }
+
+        internal UnboundActions()
+        {
+        }
+
+        /// <summary>
+        /// Loads the unbound actions from the Noah client through the connection.
+        /// </summary>
+        internal void GetUnboundActions(BusinessAPI api, ActionConverters converters, Modules modules)
+        {
+            api.Communication.GetUnboundActions();
+            if (api.Communication._unBoundActions != null)
+                foreach (IUnBoundAction action in api.Communication._unBoundActions)
+                    Add(new UnboundAction(api.Communication.InstanceID, action));
+        }
+
+        /// <summary>
+        /// The client unbound action a business unbound action wraps.
+        /// </summary>
+        internal IUnBoundAction GetNCUnboundActionFromUnboundAction(UnboundAction action)
+        {
+            return action.noahUnboundActionReference;
         }
 
         internal UnboundActions(int InstanceID,IList<IUnBoundAction> list, Modules modules)

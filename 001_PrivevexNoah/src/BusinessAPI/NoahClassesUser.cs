@@ -1,6 +1,5 @@
 using System;
 using Privevex.Noah.Common;
-using CommonUtil = Privevex.Noah.Util;
 using System.Xml.Schema;
 
 namespace Privevex.Noah.BusinessAPI
@@ -242,6 +241,13 @@ namespace Privevex.Noah.BusinessAPI
         public NoahESUser()
         {
         }
+
+        internal NoahESUser(string emailAddress, int legacyUserId, string initials)
+        {
+            m_EmailAddress = emailAddress;
+            m_LegacyUserId = legacyUserId;
+            m_Initials = initials;
+        }
     }
 
     /// <summary>
@@ -302,6 +308,28 @@ namespace Privevex.Noah.BusinessAPI
         public int UserID
         {
             get { return m_UserID; }
+        }
+
+        internal User()
+            : this(0, null, null, null, 0, Guid.Empty)
+        {
+        }
+
+        /// <summary>
+        /// The id of the user, set when the user is made from the current user's id.
+        /// </summary>
+        internal int ID
+        {
+            get { return m_UserID; }
+            set { m_UserID = value; }
+        }
+
+        /// <summary>
+        /// The user as it is handed to the Noah client.
+        /// </summary>
+        internal object TheUser
+        {
+            get { return this; }
         }
     }
 

@@ -1,6 +1,7 @@
 using System;
 using Privevex.Noah.Common;
 using System.Security;
+using NOAHEventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType;
 
 namespace Privevex.Noah.BusinessAPI
 {
@@ -8,12 +9,27 @@ namespace Privevex.Noah.BusinessAPI
 	/// Delegate to notify NOAH Event
 	/// </summary>
 	[CLSCompliant(false)]
-	public delegate void NoahEvent(object source, Common.IBusinessAPIEventArg e);
+	public delegate void NoahEvent(object source, IBusinessAPIEventArg e);
+
+	/// <summary>
+	/// Delegate of BusinessAPI.BusinessAPIEvent, which IBSCallBack.BusinessAPIEvent receives
+	/// </summary>
+	public delegate void BusinessAPIEventDelegate(object source, IBusinessAPIEventArg e);
+
+	/// <summary>
+	/// Delegate of the action events that a Sessions collection raises
+	/// </summary>
+	internal delegate void HandleAction(object source, ActionEventArg e);
+
+	/// <summary>
+	/// Delegate of the events an UnboundActions collection raises; item is the unbound action or its index
+	/// </summary>
+	internal delegate void HandleUnboundAction(string eventType, object item, UnboundActions source);
 	
 	/// <summary>
 	/// Class for NOAH Event Argument
 	/// </summary>
-	internal class BusinessAPIEventArg : Common.IBusinessAPIEventArg
+	internal class BusinessAPIEventArg : IBusinessAPIEventArg
     {
         private String m_Description;
         private Int32 m_UserId;
@@ -27,6 +43,10 @@ namespace Privevex.Noah.BusinessAPI
         private NOAHEventType m_EventType;
 
         #region methods
+        internal BusinessAPIEventArg()
+        {
+        }
+
         /// <summary>
         /// Fields not set by a constructor stay 0 or null; a handler reading PatientId from the
         /// shorter constructors gets 0.
@@ -76,7 +96,7 @@ namespace Privevex.Noah.BusinessAPI
         public Int32 ActionId { get { return m_ActionId; } }
         public Int32 RunningModuleHandle { get { return m_RunningModuleHandle; } }
         public Int32 PatientId { get { return m_PatientId; } }
-        public NOAHEventType EventType { get { return m_EventType; } }
+        public NOAHEventType EventType { get { return m_EventType; } internal set { m_EventType = value; } }
 
         /// <summary>
         /// The only field that can be set after construction, and only inside this assembly.
@@ -86,6 +106,27 @@ namespace Privevex.Noah.BusinessAPI
             get { return m_Data; }
             internal set { m_Data = value; }
         }
+
+        // Set by the business API when it passes a Noah client event on.
+        internal bool Broadcast { get; set; }
+        internal Action Action { get; set; }
+        internal Action[] Actions { get; set; }
+        internal UnboundAction UnboundAction { get; set; }
+        internal ActionConverters ActionConverters { get; set; }
+        internal string DisplayName { get; set; }
+        internal string FirstNameRef { get; set; }
+        internal string LastNameRef { get; set; }
+        internal string ManufacturerName { get; set; }
+        internal string ModuleName { get; set; }
+        internal string MRNRef { get; set; }
+        internal object Sender { get; set; }
+        internal object ModuleState { get; set; }
+        internal object ModuleStateArg { get; set; }
+        internal bool UserRelated { get; set; }
+        internal DashboardAlert DashboardAlert { get; set; }
+        internal ModuleClosureArg CloseModuleArg { get; set; }
+        internal Int32 PatientID { get { return m_PatientId; } set { m_PatientId = value; } }
+        internal Int32 SessionID { get { return m_SessionId; } set { m_SessionId = value; } }
         #endregion
     }
 }

@@ -1,6 +1,5 @@
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.Common;
-using Privevex.Noah.DataInterfaces;
 using Privevex.Noah.ClientIF;
 using System.Runtime.CompilerServices;
 
@@ -29,6 +28,18 @@ namespace Privevex.Noah.BusinessAPI
         /// <summary>
         /// Internal constructors, so patients are created only inside this assembly.
         /// </summary>
+        internal Patient()
+        {
+        }
+
+        /// <summary>
+        /// Counts the actions of session; the session's actions belong to this patient.
+        /// </summary>
+        internal void GetActions(Session session, bool includeRemoved, out uint count, BusinessAPI api)
+        {
+            count = session == null || session.Actions == null ? 0 : (uint)session.Actions.Count;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Patient(int InstanceID)
         {
@@ -142,6 +153,23 @@ namespace Privevex.Noah.BusinessAPI
         internal Privevex.Noah.Common.Root GetRoot()
         {
             return default(Privevex.Noah.Common.Root);
+        }
+
+        // Calls to the Noah client; the issue of job N2 finishes them through communication.
+        internal bool SetCurrentPatient(int PatientID, out int LockedByUserID)
+        {
+            LockedByUserID = 0;
+            return false;
+        }
+
+        internal Privevex.Noah.ClientIF.SwitchPatientRes SetCurrentPatientEx(int PatientID, out int LockedByUserID)
+        {
+            LockedByUserID = 0;
+            return Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchInProgress;
+        }
+
+        internal void Reload()
+        {
         }
     }
 }

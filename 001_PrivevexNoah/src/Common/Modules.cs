@@ -1,6 +1,5 @@
 using System;
 using Privevex.Noah.ClientIF;
-using BO = Privevex.Noah.BaseInterfaces;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -24,6 +23,11 @@ namespace Privevex.Noah.Common
         public override void Add(Privevex.Noah.BusinessAPI.Module BusinessObject) { }
 
         public virtual void setFilter() { }
+
+        internal Utility.IListIterator GetListIterator()
+        {
+            return new Utility.ListIterator(_innerArray);
+        }
 
         #region Helpers
 
