@@ -6,6 +6,8 @@ using System.Reflection;
 using System.Threading;
 using System.Xml;
 using EVDERIA.Common;
+using Microsoft.Win32;
+using Privevex.Noah.BusinessAPI;
 using Xunit;
 
 namespace NoahSync4.Tests
@@ -21,6 +23,7 @@ namespace NoahSync4.Tests
         readonly string _previousDirectory = Environment.CurrentDirectory;
         readonly string _noah = NoahFolders.Prepare();
         readonly string _product;
+        const string Company = "Ixdavia", Product = "Ixdavia NOAH Sync 4";
 
         public InstallerTests()
         {
@@ -30,7 +33,9 @@ namespace NoahSync4.Tests
             Directory.CreateDirectory(noahProgram);
             foreach (string file in new[] { "NoahConfig.exe", "CoreUtil.dll" })
                 File.Copy(Path.Combine(Here, file), Path.Combine(noahProgram, file));
-            File.Copy(Path.Combine(Here, "BRIVAVIKInstaller.ShortcutCreator.exe"), Path.Combine(_product, "BRIVAVIKInstaller.ShortcutCreator.exe"));
+            foreach (string file in new[] { "BRIVAVIKInstaller.ShortcutCreator.exe", "ValvaVex.BusinessSystem.exe", "Privevex.Noah.BusinessAPI.dll", "Privevex.Noah.ClientIF.dll", "log4net.dll" })
+                File.Copy(Path.Combine(Here, file), Path.Combine(_product, file));
+            BusinessAPI.UnregisterNoahApp(Company, Product);
             Environment.CurrentDirectory = _root;
 
             foreach (string file in Directory.GetFiles(_noah))
@@ -67,6 +72,17 @@ namespace NoahSync4.Tests
             return File.ReadAllText(path);
         }
 
+        static string Preferred()
+        {
+            using (RegistryKey apps = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Privevex\Noah\Apps"))
+                return apps == null ? null : apps.GetValue("PreferredBusinessSystem") as string;
+        }
+
+        static RegistryKey App(string company, string name)
+        {
+            return Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Privevex\Noah\Apps\" + company + "\\" + name);
+        }
+
         string LauncherLog { get { return Path.Combine(_product, "ShortcutCreator.log"); } }
 
         [Fact]
@@ -91,6 +107,7 @@ namespace NoahSync4.Tests
             Guid uid = Guid.Parse(Setting("EVDERIA_InstallationUID"));
             Assert.Equal("https://portal.example/freecvs/brivavik_update.php", Setting("EvderiaWebUpdateUrl"));
             Assert.True(File.Exists(Path.Combine(_product, "BRIVAVIKInstaller.ShortcutCreator_.exe")));
+            Assert.Equal(Company + "\\" + Product, Preferred());
 
             InstallUtil("/SNSID=SN-43", "/INSTALLMODE=MSI", "/Reinstall=1", Path.Combine(Here, "BRIVAVIK.CustomActions.dll"));
 
@@ -136,6 +153,35 @@ namespace NoahSync4.Tests
             typeof(Installer).GetMethod("OnAfterRollback", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(installer, new object[] { new Hashtable() });
 
             Assert.Equal("<ServerSettings>before install</ServerSettings>", File.ReadAllText(Path.Combine(_noah, "ServerSettings.xml")));
+        }
+    
+
+        [Fact]
+        public void I3_RegisterMakesTheProductNoahsPreferredBusinessSystemAndUnregisterRemovesIt()
+        {
+            string exe = Path.Combine(_product, "ValvaVex.BusinessSystem.exe");
+            using (System.Diagnostics.Process register = System.Diagnostics.Process.Start(exe, "register"))
+            {
+                register.WaitForExit();
+                Assert.Equal(0, register.ExitCode);
+            }
+            Assert.Equal(Company + "\\" + Product, Preferred());
+            using (RegistryKey app = App(Company, Product))
+            {
+                Assert.Equal(exe, app.GetValue("ExePath"));
+                Assert.Equal(((long)NoahAppType.BusinessSystem).ToString(), app.GetValue("AppType"));
+            }
+
+            // An existing preferred application is kept when asked to.
+            Assert.True(BusinessAPI.RegisterNoahApp("Other", "Office", NoahAppType.BusinessSystem, "/other.exe", "/", "", true, true));
+            Assert.Equal(Company + "\\" + Product, Preferred());
+
+            Assert.True(BusinessAPI.UnregisterNoahApp(Company, Product));
+            Assert.Null(App(Company, Product));
+            Assert.Null(Preferred());
+            Assert.True(BusinessAPI.RegisterNoahApp("Other", "Office", NoahAppType.BusinessSystem, "/other.exe", "/", "", true, true));
+            Assert.Equal("Other\\Office", Preferred());
+            Assert.True(BusinessAPI.UnregisterNoahApp("Other", "Office"));
         }
     }
 }

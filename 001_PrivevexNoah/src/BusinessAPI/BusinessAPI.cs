@@ -2937,19 +2937,66 @@ namespace Privevex.Noah.BusinessAPI
             return null;
         }
 
+        /// <summary>
+        /// Where Noah's registered applications are kept, one subkey per company and application;
+        /// the preferred application of each type is a value of this key.
+        /// </summary>
+        private const string NoahAppsRegistryKey = @"SOFTWARE\Privevex\Noah\Apps";
+
         public static bool RegisterNoahApp(string CompanyName, string AppName, NoahAppType AppType, string ExePath, string ExeStartIn, string CmdLineArgs, bool SetAsPreferredApp)
         {
-            return true;
+            return RegisterNoahApp(CompanyName, AppName, AppType, ExePath, ExeStartIn, CmdLineArgs, SetAsPreferredApp, false);
         }
 
         public static bool RegisterNoahApp(string CompanyName, string AppName, NoahAppType AppType, string ExePath, string ExeStartIn, string CmdLineArgs, bool SetAsPreferredApp, bool OnlySetAsPreferredIfNoPrerred)
         {
-            return true;
+            try
+            {
+                using (Microsoft.Win32.RegistryKey apps = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(NoahAppsRegistryKey))
+                {
+                    using (Microsoft.Win32.RegistryKey app = apps.CreateSubKey(CompanyName + "\\" + AppName))
+                    {
+                        app.SetValue("AppType", ((long)AppType).ToString());
+                        app.SetValue("ExePath", ExePath ?? "");
+                        app.SetValue("ExeStartIn", ExeStartIn ?? "");
+                        app.SetValue("CmdLineArgs", CmdLineArgs ?? "");
+                    }
+                    string preferred = "Preferred" + AppType;
+                    if (SetAsPreferredApp && !(OnlySetAsPreferredIfNoPrerred && !string.IsNullOrEmpty(apps.GetValue(preferred) as string)))
+                    {
+                        apps.SetValue(preferred, CompanyName + "\\" + AppName);
+                    }
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                log.Error("RegisterNoahApp failed", ex);
+                return false;
+            }
         }
 
         public static bool UnregisterNoahApp(string CompanyName, string AppName)
         {
-            return true;
+            try
+            {
+                using (Microsoft.Win32.RegistryKey apps = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(NoahAppsRegistryKey))
+                {
+                    string name = CompanyName + "\\" + AppName;
+                    foreach (string valueName in apps.GetValueNames())
+                    {
+                        if (name.Equals(apps.GetValue(valueName) as string, StringComparison.OrdinalIgnoreCase))
+                            apps.DeleteValue(valueName);
+                    }
+                    apps.DeleteSubKeyTree(name, false);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                log.Error("UnregisterNoahApp failed", ex);
+                return false;
+            }
         }
 
         public static List<string> MigrateNoah3ClientSettings()
