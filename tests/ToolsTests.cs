@@ -1,17 +1,21 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using EVDERIA.Com;
 using EVDERIA.Common;
+using ICSharpCode.SharpZipLib.Tar;
 using Mono.Data.Sqlite;
 using Xunit;
 
 namespace NoahSync4.Tests
 {
-    /// <summary>Jobs T1 and T2 through Tools, with the sample SCL that ships with the example.</summary>
+    /// <summary>Jobs T1, T2 and T3 through Tools, with the sample SCL that ships with the example.</summary>
     public class ToolsTests : IDisposable
     {
         const int ClientID = 4711;
@@ -28,6 +32,9 @@ namespace NoahSync4.Tests
             File.Delete(Pending);
             File.Delete(Path.Combine(Config.SyncServiceBackupFolderFullPath, ClientID + ".xml"));
             Tools.Instance.SilentMode = silent;
+            // A legacy archive and the cached locale stay with the one Tools instance; start anew.
+            foreach (string field in new[] { "_legacyParentCoID", "_locale" })
+                typeof(Tools).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Tools.Instance, "");
             return Tools.Instance;
         }
 
@@ -35,6 +42,34 @@ namespace NoahSync4.Tests
         public void Dispose()
         {
             File.Delete(Pending);
+        }
+
+        /// <summary>
+        /// Closes the next modal dialog (a message box) once it shows, and gives that dialog. Closed
+        /// forms that Mono still lists in OpenForms are passed over.
+        /// </summary>
+        internal static Func<Form> CloseDialogSoon()
+        {
+            Form closed = null;
+            Thread closer = new Thread(() =>
+            {
+                for (int i = 0; i < 100 && closed == null; i++)
+                {
+                    Thread.Sleep(100);
+                    foreach (Form form in Application.OpenForms)
+                    {
+                        if (!form.IsDisposed && form.Modal)
+                        {
+                            closed = form;
+                            form.BeginInvoke((Action)form.Close);
+                            break;
+                        }
+                    }
+                }
+            });
+            closer.IsBackground = true;
+            closer.Start();
+            return () => { closer.Join(); return closed; };
         }
 
         static List<string> Rows(string sql)
@@ -136,20 +171,7 @@ namespace NoahSync4.Tests
 
             // Outside SilentMode the "more recent information" message is shown (and closed here).
             tools.SilentMode = false;
-            Thread closer = new Thread(() =>
-            {
-                for (int i = 0; i < 100; i++)
-                {
-                    Thread.Sleep(100);
-                    foreach (Form form in Application.OpenForms)
-                    {
-                        form.BeginInvoke((Action)form.Close);
-                        return;
-                    }
-                }
-            });
-            closer.IsBackground = true;
-            closer.Start();
+            CloseDialogSoon();
             try
             {
                 Assert.Equal(1, tools.ExtractXmlFileFromSclFile(Sample, false));
@@ -175,6 +197,130 @@ namespace NoahSync4.Tests
             Assert.Contains(Directory.GetFiles(logs, "*.log"), log =>
                 File.ReadAllText(log).Contains("ExtractXmlFileFromSclFile\n") && File.ReadAllText(log).Contains(token));
             File.Delete(scl);
+        }
+
+        /// <summary>
+        /// A legacy SCL: a tar of NOAH.MDB (an older database without Action.isArchived and
+        /// ArchivedActions, holding the client under user 1 and no [User] row) and NOAH.xml.
+        /// </summary>
+        static string LegacyScl(bool useSeedMdb)
+        {
+            File.Copy(Path.Combine(Here, Config.EVDERIA_OFFLINE_XML), Path.Combine(Config.EvderiaFolderFullPath, Config.EVDERIA_OFFLINE_XML), true);
+            NoahDatabase.CreateEmpty();
+            NoahDatabase.Sql("alter table [Action] drop column isArchived; drop table ArchivedActions;" +
+                " insert into Client (ClientID, UserID, FirstName) values (" + ClientID + ", 1, 'Old')");
+            string noahXml = "<NOAH><Client ParentCompanyNo=\"1300\" ClientNo=\"" + ClientID + "\" UseSeedMDB=\"" + useSeedMdb.ToString().ToLower() + "\"" +
+                " CreateDate=\"10/23/2009\" PatientFirstName=\"Otto\" PatientLastName=\"Legacy\" PatientMiddleName=\"L\" Gender=\"Male\"" +
+                " BirthDate=\"5/17/1950\" Address1=\"Main St 1\" Address2=\"\" State=\"TX\" PostalCode=\"75001\" City=\"Dallas\"" +
+                " HomeTelephone=\"555-1\" WorkTelephone=\"555-2\" Insurance1=\"Ins A\" Insurance2=\"Ins B\" Physician=\"Dr. Smith\" Referral=\"Dr. Jones\"/></NOAH>";
+            string scl = Path.Combine(Path.GetTempPath(), "legacy" + Guid.NewGuid().ToString("N") + ".scl");
+            using (TarOutputStream tar = new TarOutputStream(File.Create(scl), Encoding.ASCII))
+            {
+                foreach (KeyValuePair<string, byte[]> entry in new Dictionary<string, byte[]> {
+                    { "NOAH.MDB", File.ReadAllBytes(Mdb) }, { "NOAH.xml", Encoding.UTF8.GetBytes(noahXml) } })
+                {
+                    TarEntry header = TarEntry.CreateTarEntry(entry.Key);
+                    header.Size = entry.Value.Length;
+                    tar.PutNextEntry(header);
+                    tar.Write(entry.Value, 0, entry.Value.Length);
+                    tar.CloseEntry();
+                }
+            }
+            return scl;
+        }
+
+        [Fact]
+        public void T3_LegacySeedArchiveIsLoadedThroughTheOfflineTemplate()
+        {
+            Tools tools = Setup(true);
+            string scl = LegacyScl(true);
+
+            Assert.Equal(2, tools.ExtractXmlFileFromSclFile(scl, false));
+
+            // The shipped NOAH.MDB is replaced by the template filled with the demographics.
+            Assert.Equal(new[] { "4|scl|Administrator" }, Rows("select UserID, Initials, Name from [User]"));
+            Assert.Equal(new[] { "4711|4|Otto|L|Legacy|1|1950-05-17|2009-10-23|Dallas|Ins A|Dr. Smith" },
+                Rows("select ClientID, UserID, FirstName, MiddleName, LastName, Sex, date(BirthDate), date(CreateDate), City, [Alpha 1], [Alpha 3] from Client"));
+            Assert.Equal(ClientID, tools.GetClientIDFromDB());
+            Assert.Equal(4, tools.GetUserIDFromDB());
+            Assert.Equal("en-US", tools.GetLocale());
+            File.Delete(scl);
+        }
+
+        [Fact]
+        public void T3_LegacyArchiveKeepsItsDatabaseWhichIsThenFixed()
+        {
+            Tools tools = Setup(true);
+            string scl = LegacyScl(false);
+
+            Assert.Equal(2, tools.ExtractXmlFileFromSclFile(scl, false));
+            Assert.Equal(new[] { "4711|1|Otto|L|Legacy|1|1950-05-17|Dallas" },
+                Rows("select ClientID, UserID, FirstName, MiddleName, LastName, Sex, date(BirthDate), City from Client"));
+            Assert.Equal(-1, tools.GetUserIDFromDB());
+
+            tools.FixLegacyDB();
+            Assert.Equal(new[] { "isArchived" }, Rows("select name from pragma_table_info('Action') where name = 'isArchived'"));
+            Assert.Equal(new[] { "OriginalActionID", "ArchivedActionID" }, Rows("select name from pragma_table_info('ArchivedActions')"));
+
+            // With [User] empty, the Administrator (user 4) is created and the client points to it.
+            tools.CheckAndFixUserIDConsistence();
+            Assert.Equal(new[] { "4|scl|Administrator|255" }, Rows("select UserID, Initials, Name, Rights from [User]"));
+            Assert.Equal(ClientID, tools.GetClientIDFromDB());
+            Assert.Equal(new[] { "4" }, Rows("select UserID from Client"));
+            File.Delete(scl);
+        }
+
+        [Theory]
+        [InlineData("alter table [Action] drop column isArchived")]
+        [InlineData("drop table ArchivedActions")]
+        [InlineData("select 1")]
+        public void FixLegacyDBAddsOnlyWhatTheDatabaseLacks(string legacy)
+        {
+            Tools tools = Setup(true);
+            typeof(Tools).GetField("_legacyParentCoID", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tools, "1300");
+            NoahDatabase.CreateEmpty();
+            NoahDatabase.Sql(legacy);
+            string log = Path.Combine(Config.IxdaviaFolderFullPath, "Logs", "ValvaVexNetwork.log");
+            long logged = File.Exists(log) ? new FileInfo(log).Length : 0;
+
+            tools.FixLegacyDB();
+
+            Assert.Equal(new[] { "isArchived" }, Rows("select name from pragma_table_info('Action') where name = 'isArchived'"));
+            Assert.Equal(new[] { "OriginalActionID", "ArchivedActionID" }, Rows("select name from pragma_table_info('ArchivedActions')"));
+            Assert.Equal(logged, File.Exists(log) ? new FileInfo(log).Length : 0);
+        }
+
+        [Fact]
+        public void LocaleFallsBackToTheDefaultWhenTheSclHasNone()
+        {
+            Tools tools = Setup(true);
+            ConfigFiles.Write(ConfigFiles.Setting("DefaultLocale", "en-GB"), null);
+            XmlDocument scl = new XmlDocument();
+            scl.Load(Sample);
+            scl.DocumentElement.RemoveAttribute("locale");
+            string path = Path.Combine(Path.GetTempPath(), "nolocale" + Guid.NewGuid().ToString("N") + ".xml");
+            scl.Save(path);
+
+            Assert.Equal(1, tools.ExtractXmlFileFromSclFile(path, false));
+            Assert.Equal("en-GB", tools.GetLocale());
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void KillNoahClientEndsProcessesOfThatName()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string exe = Path.Combine(folder, "NoahClient");
+            File.Copy("/bin/sleep", exe);
+            Process.Start("chmod", "+x " + exe).WaitForExit();
+            using (Process client = Process.Start(exe, "60"))
+            {
+                Thread.Sleep(200);
+                Tools.Instance.KillNoahClient();
+                Assert.True(client.WaitForExit(3000));
+            }
+            Directory.Delete(folder, true);
         }
     }
 }

@@ -27,6 +27,7 @@ namespace EVDERIA.Com {
 			CenterToScreen();
 			if(filePath == "") {
 				Close();
+				return;
 			}
 			timer.Enabled = true;
 		}
@@ -41,6 +42,7 @@ namespace EVDERIA.Com {
             // warning.
             if (!File.Exists(filePath)) {
 				Close();
+				return;
 			}
 
 			if (progressBar.Value == 30) {

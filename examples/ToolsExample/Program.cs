@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using EVDERIA.Com;
 using EVDERIA.Common;
 
@@ -7,13 +8,20 @@ namespace ToolsExample
 {
     /// <summary>
     /// Opens an SCL/XML download with EVDERIA.Com's Tools in SilentMode: extracts it, loads it into
-    /// EVDERIA.mdb and exports the database to the sync service's working folder.
-    /// Usage: mono ToolsExample.exe [scl-file]   (default: the sample.xml beside the program)
+    /// EVDERIA.mdb and exports the database to the sync service's working folder. With --wait it then
+    /// shows the FileSubmitedScreen dialog until the sync service takes the written file.
+    /// Usage: mono ToolsExample.exe [--wait] [scl-file]   (default: the sample.xml beside the program)
     /// </summary>
     class Program
     {
+        [STAThread]
         static int Main(string[] args)
         {
+            bool wait = args.Length > 0 && args[0] == "--wait";
+            if (wait)
+            {
+                args = Array.FindAll(args, a => a != "--wait");
+            }
             string scl = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample.xml");
             Tools tools = Tools.Instance;
             tools.SilentMode = true;
@@ -33,6 +41,14 @@ namespace ToolsExample
             tools.CreateXmlFromDB();
             string written = Path.Combine(Config.SyncServiceWorkingFolderFullPath, clientID + ".xml");
             Console.WriteLine(File.Exists(written) ? "Written: " + written : "Export failed; see the log");
+            if (wait && File.Exists(written))
+            {
+                FileSubmitedScreen screen = new FileSubmitedScreen();
+                screen.filePath = written;
+                Application.Run(screen);
+                Console.WriteLine(File.Exists(written) ? "Still queued" : "Taken by the sync service");
+                return 0;
+            }
             return File.Exists(written) ? 0 : 1;
         }
     }
