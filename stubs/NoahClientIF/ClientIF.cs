@@ -5,7 +5,56 @@ using System;
 
 namespace Privevex.Noah.ClientIF
 {
-    public interface INoahClient { }
+    /// <summary>
+    /// One module's connection to the Noah client, handed out by NoahClientConnect.Connect.
+    /// </summary>
+    public interface INoahClient
+    {
+        int InstanceID { get; }
+        void Initialize(INCEventSink EventSink);
+        IStaticCmds StaticCommands { get; }
+        ISettings Settings { get; }
+        System.Collections.Generic.IList<IManufacture> GetManufacturers();
+        System.Collections.Generic.IList<IActionConverter> GetActionConverters();
+        System.Collections.Generic.IList<IActionCategory> GetActionCategories();
+        System.Collections.Generic.IList<IModuleCategory> GetModuleCategories();
+        System.Collections.Generic.IList<IModuleAlias> GetModuleAliases();
+        System.Collections.Generic.IList<IUnBoundAction> GetUnboundActions();
+        void Disconnect();
+    }
+
+    /// <summary>
+    /// The object the Noah client service publishes at tcp://host:port/NoahClient; each module connects
+    /// through it.
+    /// </summary>
+    public abstract class NoahClientConnect : MarshalByRefObject
+    {
+        public const string URI = "NoahClient";
+        public abstract INoahClient Connect(long AppType);
+    }
+
+    /// <summary>
+    /// The module's side of the events: the Noah client calls it back through a remoting proxy.
+    /// </summary>
+    public interface INCEventSink
+    {
+        void NoahClientEventHandler(INCEventArgs args);
+    }
+
+    /// <summary>
+    /// A Noah client event with the data it carries.
+    /// </summary>
+    [Serializable]
+    public class NCEventArgs : INCEventArgs
+    {
+        public NCEventArgs(NCEventType EventType)
+        {
+            this.EventType = EventType;
+        }
+        public NCEventType EventType { get; set; }
+        public int PatientID { get; set; }
+        public int SessionID { get; set; }
+    }
 
     /// <summary>
     /// A Noah client object with its named fields.
@@ -108,7 +157,11 @@ namespace Privevex.Noah.ClientIF
         string Text { get; }
     }
 
-    public interface ISettings { }
+    public interface ISettings
+    {
+        System.Collections.Generic.IList<IDataType> DataTypes { get; }
+        System.Collections.Generic.IList<IProtocol> Protocols { get; }
+    }
 
     public interface IRunningModuleDescr
     {
@@ -279,7 +332,25 @@ namespace Privevex.Noah.ClientIF
     public enum Cardinality { SINGEL, MULTIPLE }
     public enum NCAppAccessLevel { APP_ACCESS_REMOTE, APP_ACCESS_LAN, APP_ACCESS_SUITE }
     public enum FastViewDataFormat { }
-    public enum NCEventType { FieldContentChanged }
+    /// <summary>
+    /// The Noah client's event types: besides FieldContentChanged, the events of the business API under
+    /// the same names.
+    /// </summary>
+    public enum NCEventType
+    {
+        FieldContentChanged, CloseModule, CloseModuleDecline, CloseModuleAccept, ModuleConnected, MustDisconnect,
+        ModuleDisconnected, ActionAdded, ActionsAdded, ActionUpdated, ActionRemoved, ActionRestored, ActionPurged,
+        SessionAdded, SessionPurged, UserChanged, UserSetupChanged, UserSetupUpdated, UserSetupDeleted, UserUpdated,
+        PatientChanged, HIPAALogChanged, LanguageChanged, RegionChanged, SessionFilterChanged, ModuleFilterChanged,
+        ModuleAdded, ModuleRemoved, ModuleUpdated, ActionConverterAdded, ActionConverterRemoved, UnBoundActionRemoved,
+        UnBoundActionRestored, UnBoundActionPurged, UnBoundActionAdded, UnBoundActionUpdated, ActionActivated,
+        ServerConnectionLostReconnecting, ServerReconnected, StorageUpdated, StoragePurged, ActionCategoriesUpdated,
+        EnableEtona, EtonaEnabled, EtonaDisabled, ActionRefsDeleted, ActionRefsUpdated, StateReetsablished, GPDPEvent,
+        PatientSetupUpdated, PatientSetupDeleted, ResumeSuspendStartRecover, ResumeSuspendEndRecover, PatientUpdated,
+        MobileAppAdded, MobileAppRemoved, MobileInternetEnabled, MobileInternetDisabled, MobileLANEnabled,
+        MobileLANDisabled, GlobalClientSettingsChanged, ServerConnectionLost, PatientDeleted, MobileAppUpdated,
+        AlertAdded, AlertUpdated, AlertArchived
+    }
     public enum NoahAppType
     {
         BusinessSystem, IntegratedDE, WebClient, MedicalDocumentSystem, IntegratedAdministrator,
@@ -315,8 +386,6 @@ namespace Privevex.Noah.ClientIF
         public const string ACTION_UPDATED = "UpdateAction";
     }
 
-    [Serializable]
-    public class NoahClientConnect { }
     [Serializable]
     public class PatientData { }
 

@@ -1245,7 +1245,7 @@ namespace Privevex.Noah.BusinessAPI
             }
 			if (!CheckNoahAppType(AppType))
 			{
-				throw new ArgumentException("Invalid AppType, License require '" + licenseInfo.CompanyLicense.Type + "'.");
+				throw new ArgumentException("Invalid AppType, License require '" + LicenseInfo.CompanyLicense.Type + "'.");
 			}
 
 			communication communication
@@ -2861,15 +2861,15 @@ namespace Privevex.Noah.BusinessAPI
             switch (appType)
             {
                 case NoahAppType.FluidHealth:
-                    if (licenseInfo.CompanyLicense.Type == Core.Licensing.NoahLicenseType.FluidHealth)
+                    if (LicenseInfo.CompanyLicense.Type == Core.Licensing.NoahLicenseType.FluidHealth)
                         return true;
                     break;
                 case NoahAppType.NoahSuite:
-                    if (licenseInfo.CompanyLicense.Type == Core.Licensing.NoahLicenseType.NoahSuite)
+                    if (LicenseInfo.CompanyLicense.Type == Core.Licensing.NoahLicenseType.NoahSuite)
                         return true;
                     break;
                 case NoahAppType.CareCoordinationSuite:
-                    if (licenseInfo.CompanyLicense.Type == Core.Licensing.NoahLicenseType.NoahSuite)
+                    if (LicenseInfo.CompanyLicense.Type == Core.Licensing.NoahLicenseType.NoahSuite)
                         return true;
                     break;
             }

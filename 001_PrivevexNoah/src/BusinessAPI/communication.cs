@@ -1,7 +1,15 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Net.Sockets;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Serialization.Formatters;
 using Privevex.Noah.ClientIF;
 using Microsoft.Win32;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("NoahSync4.Tests")]
 
 namespace Privevex.Noah.BusinessAPI
 {
@@ -10,7 +18,7 @@ namespace Privevex.Noah.BusinessAPI
     /// </summary>
     internal delegate void NoahClientToBSEventHandler(object source, BusinessAPIEventArg e);
 
-    internal partial class communication : MarshalByRefObject, IDisposable
+    internal partial class communication : MarshalByRefObject, IDisposable, INCEventSink
     {
         /// <summary>
         /// This static lock is shared by every instance, so access to the client is serialised
@@ -45,6 +53,20 @@ namespace Privevex.Noah.BusinessAPI
         /// it.
         /// </summary>
         volatile bool _IgnoreEvents;
+        /// <summary>
+        /// Where and as what this instance connects; a server name or port left null takes
+        /// LocationSelection or LocationTCPPort as they are when the connection is made.
+        /// </summary>
+        string _serverName;
+        int? _serverTCPPort;
+        NoahAppType _appType;
+        string _bpiToken;
+        string _idPServerName;
+        int _idPPortNo;
+        /// <summary>
+        /// The process's one channel to the Noah client; it also takes the client's event calls.
+        /// </summary>
+        static TcpChannel _channel;
 
         /// <summary>
         /// Server events are relayed to business-layer subscribers through this event.
@@ -55,16 +77,28 @@ namespace Privevex.Noah.BusinessAPI
         {
             get
             {
-                return default(INoahClient);
+                // The first use connects, so the location set before it is the one reached.
+                lock (NoahClientAccessLocker)
+                {
+                    if (_noahClient2 == null)
+                    {
+                        SetUpRemoting(_serverName, _serverTCPPort, _appType, _bpiToken, _idPServerName, _idPPortNo);
+                    }
+                    return _noahClient2;
+                }
             }
             set
-            { }
+            {
+                _noahClient2 = value;
+            }
         }
 
         public communication(NoahAppType AppType)
+            : this(false, AppType)
         { }
 
         public communication(bool initClientHierarchy, NoahAppType AppType)
+            : this(initClientHierarchy, null, null, AppType, null, null, null, 0)
         { }
 
         /// <summary>
@@ -72,7 +106,19 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         public communication(bool initClientHierarchy, string ServerName, int? ServerTCPPort, NoahAppType AppType
                              , IBSCallBack callBack, string BPIToken, string IdPServerName, int IdPPortNo)
-        { }
+        {
+            _serverName = ServerName;
+            _serverTCPPort = ServerTCPPort;
+            _appType = AppType;
+            _callBack = callBack;
+            _bpiToken = BPIToken;
+            _idPServerName = IdPServerName;
+            _idPPortNo = IdPPortNo;
+            if (initClientHierarchy)
+            {
+                InitializeClientHierarchy();
+            }
+        }
 
         public void ExerciseRemoting()
         { }
@@ -85,28 +131,52 @@ namespace Privevex.Noah.BusinessAPI
             }
         }
         private void InitializeClientHierarchy()
-        { }
+        {
+            GetManufactures();
+            GetActionConverters();
+            GetActionCategories();
+            GetModuleCategories();
+            GetModuleAliases();
+            GetUnboundActions();
+            InitializeSettingsCollections();
+        }
 
         internal void GetManufactures()
-        { }
+        {
+            _manufacturers = new List<IManufacture>(_noahClient.GetManufacturers());
+        }
 
         internal void GetActionConverters()
-        { }
+        {
+            _actionConverters = new List<IActionConverter>(_noahClient.GetActionConverters());
+        }
 
         internal void GetActionCategories()
-        { }
+        {
+            _actionCategories = new List<IActionCategory>(_noahClient.GetActionCategories());
+        }
 
         internal void GetModuleCategories()
-        { }
+        {
+            _moduleCategories = new List<IModuleCategory>(_noahClient.GetModuleCategories());
+        }
 
         internal void GetModuleAliases()
-        { }
+        {
+            _moduleAliases = new List<IModuleAlias>(_noahClient.GetModuleAliases());
+        }
 
         internal void GetUnboundActions()
-        { }
+        {
+            _unBoundActions = new List<IUnBoundAction>(_noahClient.GetUnboundActions());
+        }
 
         private void InitializeSettingsCollections()
-        { }
+        {
+            _settings = _noahClient.Settings;
+            _dataTypes = new List<IDataType>(_settings.DataTypes);
+            _protocols = new List<IProtocol>(_settings.Protocols);
+        }
 
         public void RefreashModuleList()
         { }
@@ -120,29 +190,111 @@ namespace Privevex.Noah.BusinessAPI
             return default(object);
         }
 
+        /// <summary>
+        /// The stand-in Noah client has no identity provider: the token and IdP settings are kept
+        /// but not sent.
+        /// </summary>
         private void SetUpRemoting(string ServerName, int? ServerTCPPort, NoahAppType AppType,
                                    string BPIToken, string IdPServerName, int IdPPortNo)
-        { }
+        {
+            _connection = GetNoahClientConnect(ServerName, ServerTCPPort);
+            _noahClient2 = _connection.Connect((long)AppType);
+            _noahClientInstanceId = _noahClient2.InstanceID;
+        }
 
         /// <summary>
-        /// Tears down what SetUpRemoting set up.
+        /// Registers the process's channel once (port 0: the client calls back on a port the system
+        /// picks) and returns the Noah client's entry object at ServerName:ServerTCPPort, or at
+        /// LocationSelection (127.0.0.1 when unset):LocationTCPPort.
+        /// </summary>
+        internal static NoahClientConnect GetNoahClientConnect(string ServerName, int? ServerTCPPort)
+        {
+            lock (NoahClientAccessLocker)
+            {
+                if (_channel == null)
+                {
+                    IDictionary properties = new Hashtable();
+                    properties["name"] = "NoahBusinessAPI";
+                    properties["port"] = 0;
+                    properties["bindTo"] = "127.0.0.1";
+                    BinaryServerFormatterSinkProvider serverSink = new BinaryServerFormatterSinkProvider();
+                    serverSink.TypeFilterLevel = TypeFilterLevel.Full;
+                    _channel = new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), serverSink);
+                    ChannelServices.RegisterChannel(_channel, false);
+                }
+            }
+            string server = !String.IsNullOrWhiteSpace(ServerName) ? ServerName
+                : !String.IsNullOrWhiteSpace(LocationSelection) ? LocationSelection : "127.0.0.1";
+            int port = ServerTCPPort ?? LocationTCPPort;
+            return (NoahClientConnect)Activator.GetObject(typeof(NoahClientConnect),
+                "tcp://" + server + ":" + port + "/" + NoahClientConnect.URI);
+        }
+
+        /// <summary>
+        /// Tears down what SetUpRemoting set up. The process's channel stays for the other
+        /// instances.
         /// </summary>
         private void CloseRemoting()
-        { }
+        {
+            lock (NoahClientAccessLocker)
+            {
+                if (_noahClient2 == null)
+                {
+                    return;
+                }
+                try
+                {
+                    _noahClient2.Disconnect();
+                }
+                catch (SocketException)
+                {
+                    // A Noah client that is gone has nothing left to disconnect.
+                }
+                catch (RemotingException)
+                {
+                }
+                _noahClient2 = null;
+                _connection = null;
+            }
+        }
 
         /// <summary>
         /// This is the entry point for server events; OnNewNoahClientEvent passes them on to
         /// NewNoahClientEvent.
         /// </summary>
         public void NoahClientEventHandler(INCEventArgs args)
-        { }
+        {
+            BusinessAPI.NOAHEventType eventType;
+            // Events after Dispose, and client events the business API has no type for, are dropped.
+            if (_IgnoreEvents || !Enum.TryParse(args.EventType.ToString(), out eventType))
+            {
+                return;
+            }
+            BusinessAPIEventArg arg = new BusinessAPIEventArg(eventType);
+            NCEventArgs data = args as NCEventArgs;
+            if (data != null)
+            {
+                arg.PatientID = data.PatientID;
+                arg.SessionID = data.SessionID;
+            }
+            OnNewNoahClientEvent(arg);
+        }
 
 
         private void OnNewNoahClientEvent(BusinessAPIEventArg arg)
-        { }
+        {
+            NoahClientToBSEventHandler handler = NewNoahClientEvent;
+            if (handler != null)
+            {
+                handler(this, arg);
+            }
+        }
 
         public void Dispose()
-        { }
+        {
+            _IgnoreEvents = true;
+            CloseRemoting();
+        }
     }
 
     /// <summary>
@@ -180,16 +332,38 @@ namespace Privevex.Noah.BusinessAPI
             get { return _noahClientInstanceId; }
         }
 
-        // The members below are calls to the Noah client; the issues of the jobs N1-N7 finish them.
+        // The members below are calls to the Noah client; the issues of the jobs N2-N7 finish those
+        // still returning defaults.
+        /// <summary>
+        /// Connects (if not yet), asks the Noah client for its events and fills the caches; false
+        /// when the Noah client cannot be reached.
+        /// </summary>
         internal bool Initialize(IBSCallBack callBack)
         {
-            return false;
+            if (callBack != null)
+            {
+                _callBack = callBack;
+            }
+            try
+            {
+                _noahClient.Initialize(this);
+                InitializeClientHierarchy();
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+            catch (RemotingException)
+            {
+                return false;
+            }
+            return true;
         }
 
         internal bool StaticCommands(out IStaticCmds cmds)
         {
-            cmds = null;
-            return false;
+            cmds = _noahClient.StaticCommands;
+            return cmds != null;
         }
 
         internal Actions AddNoahObject(object obj, object context)

@@ -47,25 +47,22 @@ namespace Privevex.Noah.Common
         #endregion
         #region local properties
 
-        /// <summary>
-        /// The getter always yields null for now, so callers must not rely on a live client.
-        /// </summary>
         internal INoahClient NoahClientInstance
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return null; }
+            get { return _noahClientInstance; }
         }
 
         internal ISettings SettingsReference
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return null; }
+            get { return _settingsReference; }
         }
 
         internal int ModuleID
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return 0; }
+            get { return _moduleID; }
         }
         #endregion
 
@@ -83,21 +80,46 @@ namespace Privevex.Noah.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void Initialize(RootEventHandler eventHandler, int moduleID)
         {
+            _moduleServerCallBack = eventHandler;
+            _moduleID = moduleID;
+            SetUpRemoting();
+            InstanceSetup();
         }
 
+        /// <summary>
+        /// Connects to the Noah client where the business API's settings point.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetUpRemoting()
         {
+            _noahClientRemotingConnection = Privevex.Noah.BusinessAPI.communication.GetNoahClientConnect(null, null);
+            _noahClientInstance = _noahClientRemotingConnection.Connect((long)Privevex.Noah.BusinessAPI.communication.AppType);
+            _remotingInitialized = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CloseRemoting()
         {
+            if (!_remotingInitialized)
+            {
+                return;
+            }
+            _noahClientInstance.Disconnect();
+            _noahClientInstance = null;
+            _noahClientRemotingConnection = null;
+            _eventDelegator = null;
+            _remotingInitialized = false;
         }
 
+        /// <summary>
+        /// Has the client send its events to the event delegator, and takes its settings.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InstanceSetup()
         {
+            _eventDelegator = new EventDelegator(this);
+            _noahClientInstance.Initialize(_eventDelegator);
+            _settingsReference = _noahClientInstance.Settings;
         }
 
         #endregion
@@ -107,6 +129,7 @@ namespace Privevex.Noah.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
+            CloseRemoting();
         }
 
         #endregion
@@ -117,7 +140,7 @@ namespace Privevex.Noah.Common
         /// Derives from MarshalByRefObject so the client service calls back through a proxy instead
         /// of a serialized copy.
         /// </summary>
-        internal class EventDelegator : MarshalByRefObject
+        internal class EventDelegator : MarshalByRefObject, INCEventSink
         {
             #region fields
 
@@ -149,6 +172,11 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void NoahClientEventHandler(INCEventArgs args)
             {
+                RootEventHandler callBack = _root._moduleServerCallBack;
+                if (callBack != null)
+                {
+                    callBack(args);
+                }
             }
 
             #endregion
