@@ -35,6 +35,7 @@ namespace NoahSync4.Tests
             _noahClient.Stop();
             communication.LocationSelection = null;
             communication.LocationTCPPort = 8200;
+            communication.AppType = default(NoahAppType);
         }
 
         /// <summary>
