@@ -17,7 +17,7 @@ using Privevex.Noah.ClientIF;
 
 namespace NoahClient
 {
-    public class NoahClientService : NoahClientConnect
+    public partial class NoahClientService : NoahClientConnect
     {
         private readonly object _lock = new object();
         private readonly Dictionary<int, Connection> _connections = new Dictionary<int, Connection>();
@@ -131,7 +131,7 @@ namespace NoahClient
     /// <summary>
     /// One module's connection.
     /// </summary>
-    class Connection : MarshalByRefObject, INoahClient
+    partial class Connection : MarshalByRefObject, INoahClient
     {
         private readonly NoahClientService _service;
         private readonly StaticCmds _staticCommands = new StaticCmds();
@@ -234,7 +234,7 @@ namespace NoahClient
     /// <summary>
     /// The commands that need no login: the licence only, so far.
     /// </summary>
-    class StaticCmds : MarshalByRefObject, IStaticCmds
+    partial class StaticCmds : MarshalByRefObject, IStaticCmds
     {
         public override object InitializeLifetimeService()
         {

@@ -8,7 +8,7 @@ namespace Privevex.Noah.ClientIF
     /// <summary>
     /// One module's connection to the Noah client, handed out by NoahClientConnect.Connect.
     /// </summary>
-    public interface INoahClient
+    public partial interface INoahClient
     {
         int InstanceID { get; }
         void Initialize(INCEventSink EventSink);
@@ -78,7 +78,7 @@ namespace Privevex.Noah.ClientIF
     /// <summary>
     /// The Noah client's commands that need no login.
     /// </summary>
-    public interface IStaticCmds
+    public partial interface IStaticCmds
     {
         bool GetCurrentUserID(out object UserID);
         string NoahConsoleWebstationURL();
