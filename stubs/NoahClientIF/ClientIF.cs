@@ -166,6 +166,7 @@ namespace Privevex.Noah.ClientIF
     public interface IRunningModuleDescr
     {
         int ModuleID { get; }
+        int RunningModuleID { get; }
     }
 
     public interface IModuleCategory
@@ -177,7 +178,11 @@ namespace Privevex.Noah.ClientIF
         void AddModuleCategory();
     }
 
-    public interface IModuleAlias { }
+    public interface IModuleAlias
+    {
+        long ModuleID { get; }
+        long CanReplaceModuleID { get; }
+    }
 
     public interface IModule
     {
@@ -237,7 +242,11 @@ namespace Privevex.Noah.ClientIF
         object Data();
     }
 
-    public interface IManufacture { }
+    public interface IManufacture
+    {
+        short Code { get; }
+        string Name { get; }
+    }
     public interface IFastView
     {
         string Contents { get; set; }
@@ -283,7 +292,12 @@ namespace Privevex.Noah.ClientIF
     public interface IProtocol { }
     public interface IManufacModulIds { }
     public interface IFileTransferProgress { }
-    public interface IDataDescr { }
+    public interface IDataDescr
+    {
+        short Code { get; }
+        short Format { get; }
+        short FormatExt { get; }
+    }
     public interface IBSCallBack { }
 
     public interface IProvision2

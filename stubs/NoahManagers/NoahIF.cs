@@ -2,7 +2,9 @@
 // managers, LocalBusiness and running-module types that Module.cs and Modules.cs use.
 // They refer to 001's own Module/Modules types, so these files are compiled as source into 001.
 // Only the types and members 001 calls are here. The stand-in keeps the modules, categories,
-// manufacturers and running modules it is given in memory (Managers.NoahManager) and answers from them.
+// manufacturers and running modules it is given in memory (Managers.NoahManager) and answers from them;
+// an instance connected to the Noah client (LocalBusiness of its instance id) answers with the modules
+// and running modules of the Noah client, which also launches the modules.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -170,6 +172,13 @@ namespace Privevex.Noah.Common.NoahIF
     /// <summary>Messaging within this instance.</summary>
     public class MessagingService
     {
+        private readonly LocalBusiness m_Business;
+
+        public MessagingService(LocalBusiness business)
+        {
+            m_Business = business;
+        }
+
         public short[] GetManufacturerMapping(short[] mapping)
         {
             return mapping;
@@ -177,16 +186,26 @@ namespace Privevex.Noah.Common.NoahIF
 
         public List<IRunningModuleDescr> GetRunningModulesByID(int moduleID)
         {
-            return Managers.NoahManager.instance.Running.Where(r => r.ModuleID == moduleID).ToList();
+            IEnumerable<IRunningModuleDescr> running = m_Business.Connection == null ? Managers.NoahManager.instance.Running : m_Business.Connection.RunningModules;
+            return running.Where(r => r.ModuleID == moduleID).ToList();
         }
 
         public BusinessAPI.Modules GetModules(Common.DataType canShow, Common.DataType canMake, short category, object parent, short protocol)
         {
+            BusinessAPI.communication connection = m_Business.Connection;
+            IEnumerable<BusinessAPI.Module> registered = connection == null ? Managers.NoahManager.instance.RegisteredModules
+                : (IEnumerable<BusinessAPI.Module>)new BusinessAPI.Modules(m_Business.InstanceID, connection._modules, Managers.NoahManager.ModuleCategories, connection.RunningModules, Managers.NoahManager.Manufacturers, parent);
             BusinessAPI.Modules modules = new BusinessAPI.Modules();
-            foreach (BusinessAPI.Module module in Managers.NoahManager.instance.RegisteredModules)
+            foreach (BusinessAPI.Module module in registered)
                 if (category == 0 || module.Category == null || module.Category.Code == category)
                     modules.Add(module);
             return modules;
+        }
+
+        /// <summary>Starts the module through the Noah client; returns the running module's id.</summary>
+        public int LaunchModule(int moduleID, string arguments)
+        {
+            return m_Business.Connection.LaunchModule(moduleID, arguments);
         }
     }
 
@@ -219,7 +238,18 @@ namespace Privevex.Noah.Common.NoahIF
 
         public int InstanceID { get; private set; }
         public MessagingProxy MessagingProxy { get { return new MessagingProxy(); } }
-        public MessagingService MessagingServiceInstance { get { return new MessagingService(); } }
+        public MessagingService MessagingServiceInstance { get { return new MessagingService(this); } }
+
+        /// <summary>The instance's connection to the Noah client, or null.</summary>
+        internal BusinessAPI.communication Connection
+        {
+            get
+            {
+                BusinessAPI.communication connection;
+                lock (Managers.NoahManager.instance.Connections)
+                    return Managers.NoahManager.instance.Connections.TryGetValue(InstanceID, out connection) ? connection : null;
+            }
+        }
         public ReferenceData ReferenceDataInstance { get { return new ReferenceData(); } }
         public ReferenceDataProxy ReferenceDataProxy { get { return new ReferenceDataProxy(); } }
     }
@@ -236,17 +266,17 @@ namespace Privevex.Noah.Common.NoahIF
 
         public static void DoAction(BusinessAPI.Module module, NOAHActionLite action, string cmdLineArg)
         {
-            Process.Start(module.Path, ("/ACTION:" + action.Action.ID + " " + cmdLineArg).Trim());
+            Managers.NoahManager.Launch(module, ("/ACTION:" + action.Action.ID + " " + cmdLineArg).Trim());
         }
 
         public static void DoPrintAction(BusinessAPI.Module module, NOAHActionLite action)
         {
-            Process.Start(module.Path, "/PRINT:" + action.Action.ID);
+            Managers.NoahManager.Launch(module, "/PRINT:" + action.Action.ID);
         }
 
         public static void DoPrintActionGroup(BusinessAPI.Module module, NOAHActionLite action)
         {
-            Process.Start(module.Path, "/PRINTGROUP:" + action.Action.ID);
+            Managers.NoahManager.Launch(module, "/PRINTGROUP:" + action.Action.ID);
         }
     }
 
@@ -265,12 +295,12 @@ namespace Privevex.Noah.Common.NoahIF
     {
         public static void DoAction(string adcPath, BusinessAPI.Module module, ActionFileLite action, string cmdLineArg)
         {
-            Process.Start(module.Path, ("/ADC:\"" + adcPath + "\" /ACTION:" + action.Action.ID + " " + cmdLineArg).Trim());
+            Managers.NoahManager.Launch(module, ("/ADC:\"" + adcPath + "\" /ACTION:" + action.Action.ID + " " + cmdLineArg).Trim());
         }
 
         public static void DoPrintAction(string adcPath, BusinessAPI.Module module, ActionFileLite action)
         {
-            Process.Start(module.Path, "/ADC:\"" + adcPath + "\" /PRINT:" + action.Action.ID);
+            Managers.NoahManager.Launch(module, "/ADC:\"" + adcPath + "\" /PRINT:" + action.Action.ID);
         }
     }
 }
@@ -298,7 +328,38 @@ namespace Privevex.Noah.Managers
         internal readonly List<BusinessAPI.Module> RegisteredModules = new List<BusinessAPI.Module>();
         internal readonly List<ModuleCategoryRecord> CategoryRecords = new List<ModuleCategoryRecord>();
         internal readonly List<IRunningModuleDescr> Running = new List<IRunningModuleDescr>();
+        // The instances connected to the Noah client, by instance id.
+        internal readonly Dictionary<int, BusinessAPI.communication> Connections = new Dictionary<int, BusinessAPI.communication>();
         private readonly SessionObject m_Session = new SessionObject { LocalBusinessInstance = new LocalBusiness(0) };
+
+        /// <summary>
+        /// An instance connected to the Noah client; it becomes the session's instance.
+        /// </summary>
+        internal void Connect(BusinessAPI.communication connection)
+        {
+            lock (Connections)
+                Connections[connection.InstanceID] = connection;
+            m_Session.LocalBusinessInstance = new LocalBusiness(connection.InstanceID);
+        }
+
+        internal void Disconnect(int instanceID)
+        {
+            lock (Connections)
+                Connections.Remove(instanceID);
+        }
+
+        /// <summary>
+        /// Starts the module with the arguments: through the Noah client when the module's
+        /// instance is connected, else as a process of its own.
+        /// </summary>
+        internal static void Launch(BusinessAPI.Module module, string arguments)
+        {
+            LocalBusiness business = new LocalBusiness(module.InstanceID);
+            if (business.Connection != null)
+                business.MessagingServiceInstance.LaunchModule(module.ModuleID, arguments);
+            else
+                Process.Start(module.Path, arguments);
+        }
 
         public static bool IsProxyManager { get; set; }
         public static LocalBusiness ConnToInstance { get; set; }

@@ -703,15 +703,21 @@ namespace Privevex.Noah.BusinessAPI
 			return user;
 		}
 
+		/// <summary>
+		/// Reads the manufacturers from the Noah client; they are also the module manager's.
+		/// </summary>
 		private void GetManufactures()
 		{
-			Manufacturers manufacturer = new Manufacturers();
+			this.m_root.GetManufactures();
+			Manufacturers manufacturer = new Manufacturers(this.m_root.InstanceID, this.m_root._manufacturers);
 			this.manufacturersCollection = manufacturer;
+			Managers.NoahManager.Manufacturers = manufacturer;
 		}
 
 		private void GetModuleAliases()
 		{
-			ModuleAliases module = new ModuleAliases();
+			this.m_root.GetModuleAliases();
+			ModuleAliases module = new ModuleAliases(this.m_root.InstanceID, this.m_root._moduleAliases);
 			this.moduleAliasesCollection = module;
 		}
 
@@ -721,10 +727,20 @@ namespace Privevex.Noah.BusinessAPI
 			return module;
 		}
 
+		/// <summary>
+		/// Reads the module categories from the Noah client; they are also the module manager's.
+		/// </summary>
 		private void GetModuleCategories()
 		{
-			ModuleCategories module = new ModuleCategories();
+			this.m_root.GetModuleCategories();
+			ModuleCategories module = new ModuleCategories(this.m_root.InstanceID, this.m_root._moduleCategories);
 			this.moduleCategoriesCollection = module;
+			Managers.NoahManager.ModuleCategories = module;
+		}
+
+		private void GetRunningModules()
+		{
+			this.runningModulesCollection = new RunningModules(this.m_root.InstanceID, this.m_root.RunningModules, this);
 		}
 
 		private void GetUnboundActions()
@@ -794,12 +810,35 @@ namespace Privevex.Noah.BusinessAPI
 				case BusinessAPI.NOAHEventType.ModuleRemoved:
 				case BusinessAPI.NOAHEventType.ModuleUpdated:
 				{
-					// Any module change re-filters the module list with an empty filter and raises
-					// ModuleFilterChanged.
+					// Any module change reloads the module list, re-filters it with an empty filter
+					// and raises ModuleFilterChanged.
+					this.m_root.RefreashModuleList();
+					this.InitializeModulesList();
 					this.ModuleListNew_NewModuleList(this, new ModuleFilterEventArg());
 					eventArg.Broadcast = true;
 					return false;
                 }
+                case BusinessAPI.NOAHEventType.ModuleConnected:
+				{
+					// A started module joins its module's running modules and the running-module list.
+					Module module = this.moduleListNew == null ? null : this.moduleListNew[eventArg.ModuleID, null];
+					if (module != null)
+					{
+						module.AddModuleToListOfRunningModules(new RunningModule(eventArg.ModuleID, eventArg.RunningModuleID));
+						module.RunningInstances = module.RunningModules.Count;
+					}
+					this.GetRunningModules();
+					eventArg.Broadcast = true;
+					return false;
+				}
+				case BusinessAPI.NOAHEventType.ModuleDisconnected:
+				{
+					if (this.moduleListNew != null)
+						this.moduleListNew.RemoveRunningModule(new RunningModule(eventArg.ModuleID, eventArg.RunningModuleID));
+					this.GetRunningModules();
+					eventArg.Broadcast = true;
+					return false;
+				}
                 case BusinessAPI.NOAHEventType.ActionConverterAdded:
 				case BusinessAPI.NOAHEventType.ActionConverterRemoved:
 				{
@@ -986,8 +1025,16 @@ namespace Privevex.Noah.BusinessAPI
 			return flag;
 		}
 
+		/// <summary>
+		/// Reads the module categories, aliases and modules from the Noah client; a close request of
+		/// one of the modules goes to the caller and to the Noah client.
+		/// </summary>
 		private void InitializeModulesList()
 		{
+			this.GetModuleCategories();
+			this.GetModuleAliases();
+			this.moduleListNew = new Modules(this.m_root.InstanceID, true);
+			this.moduleListNew.CloseModule += new Modules.ModuleClose(this.mods_CloseModule);
 			// The handler is attached before the list is read, so a list change after this point
 			// re-filters Modules.
 			this.moduleListNew.NewModuleList += new Modules.ModuleFilterUpdateHandler(this.ModuleListNew_NewModuleList);
@@ -1026,6 +1073,8 @@ namespace Privevex.Noah.BusinessAPI
 				businessAPIEventArg.PatientID = e.PatientID;
 				businessAPIEventArg.Sender = e.Sender;
 				businessAPIEventArg.SessionID = e.SessionID;
+				businessAPIEventArg.ModuleID = e.ModuleID;
+				businessAPIEventArg.RunningModuleID = e.RunningModuleID;
 				businessAPIEventArg.ModuleState = e.ModuleState;
 				businessAPIEventArg.ModuleStateArg = e.ModuleStateArg;
 				businessAPIEventArg.UserRelated = e.UserRelated;
@@ -1039,9 +1088,12 @@ namespace Privevex.Noah.BusinessAPI
             BusinessAPIEventArg businessAPIEventArg = new Privevex.Noah.BusinessAPI.BusinessAPIEventArg
             {
                 EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.CloseModule,
-                CloseModuleArg = e
+                CloseModuleArg = e,
+                ModuleID = e.ModuleID,
+                RunningModuleID = e.RunningModuleID
             };
             this.BusinessAPIEvent(this, businessAPIEventArg);
+            this.m_root.CloseModule(e.ModuleID, e.RunningModuleID);
         }
 
 		private void ModuleClosure_CloseModule(object obj, ModuleClosureArg e)
@@ -1275,6 +1327,15 @@ namespace Privevex.Noah.BusinessAPI
 			{
 				throw new NoahIsDownException("Noah:No data is found. Ensure the LocationSelection or Observer properties are set correctly.");
 			}
+			this.InitializeConnected();
+		}
+
+		/// <summary>
+		/// What Initialize does once the Noah client is connected: the state, the module lists and
+		/// the running modules, language, region and location.
+		/// </summary>
+		internal void InitializeConnected()
+		{
 			BusinessAPI.currentConnectionState = BusinessAPI.NOAHConnectionState.NOAH_CONNECTION_CONNECTED;
 
 			// Modules are restored only on the first Initialize. Later calls keep the existing
@@ -1282,6 +1343,8 @@ namespace Privevex.Noah.BusinessAPI
 			if (this.modulesCollection == null)
 			{
 				this.GetManufactures();
+				this.InitializeModulesList();
+				this.GetRunningModules();
 
                 this.modulesCollection = this.modulesCollectionInitial.RestoreAddNotWorking(null);
 			}

@@ -20,7 +20,11 @@ namespace Privevex.Noah.BusinessAPI
         /// or data types.
         /// </summary>
         internal DataTypes(int InstanceID, List<IDataDescr> list)
-        { }
+        {
+            m_InstanceID = InstanceID;
+            foreach (IDataDescr descr in list)
+                Add(new DataType(descr.Code, descr.Format, descr.FormatExt) { Parent = this });
+        }
 
         internal DataTypes(int InstanceID, List<IDataType> list)
         { }

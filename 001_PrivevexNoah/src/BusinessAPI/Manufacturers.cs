@@ -12,8 +12,21 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         int m_InstanceID;
 
+        /// <summary>
+        /// Each manufacturer is placed at the position of its code, the positions between left
+        /// empty, so Item takes a manufacturer code.
+        /// </summary>
         internal Manufacturers(int InstanceID, IList<IManufacture> list)
         {
+            m_InstanceID = InstanceID;
+            foreach (IManufacture manufacture in list)
+            {
+                while (base.Count <= manufacture.Code)
+                    Add(null);
+                Manufacturer manufacturer = new Manufacturer(manufacture.Code, manufacture.Name, this);
+                manufacturer.Parent = this;
+                base[manufacture.Code] = manufacturer;
+            }
         }
 
         public Manufacturers()
@@ -27,16 +40,17 @@ namespace Privevex.Noah.BusinessAPI
         {
             get
             {
-                return default(int);
+                return base.Count;
             }
         }
 
         /// <summary>
-        /// Returns the business-layer Manufacturer, so callers need no cast.
+        /// Returns the business-layer Manufacturer, so callers need no cast; null for a position
+        /// that holds none.
         /// </summary>
         public Manufacturer Item(int Index)
         {
-            return default(Privevex.Noah.BusinessAPI.Manufacturer);
+            return Index >= 0 && Index < Count ? (Manufacturer)base[Index] : null;
         }
     }
 }

@@ -184,6 +184,14 @@ namespace Privevex.Noah.BusinessAPI
 			}
 		}
 
+		/// <summary>
+		/// The Noah client instance the module was read through.
+		/// </summary>
+		internal int InstanceID
+		{
+			get { return m_InstanceID; }
+		}
+
 		public string ModuleName
 		{
 			get { return Name; }

@@ -13,7 +13,11 @@ namespace Privevex.Noah.BusinessAPI
         int m_InstanceID;
 
         internal ModuleAliases(int InstanceID, IList<IModuleAlias> list)
-        { }
+        {
+            m_InstanceID = InstanceID;
+            foreach (IModuleAlias alias in list)
+                Add(new ModuleAlias(alias.ModuleID, alias.CanReplaceModuleID));
+        }
 
         internal ModuleAliases()
         { }
@@ -22,7 +26,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             get
             {
-                return default(int);
+                return base.Count;
             }
         }
         /// <summary>
@@ -31,7 +35,7 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         public ModuleAlias Item(int Index)
         {
-            return default(Privevex.Noah.BusinessAPI.ModuleAlias);
+            return (ModuleAlias)base[Index];
         }
     }
 }

@@ -251,12 +251,15 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			Modules modules = new Modules(m_InstanceID, false);
 			modules.List.AddRange(List);
+			modules.NewModuleList = NewModuleList;
 			return modules;
 		}
 
 		/// <summary>
-		/// The modules of the filter's category (all with no filter or category), from the known
-		/// manufacturers when manufacturers are given.
+		/// The modules of the filter's category (all with no filter or category) that can show and
+		/// make its data types and have its protocol (where the filter sets them), from the known
+		/// manufacturers when manufacturers are given. The result has the filter, and a new filter
+		/// set on it raises NewModuleList as this collection does.
 		/// </summary>
 		internal Modules FilterModules(ModuleFilter filter, Manufacturers manufacturers, BusinessAPI api)
 		{
@@ -266,8 +269,18 @@ namespace Privevex.Noah.BusinessAPI
 				if (filter != null && filter.Category != null && filter.Category != ModuleCategory.AllCategories
 					&& (module.Category == null || module.Category.Code != filter.Category.Code))
 					continue;
+				if (filter != null && filter.CanShow != null && filter.CanShow != DataType.None && !DataType.IsValidDataType(module.CanShow, filter.CanShow))
+					continue;
+				if (filter != null && filter.CanMake != null && filter.CanMake != DataType.None && !DataType.IsValidDataType(module.CanMake, filter.CanMake))
+					continue;
+				if (filter != null && filter.Protocol != null && filter.Protocol.Number != Protocol.ALL_MODULES && !module.CompatibleWithActiveProtocols(filter.Protocol))
+					continue;
+				if (manufacturers != null && (module.Manufacturer == null || manufacturers.Item(module.Manufacturer.Code) == null))
+					continue;
 				modules.Add(module, false);
 			}
+			modules.Filter = filter;
+			modules.NewModuleList = NewModuleList;
 			return modules;
 		}
 
@@ -283,9 +296,15 @@ namespace Privevex.Noah.BusinessAPI
 			m_InstanceID = InstanceID;
 		}
 
+		/// <summary>
+		/// With load, the modules the instance's messaging service lists, of any category.
+		/// </summary>
 		internal Modules(int InstanceID, bool load)
 		{
 			m_InstanceID = InstanceID;
+			if (load)
+				foreach (Module module in new LocalBusiness(InstanceID).MessagingServiceInstance.GetModules(null, null, 0, this, Protocol.ALL_MODULES))
+					Add(module, true);
 		}
 
 		public Modules()
@@ -313,7 +332,7 @@ namespace Privevex.Noah.BusinessAPI
 				// A category code missing from the global list is registered as a placeholder
 				// named "NA", and the category list is reloaded to pick it up.
 				if (Managers.NoahManager.ModuleCategories.IndexOf((int)module.moduleCategory) != -1)
-					modCategory = (ModuleCategory) Managers.NoahManager.ModuleCategories.Item((int)module.moduleCategory);
+					modCategory = (ModuleCategory) Managers.NoahManager.ModuleCategories.Item(Managers.NoahManager.ModuleCategories.IndexOf((int)module.moduleCategory));
 				else
 				{
 					//Create a dummy listing for a category
@@ -327,7 +346,7 @@ namespace Privevex.Noah.BusinessAPI
 					//this category
 					moduleCategoriesList.ExtendedModuleCategoryProxy.resetModuleCategories();
 					ModuleCategories newModCateList = new ModuleCategories(m_InstanceID, moduleCategoriesList.ExtendedModuleCategoryProxy.getModuleCategories());
-					modCategory = newModCateList.Item((int)module.moduleCategory);
+					modCategory = newModCateList.Item(newModCateList.IndexOf((int)module.moduleCategory));
 				}
 
 				string path = Managers.NoahManager.GetExeFileName(module.filename, ApplicationTypes.MODULE);
@@ -340,6 +359,7 @@ namespace Privevex.Noah.BusinessAPI
 				{
 					// Index is set to int.MaxValue.
 					Module module1 = new Module(InstanceID, new DataTypes(InstanceID, new List<IDataDescr>(module.moduleCanMake)), new DataTypes(InstanceID, new List<IDataDescr>(module.moduleCanShow)), modCategory, module.typeName, module.moduleCode, module.helpPath, module.imcServer, module.installedDate, module.logoDLLPath, manfacturersList.Item(module.manufacturerID), module.moduleID, module.manufacturerModuleID, module.moduleName, path, module.printHandler, module.typeName, protocols, module.show, null, (NoahVersionType) module.noahVersion, this, 2147483647, module.moduleVersion, null);
+					module1.m_Module = module;
 					
 					// The running count is the number of descriptors with this module's ID; a null
 					// list leaves it at zero.
@@ -348,7 +368,10 @@ namespace Privevex.Noah.BusinessAPI
 						foreach (IRunningModuleDescr item in listRunningModules)
 						{
 							if (item.ModuleID == module1.ModuleID)
+							{
 								module1.RunningInstances = module1.RunningInstances + 1;
+								module1.AddModuleToListOfRunningModules(new RunningModule(item));
+							}
 						}
 					}
 
@@ -383,8 +406,14 @@ namespace Privevex.Noah.BusinessAPI
 
 		#region module properties
 
+		/// <summary>
+		/// Passes the collection's filter on to whoever rebuilds the module list from it.
+		/// </summary>
 		public override void setFilter()
 		{
+			ModuleFilterUpdateHandler handler = NewModuleList;
+			if (handler != null)
+				handler(this, new ModuleFilterEventArg(ModuleFilter));
 		}
 
 		#endregion

@@ -127,6 +127,8 @@ namespace Privevex.Noah.BusinessAPI
         internal ModuleClosureArg CloseModuleArg { get; set; }
         internal Int32 PatientID { get { return m_PatientId; } set { m_PatientId = value; } }
         internal Int32 SessionID { get { return m_SessionId; } set { m_SessionId = value; } }
+        internal Int32 ModuleID { get { return m_ModuleId; } set { m_ModuleId = value; } }
+        internal Int32 RunningModuleID { get { return m_RunningModuleHandle; } set { m_RunningModuleHandle = value; } }
         #endregion
     }
 }

@@ -11,6 +11,14 @@ namespace Privevex.Noah.BusinessAPI
 		internal RunningModule(Privevex.Noah.ClientIF.IRunningModuleDescr descr)
 		{
 			ModuleID = descr.ModuleID;
+			RunningModuleID = descr.RunningModuleID;
+			IsStillAlive = true;
+		}
+
+		internal RunningModule(int moduleID, int runningModuleID)
+		{
+			ModuleID = moduleID;
+			RunningModuleID = runningModuleID;
 			IsStillAlive = true;
 		}
 

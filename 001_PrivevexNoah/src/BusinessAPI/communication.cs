@@ -127,7 +127,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             get
             {
-                return default(List<IRunningModuleDescr>);
+                return new List<IRunningModuleDescr>(_noahClient.GetRunningModules());
             }
         }
         private void InitializeClientHierarchy()
@@ -139,6 +139,7 @@ namespace Privevex.Noah.BusinessAPI
             GetModuleAliases();
             GetUnboundActions();
             InitializeSettingsCollections();
+            RefreashModuleList();
         }
 
         internal void GetManufactures()
@@ -179,7 +180,9 @@ namespace Privevex.Noah.BusinessAPI
         }
 
         public void RefreashModuleList()
-        { }
+        {
+            _modules = new List<IModule>(_noahClient.GetModules());
+        }
 
         /// <summary>
         /// Overridden because the class derives from MarshalByRefObject, whose remoting lifetime
@@ -200,6 +203,7 @@ namespace Privevex.Noah.BusinessAPI
             _connection = GetNoahClientConnect(ServerName, ServerTCPPort);
             _noahClient2 = _connection.Connect((long)AppType);
             _noahClientInstanceId = _noahClient2.InstanceID;
+            Managers.NoahManager.instance.Connect(this);
         }
 
         /// <summary>
@@ -253,6 +257,7 @@ namespace Privevex.Noah.BusinessAPI
                 catch (RemotingException)
                 {
                 }
+                Managers.NoahManager.instance.Disconnect(_noahClientInstanceId);
                 _noahClient2 = null;
                 _connection = null;
             }
@@ -276,6 +281,12 @@ namespace Privevex.Noah.BusinessAPI
             {
                 arg.PatientID = data.PatientID;
                 arg.SessionID = data.SessionID;
+            }
+            NCModuleEventArgs module = args as NCModuleEventArgs;
+            if (module != null)
+            {
+                arg.ModuleID = module.ModuleID;
+                arg.RunningModuleID = module.RunningModuleID;
             }
             OnNewNoahClientEvent(arg);
         }

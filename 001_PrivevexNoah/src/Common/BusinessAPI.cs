@@ -376,7 +376,7 @@ namespace Privevex.Noah.Common
         {
             get
             {
-                return 0;
+                return base.Count;
             }
         }
         #endregion Public methods

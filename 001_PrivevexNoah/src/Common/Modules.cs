@@ -17,10 +17,7 @@ namespace Privevex.Noah.Common
 
         #region Interface members
 
-        /// <summary>
-        /// Adds nothing and raises no error, so Count is unchanged after a call.
-        /// </summary>
-        public override void Add(Privevex.Noah.BusinessAPI.Module BusinessObject) { }
+        public override void Add(Privevex.Noah.BusinessAPI.Module BusinessObject) { base.Add(BusinessObject); }
 
         public virtual void setFilter() { }
 
@@ -65,12 +62,11 @@ namespace Privevex.Noah.Common
         #region Overriddens members from the Array class. These is needed to support the IEumerable interface - Hack to fool .Net 1.0
 
         /// <summary>
-        /// Non-generic enumerator used by code that casts to the non-generic IEnumerable; returns
-        /// null, so foreach over that interface throws.
+        /// Non-generic enumerator used by code that casts to the non-generic IEnumerable.
         /// </summary>
         System.Collections.IEnumerator IEnumerable.GetEnumerator()
         {
-            return default(System.Collections.IEnumerator);
+            return GetEnumerator();
         }
         #endregion
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 using System.Runtime.CompilerServices;
 
 namespace Privevex.Noah.Common
@@ -32,21 +33,23 @@ namespace Privevex.Noah.Common
         public virtual void Reverse() { }
 
         /// <summary>
-        /// Getter returns null and setter discards the value, whatever the index, so no
-        /// out-of-range check ever triggers.
+        /// The item at index; an index out of range throws ArgumentOutOfRangeException.
         /// </summary>
         public virtual T this[Int32 index]
         {
-            get { return default(T); }
-            set { }
+            get { return (T)Items[index]; }
+            set { Items[index] = value; }
         }
 
-        /// <summary>
-        /// Always 0 here, so loops bounded by Count never run.
-        /// </summary>
         public virtual Int32 Count
         {
-            get { return 0; }
+            get { return _innerArray == null ? 0 : _innerArray.Count; }
+        }
+
+        // The storage, created on first use.
+        private System.Collections.ArrayList Items
+        {
+            get { return _innerArray ?? (_innerArray = new System.Collections.ArrayList()); }
         }
 
         public virtual Boolean IsReadOnly
@@ -55,35 +58,30 @@ namespace Privevex.Noah.Common
             get { return true; }
         }
 
-        public virtual void Add(T BusinessObject) { }
+        public virtual void Add(T BusinessObject) { Items.Add(BusinessObject); }
 
         #endregion
 
         #region Some additional methods added
 
         /// <summary>
-        /// The Boolean results report success; these base versions return true without changing the
-        /// collection.
+        /// The Boolean results report success.
         /// </summary>
-        public virtual Boolean InsertAt(int item, T BusinessObject) { return true; }
-        public virtual Boolean RemoveAt(Int32 item) { return true; }
-        public virtual Boolean Remove(T BusinessObject) { return true; }
-        /// <summary>
-        /// Reports true even for an object never added, so it cannot be used to test membership.
-        /// </summary>
-        public virtual Boolean Contains(T BusinessObject) { return true; }
-        public virtual void CopyTo(T[] BusinessObjectArray, int index) { }
-        public virtual void Clear() { }
+        public virtual Boolean InsertAt(int item, T BusinessObject) { Items.Insert(item, BusinessObject); return true; }
+        public virtual Boolean RemoveAt(Int32 item) { Items.RemoveAt(item); return true; }
+        public virtual Boolean Remove(T BusinessObject) { int index = Items.IndexOf(BusinessObject); if (index < 0) return false; Items.RemoveAt(index); return true; }
+        public virtual Boolean Contains(T BusinessObject) { return Items.Contains(BusinessObject); }
+        public virtual void CopyTo(T[] BusinessObjectArray, int index) { Items.CopyTo(BusinessObjectArray, index); }
+        public virtual void Clear() { Items.Clear(); }
 
         #endregion
 
         #region Getting enumerators to support the "foreach" statement
 
         /// <summary>
-        /// Returns null, so foreach over the base collection throws a NullReferenceException unless
-        /// a subclass overrides this.
+        /// Walks a copy of the items, so the collection may change during the walk.
         /// </summary>
-        public virtual IEnumerator<T> GetEnumerator() { return default(IEnumerator<T>); }
+        public virtual IEnumerator<T> GetEnumerator() { return new List<T>(Items.Cast<T>()).GetEnumerator(); }
 
         #endregion
 
@@ -91,7 +89,7 @@ namespace Privevex.Noah.Common
 
         System.Collections.IEnumerator IEnumerable.GetEnumerator()
         {
-            return default(System.Collections.IEnumerator);
+            return GetEnumerator();
         }
         #endregion
     }
