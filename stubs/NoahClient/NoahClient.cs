@@ -97,9 +97,10 @@ namespace NoahClient
 
         /// <summary>
         /// Raises an event to every connected module that asked for events. A module that cannot be
-        /// reached any more is dropped; one whose handler fails stays connected.
+        /// reached any more is dropped; one whose handler fails stays connected. A change a module asked
+        /// for is told to the other modules only (exceptInstanceID: the asking module's instance).
         /// </summary>
-        public void RaiseEvent(INCEventArgs args)
+        public void RaiseEvent(INCEventArgs args, int exceptInstanceID = 0)
         {
             List<Connection> connections;
             lock (_lock)
@@ -108,7 +109,7 @@ namespace NoahClient
             }
             foreach (Connection connection in connections)
             {
-                if (connection.EventSink == null)
+                if (connection.EventSink == null || connection.InstanceID == exceptInstanceID)
                 {
                     continue;
                 }
@@ -134,13 +135,14 @@ namespace NoahClient
     partial class Connection : MarshalByRefObject, INoahClient
     {
         private readonly NoahClientService _service;
-        private readonly StaticCmds _staticCommands = new StaticCmds();
+        private readonly StaticCmds _staticCommands;
         private readonly Settings _settings;
 
         public Connection(NoahClientService service, int instanceID, long appType)
         {
             _service = service;
             _settings = new Settings(service);
+            _staticCommands = new StaticCmds(service);
             InstanceID = instanceID;
             AppType = appType;
         }
@@ -232,10 +234,17 @@ namespace NoahClient
     }
 
     /// <summary>
-    /// The commands that need no login: the licence only, so far.
+    /// The commands that need no login.
     /// </summary>
     partial class StaticCmds : MarshalByRefObject, IStaticCmds
     {
+        private readonly NoahClientService _service;
+
+        public StaticCmds(NoahClientService service)
+        {
+            _service = service;
+        }
+
         public override object InitializeLifetimeService()
         {
             return null;
@@ -254,14 +263,9 @@ namespace NoahClient
         }
 
         // Not served yet.
-        public bool GetCurrentUserID(out object UserID) { throw new NotSupportedException(); }
         public string NoahConsoleWebstationURL() { throw new NotSupportedException(); }
         public int GetInstanceID() { throw new NotSupportedException(); }
         public string ServerNameFromWSUrl { get { throw new NotSupportedException(); } }
-        public void GetManufacturerSetupKeys(int ManufacturerID, out object[] Keys) { throw new NotSupportedException(); }
-        public void GetManufacturerSetupKeysEx(int ManufacturerID, string[] Keys, out IManufacturerSetup[] Results) { throw new NotSupportedException(); }
-        public void DelManufacturerSetup(int ManufacturerID, string Key) { throw new NotSupportedException(); }
-        public void PutManufacturerSetupEx(IManufacturerSetup[] Data) { throw new NotSupportedException(); }
         public void PutAppAccessRight(int ModuleID, string AppPermissions) { throw new NotSupportedException(); }
         public void GetAppAccessRight(int ModuleID, out string AppPermissions) { throw new NotSupportedException(); }
         public void DelAppAccessRight(int ModuleID, string AppPermissions) { throw new NotSupportedException(); }
@@ -279,6 +283,5 @@ namespace NoahClient
         public void UpdateDashboardAlert(IDashboardAlert Alert) { throw new NotSupportedException(); }
         public void ArchiveDashboardAlert(Guid AlertGUID) { throw new NotSupportedException(); }
         public void GetActionIDsFromDashboardGroup(Guid Group, out object ActionIDs) { throw new NotSupportedException(); }
-        public string GetUserEmailOfOkUser(Guid UserAccountID) { throw new NotSupportedException(); }
     }
 }

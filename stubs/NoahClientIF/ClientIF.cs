@@ -501,7 +501,7 @@ namespace Privevex.Noah.ClientIF
     public class AppDataRequirements { }
 
     [Serializable]
-    public class NoahProperties { }
+    public partial class NoahProperties { }
 
     [Serializable]
     public class ANPermission : IAppPermission

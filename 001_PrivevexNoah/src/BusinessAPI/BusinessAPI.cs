@@ -690,16 +690,31 @@ namespace Privevex.Noah.BusinessAPI
 			this.actionConvertersCollection = actionConverters;
 		}
 
+		/// <summary>
+		/// Reloads the current user from the Noah client; null when nobody is logged on.
+		/// </summary>
 		void userObj_RefreshUser(object obj, UserRefreshEventArg e)
 		{
-			this.currentUserObj = new User();
+			this.currentUserObj = null;
 			IUser user = this.m_root.GetUser(NCUserOption.eUserCurrent);
-			this.currentUserObj.ID = user.ID;
+			if (user != null)
+			{
+				this.currentUserObj = new User(this.m_root.InstanceID, user);
+				this.currentUserObj.RefreshUser += new User.UserRefreshHandler(this.userObj_RefreshUser);
+			}
 		}
 
+		/// <summary>
+		/// Null when the Noah client has no user with the login name.
+		/// </summary>
 		public User GetUser(string LoginName)
 		{
 			User user = null;
+			IUser nCUser = this.m_root.GetUser(LoginName);
+			if (nCUser != null)
+			{
+				user = new User(this.m_root.InstanceID, nCUser);
+			}
 			return user;
 		}
 
@@ -1151,6 +1166,7 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void SetLanguageID()
 		{
+			this.currentLanguageID = this.m_root.LanguageID;
 		}
 
 		[Obsolete]
@@ -1161,6 +1177,7 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void SetRegionID()
 		{
+			this.currentRegionID = this.m_root.RegionID;
 		}
 
 		#region	IDispose()
@@ -1370,14 +1387,20 @@ namespace Privevex.Noah.BusinessAPI
 
         /// <summary>
         /// quiet suppresses the UserChanged event. ValidateLogin uses this so that a login raises
-        /// no event.
+        /// no event. False when the Noah client has no such user; CurrentUser is then reloaded.
         /// </summary>
         private Boolean SetCurrentUserID(int userID, Boolean quiet)
 		{
             User user = new User();
 			user.ID = userID;
 			User user1 = user;
-			this.m_root.SetNoahObject(user1.TheUser, null);
+			bool ok = this.m_root.SetNoahObject(user1.TheUser, null);
+			user1.RefreshUser += new User.UserRefreshHandler(this.userObj_RefreshUser);
+			user1.Refresh();
+			if (!ok)
+			{
+				return false;
+			}
 			if (!quiet)
 			{
 				BusinessAPIEventArg businessAPIEventArg = new BusinessAPIEventArg();
@@ -1406,6 +1429,7 @@ namespace Privevex.Noah.BusinessAPI
                 uSERLOGOFF_OPEN_SESSION = NCUserLogOff.USERLOGOFF_ALL_SESSIONS;
             }
             this.m_root.LogOff(uSERLOGOFF_OPEN_SESSION);
+            this.currentUserObj = null;
             return true;
         }
 
@@ -1435,10 +1459,11 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			get
 			{
-				return null;
+				return this.m_root.CallContext;
 			}
 			set
 			{
+				this.m_root.CallContext = value;
 			}
 		}
 
@@ -3004,18 +3029,34 @@ namespace Privevex.Noah.BusinessAPI
             return null;
         }
 
+        /// <summary>
+        /// Asks the Noah client at LocationSelection:LocationTCPPort without Initialize; the
+        /// connection is closed again.
+        /// </summary>
         public static void GetNoahClientDataNoInitCall(out int CurrentUserID, out string CurentUserName, out int CurrentPatientID, out string CurrentPatientName, out string ServerName, bool SetTimeAllDisconnected)
         {
-            CurrentUserID = 0;
-            CurentUserName = null;
-            CurrentPatientID = 0;
-            CurrentPatientName = null;
-            ServerName = null;
+            using (communication root = new communication())
+            {
+                root.GetNoahClientData(out CurrentUserID, out CurentUserName, out CurrentPatientID, out CurrentPatientName, out ServerName, SetTimeAllDisconnected);
+            }
         }
 
+        /// <summary>
+        /// True when something takes a TCP connection at Server:PortNo within Timeout milliseconds.
+        /// </summary>
         public static bool CheckServerAvailabilityNoInitCall(string Server, int PortNo = 8200, int Timeout = 2500)
         {
-            return true;
+            using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient())
+            {
+                try
+                {
+                    return client.ConnectAsync(Server, PortNo).Wait(Timeout) && client.Connected;
+                }
+                catch (AggregateException)
+                {
+                    return false;
+                }
+            }
         }
     }
 }

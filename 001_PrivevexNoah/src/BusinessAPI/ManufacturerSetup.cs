@@ -10,7 +10,11 @@ namespace Privevex.Noah.BusinessAPI
         public byte[] Data { get; private set; }
 
         public ManufacturerSetup(int manufacturerID, string key, byte[] data)
-        { }
+        {
+            ManufacturerID = manufacturerID;
+            Key = key;
+            Data = data;
+        }
 
         /// <summary>
         /// The data type, language and data of a setup as the Noah client gives it.

@@ -316,6 +316,16 @@ namespace Privevex.Noah.BusinessAPI
         }
 
         /// <summary>
+        /// The user as the Noah client gives it.
+        /// </summary>
+        internal User(int InstanceID, Privevex.Noah.ClientIF.IUser user)
+            : base(InstanceID, 0, user)
+        {
+            m_UserID = user.ID;
+            m_InstanceID = InstanceID;
+        }
+
+        /// <summary>
         /// The id of the user, set when the user is made from the current user's id.
         /// </summary>
         internal int ID

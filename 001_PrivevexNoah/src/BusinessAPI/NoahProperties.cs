@@ -31,9 +31,7 @@ namespace Privevex.Noah.BusinessAPI
     }
 
     /// <summary>
-    /// Read-only view of server properties. Setters are private and the constructor assigns
-    /// nothing, so every member keeps its default: versions and strings null, sizes zero, nullable
-    /// flags null.
+    /// Read-only view of server properties, as the Noah client gives them; setters are private.
     /// </summary>
     public class NoahProperties
     {
@@ -51,20 +49,37 @@ namespace Privevex.Noah.BusinessAPI
         public NoahServerType? ServerType { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] private set; }
         public string CloudVersion { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] private set; }
         public string CloudIdpVersion { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] private set; }
-        /// <summary>
-        /// The argument is not read and not stored, so its values never reach these properties.
-        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal NoahProperties(Privevex.Noah.ClientIF.NoahProperties np)
         {
+            ServerVersion = ToNoahVersion(np.ServerVersion, np.ServerPatchVersion);
+            ClientVersion = ToNoahVersion(np.ClientVersion, np.ClientPatchVersion);
+            ManagedDbAssemblyName = np.ManagedDbAssemblyName;
+            ModulesCanSetPatient = np.ModulesCanSetPatient;
+            MaxPublicBlobSize = np.MaxPublicBlobSize;
+            MaxPrivateBlobSize = np.MaxPrivateBlobSize;
+            MaxFastViewBlobSize = np.MaxFastViewBlobSize;
+            ActionConverterPackageVersion = np.ActionConverterPackageVersion;
+            ServerType = (NoahServerType?)np.ServerType;
+            CloudVersion = np.CloudVersion;
+            CloudIdpVersion = np.CloudIdpVersion;
+        }
+
+        private static NoahVersion ToNoahVersion(System.Version version, string patchVersion)
+        {
+            return version == null ? null
+                : new NoahVersion(version.Major, version.Minor, version.Build, version.Revision, patchVersion);
         }
 
         /// <summary>
-        /// Reads the properties from the Noah client without a login.
+        /// Reads the properties from the Noah client without a login; the connection is closed again.
         /// </summary>
         internal static NoahProperties Load()
         {
-            return new NoahProperties(new communication().GetNoahProperties());
+            using (communication root = new communication())
+            {
+                return new NoahProperties(root.GetNoahProperties());
+            }
         }
     }
 

@@ -200,6 +200,7 @@ namespace Privevex.Noah.BusinessAPI
             _connection = GetNoahClientConnect(ServerName, ServerTCPPort);
             _noahClient2 = _connection.Connect((long)AppType);
             _noahClientInstanceId = _noahClient2.InstanceID;
+            _noahClient2.CallContext = ModuleInitialCallContext;
         }
 
         /// <summary>
@@ -373,6 +374,12 @@ namespace Privevex.Noah.BusinessAPI
 
         internal bool SetNoahObject(object obj, object context)
         {
+            // A user object makes that user the current user.
+            User user = obj as User;
+            if (user != null)
+            {
+                return _noahClient.SetCurrentUserID(user.ID);
+            }
             return false;
         }
 
@@ -387,24 +394,28 @@ namespace Privevex.Noah.BusinessAPI
 
         internal IUser GetUser(NCUserOption option)
         {
-            return null;
+            return _noahClient.GetUser(option);
         }
 
         internal NCUsers GetUsers()
         {
-            return null;
+            return _noahClient.GetUsers();
         }
 
         internal void LogOff(NCUserLogOff logOff)
-        { }
+        {
+            _noahClient.LogOff(logOff);
+        }
 
         internal void GetPreference(int dwID, out object preference, object context)
         {
-            preference = null;
+            _noahClient.GetPreference(dwID, out preference);
         }
 
         internal void SetPreference(int dwID, object preference, bool allowUpdate)
-        { }
+        {
+            _noahClient.SetPreference(dwID, preference, allowUpdate);
+        }
 
         internal int GetNumberOfConnectedNoahClients()
         {
@@ -434,7 +445,9 @@ namespace Privevex.Noah.BusinessAPI
 
         internal Privevex.Noah.ClientIF.NoahProperties GetNoahProperties()
         {
-            return null;
+            IStaticCmds cmds;
+            StaticCommands(out cmds);
+            return cmds.GetNoahProperties();
         }
 
         internal bool LockPatientIDForDelete(int patientID, out int lockedByUserID)
@@ -486,7 +499,9 @@ namespace Privevex.Noah.BusinessAPI
         }
 
         internal void ChangeEmail(string email)
-        { }
+        {
+            _noahClient.ChangeEmail(email);
+        }
 
         internal void RestartMobileServices(bool iNet, bool local)
         { }

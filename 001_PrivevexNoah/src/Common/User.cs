@@ -52,8 +52,6 @@ namespace Privevex.Noah.Common
 
             this._userGUID = new Guid(user.UserGUID);
 
-            // These go through setters that discard their values, so the user's details are not
-            // kept.
             this.Initials = user.Initials;
             this.Name = user.Name;
             this.LoginName = user.LoginName;
@@ -72,11 +70,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _initials;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _initials = value;
             }
         }
 
@@ -85,11 +84,10 @@ namespace Privevex.Noah.Common
         /// </summary>
         public Guid UserGUID
         {
-            // Returns Guid.Empty rather than _userGUID.
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return new Guid();
+                return _userGUID;
             }
         }
 
@@ -101,11 +99,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _name;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _name = value;
             }
         }
 
@@ -117,11 +116,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _loginName;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _loginName = value;
             }
         }
 
@@ -133,11 +133,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _setup;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _setup = value;
             }
         }
 
