@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Xml.Linq;
+using Microsoft.Win32;
 using Privevex.Noah.BusinessAPI;
 using UserData = Privevex.Noah.ClientIF.UserData;
 using Xunit;
@@ -165,6 +168,36 @@ namespace NoahSync4.Tests
             NoahProperties properties = BusinessAPI.GetNoahProperties();
             Assert.Equal(typeof(NoahClient.NoahClientService).Assembly.GetName().Version.Major, properties.ClientVersion.FileMajorPart);
             Assert.Empty(_standIn.Service.ConnectedInstanceIDs);
+        }
+
+        [Fact]
+        public void Noah3ClientSettingsThatClientSettingsLacksAreMigrated()
+        {
+            string clientSettings = Path.Combine(NoahFolders.Prepare(), "ClientSettings.xml");
+            string kept = File.Exists(clientSettings) ? File.ReadAllText(clientSettings) : null;
+            File.WriteAllText(clientSettings, "<Settings><item><key><string>NOAH\\Version-4.0\\ServerCommunication\\ServerName</string></key><value><DataItem><Data>noahserver01</Data></DataItem></value></item></Settings>");
+            using (RegistryKey noah3 = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Privevex\Noah\Version-3.0\ServerCommunication"))
+            {
+                noah3.SetValue("ServerName", "oldserver");
+                noah3.SetValue("PortNo", 8200);
+            }
+            try
+            {
+                // Mono's registry gives sub-key names in lower case.
+                Assert.Equal(@"NOAH\Version-4.0\ServerCommunication\PortNo", Assert.Single(BusinessAPI.MigrateNoah3ClientSettings()), ignoreCase: true);
+                Dictionary<string, string> items = XDocument.Load(clientSettings).Root.Elements("item").ToDictionary(
+                    i => (string)i.Element("key").Element("string"), i => (string)i.Element("value").Element("DataItem").Element("Data"), StringComparer.OrdinalIgnoreCase);
+                Assert.Equal("noahserver01", items[@"NOAH\Version-4.0\ServerCommunication\ServerName"]);
+                Assert.Equal("8200", items[@"NOAH\Version-4.0\ServerCommunication\PortNo"]);
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Privevex\Noah\Version-3.0");
+                if (kept == null)
+                    File.Delete(clientSettings);
+                else
+                    File.WriteAllText(clientSettings, kept);
+            }
         }
     }
 }

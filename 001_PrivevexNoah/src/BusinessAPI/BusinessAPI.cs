@@ -1387,7 +1387,7 @@ namespace Privevex.Noah.BusinessAPI
 
         /// <summary>
         /// quiet suppresses the UserChanged event. ValidateLogin uses this so that a login raises
-        /// no event. False when the Noah client has no such user; CurrentUser is then reloaded.
+        /// no event. CurrentUser is reloaded from the Noah client, which refuses (false) an unknown user.
         /// </summary>
         private Boolean SetCurrentUserID(int userID, Boolean quiet)
 		{
@@ -3024,9 +3024,68 @@ namespace Privevex.Noah.BusinessAPI
             }
         }
 
+        /// <summary>
+        /// Where Noah 3 kept its client settings; Noah 4 keeps them in ClientSettings.xml under
+        /// NOAH\Version-4.0 with the same sub-keys.
+        /// </summary>
+        private const string Noah3ClientSettingsRegistryKey = @"SOFTWARE\Privevex\Noah\Version-3.0";
+
+        /// <summary>
+        /// Copies each Noah 3 client setting that ClientSettings.xml does not have yet into it, and
+        /// returns the Noah 4 keys copied (none when there are no Noah 3 settings).
+        /// </summary>
         public static List<string> MigrateNoah3ClientSettings()
         {
-            return null;
+            List<string> migrated = new List<string>();
+            using (Microsoft.Win32.RegistryKey noah3 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Noah3ClientSettingsRegistryKey))
+            {
+                if (noah3 == null)
+                {
+                    return migrated;
+                }
+                string clientSettings = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Privevex", "Noah", "ClientSettings.xml");
+                System.Xml.XmlDocument settings = new System.Xml.XmlDocument();
+                if (File.Exists(clientSettings))
+                {
+                    settings.Load(clientSettings);
+                }
+                else
+                {
+                    settings.AppendChild(settings.CreateElement("Settings"));
+                }
+                MigrateNoah3ClientSettings(noah3, @"NOAH\Version-4.0", settings, migrated);
+                settings.Save(clientSettings);
+            }
+            return migrated;
+        }
+
+        /// <summary>
+        /// One item per value: key/string holds the key, value/DataItem/Data the value.
+        /// </summary>
+        private static void MigrateNoah3ClientSettings(Microsoft.Win32.RegistryKey noah3, string key, System.Xml.XmlDocument settings, List<string> migrated)
+        {
+            HashSet<string> keys = new HashSet<string>(settings.SelectNodes("//item/key/string").Cast<System.Xml.XmlNode>().Select(n => n.InnerText), StringComparer.OrdinalIgnoreCase);
+            foreach (string valueName in noah3.GetValueNames())
+            {
+                string itemKey = key + "\\" + valueName;
+                if (keys.Contains(itemKey))
+                {
+                    continue;
+                }
+                System.Xml.XmlElement item = settings.CreateElement("item");
+                item.AppendChild(settings.CreateElement("key")).AppendChild(settings.CreateElement("string")).InnerText = itemKey;
+                item.AppendChild(settings.CreateElement("value")).AppendChild(settings.CreateElement("DataItem"))
+                    .AppendChild(settings.CreateElement("Data")).InnerText = Convert.ToString(noah3.GetValue(valueName));
+                settings.DocumentElement.AppendChild(item);
+                migrated.Add(itemKey);
+            }
+            foreach (string subKeyName in noah3.GetSubKeyNames())
+            {
+                using (Microsoft.Win32.RegistryKey subKey = noah3.OpenSubKey(subKeyName))
+                {
+                    MigrateNoah3ClientSettings(subKey, key + "\\" + subKeyName, settings, migrated);
+                }
+            }
         }
 
         /// <summary>
