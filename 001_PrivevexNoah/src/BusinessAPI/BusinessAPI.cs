@@ -690,16 +690,31 @@ namespace Privevex.Noah.BusinessAPI
 			this.actionConvertersCollection = actionConverters;
 		}
 
+		/// <summary>
+		/// Reloads the current user from the Noah client; null when nobody is logged on.
+		/// </summary>
 		void userObj_RefreshUser(object obj, UserRefreshEventArg e)
 		{
-			this.currentUserObj = new User();
+			this.currentUserObj = null;
 			IUser user = this.m_root.GetUser(NCUserOption.eUserCurrent);
-			this.currentUserObj.ID = user.ID;
+			if (user != null)
+			{
+				this.currentUserObj = new User(this.m_root.InstanceID, user);
+				this.currentUserObj.RefreshUser += new User.UserRefreshHandler(this.userObj_RefreshUser);
+			}
 		}
 
+		/// <summary>
+		/// Null when the Noah client has no user with the login name.
+		/// </summary>
 		public User GetUser(string LoginName)
 		{
 			User user = null;
+			IUser nCUser = this.m_root.GetUser(LoginName);
+			if (nCUser != null)
+			{
+				user = new User(this.m_root.InstanceID, nCUser);
+			}
 			return user;
 		}
 
@@ -1203,6 +1218,7 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void SetLanguageID()
 		{
+			this.currentLanguageID = this.m_root.LanguageID;
 		}
 
 		[Obsolete]
@@ -1213,6 +1229,7 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void SetRegionID()
 		{
+			this.currentRegionID = this.m_root.RegionID;
 		}
 
 		#region	IDispose()
@@ -1433,14 +1450,20 @@ namespace Privevex.Noah.BusinessAPI
 
         /// <summary>
         /// quiet suppresses the UserChanged event. ValidateLogin uses this so that a login raises
-        /// no event.
+        /// no event. CurrentUser is reloaded from the Noah client, which refuses (false) an unknown user.
         /// </summary>
         private Boolean SetCurrentUserID(int userID, Boolean quiet)
 		{
             User user = new User();
 			user.ID = userID;
 			User user1 = user;
-			this.m_root.SetNoahObject(user1.TheUser, null);
+			bool ok = this.m_root.SetNoahObject(user1.TheUser, null);
+			user1.RefreshUser += new User.UserRefreshHandler(this.userObj_RefreshUser);
+			user1.Refresh();
+			if (!ok)
+			{
+				return false;
+			}
 			if (!quiet)
 			{
 				BusinessAPIEventArg businessAPIEventArg = new BusinessAPIEventArg();
@@ -1469,6 +1492,7 @@ namespace Privevex.Noah.BusinessAPI
                 uSERLOGOFF_OPEN_SESSION = NCUserLogOff.USERLOGOFF_ALL_SESSIONS;
             }
             this.m_root.LogOff(uSERLOGOFF_OPEN_SESSION);
+            this.currentUserObj = null;
             return true;
         }
 
@@ -1498,10 +1522,11 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			get
 			{
-				return null;
+				return this.m_root.CallContext;
 			}
 			set
 			{
+				this.m_root.CallContext = value;
 			}
 		}
 
@@ -3062,23 +3087,98 @@ namespace Privevex.Noah.BusinessAPI
             }
         }
 
+        /// <summary>
+        /// Where Noah 3 kept its client settings; Noah 4 keeps them in ClientSettings.xml under
+        /// NOAH\Version-4.0 with the same sub-keys.
+        /// </summary>
+        private const string Noah3ClientSettingsRegistryKey = @"SOFTWARE\Privevex\Noah\Version-3.0";
+
+        /// <summary>
+        /// Copies each Noah 3 client setting that ClientSettings.xml does not have yet into it, and
+        /// returns the Noah 4 keys copied (none when there are no Noah 3 settings).
+        /// </summary>
         public static List<string> MigrateNoah3ClientSettings()
         {
-            return null;
+            List<string> migrated = new List<string>();
+            using (Microsoft.Win32.RegistryKey noah3 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Noah3ClientSettingsRegistryKey))
+            {
+                if (noah3 == null)
+                {
+                    return migrated;
+                }
+                string clientSettings = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Privevex", "Noah", "ClientSettings.xml");
+                System.Xml.XmlDocument settings = new System.Xml.XmlDocument();
+                if (File.Exists(clientSettings))
+                {
+                    settings.Load(clientSettings);
+                }
+                else
+                {
+                    settings.AppendChild(settings.CreateElement("Settings"));
+                }
+                MigrateNoah3ClientSettings(noah3, @"NOAH\Version-4.0", settings, migrated);
+                settings.Save(clientSettings);
+            }
+            return migrated;
         }
 
+        /// <summary>
+        /// One item per value: key/string holds the key, value/DataItem/Data the value.
+        /// </summary>
+        private static void MigrateNoah3ClientSettings(Microsoft.Win32.RegistryKey noah3, string key, System.Xml.XmlDocument settings, List<string> migrated)
+        {
+            HashSet<string> keys = new HashSet<string>(settings.SelectNodes("//item/key/string").Cast<System.Xml.XmlNode>().Select(n => n.InnerText), StringComparer.OrdinalIgnoreCase);
+            foreach (string valueName in noah3.GetValueNames())
+            {
+                string itemKey = key + "\\" + valueName;
+                if (keys.Contains(itemKey))
+                {
+                    continue;
+                }
+                System.Xml.XmlElement item = settings.CreateElement("item");
+                item.AppendChild(settings.CreateElement("key")).AppendChild(settings.CreateElement("string")).InnerText = itemKey;
+                item.AppendChild(settings.CreateElement("value")).AppendChild(settings.CreateElement("DataItem"))
+                    .AppendChild(settings.CreateElement("Data")).InnerText = Convert.ToString(noah3.GetValue(valueName));
+                settings.DocumentElement.AppendChild(item);
+                migrated.Add(itemKey);
+            }
+            foreach (string subKeyName in noah3.GetSubKeyNames())
+            {
+                using (Microsoft.Win32.RegistryKey subKey = noah3.OpenSubKey(subKeyName))
+                {
+                    MigrateNoah3ClientSettings(subKey, key + "\\" + subKeyName, settings, migrated);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Asks the Noah client at LocationSelection:LocationTCPPort without Initialize; the
+        /// connection is closed again.
+        /// </summary>
         public static void GetNoahClientDataNoInitCall(out int CurrentUserID, out string CurentUserName, out int CurrentPatientID, out string CurrentPatientName, out string ServerName, bool SetTimeAllDisconnected)
         {
-            CurrentUserID = 0;
-            CurentUserName = null;
-            CurrentPatientID = 0;
-            CurrentPatientName = null;
-            ServerName = null;
+            using (communication root = new communication())
+            {
+                root.GetNoahClientData(out CurrentUserID, out CurentUserName, out CurrentPatientID, out CurrentPatientName, out ServerName, SetTimeAllDisconnected);
+            }
         }
 
+        /// <summary>
+        /// True when something takes a TCP connection at Server:PortNo within Timeout milliseconds.
+        /// </summary>
         public static bool CheckServerAvailabilityNoInitCall(string Server, int PortNo = 8200, int Timeout = 2500)
         {
-            return true;
+            using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient())
+            {
+                try
+                {
+                    return client.ConnectAsync(Server, PortNo).Wait(Timeout) && client.Connected;
+                }
+                catch (AggregateException)
+                {
+                    return false;
+                }
+            }
         }
     }
 }
