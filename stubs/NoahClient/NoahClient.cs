@@ -101,6 +101,14 @@ namespace NoahClient
         /// </summary>
         public void RaiseEvent(INCEventArgs args)
         {
+            RaiseEvent(args, 0);
+        }
+
+        /// <summary>
+        /// Raises an event to every connected module but the one with instance id exceptInstanceID.
+        /// </summary>
+        internal void RaiseEvent(INCEventArgs args, int exceptInstanceID)
+        {
             List<Connection> connections;
             lock (_lock)
             {
@@ -108,7 +116,7 @@ namespace NoahClient
             }
             foreach (Connection connection in connections)
             {
-                if (connection.EventSink == null)
+                if (connection.EventSink == null || connection.InstanceID == exceptInstanceID)
                 {
                     continue;
                 }
@@ -134,13 +142,14 @@ namespace NoahClient
     partial class Connection : MarshalByRefObject, INoahClient
     {
         private readonly NoahClientService _service;
-        private readonly StaticCmds _staticCommands = new StaticCmds();
+        private readonly StaticCmds _staticCommands;
         private readonly Settings _settings;
 
         public Connection(NoahClientService service, int instanceID, long appType)
         {
             _service = service;
             _settings = new Settings(service);
+            _staticCommands = new StaticCmds(service);
             InstanceID = instanceID;
             AppType = appType;
         }
@@ -232,7 +241,7 @@ namespace NoahClient
     }
 
     /// <summary>
-    /// The commands that need no login: the licence only, so far.
+    /// The commands that need no login: the licence here, more in the other files of the stand-in.
     /// </summary>
     partial class StaticCmds : MarshalByRefObject, IStaticCmds
     {
@@ -254,7 +263,6 @@ namespace NoahClient
         }
 
         // Not served yet.
-        public bool GetCurrentUserID(out object UserID) { throw new NotSupportedException(); }
         public string NoahConsoleWebstationURL() { throw new NotSupportedException(); }
         public int GetInstanceID() { throw new NotSupportedException(); }
         public string ServerNameFromWSUrl { get { throw new NotSupportedException(); } }
@@ -262,22 +270,7 @@ namespace NoahClient
         public void GetManufacturerSetupKeysEx(int ManufacturerID, string[] Keys, out IManufacturerSetup[] Results) { throw new NotSupportedException(); }
         public void DelManufacturerSetup(int ManufacturerID, string Key) { throw new NotSupportedException(); }
         public void PutManufacturerSetupEx(IManufacturerSetup[] Data) { throw new NotSupportedException(); }
-        public void PutAppAccessRight(int ModuleID, string AppPermissions) { throw new NotSupportedException(); }
-        public void GetAppAccessRight(int ModuleID, out string AppPermissions) { throw new NotSupportedException(); }
-        public void DelAppAccessRight(int ModuleID, string AppPermissions) { throw new NotSupportedException(); }
-        public void PutAppPermissions(string AppPermissions) { throw new NotSupportedException(); }
-        public void GetAppPermissions(out string AppPermissions) { throw new NotSupportedException(); }
-        public void DelAppPermissions(string AppPermissions) { throw new NotSupportedException(); }
-        public void PutAcceptState(int InstanceID, AcceptState State) { throw new NotSupportedException(); }
-        public void GetMobileCnf(out IMobileCnf Cnf) { throw new NotSupportedException(); }
-        public void PutMobileCnf(IMobileCnf Cnf) { throw new NotSupportedException(); }
-        public void SaveInstanceAppAccess(ref int InstanceID) { throw new NotSupportedException(); }
-        public void ProvisionCreate(out IProvision2 Provision) { throw new NotSupportedException(); }
         public void GetPatientDataOk(Guid PatientGUID, out object PatientData) { throw new NotSupportedException(); }
-        public void GetDashboardAlerts(out object Alerts, IDashboardAlertSearchOptions SearchOptions) { throw new NotSupportedException(); }
-        public void AddDashboardAlert(IDashboardAlert Alert) { throw new NotSupportedException(); }
-        public void UpdateDashboardAlert(IDashboardAlert Alert) { throw new NotSupportedException(); }
-        public void ArchiveDashboardAlert(Guid AlertGUID) { throw new NotSupportedException(); }
         public void GetActionIDsFromDashboardGroup(Guid Group, out object ActionIDs) { throw new NotSupportedException(); }
         public string GetUserEmailOfOkUser(Guid UserAccountID) { throw new NotSupportedException(); }
     }

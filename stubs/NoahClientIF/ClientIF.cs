@@ -284,7 +284,7 @@ namespace Privevex.Noah.ClientIF
     public interface IManufacModulIds { }
     public interface IFileTransferProgress { }
     public interface IDataDescr { }
-    public interface IBSCallBack { }
+    public partial interface IBSCallBack { }
 
     public interface IProvision2
     {
@@ -326,15 +326,18 @@ namespace Privevex.Noah.ClientIF
         Guid _itemGroupOwner { get; }
     }
 
-    public interface IMobileApp { }
+    public partial interface IMobileApp { }
 
     public enum NCDataType { }
     public enum Cardinality { SINGEL, MULTIPLE }
-    public enum NCAppAccessLevel { APP_ACCESS_REMOTE, APP_ACCESS_LAN, APP_ACCESS_SUITE }
+    /// <summary>
+    /// Numbered as the business API's AppAccessLevel names them, which it casts to and from by number.
+    /// </summary>
+    public enum NCAppAccessLevel { APP_ACCESS_REMOTE = 3, APP_ACCESS_LAN, APP_ACCESS_SUITE }
     public enum FastViewDataFormat { }
     /// <summary>
-    /// The Noah client's event types: besides FieldContentChanged, the events of the business API under
-    /// the same names.
+    /// The Noah client's event types: besides FieldContentChanged and MessageToClients (a message
+    /// MsgToAllNoahClients sends to the other clients), the events of the business API under the same names.
     /// </summary>
     public enum NCEventType
     {
@@ -349,7 +352,7 @@ namespace Privevex.Noah.ClientIF
         PatientSetupUpdated, PatientSetupDeleted, ResumeSuspendStartRecover, ResumeSuspendEndRecover, PatientUpdated,
         MobileAppAdded, MobileAppRemoved, MobileInternetEnabled, MobileInternetDisabled, MobileLANEnabled,
         MobileLANDisabled, GlobalClientSettingsChanged, ServerConnectionLost, PatientDeleted, MobileAppUpdated,
-        AlertAdded, AlertUpdated, AlertArchived
+        AlertAdded, AlertUpdated, AlertArchived, MessageToClients
     }
     public enum NoahAppType
     {
@@ -496,9 +499,9 @@ namespace Privevex.Noah.ClientIF
     }
 
     [Serializable]
-    public class HIPAAActivityInf { }
+    public partial class HIPAAActivityInf { }
     [Serializable]
-    public class AppDataRequirements { }
+    public partial class AppDataRequirements { }
 
     [Serializable]
     public class NoahProperties { }

@@ -4,7 +4,14 @@ using System;
 
 namespace NoahSystemCS_SharedLib
 {
-    public enum Noah4EngineCommandEnum { }
+    /// <summary>
+    /// The engine commands of the Noah client that the software update and the remote log send.
+    /// </summary>
+    public enum Noah4EngineCommandEnum
+    {
+        GetServerVersion, GetConfiguration, SetConfiguration, GetNumberOfChuncksFromFile, GetChunckFromFile,
+        CollectFile, GetNoahUpdateFile, GetNoahModuleUpdateFile, SetNoahModuleUpdateFileNotValidForPC
+    }
 
     [Serializable]
     public class NoahESUser

@@ -372,12 +372,17 @@ namespace Privevex.Noah.BusinessAPI
 
         private void GetMobileApps()
         {
+            this.mobileAppsCollection = new MobileApps(this.m_root.InstanceID, this.m_root.GetMobileApps(), this.manufacturersCollection);
         }
 
+        /// <summary>
+        /// The mobile apps as the Noah client has them now.
+        /// </summary>
         public MobileApps MobileApps
         {
             get
             {
+                this.GetMobileApps();
                 return this.mobileAppsCollection;
             }
         }
@@ -1210,8 +1215,21 @@ namespace Privevex.Noah.BusinessAPI
 		#endregion
 
 		#region	HandleNoahDataWrapper(ref object)
+		/// <summary>
+		/// A NoahDataWrapper holding report template administrators is replaced by them; any other
+		/// object stays as it is.
+		/// </summary>
 		public void HandleNoahDataWrapper(ref object obj)
 		{
+            NoahDataWrapper wrapper = obj as NoahDataWrapper;
+            if (wrapper != null && wrapper.ObjType.Equals("Privevex.Noah.ReportTemplatesRelease3.ReportTemplateAdmins"
+                   , StringComparison.OrdinalIgnoreCase))
+            {
+                Privevex.Noah.ReportTemplatesRelease3.ReportTemplateAdmins rec = new Privevex.Noah.ReportTemplatesRelease3.ReportTemplateAdmins(null);
+                byte[] bytes = wrapper.DataBytes;
+                rec.Deserialize(ref bytes);
+                obj = rec;
+            }
         }
 		#endregion
 
@@ -1525,6 +1543,7 @@ namespace Privevex.Noah.BusinessAPI
         public void MobileAppEditPatientsEnable(bool Enable)
 		{
 			communication.MobileAppEditPatientsEnable = Enable;
+			this.m_root.SetMobileAppEditPatientsEnable(Enable);
 		}
 
 		public bool MobileAppEditPatientsEnabled()
@@ -1534,7 +1553,7 @@ namespace Privevex.Noah.BusinessAPI
 
         #endregion
 
-        #region HIPAA log (Not Implemented)
+        #region HIPAA log
 
         #region HIPAA log .. enable
 
@@ -1544,6 +1563,7 @@ namespace Privevex.Noah.BusinessAPI
 			// until the first call to HIPAALogEnable.
 			this.hIPAALogEnabled = new bool?(Enable);
 			communication.HIPAALogEnable = Enable;
+			this.m_root.SetHIPAALogEnable(Enable);
 		}
 
         public bool HIPAALogEnabled
@@ -1559,24 +1579,36 @@ namespace Privevex.Noah.BusinessAPI
         #region	HIPAALogActionActivity(HIPAActionActivityInf, short, string, object)
         public void HIPAALogActionActivity(HIPAActionActivityInf ActivityInf, short ActionTypeCode, string Notes, object ProprietaryData)
 		{
+			Privevex.Noah.ClientIF.HIPAAActivityInf activityInf = HIPAALog.ConvertActionActivityInf(ActivityInf);
+			activityInf.ActionTypeCode = ActionTypeCode;
+			this.m_root.HIPAALogActivity(activityInf, Notes, ProprietaryData);
 		}
 		#endregion
 
 		#region	HIPAALogPatientActivity(HIPAPatientActivityInf, string, string, object)
 		public void HIPAALogPatientActivity(HIPAPatientActivityInf ActivityInf, string PatientFirstName, string PatientLastName, int PatientID, string Notes, object ProprietaryData, string PatientMiddleName, string PatientNo)
 		{
+			Privevex.Noah.ClientIF.HIPAAActivityInf activityInf = HIPAALog.ConvertPatientActivityInf(ActivityInf);
+			activityInf.PatientID = PatientID;
+			activityInf.PatientFirstName = PatientFirstName;
+			activityInf.PatientMiddleName = PatientMiddleName;
+			activityInf.PatientLastName = PatientLastName;
+			activityInf.PatientNo = PatientNo;
+			this.m_root.HIPAALogActivity(activityInf, Notes, ProprietaryData);
 		}
 		#endregion
 
 		#region	HIPAALogUserActivity(HIPAUserActivityInf, string, object)
 		public void HIPAALogUserActivity(HIPAUserActivityInf ActivityInf, string Notes, object ProprietaryData)
 		{
+			this.m_root.HIPAALogActivity(HIPAALog.ConvertUserActivityInf(ActivityInf), Notes, ProprietaryData);
 		}
 		#endregion
 
 		#region	HIPAALogSystemActivity(HIPAASystemActivityInf, string)
 		public void HIPAALogSystemActivity(HIPAASystemActivityInf ActivityInf, string Notes)
 		{
+			this.m_root.HIPAALogActivity(HIPAALog.ConvertSystemActivityInf(ActivityInf), Notes, null);
 		}
 		#endregion
 
@@ -1584,6 +1616,10 @@ namespace Privevex.Noah.BusinessAPI
         public List<HIPAALog> HIPAALogRetrieveRecs(DateTime StartDate, DateTime StopDate)
         {
             List<HIPAALog> x = new List<HIPAALog>();
+            foreach (HIPAALogRecord rec in this.m_root.HIPAALogRetrieveRecs(StartDate, StopDate, null))
+            {
+                x.Add(HIPAALog.FromRecord(rec));
+            }
             return x;
         }
         #endregion
@@ -1592,6 +1628,10 @@ namespace Privevex.Noah.BusinessAPI
         public List<HIPAALog> HIPAALogRetrieveArchivedRecs(DateTime StartDate, DateTime StopDate, string archiveFile)
         {
             List<HIPAALog> x = new List<HIPAALog>();
+            foreach (HIPAALogRecord rec in this.m_root.HIPAALogRetrieveRecs(StartDate, StopDate, archiveFile))
+            {
+                x.Add(HIPAALog.FromRecord(rec));
+            }
             return x;
         }
         #endregion
@@ -2405,9 +2445,24 @@ namespace Privevex.Noah.BusinessAPI
         #endregion
 
         #region Get/Put InstanceAppAccess related
+        /// <summary>
+        /// The Noah client's mobile settings of c as one line of text, passwords left out; null
+        /// gives null.
+        /// </summary>
         public static string FormatMobileCnf(MobileCnf c)
         {
-            return null;
+            if (c == null)
+            {
+                return null;
+            }
+            return string.Format("ID={0}; Enabled={1}; Internet={2}; InetAppName={3}; LAN={4}; LANAppName={5}; LANPort={6}; "
+                + "SuiteAppName={7}; RequireAccept={8}; RequireConfirmAction={9}; ConfirmExpitation={10}; ConfirmCodeTimeout={11}; "
+                + "SendEmailForAction={12}; EmailforConfAction={13}; EmailContentForAction={14}; PhoneForSMS={15}; "
+                + "SMSContentForAction={16}; RequireDataProcAgr={17}",
+                c.ID, c.Enabled, c.Internet, c.InetAppName, c.LAN, c.LANAppName, c.LANPortSpecified ? c.LANPort.ToString() : "",
+                c.SuiteAppName, c.RequireAccept, c.RequireConfirmAction, c.ConfirmExpitation, c.ConfirmCodeTimeout,
+                c.SendEmailForAction, c.EmailforConfAction, c.EmailContentForAction, c.PhoneForSMS,
+                c.SMSContentForAction, c.RequireDataProcAgr);
         }
         #endregion
 

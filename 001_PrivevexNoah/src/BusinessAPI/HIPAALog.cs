@@ -38,7 +38,44 @@ namespace Privevex.Noah.BusinessAPI
         internal HIPAALog(System.DateTime dateTimeC, string dateTime, string noahUser, string computerName,
             string patient, string patientFirstName, string patientMiddleName, string patientLastName, string patientNo,
             string activityType, string activityInf, string noahVersion, string notes, object proprietaryData)
-        { }
+        {
+            DateTimeC = dateTimeC;
+            DateTime = dateTime;
+            NoahUser = noahUser;
+            ComputerName = computerName;
+            Patient = patient;
+            PatientFirstName = patientFirstName;
+            PatientMiddleName = patientMiddleName;
+            PatientLastName = patientLastName;
+            PatientNo = patientNo;
+            ActivityType = activityType;
+            ActivityInf = activityInf;
+            NoahVersion = noahVersion;
+            Notes = notes;
+            ProprietaryData = proprietaryData;
+        }
+
+        /// <summary>
+        /// An entry of the Noah client's log; Patient is the patient's id, left null when the
+        /// activity names no patient.
+        /// </summary>
+        internal static HIPAALog FromRecord(HIPAALogRecord rec)
+        {
+            Privevex.Noah.ClientIF.HIPAAActivityInf inf = rec.ActivityInf;
+            return new HIPAALog(rec.Time, rec.Time.ToString(), rec.NoahUser, rec.ComputerName,
+                inf.PatientID != 0 ? inf.PatientID.ToString() : null, inf.PatientFirstName, inf.PatientMiddleName,
+                inf.PatientLastName, inf.PatientNo, inf.ActivityType, inf.Activity, rec.NoahVersion, rec.Notes,
+                rec.ProprietaryData);
+        }
+
+        private static Privevex.Noah.ClientIF.HIPAAActivityInf ConvertActivityInf(string activityType, System.Enum activity)
+        {
+            Privevex.Noah.ClientIF.HIPAAActivityInf inf = new Privevex.Noah.ClientIF.HIPAAActivityInf();
+            inf.ActivityType = activityType;
+            inf.Activity = activity.ToString();
+            inf.Code = Convert.ToInt32(activity);
+            return inf;
+        }
 
         /// <summary>
         /// Each converter maps one business-layer activity record onto the single ClientIF activity
@@ -46,21 +83,21 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         internal static Privevex.Noah.ClientIF.HIPAAActivityInf ConvertActionActivityInf(Privevex.Noah.BusinessAPI.HIPAActionActivityInf aai)
         {
-            return default(Privevex.Noah.ClientIF.HIPAAActivityInf);
+            return ConvertActivityInf("Action", aai);
         }
         internal static Privevex.Noah.ClientIF.HIPAAActivityInf ConvertPatientActivityInf(Privevex.Noah.BusinessAPI.HIPAPatientActivityInf pi)
         {
-            return default(Privevex.Noah.ClientIF.HIPAAActivityInf);
+            return ConvertActivityInf("Patient", pi);
         }
 
         internal static Privevex.Noah.ClientIF.HIPAAActivityInf ConvertUserActivityInf(Privevex.Noah.BusinessAPI.HIPAUserActivityInf ui)
         {
-            return default(Privevex.Noah.ClientIF.HIPAAActivityInf);
+            return ConvertActivityInf("User", ui);
         }
 
         internal static Privevex.Noah.ClientIF.HIPAAActivityInf ConvertSystemActivityInf(Privevex.Noah.BusinessAPI.HIPAASystemActivityInf ui)
         {
-            return default(Privevex.Noah.ClientIF.HIPAAActivityInf);
+            return ConvertActivityInf("System", ui);
         }
 
     }

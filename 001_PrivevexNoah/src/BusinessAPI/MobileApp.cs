@@ -14,19 +14,38 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         private Common.MobileAppType ConvertToBAPIMobileAppType(ClientIF.MobileAppType mobileAppType)
         {
-            return default(Privevex.Noah.Common.MobileAppType);
+            return (Common.MobileAppType)((int)mobileAppType);
         }
         private AcceptState ConvertToBAPIAcceptState(ClientIF.AcceptState acceptState)
         {
-            return default(AcceptState);
+            if (acceptState == null)
+            {
+                return null;
+            }
+            return new AcceptState
+            {
+                InstanceID = acceptState.InstanceID, ID = acceptState.ID, Text = acceptState.Text, HelpText = acceptState.HelpText,
+                Mandatory = acceptState.Mandatory, Selected = acceptState.Selected, PedantryLevel = acceptState.PedantryLevel,
+                TimeAllowed = acceptState.TimeAllowed, TimeValid = acceptState.TimeValid
+            };
         }
         private AppDataRequirements ConvertToBAPIAppDataRequirements(ClientIF.AppDataRequirements adr)
         {
-            return default(AppDataRequirements);
+            if (adr == null)
+            {
+                return null;
+            }
+            return new AppDataRequirements
+            {
+                Version = adr.Version, ReadDataTypeCodes = adr.ReadDataTypeCodes, WriteDataTypeCodes = adr.WriteDataTypeCodes,
+                MessageDataTypeCodes = adr.MessageDataTypeCodes, MessageManufacturers = adr.MessageManufacturers,
+                MessageTypes = adr.MessageTypes, ReadPatientData = ConvertToBAPIAcceptLevel(adr.ReadPatientData),
+                WritePatientData = adr.WritePatientData, MessagePatientData = adr.MessagePatientData
+            };
         }
         private AppAccessLevel ConvertToBAPIAcceptLevel(ClientIF.NCAppAccessLevel accessLevel)
         {
-            return default(AppAccessLevel);
+            return (AppAccessLevel)((int)accessLevel);
         }
 
         /// <summary>
@@ -36,6 +55,15 @@ namespace Privevex.Noah.BusinessAPI
         internal MobileApp(int moduleID, string version, string name,
             Privevex.Noah.BusinessAPI.Manufacturer manufacturer, ClientIF.MobileAppType mobileAppType, ClientIF.AcceptState acceptState,
             ClientIF.AppDataRequirements activeRequirements, ClientIF.AppDataRequirements pendingRequirements)
-        { }
+        {
+            ModuleID = moduleID;
+            Version = version;
+            Name = name;
+            Manufacturer = manufacturer;
+            MobileAppType = ConvertToBAPIMobileAppType(mobileAppType);
+            AcceptState = ConvertToBAPIAcceptState(acceptState);
+            ActiveRequirements = ConvertToBAPIAppDataRequirements(activeRequirements);
+            PendingRequirements = ConvertToBAPIAppDataRequirements(pendingRequirements);
+        }
     }
 }

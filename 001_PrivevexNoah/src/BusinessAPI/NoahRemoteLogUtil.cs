@@ -1,6 +1,7 @@
 namespace Privevex.Noah.BusinessAPI
 {
     using Privevex.Noah.ClientIF;
+    using NoahSystemCS_SharedLib;
     using log4net;
     using log4net.Config;
     using System;
@@ -29,29 +30,50 @@ namespace Privevex.Noah.BusinessAPI
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Initialize(string ServerName, int? ServerTCPPort)
         {
+            // Connects to the Noah client at ServerName:ServerTCPPort (LocationSelection and
+            // LocationTCPPort when left out).
+            _root = new communication(false, ServerName, ServerTCPPort, NoahAppType.NoahLogUtillPlugin, null, null, null, 0);
+            _TheClient = _root._noahClient;
+            ConnectionState = NOAHConnectionState.NOAH_CONNECTION_CONNECTED;
         }
 
+        /// <summary>
+        /// The number of chunks the Noah client sends fileName in; 0 for a file it does not have.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetNumberOfChuncksFromFile(string fileName)
         {
-            return 0;
+            return (int)_TheClient.Noah4EngineCommand(Noah4EngineCommandEnum.GetNumberOfChuncksFromFile, fileName);
         }
 
+        /// <summary>
+        /// Chunk number chunck (from 0) of fileName, as a byte array.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object GetChunckFromFile(string fileName, int chunck)
         {
-            return null;
+            return _TheClient.Noah4EngineCommand(Noah4EngineCommandEnum.GetChunckFromFile, new object[] { fileName, chunck });
         }
 
+        /// <summary>
+        /// Has the Noah client collect its log into fileName and gives the name to fetch it under.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetCollectComand(string fileName)
         {
-            return null;
+            return (string)_TheClient.Noah4EngineCommand(Noah4EngineCommandEnum.CollectFile, fileName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
+            if (_root != null)
+            {
+                _root.Dispose();
+                _root = null;
+            }
+            _TheClient = null;
+            ConnectionState = NOAHConnectionState.NOAH_CONNECTION_DISCONNECTED;
         }
 
         public NOAHConnectionState ConnectionState { [MethodImpl(MethodImplOptions.NoInlining)] get { return currentConnectionState; } [MethodImpl(MethodImplOptions.NoInlining)] internal set { currentConnectionState = value; } }

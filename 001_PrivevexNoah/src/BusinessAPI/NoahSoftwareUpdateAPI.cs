@@ -30,6 +30,7 @@ namespace Privevex.Noah.BusinessAPI
         internal INoahClient _TheClient;
         private BackgroundWorker _Worker;
         private int WrittenChunks;
+        private int TotalChunks;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private string transferrFile;
@@ -125,11 +126,24 @@ namespace Privevex.Noah.BusinessAPI
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Initialize(string ServerName, int? ServerTCPPort, BackgroundWorker worker)
         {
+            // Connects to the Noah client at ServerName:ServerTCPPort (LocationSelection and
+            // LocationTCPPort when left out); worker, if any, gets the transfer progress.
+            _Worker = worker;
+            _root = new communication(false, ServerName, ServerTCPPort, NoahAppType.UpdateSoftwareAPI, null, null, null, 0);
+            _TheClient = _root._noahClient;
+            ConnectionState = BusinessAPI.NOAHConnectionState.NOAH_CONNECTION_CONNECTED;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
+            if (_root != null)
+            {
+                _root.Dispose();
+                _root = null;
+            }
+            _TheClient = null;
+            ConnectionState = BusinessAPI.NOAHConnectionState.NOAH_CONNECTION_DISCONNECTED;
         }
 
         public BusinessAPI.NOAHConnectionState ConnectionState
@@ -137,50 +151,62 @@ namespace Privevex.Noah.BusinessAPI
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(BusinessAPI.NOAHConnectionState);
+                return currentConnectionState;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal set
             {
+                currentConnectionState = value;
             }
         }
 
+        /// <summary>
+        /// The file fetched last (its local path).
+        /// </summary>
         public string TransferrFile
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(string);
+                return transferrFile;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                transferrFile = value;
             }
         }
 
+        /// <summary>
+        /// Where fetched files go (the temp folder when not set).
+        /// </summary>
         public string DownloadFolder
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(string);
+                return downloadFolder;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                downloadFolder = value;
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private object Noah4EngineCommand(Noah4EngineCommandEnum cmd, object data)
         {
-            return default(object);
+            return _TheClient.Noah4EngineCommand(cmd, data);
         }
 
+        /// <summary>
+        /// True when the file fetched last is there with every chunk of it written.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsNoahUpdateFileValid()
         {
-            return true;
+            return transferrFile != null && File.Exists(transferrFile) && WrittenChunks > 0 && WrittenChunks == TotalChunks;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -192,6 +218,10 @@ namespace Privevex.Noah.BusinessAPI
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void FileTransferProgress(long BytesTransfered, long TotalBytes)
         {
+            if (_Worker != null && _Worker.WorkerReportsProgress && TotalBytes > 0)
+            {
+                _Worker.ReportProgress((int)(BytesTransfered * 100 / TotalBytes));
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -203,23 +233,64 @@ namespace Privevex.Noah.BusinessAPI
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void GetServerFile(string sourceanddest)
         {
+            // The server's file name is also the name of the copy in the download folder; the
+            // progress goes by chunks.
+            string dest = Path.Combine(downloadFolder ?? Path.GetTempPath(), Path.GetFileName(sourceanddest));
+            WrittenChunks = 0;
+            TotalChunks = GetNumberOfChuncksFromFile(sourceanddest);
+            using (FileStream stream = File.Create(dest))
+            {
+                while (WrittenChunks < TotalChunks)
+                {
+                    byte[] chunk = (byte[])GetChunckFromFile(sourceanddest, WrittenChunks);
+                    stream.Write(chunk, 0, chunk.Length);
+                    WrittenChunks++;
+                    FileTransferProgress(WrittenChunks, TotalChunks);
+                }
+            }
+            transferrFile = dest;
         }
 
+        /// <summary>
+        /// Fetches the Noah update the server offers into the download folder: fileName becomes the
+        /// path of the copy, and the result is the number of chunks written (0: no update).
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetNoahUpdateFile(ref string fileName)
         {
-            return default(int);
+            string serverFile = (string)Noah4EngineCommand(Noah4EngineCommandEnum.GetNoahUpdateFile, null);
+            if (serverFile == null)
+            {
+                return 0;
+            }
+            GetServerFile(serverFile);
+            fileName = transferrFile;
+            return WrittenChunks;
         }
 
+        /// <summary>
+        /// As GetNoahUpdateFile, for an update of moduleToUpdate newer than versionNo.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetNoahModuleUpdateFile(ref string fileName, string moduleToUpdate, string versionNo)
         {
-            return default(int);
+            string serverFile = (string)Noah4EngineCommand(Noah4EngineCommandEnum.GetNoahModuleUpdateFile, new object[] { moduleToUpdate, versionNo });
+            if (serverFile == null)
+            {
+                return 0;
+            }
+            GetServerFile(serverFile);
+            fileName = transferrFile;
+            return WrittenChunks;
         }
 
+        /// <summary>
+        /// Tells the server this PC will not take that version of the module's update.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetNoahModuleUpdateFileNotValidForPC(string ModuleName, string version)
         {
+            Noah4EngineCommand(Noah4EngineCommandEnum.SetNoahModuleUpdateFileNotValidForPC, new object[] { ModuleName, version });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -247,13 +318,13 @@ namespace Privevex.Noah.BusinessAPI
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetNumberOfChuncksFromFile(string fileName)
         {
-            return default(int);
+            return (int)Noah4EngineCommand(Noah4EngineCommandEnum.GetNumberOfChuncksFromFile, fileName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private object GetChunckFromFile(string fileName, int chunck)
         {
-            return default(object);
+            return Noah4EngineCommand(Noah4EngineCommandEnum.GetChunckFromFile, new object[] { fileName, chunck });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -408,24 +408,38 @@ namespace Privevex.Noah.BusinessAPI
 
         internal int GetNumberOfConnectedNoahClients()
         {
-            return 0;
+            return _noahClient.GetNumberOfConnectedNoahClients();
         }
 
         internal IEnumerable<ConnectedPcClientInfo> GetListOfConnectedPcClients()
         {
-            return null;
+            PcClientInfo[] clients = _noahClient.GetListOfConnectedPcClients();
+            if (clients == null)
+            {
+                return null;
+            }
+            List<ConnectedPcClientInfo> result = new List<ConnectedPcClientInfo>();
+            foreach (PcClientInfo client in clients)
+            {
+                result.Add(new ConnectedPcClientInfo { ComputerName = client.ComputerName, IpAddress = client.IpAddress, ProcessId = client.ProcessId, PatientId = client.PatientId });
+            }
+            return result;
         }
 
         internal void SendNotification(object notification)
-        { }
+        {
+            _noahClient.SendNotification(notification);
+        }
 
         internal NoahDataWrapper DataAccessNoLogin(ref object obj)
         {
-            return null;
+            return _noahClient.DataAccessNoLogin(ref obj);
         }
 
         internal void NoahConsoleActionRequest(NoahConsoleAction action, NoahConsoleActionIcon icon, string text, int timeout)
-        { }
+        {
+            _noahClient.NoahConsoleActionRequest(action, icon, text, timeout);
+        }
 
         internal byte[] ConvertPublicData(short dataTypeCode, short fromFormat, short toFormat, byte[] publicData)
         {
@@ -464,43 +478,56 @@ namespace Privevex.Noah.BusinessAPI
         }
 
         internal void RequestNoahClientsToDisconnect()
-        { }
+        {
+            _noahClient.RequestNoahClientsToDisconnect();
+        }
 
         internal void MsgToAllNoahClients(bool excludeRequester, string msg)
-        { }
+        {
+            _noahClient.MsgToAllNoahClients(excludeRequester, msg);
+        }
 
         internal bool IsHostNameAvailable(string hostName)
         {
-            return false;
+            return _noahClient.IsHostNameAvailable(hostName);
         }
 
         internal void AddHostNameToRemoteHost(string hostName)
-        { }
+        {
+            _noahClient.AddHostNameToRemoteHost(hostName);
+        }
 
         internal void DeleteHostNameForRemoteHost(string hostName)
-        { }
+        {
+            _noahClient.DeleteHostNameForRemoteHost(hostName);
+        }
 
         internal INameManagement NameManagement
         {
-            get { return null; }
+            get { return _noahClient.NameManagement; }
         }
 
         internal void ChangeEmail(string email)
         { }
 
         internal void RestartMobileServices(bool iNet, bool local)
-        { }
+        {
+            _noahClient.RestartMobileServices(iNet, local);
+        }
 
         internal void SetMobileServicesRunningState(bool? iNetStart, bool? localStart)
-        { }
+        {
+            _noahClient.SetMobileServicesRunningState(iNetStart, localStart);
+        }
 
         internal void GetMobileServicesRunningState(out bool iNetRunning, out bool localRunning)
         {
-            iNetRunning = false;
-            localRunning = false;
+            _noahClient.GetMobileServicesRunningState(out iNetRunning, out localRunning);
         }
 
         internal void PutServiceAppDataRequirements(int moduleID, AppDataRequirements appDataRequirements)
-        { }
+        {
+            _noahClient.PutServiceAppDataRequirements(moduleID, ToNCAppDataRequirements(appDataRequirements));
+        }
     }
 }
