@@ -6,8 +6,10 @@ using System.Linq;
 using System.Text;
 using Privevex.Noah.BusinessAPI;
 using Privevex.Noah.ClientIF;
+using Privevex.Noah.ReportTemplatesRelease3;
 using Xunit;
 using BAPI = Privevex.Noah.BusinessAPI.BusinessAPI;
+using AppDataRequirements = Privevex.Noah.BusinessAPI.AppDataRequirements;
 using DashboardAlert = Privevex.Noah.BusinessAPI.DashboardAlert;
 using DashboardAlertSearchOptions = Privevex.Noah.BusinessAPI.DashboardAlertSearchOptions;
 using NoahAppType = Privevex.Noah.BusinessAPI.NoahAppType;
@@ -243,6 +245,70 @@ namespace NoahSync4.Tests
                 Assert.Contains("Console action consoleActionShowBaloonTip (consoleActionIconWarning, 5000 ms)", log);
                 Assert.Contains("Backup overdue", log);
                 Assert.Equal(0, logUtil.GetNumberOfChuncksFromFile("missing.log"));
+            }
+        }
+
+        [Fact]
+        public void MobileServicesStateAndServiceAppsReachTheModule()
+        {
+            _api.SetMobileServicesRunningState(null, true);
+            bool iNetRunning, localRunning;
+            _api.GetMobileServicesRunningState(out iNetRunning, out localRunning);
+            Assert.False(iNetRunning);
+            Assert.True(localRunning);
+
+            _api.PutServiceAppDataRequirements(21, new AppDataRequirements { Version = "4.2", ReadDataTypeCodes = new[] { 1, 3 } });
+            Assert.Equal(new[] { BAPI.NOAHEventType.MobileLANEnabled, BAPI.NOAHEventType.MobileAppAdded },
+                _callBack.Events.Select(e => e.EventType).ToArray());
+        }
+
+        [Fact]
+        public void ReportTemplateAdminsAreReadWithoutLogin()
+        {
+            _standIn.Service.ReportTemplateAdmins = new ReportTemplateAdmins(new[] { "ada", "bob" });
+            ReportTemplateAdmins admins = Assert.IsType<ReportTemplateAdmins>(_api.DataAccessNoLogin(new ReportTemplateAdmins(null)));
+            Assert.Equal(new[] { "ada", "bob" }, admins.Admins);
+
+            object wrapper = new NoahDataWrapper { ObjType = typeof(ReportTemplateAdmins).FullName, DataBytes = Encoding.UTF8.GetBytes("carl\n") };
+            _api.HandleNoahDataWrapper(ref wrapper);
+            Assert.Equal(new[] { "carl" }, Assert.IsType<ReportTemplateAdmins>(wrapper).Admins);
+        }
+
+        [Fact]
+        public void BusinessSystemAnnouncedIsCalledBackByTheNoahClient()
+        {
+            Assert.True(NoahPreInit.PreInit(new RequestBSConnectNC { AppType = NoahAppType.IntegratedDE, CallBack = new LoginCallBack() }));
+            Privevex.Noah.ClientIF.IBSCallBack businessSystem = _standIn.Service.BusinessSystems[Privevex.Noah.ClientIF.NoahAppType.IntegratedDE];
+            int userID;
+            Assert.True(businessSystem.Login(out userID));
+            Assert.Equal(9, userID);
+
+            Assert.True(NoahPreInit.PreUninit());
+            Assert.Empty(_standIn.Service.BusinessSystems);
+        }
+
+        private class LoginCallBack : MarshalByRefObject, Privevex.Noah.BusinessAPI.IBSCallBack
+        {
+            public bool SetPatientIDByInfo(int[] PatientIDs, out int PatientID)
+            {
+                PatientID = 0;
+                return false;
+            }
+
+            public bool GetPatientIDsByInfo(object PatientInfo, out int[] PatientID)
+            {
+                PatientID = null;
+                return false;
+            }
+
+            public bool Login(out int UserID)
+            {
+                UserID = 9;
+                return true;
+            }
+
+            public void BusinessAPIEvent(object source, IBusinessAPIEventArg e)
+            {
             }
         }
 

@@ -66,6 +66,23 @@ namespace NoahClient
         internal readonly Dictionary<string, string> Configuration = new Dictionary<string, string>();
         internal readonly HashSet<string> ModuleUpdatesNotValid = new HashSet<string>();
 
+        /// <summary>
+        /// The business systems announced (PreInit), by app type.
+        /// </summary>
+        public readonly Dictionary<NoahAppType, IBSCallBack> BusinessSystems = new Dictionary<NoahAppType, IBSCallBack>();
+
+        public override bool PreInit(NoahAppType AppType, IBSCallBack CallBack)
+        {
+            lock (BusinessSystems) BusinessSystems[AppType] = CallBack;
+            Log("Business system {0} announced", AppType);
+            return true;
+        }
+
+        public override bool PreUninit(NoahAppType AppType)
+        {
+            lock (BusinessSystems) return BusinessSystems.Remove(AppType);
+        }
+
         internal void Log(string format, params object[] args)
         {
             string line = DateTime.Now.ToString("s") + " " + string.Format(format, args);

@@ -41,6 +41,23 @@ namespace Privevex.Noah.ClientIF
         object Noah4EngineCommand(Noah4EngineCommandEnum Cmd, object Data);
     }
 
+    public abstract partial class NoahClientConnect
+    {
+        /// <summary>
+        /// A business system of the app type announces itself before it connects; the Noah client
+        /// calls it back through CallBack (patients by their information, login).
+        /// </summary>
+        public abstract bool PreInit(NoahAppType AppType, IBSCallBack CallBack);
+        public abstract bool PreUninit(NoahAppType AppType);
+    }
+
+    public partial interface IBSCallBack
+    {
+        bool SetPatientIDByInfo(int[] PatientIDs, out int PatientID);
+        bool GetPatientIDsByInfo(object PatientInfo, out int[] PatientID);
+        bool Login(out int UserID);
+    }
+
     /// <summary>
     /// What a HIPAA activity is: its kind (Action, Patient, User, System), the activity's name and
     /// code, and for action and patient activities the data type or the patient.

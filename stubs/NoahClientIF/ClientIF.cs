@@ -27,7 +27,7 @@ namespace Privevex.Noah.ClientIF
     /// The object the Noah client service publishes at tcp://host:port/NoahClient; each module connects
     /// through it.
     /// </summary>
-    public abstract class NoahClientConnect : MarshalByRefObject
+    public abstract partial class NoahClientConnect : MarshalByRefObject
     {
         public const string URI = "NoahClient";
         public abstract INoahClient Connect(long AppType);

@@ -40,6 +40,16 @@ namespace Privevex.Noah.BusinessAPI
     /// </summary>
     public class RequestBSConnectNC
     {
+        public NoahAppType AppType { get; set; }
+        /// <summary>
+        /// What the Noah client calls back.
+        /// </summary>
+        public IBSCallBack CallBack { get; set; }
+        /// <summary>
+        /// Where the Noah client is; null takes LocationSelection and LocationTCPPort.
+        /// </summary>
+        public string ServerName { get; set; }
+        public int? ServerTCPPort { get; set; }
     }
 
     /// <summary>
@@ -218,18 +228,36 @@ namespace Privevex.Noah.BusinessAPI
             throw new ArgumentException();
         }
         /// <summary>
-        /// Always reports success, and the request argument is not read.
+        /// The request PreInit announced last.
+        /// </summary>
+        private static RequestBSConnectNC s_request;
+
+        /// <summary>
+        /// Announces the business system of the request to the Noah client, which then calls it back
+        /// through a BSCallBack; false when the Noah client refuses it.
         /// </summary>
         public static bool PreInit(Privevex.Noah.BusinessAPI.RequestBSConnectNC r)
         {
+            Noah.NoahClientConnect connect = communication.GetNoahClientConnect(r.ServerName, r.ServerTCPPort);
+            if (!connect.PreInit(ToNoahClientCoreNoahAppType(r.AppType), new BSCallBack(r.CallBack)))
+            {
+                return false;
+            }
+            s_request = r;
             return true;
         }
         /// <summary>
-        /// Always reports success.
+        /// Withdraws what PreInit announced; true as well when nothing was announced.
         /// </summary>
         public static bool PreUninit()
         {
-            return true;
+            RequestBSConnectNC r = s_request;
+            if (r == null)
+            {
+                return true;
+            }
+            s_request = null;
+            return communication.GetNoahClientConnect(r.ServerName, r.ServerTCPPort).PreUninit(ToNoahClientCoreNoahAppType(r.AppType));
         }
     }
     /// <summary>
@@ -244,28 +272,26 @@ namespace Privevex.Noah.BusinessAPI
             BusinessSystem = bs;
         }
         /// <summary>
-        /// Always succeeds with a null id array, so callers must handle a null result.
+        /// The Noah client keeps it as long as the business system stays announced.
+        /// </summary>
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+        /// <summary>
+        /// Each call is the business system's answer.
         /// </summary>
         public bool GetPatientIDsByInfo(object PatientInfo, out int[] PatientID)
         {
-            PatientID = null;
-            return true;
+            return BusinessSystem.GetPatientIDsByInfo(PatientInfo, out PatientID);
         }
-        /// <summary>
-        /// Reports success with UserID 0 and does not consult the stored business system.
-        /// </summary>
         public bool Login(out int UserID)
         {
-            UserID = 0;
-            return true;
+            return BusinessSystem.Login(out UserID);
         }
-        /// <summary>
-        /// The given ids are ignored; the result is always 0 with success.
-        /// </summary>
         public bool SetPatientIDByInfo(int[] PatientIDs, out int PatientID)
         {
-            PatientID = 0;
-            return true;
+            return BusinessSystem.SetPatientIDByInfo(PatientIDs, out PatientID);
         }
     }
 }
