@@ -48,7 +48,6 @@ namespace NoahClient
 
         internal bool HIPAALogEnabled;
         internal readonly List<HIPAALogRecord> HIPAALog = new List<HIPAALogRecord>();
-        internal readonly Dictionary<string, List<HIPAALogRecord>> HIPAALogArchives = new Dictionary<string, List<HIPAALogRecord>>();
         internal IMobileCnf MobileCnf = new MobileCnfData();
         internal readonly Dictionary<int, IMobileCnf> InstanceAppAccess = new Dictionary<int, IMobileCnf>();
         internal readonly Dictionary<int, SortedSet<int>> AppAccessRights = new Dictionary<int, SortedSet<int>>();
@@ -63,7 +62,6 @@ namespace NoahClient
         internal long LastAlertSerialNumber;
         internal readonly HashSet<string> HostNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         internal readonly List<object> Notifications = new List<object>();
-        internal readonly Dictionary<string, string> Configuration = new Dictionary<string, string>();
         internal readonly HashSet<string> ModuleUpdatesNotValid = new HashSet<string>();
 
         /// <summary>
@@ -123,20 +121,18 @@ namespace NoahClient
             }
         }
 
+        /// <summary>
+        /// The stand-in archives nothing: an archive file gives no entries.
+        /// </summary>
         public HIPAALogRecord[] HIPAALogRetrieveRecs(DateTime StartDate, DateTime StopDate, string ArchiveFile)
         {
             lock (_service)
             {
-                List<HIPAALogRecord> log;
-                if (ArchiveFile == null)
-                {
-                    log = _service.HIPAALog;
-                }
-                else if (!_service.HIPAALogArchives.TryGetValue(ArchiveFile, out log))
+                if (ArchiveFile != null)
                 {
                     return new HIPAALogRecord[0];
                 }
-                return log.Where(r => r.Time >= StartDate && r.Time <= StopDate).ToArray();
+                return _service.HIPAALog.Where(r => r.Time >= StartDate && r.Time <= StopDate).ToArray();
             }
         }
 
@@ -298,16 +294,6 @@ namespace NoahClient
             {
                 switch (Cmd)
                 {
-                    case Noah4EngineCommandEnum.GetServerVersion:
-                        return typeof(NoahClientService).Assembly.GetName().Version.ToString();
-                    case Noah4EngineCommandEnum.GetConfiguration:
-                        {
-                            string value;
-                            return _service.Configuration.TryGetValue(args[0] + "/" + args[1], out value) ? value : null;
-                        }
-                    case Noah4EngineCommandEnum.SetConfiguration:
-                        _service.Configuration[args[0] + "/" + args[1]] = (string)args[2];
-                        return null;
                     case Noah4EngineCommandEnum.GetNumberOfChuncksFromFile:
                         {
                             byte[] file;

@@ -36,7 +36,7 @@ namespace Privevex.Noah.ClientIF
         NoahDataWrapper DataAccessNoLogin(ref object Obj);
 
         /// <summary>
-        /// A command of the Noah client's engine (server version, configuration, file transfer).
+        /// A command of the Noah client's engine (update files, file transfer in chunks).
         /// </summary>
         object Noah4EngineCommand(Noah4EngineCommandEnum Cmd, object Data);
     }

@@ -9,8 +9,8 @@ namespace NoahSystemCS_SharedLib
     /// </summary>
     public enum Noah4EngineCommandEnum
     {
-        GetServerVersion, GetConfiguration, SetConfiguration, GetNumberOfChuncksFromFile, GetChunckFromFile,
-        CollectFile, GetNoahUpdateFile, GetNoahModuleUpdateFile, SetNoahModuleUpdateFileNotValidForPC
+        GetNumberOfChuncksFromFile, GetChunckFromFile, CollectFile, GetNoahUpdateFile, GetNoahModuleUpdateFile,
+        SetNoahModuleUpdateFileNotValidForPC
     }
 
     [Serializable]
