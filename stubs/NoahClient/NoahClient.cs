@@ -234,7 +234,7 @@ namespace NoahClient
     }
 
     /// <summary>
-    /// The commands that need no login.
+    /// The commands that need no login: the licence here, more in the other files of the stand-in.
     /// </summary>
     partial class StaticCmds : MarshalByRefObject, IStaticCmds
     {
@@ -266,22 +266,7 @@ namespace NoahClient
         public string NoahConsoleWebstationURL() { throw new NotSupportedException(); }
         public int GetInstanceID() { throw new NotSupportedException(); }
         public string ServerNameFromWSUrl { get { throw new NotSupportedException(); } }
-        public void PutAppAccessRight(int ModuleID, string AppPermissions) { throw new NotSupportedException(); }
-        public void GetAppAccessRight(int ModuleID, out string AppPermissions) { throw new NotSupportedException(); }
-        public void DelAppAccessRight(int ModuleID, string AppPermissions) { throw new NotSupportedException(); }
-        public void PutAppPermissions(string AppPermissions) { throw new NotSupportedException(); }
-        public void GetAppPermissions(out string AppPermissions) { throw new NotSupportedException(); }
-        public void DelAppPermissions(string AppPermissions) { throw new NotSupportedException(); }
-        public void PutAcceptState(int InstanceID, AcceptState State) { throw new NotSupportedException(); }
-        public void GetMobileCnf(out IMobileCnf Cnf) { throw new NotSupportedException(); }
-        public void PutMobileCnf(IMobileCnf Cnf) { throw new NotSupportedException(); }
-        public void SaveInstanceAppAccess(ref int InstanceID) { throw new NotSupportedException(); }
-        public void ProvisionCreate(out IProvision2 Provision) { throw new NotSupportedException(); }
         public void GetPatientDataOk(Guid PatientGUID, out object PatientData) { throw new NotSupportedException(); }
-        public void GetDashboardAlerts(out object Alerts, IDashboardAlertSearchOptions SearchOptions) { throw new NotSupportedException(); }
-        public void AddDashboardAlert(IDashboardAlert Alert) { throw new NotSupportedException(); }
-        public void UpdateDashboardAlert(IDashboardAlert Alert) { throw new NotSupportedException(); }
-        public void ArchiveDashboardAlert(Guid AlertGUID) { throw new NotSupportedException(); }
         public void GetActionIDsFromDashboardGroup(Guid Group, out object ActionIDs) { throw new NotSupportedException(); }
     }
 }
