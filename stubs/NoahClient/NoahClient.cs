@@ -141,6 +141,7 @@ namespace NoahClient
         {
             _service = service;
             _settings = new Settings(service);
+            _staticCommands.Service = service;
             InstanceID = instanceID;
             AppType = appType;
         }
@@ -202,6 +203,7 @@ namespace NoahClient
         public void Disconnect()
         {
             EventSink = null;
+            _service.ReleasePatientLocks(this);
             _service.Disconnect(InstanceID);
         }
     }
@@ -273,7 +275,6 @@ namespace NoahClient
         public void PutMobileCnf(IMobileCnf Cnf) { throw new NotSupportedException(); }
         public void SaveInstanceAppAccess(ref int InstanceID) { throw new NotSupportedException(); }
         public void ProvisionCreate(out IProvision2 Provision) { throw new NotSupportedException(); }
-        public void GetPatientDataOk(Guid PatientGUID, out object PatientData) { throw new NotSupportedException(); }
         public void GetDashboardAlerts(out object Alerts, IDashboardAlertSearchOptions SearchOptions) { throw new NotSupportedException(); }
         public void AddDashboardAlert(IDashboardAlert Alert) { throw new NotSupportedException(); }
         public void UpdateDashboardAlert(IDashboardAlert Alert) { throw new NotSupportedException(); }

@@ -68,7 +68,7 @@ namespace Privevex.Noah.ClientIF
     /// A data type as the Noah client stores it in an object's fields.
     /// </summary>
     [Serializable]
-    public struct DataType
+    public partial struct DataType
     {
         public short Code;
         public short Format;
@@ -387,7 +387,7 @@ namespace Privevex.Noah.ClientIF
     }
 
     [Serializable]
-    public class PatientData { }
+    public partial class PatientData { }
 
     [Serializable]
     public class AcceptState

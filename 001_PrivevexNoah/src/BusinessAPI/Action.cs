@@ -150,6 +150,8 @@ namespace Privevex.Noah.BusinessAPI
             else
                 this._actionGroupGUID = null;
             this._userGUID = new Guid(action.UserGUID);
+            IObject fields = action as IObject;
+            this.m_IsRemoved = fields != null && fields.Fields.ContainsKey("IsRemoved") && (bool)fields.Fields["IsRemoved"];
         }
 
         /// <summary>
@@ -177,16 +179,20 @@ namespace Privevex.Noah.BusinessAPI
 
         #region PUBLIC PROPERTIES
 
+        /// <summary>
+        /// The data given to a new action, or the client action's.
+        /// </summary>
         public byte[] PublicData
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _publicData ?? (noahActionReference == null ? null : noahActionReference.FastView.PublicContents);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _publicData = value;
             }
         }
 
@@ -195,11 +201,12 @@ namespace Privevex.Noah.BusinessAPI
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _privateData ?? (noahActionReference == null ? null : noahActionReference.FastView.PrivateContents);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _privateData = value;
             }
         }
 
@@ -270,15 +277,15 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         public bool Removed
         {
-            // Always reports the action as removed.
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return true;
+                return m_IsRemoved;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                m_IsRemoved = value;
             }
         }
 
@@ -307,31 +314,30 @@ namespace Privevex.Noah.BusinessAPI
         #region OPERATORS
 
         /// <summary>
-        /// Every comparison returns true, including == and != together, so these operators give no
-        /// meaningful order or equality.
+        /// As the common action's: equality and order by create date.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool operator ==(Action operand1, Action operand2)
         {
-            return true;
+            return (Noah.Common.Action)operand1 == (Noah.Common.Action)operand2;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool operator !=(Action operand1, Action operand2)
         {
-            return true;
+            return (Noah.Common.Action)operand1 != (Noah.Common.Action)operand2;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool operator <(Action operand1, Action operand2)
         {
-            return true;
+            return (Noah.Common.Action)operand1 < (Noah.Common.Action)operand2;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool operator >(Action operand1, Action operand2)
         {
-            return true;
+            return (Noah.Common.Action)operand1 > (Noah.Common.Action)operand2;
         }
 
         #endregion

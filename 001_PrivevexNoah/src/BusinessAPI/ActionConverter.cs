@@ -368,9 +368,9 @@ namespace Privevex.Noah.BusinessAPI
             Debug.WriteLine("BusinessAPI enter: " + methodName + ", m_InstanceID = " + m_InstanceID.
                 ToString() + ", Index = " + index.ToString());
             string eventType = "DeleteAction";
-                // The index is converted from one-based to zero-based before it is passed to the
-                // event.
-                OnEvent(eventType, base.ConvertOneBasedToZeroBasedIndex(index));
+                // The index is converted from one-based to zero-based before the action at it is
+                // passed to the event.
+                OnEvent(eventType, base.Item(base.ConvertOneBasedToZeroBasedIndex(index)));
         }
 
         /// <summary>
@@ -384,7 +384,7 @@ namespace Privevex.Noah.BusinessAPI
             string eventType = "RestoreAction";
             try
             {
-                OnEvent(eventType, base.ConvertOneBasedToZeroBasedIndex(index));
+                OnEvent(eventType, base.Item(base.ConvertOneBasedToZeroBasedIndex(index)));
             }
             catch (NoahNormalException ex)
             {
@@ -408,7 +408,7 @@ namespace Privevex.Noah.BusinessAPI
             string eventType = "PurgeAction";
             try
             {
-                OnEvent(eventType, base.ConvertOneBasedToZeroBasedIndex(index));
+                OnEvent(eventType, base.Item(base.ConvertOneBasedToZeroBasedIndex(index)));
             }
             catch (NoahNormalException ex)
             {
@@ -482,7 +482,7 @@ namespace Privevex.Noah.BusinessAPI
             {
                 // The context is set before validation and before the event is raised, so handlers
                 // read this event's actions and type.
-                sessionCB.EventContext = new Noah.BSEventContext(Session.GetInstance(Instance), this, actionData, eventType);
+                sessionCB.EventContext = new Noah.BSEventContext(Session.GetInstance(Instance), this, actions, eventType);
 
                 // Only these event types trigger full validation; "AddAction" is not in the list,
                 // so actions added through AddAction or AddActions reach the business system
@@ -527,7 +527,7 @@ namespace Privevex.Noah.BusinessAPI
             {
                 // This overload passes the session as the event source, where the single-action
                 // overload passes this collection.
-                sessionCB.EventContext = new Noah.BSEventContext(Session.GetInstance(Instance), sessionCB, arg, eventType);
+                sessionCB.EventContext = new Noah.BSEventContext(Session.GetInstance(Instance), sessionCB, actions, eventType);
 
                 if (eventType.Equals("SaveAction") || eventType.Equals("DeleteAction") || eventType.Equals("RestoreAction") || eventType.Equals("PurgeAction") || eventType.Equals("UpdateAction"))
                     foreach (var a in arg)

@@ -185,6 +185,7 @@ namespace Privevex.Noah.BusinessAPI
 			communication communication = new communication();
 			this.m_root = communication;
 			this.m_root.NewNoahClientEvent += new NoahClientToBSEventHandler(this.m_root_NewNoahClientEvent);
+			BusinessSystem.ActionEvent += this.BusinessSystem_ActionEvent;
 			// currentConnectionState is static. Constructing a new instance resets it to
 			// DISCONNECTED for all instances.
 			BusinessAPI.currentConnectionState = BusinessAPI.NOAHConnectionState.NOAH_CONNECTION_DISCONNECTED;
@@ -731,8 +732,86 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			UnboundActions unboundAction = new UnboundActions();
 			unboundAction.GetUnboundActions(this, this.actionConvertersCollection, this.modulesCollection);
+			unboundAction.UnBoundActionEvent += this.UnboundActions_UnBoundActionEvent;
 
 			this.unboundActionsCollection = unboundAction;
+		}
+
+		/// <summary>
+		/// The collections of actions a connected module reads: categories, converters, unbound
+		/// actions and data types.
+		/// </summary>
+		internal void InitializeActionCollections()
+		{
+			this.GetActionCategories();
+			this.GetActionConverters();
+			this.GetUnboundActions();
+			this.dataTypeCollection = new DataTypes(this.m_root.InstanceID, this.m_root._dataTypes);
+		}
+
+		/// <summary>
+		/// The add, remove, restore and purge requests of a session's Actions go to the Noah client;
+		/// the Noah client's events then tell the module. Requests of other instances are not ours.
+		/// </summary>
+		private void BusinessSystem_ActionEvent(object sender, BSEventArgs e)
+		{
+			if (this.m_root == null || e.BusinessSystem.InstanceID != this.m_root.InstanceID)
+			{
+				return;
+			}
+			BSEventContext context = Session.GetInstance(e.BusinessSystem.InstanceID).EventContext;
+			Actions source = context.Source as Actions;
+			Session session = source != null && source.Parent != null ? source.Parent : this.currentSessionObj;
+			foreach (Action action in (Action[])context.Actions)
+			{
+				switch (e.EventType)
+				{
+					case NCActionEventType.ACTION_ADDED:
+						this.AddAction(action, session);
+						break;
+					case NCActionEventType.ACTION_REMOVED:
+						this.RemoveAction(action, session);
+						action.Removed = true;
+						break;
+					case NCActionEventType.ACTION_RESTORED:
+						this.RestoreAction(action, session);
+						action.Removed = false;
+						break;
+					case NCActionEventType.ACTION_PURGED:
+						this.PurgeAction(action, session);
+						break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// An unbound action added to the collection is added at the Noah client. Remove, restore and
+		/// purge go through HandleEventFromNoahClient, which passes them to the Noah client and on to
+		/// the module.
+		/// </summary>
+		private void UnboundActions_UnBoundActionEvent(string eventType, object item, UnboundActions source)
+		{
+			UnboundAction unboundAction = item as UnboundAction ?? source[(int)item];
+			BusinessAPIEventArg eventArg = new BusinessAPIEventArg();
+			eventArg.UnboundAction = unboundAction;
+			switch (eventType)
+			{
+				case "EventUnBoundActionAdded":
+					this.AddUnboundAction(unboundAction);
+					return;
+				case "EventUnboundActionRemoved":
+					eventArg.EventType = BusinessAPI.NOAHEventType.UnBoundActionRemoved;
+					break;
+				case "EventUnboundActionRestored":
+					eventArg.EventType = BusinessAPI.NOAHEventType.UnBoundActionRestored;
+					break;
+				case "EventUnboundActionPurged":
+					eventArg.EventType = BusinessAPI.NOAHEventType.UnBoundActionPurged;
+					break;
+				default:
+					return;
+			}
+			this.m_root_NewNoahClientEvent(source, eventArg);
 		}
 
 		/// <summary>
@@ -764,6 +843,26 @@ namespace Privevex.Noah.BusinessAPI
 					eventArg.Broadcast = true;
 					return false;
                 }
+                case BusinessAPI.NOAHEventType.PatientChanged:
+				{
+					// The Noah client has switched its current patient: it becomes the module's
+					// current patient, with its latest session as the current session.
+					if (this.currentPatientObj == null || this.currentPatientObj.ID != eventArg.PatientID)
+					{
+						IPatient patient = this.m_root.GetCurrentPatient();
+						if (patient == null)
+						{
+							this.SetNoCurrentPatient();
+						}
+						else
+						{
+							this.currentPatientObj = new Patient(this.m_root.InstanceID, patient, this.modulesCollection, this.mobileAppsCollection, this);
+							this.currentSessionObj = this.currentPatientObj.GetLatestSession();
+						}
+					}
+					eventArg.Broadcast = true;
+					return false;
+				}
                 case BusinessAPI.NOAHEventType.SessionAdded:
 				{
 					// These TBD cases throw out of the event handler, so the exception reaches
@@ -1167,6 +1266,7 @@ namespace Privevex.Noah.BusinessAPI
 		public void Dispose()
 		{
 			//	This is to dispose any remaining resource...!!
+			BusinessSystem.ActionEvent -= this.BusinessSystem_ActionEvent;
 			if (this.m_root != null)
 			{
 				this.m_root.Dispose();
@@ -1276,6 +1376,7 @@ namespace Privevex.Noah.BusinessAPI
 				throw new NoahIsDownException("Noah:No data is found. Ensure the LocationSelection or Observer properties are set correctly.");
 			}
 			BusinessAPI.currentConnectionState = BusinessAPI.NOAHConnectionState.NOAH_CONNECTION_CONNECTED;
+			this.InitializeActionCollections();
 
 			// Modules are restored only on the first Initialize. Later calls keep the existing
 			// collection.
@@ -1299,6 +1400,7 @@ namespace Privevex.Noah.BusinessAPI
             if (currentPatientObj != null)
             {
                 currentPatientObj.Reload();
+                currentSessionObj = currentPatientObj.GetLatestSession();
             }
         }
 		#endregion
@@ -1350,18 +1452,43 @@ namespace Privevex.Noah.BusinessAPI
 		#endregion
 
 
+		/// <summary>
+		/// Once the Noah client has switched, the patient is the current patient and its latest
+		/// session the current session.
+		/// </summary>
 		public bool SetCurrentPatientID(int PatientID, out int LockedByUserID)
 		{
-            bool ok =  currentPatientObj.SetCurrentPatient(PatientID, out LockedByUserID);
+            Patient patient = this.NewCurrentPatient();
+            bool ok =  patient.SetCurrentPatient(PatientID, out LockedByUserID);
+            if (ok)
+            {
+                this.SetCurrentPatient(patient);
+            }
             return ok;
         }
 
         public SwitchPatientRes SetCurrentPatientIDEx(int PatientID, out int LockedByUserID)
 		{
             BusinessAPI.log.Debug("SetCurrentPatientID " + PatientID.ToString());
-			Privevex.Noah.ClientIF.SwitchPatientRes result_src = currentPatientObj.SetCurrentPatientEx(PatientID, out LockedByUserID);
+            Patient patient = this.NewCurrentPatient();
+			Privevex.Noah.ClientIF.SwitchPatientRes result_src = patient.SetCurrentPatientEx(PatientID, out LockedByUserID);
+            if (result_src == Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchOk)
+            {
+                this.SetCurrentPatient(patient);
+            }
 			return ToBusinessAPISwitchPatientRes(result_src);
 		}
+
+        private Patient NewCurrentPatient()
+        {
+            return new Patient(this.m_root.InstanceID, null, this.modulesCollection, this.mobileAppsCollection, this);
+        }
+
+        private void SetCurrentPatient(Patient patient)
+        {
+            this.currentPatientObj = patient;
+            this.currentSessionObj = patient.GetLatestSession();
+        }
 
 		public bool SetCurrentUserID(int userID)
         {
@@ -1491,6 +1618,7 @@ namespace Privevex.Noah.BusinessAPI
         public void ModulesCanSetPatient(bool Enable)
         {
             m_root.WaveSpecificsAreFlagSet = Enable;
+            m_root.ModulesCanSetPatient(Enable);
         }
 
         public static NoahProperties GetNoahProperties()

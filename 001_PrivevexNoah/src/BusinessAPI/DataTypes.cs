@@ -23,11 +23,23 @@ namespace Privevex.Noah.BusinessAPI
         { }
 
         internal DataTypes(int InstanceID, List<IDataType> list)
-        { }
+        {
+            m_InstanceID = InstanceID;
+            if (list != null)
+                foreach (IDataType dataType in list)
+                    if (dataType is Privevex.Noah.ClientIF.DataType)
+                    {
+                        Privevex.Noah.ClientIF.DataType value = (Privevex.Noah.ClientIF.DataType)dataType;
+                        Add(new DataType(value.Code, value.Format, value.FormatExt) { Parent = this });
+                    }
+        }
 
+        /// <summary>
+        /// Zero-based.
+        /// </summary>
         public DataType Item(int Index)
         {
-            return default(Privevex.Noah.BusinessAPI.DataType);
+            return (DataType)this[Index];
         }
 
         /// <summary>

@@ -94,8 +94,11 @@ namespace Privevex.Noah.BusinessAPI
         /// <value>Instance of the Privevex.Noah.BusinessAPI.Actions class</value>
         new public Actions Actions
         {
+            // The client session's actions are read on first use.
             get 
             { 
+                if (actions == null && NoahSession != null)
+                    actions = PopulateActions(NoahSession);
                 return actions; 
             }
             // Setting stores the new collection here. If that collection already has a parent
@@ -375,6 +378,8 @@ namespace Privevex.Noah.BusinessAPI
         internal UnboundAction(int InstanceID, IUnBoundAction unboundAction)
             : base(InstanceID, unboundAction)
         {
+            IObject fields = unboundAction as IObject;
+            m_IsRemoved = fields != null && fields.Fields.ContainsKey("IsRemoved") && (bool)fields.Fields["IsRemoved"];
         }
 
         /// <summary>
@@ -688,8 +693,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             CheckIndex(index);
             ((UpdateableObject) this[index]).Restore();
-
-            
+            OnEvent("EventUnboundActionRestored", index);
         }
 
         /// <summary>

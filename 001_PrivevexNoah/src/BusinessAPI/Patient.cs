@@ -43,6 +43,7 @@ namespace Privevex.Noah.BusinessAPI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Patient(int InstanceID)
         {
+            m_InstanceID = InstanceID;
         }
 
         /// <summary>
@@ -52,6 +53,10 @@ namespace Privevex.Noah.BusinessAPI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Patient(int InstanceID, IPatient patient, Modules moduleList, MobileApps mobileApps, BusinessAPI businessApi)
         {
+            m_ClientSessionModuleList = moduleList;
+            m_MobileApps = mobileApps;
+            _BusinessAPI = businessApi;
+            SetDemograhicData(InstanceID, patient);
         }
 
         /// <summary>
@@ -61,23 +66,49 @@ namespace Privevex.Noah.BusinessAPI
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void SetDemograhicData(int InstanceID, IPatient patient)
         {
+            m_InstanceID = InstanceID;
+            m_PatientSessionList = patient;
+            Ipatient = patient;
+            m_Sessions = null;
+            IObject data = patient as IObject;
+            if (data == null)
+                return;
+            // Each field of the client patient sets the property of the same name (PatientID sets
+            // PatientId, which is also the patient's ID).
+            foreach (System.Collections.Generic.KeyValuePair<string, object> field in data.Fields)
+            {
+                System.Reflection.PropertyInfo property = typeof(Privevex.Noah.Common.Patient).GetProperty(field.Key,
+                    System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase);
+                if (property != null && property.CanWrite && field.Value != null && property.PropertyType.IsInstanceOfType(field.Value))
+                    property.SetValue(this, field.Value, null);
+            }
+            PatientData patientData = patient as PatientData;
+            SessionCount = patientData == null ? 0 : patientData.Sessions.Count;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeSessions()
         {
+            PatientData patientData = m_PatientSessionList as PatientData;
+            m_Sessions = new Sessions(m_InstanceID, patientData == null ? new System.Collections.Generic.List<ISession>() : new System.Collections.Generic.List<ISession>(patientData.Sessions), m_ClientSessionModuleList, m_MobileApps, this);
         }
 
+        /// <summary>
+        /// The patient's sessions, read from the client patient on first use.
+        /// </summary>
         public Sessions Sessions
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Sessions);
+                if (m_Sessions == null)
+                    InitializeSessions();
+                return m_Sessions;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                m_Sessions = value;
             }
         }
 
@@ -86,11 +117,12 @@ namespace Privevex.Noah.BusinessAPI
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(IPatient);
+                return m_PatientSessionList;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                m_PatientSessionList = value;
             }
         }
 
@@ -99,11 +131,12 @@ namespace Privevex.Noah.BusinessAPI
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Modules);
+                return m_ClientSessionModuleList;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                m_ClientSessionModuleList = value;
             }
         }
         internal DataTypes DataTypesCollection
@@ -111,14 +144,21 @@ namespace Privevex.Noah.BusinessAPI
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(DataTypes);
+                return _BusinessAPI == null ? null : _BusinessAPI.DataTypes;
             }
         }
 
+        /// <summary>
+        /// The session created last, or null when the patient has none.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal Session GetLatestSession()
         {
-            return default(Session);
+            Session latest = null;
+            foreach (Session session in Sessions)
+                if (latest == null || session.CreateDate >= latest.CreateDate)
+                    latest = session;
+            return latest;
         }
 
         internal BusinessAPI API
@@ -126,7 +166,7 @@ namespace Privevex.Noah.BusinessAPI
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(BusinessAPI);
+                return _BusinessAPI;
             }
         }
 
@@ -155,21 +195,29 @@ namespace Privevex.Noah.BusinessAPI
             return default(Privevex.Noah.Common.Root);
         }
 
-        // Calls to the Noah client; the issue of job N2 finishes them through communication.
+        /// <summary>
+        /// Asks the Noah client to make PatientID its current patient; when it does, this patient
+        /// takes that patient's data and sessions.
+        /// </summary>
         internal bool SetCurrentPatient(int PatientID, out int LockedByUserID)
         {
-            LockedByUserID = 0;
-            return false;
+            return SetCurrentPatientEx(PatientID, out LockedByUserID) == Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchOk;
         }
 
         internal Privevex.Noah.ClientIF.SwitchPatientRes SetCurrentPatientEx(int PatientID, out int LockedByUserID)
         {
-            LockedByUserID = 0;
-            return Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchInProgress;
+            Privevex.Noah.ClientIF.SwitchPatientRes result = _BusinessAPI.Communication.SetCurrentPatient(PatientID, out LockedByUserID);
+            if (result == Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchOk)
+                SetDemograhicData(m_InstanceID, _BusinessAPI.Communication.GetCurrentPatient());
+            return result;
         }
 
+        /// <summary>
+        /// Reads the patient's data and sessions again from the Noah client.
+        /// </summary>
         internal void Reload()
         {
+            SetDemograhicData(m_InstanceID, _BusinessAPI.Communication.GetPatient(ID));
         }
     }
 }

@@ -366,8 +366,29 @@ namespace Privevex.Noah.BusinessAPI
             return cmds != null;
         }
 
+        /// <summary>
+        /// Stores an action or unbound action at the Noah client and binds it to the stored copy;
+        /// for an action, returns the stored copy as actions.
+        /// </summary>
         internal Actions AddNoahObject(object obj, object context)
         {
+            Action action = obj as Action;
+            if (action != null)
+            {
+                IAction stored = _noahClient.AddAction(ToActionData(action));
+                action.noahActionReference = stored;
+                action._actionGUID = new Guid(stored.ActionGUID);
+                Actions added = new Actions();
+                added.Add(new Action(InstanceID, stored));
+                return added;
+            }
+            UnboundAction unboundAction = obj as UnboundAction;
+            if (unboundAction != null)
+            {
+                IUnBoundAction stored = _noahClient.AddUnboundAction(ToUnboundActionData(unboundAction));
+                unboundAction.noahUnboundActionReference = stored;
+                unboundAction._actionGUID = new Guid(stored.ActionGUID);
+            }
             return null;
         }
 
@@ -377,13 +398,19 @@ namespace Privevex.Noah.BusinessAPI
         }
 
         internal void RemoveNoahObject(object obj, object context)
-        { }
+        {
+            _noahClient.RemoveObject(ObjectGUID(obj));
+        }
 
         internal void RestoreNoahObject(object obj, object context)
-        { }
+        {
+            _noahClient.RestoreObject(ObjectGUID(obj));
+        }
 
         internal void PurgeNoahObject(object obj, object context)
-        { }
+        {
+            _noahClient.PurgeObject(ObjectGUID(obj));
+        }
 
         internal IUser GetUser(NCUserOption option)
         {
@@ -429,7 +456,7 @@ namespace Privevex.Noah.BusinessAPI
 
         internal byte[] ConvertPublicData(short dataTypeCode, short fromFormat, short toFormat, byte[] publicData)
         {
-            return null;
+            return _noahClient.ConvertPublicData(dataTypeCode, fromFormat, toFormat, publicData);
         }
 
         internal Privevex.Noah.ClientIF.NoahProperties GetNoahProperties()
@@ -439,28 +466,45 @@ namespace Privevex.Noah.BusinessAPI
 
         internal bool LockPatientIDForDelete(int patientID, out int lockedByUserID)
         {
-            lockedByUserID = 0;
-            return false;
+            return _noahClient.LockPatientIDForDelete(patientID, out lockedByUserID);
         }
 
+        /// <summary>
+        /// Locks each patient; the patients that could not be locked are returned with who holds
+        /// them.
+        /// </summary>
         internal PatientLockFail[] LockPatientIDsForDelete(int[] patientIDs)
         {
-            return new PatientLockFail[0];
+            List<PatientLockFail> fails = new List<PatientLockFail>();
+            foreach (int patientID in patientIDs)
+            {
+                int lockedByUserID;
+                if (!LockPatientIDForDelete(patientID, out lockedByUserID))
+                    fails.Add(new PatientLockFail { PatientID = patientID, LockedByUserID = lockedByUserID });
+            }
+            return fails.ToArray();
         }
 
         internal bool UnlockPatientID(int patientID)
         {
-            return false;
+            return _noahClient.UnlockPatientID(patientID);
         }
 
+        /// <summary>
+        /// Unlocks each patient; returns the patients that could not be unlocked.
+        /// </summary>
         internal int[] UnlockPatientIDs(int[] patientIDs)
         {
-            return new int[0];
+            List<int> fails = new List<int>();
+            foreach (int patientID in patientIDs)
+                if (!UnlockPatientID(patientID))
+                    fails.Add(patientID);
+            return fails.ToArray();
         }
 
         internal IList<IPatient> GetPatients()
         {
-            return new List<IPatient>();
+            return new List<IPatient>(_noahClient.GetPatients());
         }
 
         internal void RequestNoahClientsToDisconnect()

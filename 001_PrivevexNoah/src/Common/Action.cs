@@ -70,6 +70,9 @@ namespace Privevex.Noah.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void RetriveProperties()
         {
+            // A new action has no client action yet: its own values stand.
+            if (noahActionReference == null)
+                return;
             if (!_propertyCached.ContainsKey("ActionGUID"))
             {
                 _actionGUID = (Guid)((IObject)noahActionReference).Fields["ObjectGUID"];

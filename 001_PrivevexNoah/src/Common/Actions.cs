@@ -96,7 +96,7 @@ namespace Privevex.Noah.Common
 
         internal BusinessAPI.Action Item(int index)
         {
-            return this[index];
+            return base[index];
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace Privevex.Noah.Common
         [System.Runtime.CompilerServices.IndexerName("Element")]
         internal BusinessAPI.Action this[long index]
         {
-            get { return this[(int)index]; }
+            get { return base[(int)index]; }
             set
             {
                 value.Parent = this;

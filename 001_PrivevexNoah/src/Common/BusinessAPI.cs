@@ -88,9 +88,15 @@ namespace Privevex.Noah.Common
         // Create a new DataType object from this instance data.
         internal DataType(int instanceID, Privevex.Noah.ClientIF.IAction noahAction)
         {
-            // Only the instance ID is kept; the action argument is not stored, and code and format
-            // values stay 0 until set.
+            // Code and format are the client action's; they stay 0 when it gives none.
             InstanceID = instanceID;
+            if (noahAction != null && noahAction.DataType is Privevex.Noah.ClientIF.DataType)
+            {
+                Privevex.Noah.ClientIF.DataType dataType = (Privevex.Noah.ClientIF.DataType)noahAction.DataType;
+                m_code = dataType.Code;
+                m_format = dataType.Format;
+                m_formatExt = dataType.FormatExt;
+            }
         }
 
         // Create a new DataType object by copying an existing DataType
@@ -367,16 +373,17 @@ namespace Privevex.Noah.Common
         /// <param name="index"></param>
         public void Remove(int index)
         {
+            RemoveAt(index);
         }
 
         /// <summary>
         /// The number of items in the DataTypes collection.
         /// </summary>
-        public virtual int Count
+        public override int Count
         {
             get
             {
-                return 0;
+                return base.Count;
             }
         }
         #endregion Public methods
@@ -409,7 +416,7 @@ namespace Privevex.Noah.Common
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
             return
-                null;
+                GetEnumerator();
         }
     }
 

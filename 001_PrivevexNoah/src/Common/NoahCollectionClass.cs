@@ -6,8 +6,8 @@ using System.Runtime.CompilerServices;
 namespace Privevex.Noah.Common
 {
     /// <summary>
-    /// Base for typed collections of NoahInformationHolder objects; subclasses override the virtual
-    /// members to supply storage and filtering.
+    /// Base for typed collections of NoahInformationHolder objects, kept in _innerArray in the order
+    /// added; subclasses may override the virtual members for filtering.
     /// </summary>
     public abstract class NoahCollectionClass<T> : ICollection<T>, IEnumerable<T> where T : NoahInformationHolder
     {
@@ -23,67 +23,69 @@ namespace Privevex.Noah.Common
 
         #region Constructors
 
-        public NoahCollectionClass() { }
+        public NoahCollectionClass() { _innerArray = new System.Collections.ArrayList(); }
 
         #endregion
 
         #region All the methods on IList<T>
 
-        public virtual void Reverse() { }
+        public virtual void Reverse() { _innerArray.Reverse(); }
 
         /// <summary>
-        /// Getter returns null and setter discards the value, whatever the index, so no
-        /// out-of-range check ever triggers.
+        /// Zero-based; an index out of range throws ArgumentOutOfRangeException.
         /// </summary>
         public virtual T this[Int32 index]
         {
-            get { return default(T); }
-            set { }
+            get { return (T)_innerArray[index]; }
+            set { _innerArray[index] = value; }
         }
 
-        /// <summary>
-        /// Always 0 here, so loops bounded by Count never run.
-        /// </summary>
         public virtual Int32 Count
         {
-            get { return 0; }
+            get { return _innerArray.Count; }
         }
 
         public virtual Boolean IsReadOnly
         {
-            // Always true, regardless of _IsReadOnly.
-            get { return true; }
+            get { return _IsReadOnly; }
         }
 
-        public virtual void Add(T BusinessObject) { }
+        public virtual void Add(T BusinessObject) { _innerArray.Add(BusinessObject); }
 
         #endregion
 
         #region Some additional methods added
 
         /// <summary>
-        /// The Boolean results report success; these base versions return true without changing the
-        /// collection.
+        /// The Boolean results report success: false for a position out of range or an object the
+        /// collection does not hold.
         /// </summary>
-        public virtual Boolean InsertAt(int item, T BusinessObject) { return true; }
-        public virtual Boolean RemoveAt(Int32 item) { return true; }
-        public virtual Boolean Remove(T BusinessObject) { return true; }
-        /// <summary>
-        /// Reports true even for an object never added, so it cannot be used to test membership.
-        /// </summary>
-        public virtual Boolean Contains(T BusinessObject) { return true; }
-        public virtual void CopyTo(T[] BusinessObjectArray, int index) { }
-        public virtual void Clear() { }
+        public virtual Boolean InsertAt(int item, T BusinessObject)
+        {
+            if (item < 0 || item > _innerArray.Count) return false;
+            _innerArray.Insert(item, BusinessObject);
+            return true;
+        }
+        public virtual Boolean RemoveAt(Int32 item)
+        {
+            if (item < 0 || item >= _innerArray.Count) return false;
+            _innerArray.RemoveAt(item);
+            return true;
+        }
+        public virtual Boolean Remove(T BusinessObject)
+        {
+            int index = _innerArray.IndexOf(BusinessObject);
+            return index >= 0 && RemoveAt(index);
+        }
+        public virtual Boolean Contains(T BusinessObject) { return _innerArray.Contains(BusinessObject); }
+        public virtual void CopyTo(T[] BusinessObjectArray, int index) { _innerArray.CopyTo(BusinessObjectArray, index); }
+        public virtual void Clear() { _innerArray.Clear(); }
 
         #endregion
 
         #region Getting enumerators to support the "foreach" statement
 
-        /// <summary>
-        /// Returns null, so foreach over the base collection throws a NullReferenceException unless
-        /// a subclass overrides this.
-        /// </summary>
-        public virtual IEnumerator<T> GetEnumerator() { return default(IEnumerator<T>); }
+        public virtual IEnumerator<T> GetEnumerator() { return new NoahEnumeratorClass<T>(this); }
 
         #endregion
 
@@ -91,7 +93,7 @@ namespace Privevex.Noah.Common
 
         System.Collections.IEnumerator IEnumerable.GetEnumerator()
         {
-            return default(System.Collections.IEnumerator);
+            return GetEnumerator();
         }
         #endregion
     }
@@ -114,10 +116,11 @@ namespace Privevex.Noah.Common
 
         public NoahEnumeratorClass() { }
 
-        /// <summary>
-        /// Does not store the collection, so _collection stays null.
-        /// </summary>
-        internal NoahEnumeratorClass(NoahCollectionClass<T> collection) { }
+        internal NoahEnumeratorClass(NoahCollectionClass<T> collection)
+        {
+            _collection = collection;
+            index = -1;
+        }
 
         #endregion
 
@@ -125,7 +128,7 @@ namespace Privevex.Noah.Common
 
         public virtual T Current
         {
-            get { return default(T); }
+            get { return _current; }
         }
 
         #endregion
@@ -136,7 +139,7 @@ namespace Privevex.Noah.Common
         {
             get
             {
-                return default(object);
+                return _current;
             }
         }
         #endregion
@@ -146,11 +149,25 @@ namespace Privevex.Noah.Common
         public virtual void Dispose() { }
 
         /// <summary>
-        /// Always returns true, so a loop driven only by MoveNext never ends.
+        /// Walks the collection through its indexer and Count, so a subclass's view is what is
+        /// enumerated.
         /// </summary>
-        public virtual Boolean MoveNext() { return true; }
+        public virtual Boolean MoveNext()
+        {
+            if (++index >= _collection.Count)
+            {
+                _current = default(T);
+                return false;
+            }
+            _current = _collection[index];
+            return true;
+        }
 
-        public virtual void Reset() { }
+        public virtual void Reset()
+        {
+            index = -1;
+            _current = default(T);
+        }
 
         #endregion
     }

@@ -121,29 +121,30 @@ namespace Privevex.Noah.Common
         {
             get
             {
-                return null;
+                return (BusinessAPI.Actions)_actions;
             }
             internal set
             {
+                _actions = value;
             }
         }
 
         DateTime _createDate;
         public DateTime CreateDate
         {
-            // Always returns the default DateTime, not the stored _createDate.
-            get { return new DateTime(); }
-            internal set { }
+            get { return _createDate; }
+            internal set { _createDate = value; }
         }
 
         public Sessions Parent
         {
             get
             {
-                return null;
+                return _parent;
             }
             internal set
             {
+                _parent = value;
             }
         }
 

@@ -45,7 +45,7 @@ namespace Privevex.Noah.Common
             : base(patient)
         {
             foreach (ISession session in list)
-                Add(new BusinessAPI.Session(InstanceID, session));
+                Add(new BusinessAPI.Session(InstanceID, session.CreateDate, null, (int)((IObject)session).Fields["SessionID"], (BusinessAPI.Sessions)this, session, moduleList, mobileApps));
         }
 
         private BusinessAPI.PropertyFilter m_BaseFilter;

@@ -68,6 +68,22 @@ namespace Privevex.Noah.Common
             else
                 this._actionGroupGUID = null;
             this._userGUID = new Guid(unboundAction.UserGUID);
+            // The client's unbound actions carry the other values as an action does.
+            IAction data = unboundAction as IAction;
+            if (data != null)
+            {
+                this._createDate = data.CreateDate;
+                this._lastModifiedDate = data.LastModifiedDate;
+                this._deviceType = data.DeviceType;
+                this._hidden = data.Hidden;
+                this._moduleID = data.ModuleID;
+                this._userInitials = data.UserInitials;
+                this._description = data.FastView.Contents;
+                this._publicData = data.FastView.PublicContents;
+                this._privateData = data.FastView.PrivateContents;
+                this._dataType = new BusinessAPI.DataType(InstanceID, data);
+                this._actionGroup = (DateTime)((IObject)data).Fields["ActionGroup"];
+            }
         }
 
         internal UnboundAction(int instanceID, DateTime actionGroup, DateTime createDate, DataType dataType, string description,
@@ -195,11 +211,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return new DateTime();
+                return _actionGroup;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _actionGroup = value;
             }
         }
 
@@ -208,11 +225,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return new DateTime();
+                return _createDate;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal set
             {
+                _createDate = value;
             }
         }
 
@@ -221,11 +239,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _dataType;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _dataType = value;
             }
         }
 
@@ -234,11 +253,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _description;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _description = value;
             }
         }
 
@@ -247,11 +267,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return _deviceType;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _deviceType = value;
             }
         }
 
@@ -260,12 +281,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                // Reports true whatever was set.
-                return true;
+                return _hidden;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _hidden = value;
             }
         }
 
@@ -274,11 +295,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return new DateTime();
+                return _lastModifiedDate;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _lastModifiedDate = value;
             }
         }
 
@@ -303,11 +325,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return _moduleID;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _moduleID = value;
             }
         }
 
@@ -319,10 +342,10 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return parent;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal set { }
+            internal set { parent = value; }
         }
 
         public int[] ReferencedActions
@@ -330,11 +353,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _referencedActions;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _referencedActions = value;
             }
         }
 
@@ -343,11 +367,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _privateData;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _privateData = value;
             }
         }
 
@@ -356,11 +381,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _publicData;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _publicData = value;
             }
         }
 
@@ -369,11 +395,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _userInitials;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _userInitials = value;
             }
         }
         public Guid ActionGUID
@@ -381,11 +408,12 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return new Guid();
+                return _actionGUID;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal set
             {
+                _actionGUID = value;
             }
         }
 
@@ -394,12 +422,13 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                // The only getter that returns stored state; null means the action is in no group.
+                // Null means the action is in no group.
                 return this._actionGroupGUID;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                this._actionGroupGUID = value;
             }
         }
 
@@ -408,7 +437,7 @@ namespace Privevex.Noah.Common
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return new Guid();
+                return _userGUID;
             }
         }
 
