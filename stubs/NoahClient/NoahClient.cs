@@ -204,6 +204,7 @@ namespace NoahClient
         public void Disconnect()
         {
             EventSink = null;
+            _service.ReleasePatientLocks(this);
             _service.Disconnect(InstanceID);
         }
     }
@@ -266,7 +267,6 @@ namespace NoahClient
         public string NoahConsoleWebstationURL() { throw new NotSupportedException(); }
         public int GetInstanceID() { throw new NotSupportedException(); }
         public string ServerNameFromWSUrl { get { throw new NotSupportedException(); } }
-        public void GetPatientDataOk(Guid PatientGUID, out object PatientData) { throw new NotSupportedException(); }
         public void GetActionIDsFromDashboardGroup(Guid Group, out object ActionIDs) { throw new NotSupportedException(); }
     }
 }
