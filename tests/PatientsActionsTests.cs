@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Privevex.Noah.BusinessAPI;
@@ -135,6 +136,36 @@ namespace NoahSync4.Tests
         }
 
         [Fact]
+        public void ActionUpdatedAtTheNoahClientKeepsItsFormerVersionArchived()
+        {
+            int patientID = AddPatient("Ada", "Lovelace");
+            using (BusinessAPI api = Connect())
+            {
+                int lockedBy;
+                api.SetCurrentPatientID(patientID, out lockedBy);
+                api.CurrentSession.Actions.AddAction(new Action { DataType = new DataType(7, 1), Description = "Audiogram", PublicData = new byte[] { 1 }, ModuleID = ModuleID });
+                Assert.Empty(api.GetArchivedActionInfo());
+                _callBack.Events.Clear();
+
+                Action action = api.CurrentSession.Actions.Single();
+                action.Description = "Audiogram, both ears";
+                action.PublicData = new byte[] { 2 };
+#pragma warning disable 612
+                api.SetObject(action);
+#pragma warning restore 612
+                AssertEvent(NOAHEventType.ActionUpdated);
+                api.ReloadCurrentPatient();
+                Action updated = api.CurrentSession.Actions.Single();
+                Assert.Equal("Audiogram, both ears", updated.Description);
+                Assert.Equal(new byte[] { 2 }, updated.PublicData);
+
+                KeyValuePair<int, List<ArchivedActionInfo>> archived = Assert.Single(api.GetArchivedActionInfo());
+                Assert.Equal(updated.ID, archived.Key);
+                Assert.Equal("Audiogram", Assert.Single(archived.Value).Description);
+            }
+        }
+
+        [Fact]
         public void ActionWithoutADataTypeIsNotRemoved()
         {
             int patientID = AddPatient("Ada", "Lovelace");
@@ -182,9 +213,12 @@ namespace NoahSync4.Tests
         public void ConverterTurnsPublicDataFromOneFormatToAnother()
         {
             _noahClient.AddDataType(new Privevex.Noah.ClientIF.DataType { Code = 7, Format = 1 });
+            _noahClient.AddActionCategory(new ActionCategoryData { Code = 7, Name = "Audiogram", Ear = 1 });
             using (BusinessAPI api = Connect())
             {
                 Assert.Equal(7, api.DataTypes.Item(0).Code);
+                Assert.Equal("Audiogram", api.ActionCategories.Item(0).Name);
+                Assert.Equal(1, api.ActionCategories.Single().Ear);
                 _noahClient.AddActionConverter(new ActionConverterData { CLSID = typeof(UpperCase).AssemblyQualifiedName, DataType = 7, FromDataFmt = 1, ToDataFmt = 2 });
                 AssertEvent(NOAHEventType.ActionConverterAdded);
                 Assert.Equal(typeof(UpperCase).AssemblyQualifiedName, api.ActionConverters.Item(1).CLSID);

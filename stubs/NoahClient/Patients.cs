@@ -1,7 +1,7 @@
 // Stand-in for the Noah client service (see NoahClient.cs): its patients with their sessions and
-// actions, the current patient of each connection and the patient locks, unbound actions, and the
-// action converters that convert public data. It keeps what it is given in memory and hands out
-// copies.
+// actions and the versions an update archived, the current patient of each connection and the
+// patient locks, unbound actions, action categories, and the action converters that convert public
+// data. It keeps what it is given in memory and hands out copies.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +24,11 @@ namespace NoahClient
         internal Connection PatientSetter;
         private int _lastPatientID;
         internal int LastSessionID;
+        internal int LastActionID;
+        /// <summary>
+        /// The versions an update replaced, by the ActionID of the action.
+        /// </summary>
+        internal readonly Dictionary<int, List<ActionData>> ArchivedActions = new Dictionary<int, List<ActionData>>();
 
         /// <summary>
         /// Keeps a patient (its PatientID and PatientGUID fields are given when missing) and returns
@@ -56,6 +61,11 @@ namespace NoahClient
         public void AddDataType(DataType dataType)
         {
             lock (this) DataTypes.Add(dataType);
+        }
+
+        public void AddActionCategory(IActionCategory category)
+        {
+            lock (this) ActionCategories.Add(category);
         }
 
         internal PatientData FindPatient(int patientID)
@@ -202,8 +212,8 @@ namespace NoahClient
         }
 
         /// <summary>
-        /// Keeps the action in the session its PatientID and SessionID name, with a new GUID when it
-        /// has none, and tells the modules with ActionsAdded.
+        /// Keeps the action in the session its PatientID and SessionID name, with a new ActionID and a
+        /// new GUID when it has none, and tells the modules with ActionsAdded.
         /// </summary>
         public IAction AddAction(IAction Action)
         {
@@ -215,6 +225,7 @@ namespace NoahClient
                 if (session == null)
                     throw new ArgumentException("No session " + action.SessionID + " of patient " + action.PatientID + ".");
                 Stamp(action);
+                action.Fields["ActionID"] = ++_service.LastActionID;
                 session.OnEventActions.Add(action);
                 action = NoahClientService.Copy(action);
             }
@@ -233,6 +244,52 @@ namespace NoahClient
             }
             _service.RaiseEvent(new NCEventArgs(NCEventType.UnBoundActionAdded));
             return action;
+        }
+
+        /// <summary>
+        /// Replaces the stored action of the same GUID; the replaced version, stamped with the time
+        /// it was archived, is kept under the action's ActionID. The modules hear of it with
+        /// ActionUpdated.
+        /// </summary>
+        public bool UpdateAction(IAction Action)
+        {
+            ActionData action = NoahClientService.Copy((ActionData)Action);
+            SessionData session;
+            lock (_service)
+            {
+                ActionData stored = FindAction((Guid)action.Fields["ObjectGUID"], out session);
+                if (session == null)
+                    throw new ArgumentException("No action " + action.ActionGUID + ".");
+                ActionData archived = NoahClientService.Copy(stored);
+                archived.Fields["LastModifiedDate"] = DateTime.Now;
+                List<ActionData> versions;
+                if (!_service.ArchivedActions.TryGetValue((int)stored.Fields["ActionID"], out versions))
+                    _service.ArchivedActions[(int)stored.Fields["ActionID"]] = versions = new List<ActionData>();
+                versions.Add(archived);
+                action.Fields["LastModifiedDate"] = DateTime.Now;
+                session.OnEventActions[session.OnEventActions.IndexOf(stored)] = action;
+            }
+            RaiseActionEvent(NCEventType.ActionUpdated, action, session);
+            return true;
+        }
+
+        /// <summary>
+        /// The archived versions of the actions of this connection's current patient.
+        /// </summary>
+        public Dictionary<int, List<ActionData>> GetArchivedActions()
+        {
+            Dictionary<int, List<ActionData>> archived = new Dictionary<int, List<ActionData>>();
+            lock (_service)
+            {
+                PatientData patient = _service.FindPatient(_currentPatientID);
+                List<ActionData> versions;
+                if (patient != null)
+                    foreach (SessionData session in patient.Sessions)
+                        foreach (ActionData action in session.OnEventActions)
+                            if (_service.ArchivedActions.TryGetValue((int)action.Fields["ActionID"], out versions))
+                                archived[(int)action.Fields["ActionID"]] = versions;
+                return NoahClientService.Copy(archived);
+            }
         }
 
         private static void Stamp(ActionData action)

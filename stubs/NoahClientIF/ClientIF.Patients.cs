@@ -32,6 +32,15 @@ namespace Privevex.Noah.ClientIF
         IAction AddAction(IAction Action);
         IUnBoundAction AddUnboundAction(IUnBoundAction Action);
         /// <summary>
+        /// Replaces the stored action of the same ObjectGUID with this one; the replaced version is
+        /// kept as an archived version of the action.
+        /// </summary>
+        bool UpdateAction(IAction Action);
+        /// <summary>
+        /// The archived versions of the current patient's actions, by ActionID.
+        /// </summary>
+        Dictionary<int, List<ActionData>> GetArchivedActions();
+        /// <summary>
         /// Remove, restore and purge an action or unbound action by its ObjectGUID.
         /// </summary>
         void RemoveObject(Guid ObjectGUID);
@@ -108,7 +117,7 @@ namespace Privevex.Noah.ClientIF
     }
 
     /// <summary>
-    /// An action: ObjectGUID, UserGUID, ActionGroup, ActionGroupGUID, CreateDate, LastModifiedDate,
+    /// An action: ActionID, ObjectGUID, UserGUID, ActionGroup, ActionGroupGUID, CreateDate, LastModifiedDate,
     /// DataType, DeviceType, Hidden, ModuleID, ReferencedActions, UserInitials, PatientID, SessionID
     /// and IsRemoved fields; its description and data are its FastView.
     /// </summary>
@@ -164,6 +173,16 @@ namespace Privevex.Noah.ClientIF
 
     public partial struct DataType : IDataType
     {
+    }
+
+    [Serializable]
+    public class ActionCategoryData : IActionCategory
+    {
+        public short Code { get; set; }
+        public string Description { get; set; }
+        public short Ear { get; set; }
+        public string IconPath { get; set; }
+        public string Name { get; set; }
     }
 
     [Serializable]

@@ -269,7 +269,14 @@ namespace Privevex.Noah.ClientIF
         bool Accepted { get; set; }
     }
 
-    public interface IActionCategory { }
+    public interface IActionCategory
+    {
+        short Code { get; }
+        string Description { get; }
+        short Ear { get; }
+        string IconPath { get; }
+        string Name { get; }
+    }
     public interface IActionConverter
     {
         string CLSID { get; }

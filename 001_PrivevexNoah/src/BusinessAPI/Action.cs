@@ -152,6 +152,8 @@ namespace Privevex.Noah.BusinessAPI
             this._userGUID = new Guid(action.UserGUID);
             IObject fields = action as IObject;
             this.m_IsRemoved = fields != null && fields.Fields.ContainsKey("IsRemoved") && (bool)fields.Fields["IsRemoved"];
+            if (fields != null && fields.Fields.ContainsKey("ActionID"))
+                this.ID = (int)fields.Fields["ActionID"];
         }
 
         /// <summary>

@@ -32,6 +32,9 @@ namespace Privevex.Noah.BusinessAPI
         internal void GetActionCategories(BusinessAPI api)
         {
             api.Communication.GetActionCategories();
+            m_InstanceID = api.Communication.InstanceID;
+            foreach (IActionCategory category in api.Communication._actionCategories)
+                Add(new ActionCategory(category.Code, category.Description, category.Ear, category.IconPath, category.Name, this));
         }
 
         /// <summary>
@@ -54,12 +57,12 @@ namespace Privevex.Noah.BusinessAPI
         #region PUBLIC METHODS
 
         /// <summary>
-        /// Returns null for any index; no range check is made.
+        /// Zero-based.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ActionCategory Item(int Index)
         {
-            return null;
+            return (ActionCategory)this[Index];
         }
 
         #endregion Public Methods

@@ -7,12 +7,15 @@ namespace Privevex.Noah.BusinessAPI
     {
         #region CONSTRUCTOR
 
-        /// <summary>
-        /// Every argument is ignored for now.
-        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ActionCategory(short Code, string Description, short Ear, string IconPath, string Name, Object parent)
         {
+            base.Code = Code;
+            base.Description = Description;
+            base.Ear = Ear;
+            base.IconPath = IconPath;
+            base.Name = Name;
+            base.Parent = parent as Common.ActionCategories;
         }
         #endregion
     }

@@ -2098,9 +2098,15 @@ namespace Privevex.Noah.BusinessAPI
         #endregion
 
         #region Archived actions related
+        /// <summary>
+        /// The versions updates archived of the current patient's actions, by action ID.
+        /// </summary>
         public Dictionary<int, List<ArchivedActionInfo>> GetArchivedActionInfo()
         {
-            return new Dictionary<int, List<ArchivedActionInfo>>();
+            Dictionary<int, List<ArchivedActionInfo>> archivedActionInfo = new Dictionary<int, List<ArchivedActionInfo>>();
+            foreach (KeyValuePair<int, List<ActionData>> archived in this.m_root.GetArchivedActions())
+                archivedActionInfo[archived.Key] = archived.Value.ConvertAll(a => new ArchivedActionInfo { LastModifiedDate = a.LastModifiedDate, Description = a.FastView.Contents, UserInitials = a.UserInitials });
+            return archivedActionInfo;
 		}
         #endregion
 

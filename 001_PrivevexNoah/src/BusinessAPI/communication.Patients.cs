@@ -49,6 +49,21 @@ namespace Privevex.Noah.BusinessAPI
             return data;
         }
 
+        /// <summary>
+        /// A client action with the data of the action that wraps it.
+        /// </summary>
+        private static ActionData ToActionData(Action action, ActionData data)
+        {
+            data.FastViewData.PublicContents = action.PublicData;
+            data.FastViewData.PrivateContents = action.PrivateData;
+            return data;
+        }
+
+        internal System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<ActionData>> GetArchivedActions()
+        {
+            return _noahClient.GetArchivedActions();
+        }
+
         private UnboundActionData ToUnboundActionData(UnboundAction action)
         {
             UnboundActionData data = new UnboundActionData();

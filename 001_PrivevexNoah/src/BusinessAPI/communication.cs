@@ -412,6 +412,12 @@ namespace Privevex.Noah.BusinessAPI
             {
                 return _noahClient.SetCurrentUserID(user.ID);
             }
+            // An action of the Noah client's is updated there with its changed values.
+            Action action = obj as Action;
+            if (action != null && action.WrappedAction != null)
+            {
+                return _noahClient.UpdateAction(ToActionData(action, (ActionData)action.WrappedAction));
+            }
             return false;
         }
 
