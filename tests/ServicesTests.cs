@@ -9,9 +9,11 @@ using Privevex.Noah.ClientIF;
 using Privevex.Noah.ReportTemplatesRelease3;
 using Xunit;
 using BAPI = Privevex.Noah.BusinessAPI.BusinessAPI;
+using Action = Privevex.Noah.BusinessAPI.Action;
 using AppDataRequirements = Privevex.Noah.BusinessAPI.AppDataRequirements;
 using DashboardAlert = Privevex.Noah.BusinessAPI.DashboardAlert;
 using DashboardAlertSearchOptions = Privevex.Noah.BusinessAPI.DashboardAlertSearchOptions;
+using DataType = Privevex.Noah.BusinessAPI.DataType;
 using NoahAppType = Privevex.Noah.BusinessAPI.NoahAppType;
 using Priority = Privevex.Noah.BusinessAPI.Priority;
 
@@ -27,6 +29,7 @@ namespace NoahSync4.Tests
 
         public ServicesTests()
         {
+            _noahClient.AddManufacturer(new ManufactureData { Code = 7, Name = "Maker" });
             _api = Connect();
         }
 
@@ -135,6 +138,16 @@ namespace NoahSync4.Tests
             Assert.Equal(found.GUID, Assert.Single(_api.GetDashboardAlerts(open)).GUID);
             Assert.Equal(new[] { BAPI.NOAHEventType.AlertAdded, BAPI.NOAHEventType.AlertUpdated, BAPI.NOAHEventType.AlertArchived },
                 _callBack.Events.Select(e => e.EventType).ToArray());
+            Assert.Equal(new[] { "Call back", "Called back", "Called back" },
+                _callBack.Events.Select(e => ((BusinessAPIEventArg)e).DashboardAlert.UserDescription));
+
+            Assert.Empty(_api.GetActionIDsFromDashboardGroup(group));
+            _noahClient.RegisterModule(new ModuleData { moduleID = 5, moduleName = "Audiometer", manufacturerID = 7 });
+            int lockedBy;
+            Assert.True(_api.SetCurrentPatientID(_noahClient.AddPatient(new PatientData()), out lockedBy));
+            _api.CurrentSession.Actions.AddAction(new Action { DataType = new DataType(7, 1), ModuleID = 5, ActionGroupGUID = group });
+            _api.CurrentSession.Actions.AddAction(new Action { DataType = new DataType(7, 1), ModuleID = 5 });
+            Assert.Single(_api.GetActionIDsFromDashboardGroup(group));
         }
 
         [Fact]
@@ -260,6 +273,9 @@ namespace NoahSync4.Tests
             _api.PutServiceAppDataRequirements(21, new AppDataRequirements { Version = "4.2", ReadDataTypeCodes = new[] { 1, 3 } });
             Assert.Equal(new[] { BAPI.NOAHEventType.MobileLANEnabled, BAPI.NOAHEventType.MobileAppAdded },
                 _callBack.Events.Select(e => e.EventType).ToArray());
+            MobileApp app = Assert.Single(_api.MobileApps);
+            Assert.Equal(21, app.ModuleID);
+            Assert.Equal("4.2", app.Version);
         }
 
         [Fact]

@@ -154,15 +154,23 @@ namespace NoahSync4.Tests
         [Fact]
         public void CallsWithoutInitializeReadTheNoahClientAndLeaveNoConnection()
         {
+            Privevex.Noah.ClientIF.PatientData ada = new Privevex.Noah.ClientIF.PatientData();
+            ada.Fields["FirstName"] = "Ada";
+            ada.Fields["LastName"] = "Lovelace";
+            int adaID = _standIn.Service.AddPatient(ada);
             using (BusinessAPI api = _standIn.Connect((s, e) => _events.Add(e)))
             {
                 Assert.True(api.SetCurrentUserID(8));
+                int lockedBy;
+                Assert.True(api.SetCurrentPatientID(adaID, out lockedBy));
             }
             int userID, patientID;
             string userName, patientName, serverName;
             BusinessAPI.GetNoahClientDataNoInitCall(out userID, out userName, out patientID, out patientName, out serverName, false);
             Assert.Equal(8, userID);
             Assert.Equal("Bert Lund", userName);
+            Assert.Equal(adaID, patientID);
+            Assert.Equal("Ada Lovelace", patientName);
             Assert.Equal(Dns.GetHostName(), serverName);
 
             NoahProperties properties = BusinessAPI.GetNoahProperties();

@@ -267,6 +267,5 @@ namespace NoahClient
         public string NoahConsoleWebstationURL() { throw new NotSupportedException(); }
         public int GetInstanceID() { throw new NotSupportedException(); }
         public string ServerNameFromWSUrl { get { throw new NotSupportedException(); } }
-        public void GetActionIDsFromDashboardGroup(Guid Group, out object ActionIDs) { throw new NotSupportedException(); }
     }
 }

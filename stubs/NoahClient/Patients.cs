@@ -22,8 +22,13 @@ namespace NoahClient
         /// </summary>
         internal bool ModulesCanSetPatient = true;
         internal Connection PatientSetter;
+        /// <summary>
+        /// The connection that made a patient current last; its current patient is the Noah client's.
+        /// </summary>
+        internal Connection CurrentPatientConnection;
         private int _lastPatientID;
         internal int LastSessionID;
+        internal int LastActionID;
 
         /// <summary>
         /// Keeps a patient (its PatientID and PatientGUID fields are given when missing) and returns
@@ -99,6 +104,11 @@ namespace NoahClient
         private int _currentPatientID;
         private bool _switchingPatient;
 
+        internal int CurrentPatientID
+        {
+            get { return _currentPatientID; }
+        }
+
         /// <summary>
         /// The patient becomes current when no other connection holds it; it is locked for this
         /// connection, the previous current patient is freed, the patient gets a session of today
@@ -124,6 +134,7 @@ namespace NoahClient
                     _service.PatientLocks.Remove(_currentPatientID);
                 _service.PatientLocks[PatientID] = this;
                 _currentPatientID = PatientID;
+                _service.CurrentPatientConnection = this;
                 SessionData latest = patient.Sessions.Count == 0 ? null : patient.Sessions[patient.Sessions.Count - 1];
                 if (latest == null || latest.CreateDate.Date != DateTime.Today)
                 {
@@ -203,7 +214,7 @@ namespace NoahClient
 
         /// <summary>
         /// Keeps the action in the session its PatientID and SessionID name, with a new GUID when it
-        /// has none, and tells the modules with ActionsAdded.
+        /// has none and a new ActionID, and tells the modules with ActionsAdded.
         /// </summary>
         public IAction AddAction(IAction Action)
         {
@@ -215,6 +226,7 @@ namespace NoahClient
                 if (session == null)
                     throw new ArgumentException("No session " + action.SessionID + " of patient " + action.PatientID + ".");
                 Stamp(action);
+                action.Fields["ActionID"] = ++_service.LastActionID;
                 session.OnEventActions.Add(action);
                 action = NoahClientService.Copy(action);
             }
@@ -340,6 +352,22 @@ namespace NoahClient
         {
             lock (_service)
                 PatientData = NoahClientService.Copy(_service.Patients.Find(patient => PatientGUID.Equals(patient.Fields["PatientGUID"])));
+        }
+
+        /// <summary>
+        /// The ActionIDs of the patients' actions whose ActionGroupGUID is the group (a dashboard
+        /// alert's ItemGroup).
+        /// </summary>
+        public void GetActionIDsFromDashboardGroup(Guid Group, out object ActionIDs)
+        {
+            List<int> ids = new List<int>();
+            lock (_service)
+                foreach (PatientData patient in _service.Patients)
+                    foreach (SessionData session in patient.Sessions)
+                        foreach (ActionData action in session.OnEventActions)
+                            if (new Guid(action.ActionGroupGUID) == Group)
+                                ids.Add((int)action.Fields["ActionID"]);
+            ActionIDs = ids.ToArray();
         }
     }
 }

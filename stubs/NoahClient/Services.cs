@@ -506,7 +506,7 @@ namespace NoahClient
                 alert.AddedTimestamp = alert.LastUpdateTimestamp = DateTime.UtcNow;
                 _service.Alerts.Add(alert);
             }
-            _service.RaiseEvent(new NCEventArgs(NCEventType.AlertAdded));
+            _service.RaiseEvent(new NCEventArgs(NCEventType.AlertAdded) { DashboardAlert = alert });
         }
 
         public void UpdateDashboardAlert(IDashboardAlert Alert)
@@ -524,20 +524,22 @@ namespace NoahClient
                 alert.LastUpdateTimestamp = DateTime.UtcNow;
                 _service.Alerts[index] = alert;
             }
-            _service.RaiseEvent(new NCEventArgs(NCEventType.AlertUpdated));
+            _service.RaiseEvent(new NCEventArgs(NCEventType.AlertUpdated) { DashboardAlert = alert });
         }
 
         public void ArchiveDashboardAlert(Guid AlertGUID)
         {
+            DashboardAlert alert;
             lock (_service)
             {
-                if (!_service.Alerts.Any(a => a.GUID == AlertGUID))
+                alert = _service.Alerts.FirstOrDefault(a => a.GUID == AlertGUID);
+                if (alert == null)
                 {
                     throw new ArgumentException("No dashboard alert " + AlertGUID);
                 }
                 _service.ArchivedAlerts.Add(AlertGUID);
             }
-            _service.RaiseEvent(new NCEventArgs(NCEventType.AlertArchived));
+            _service.RaiseEvent(new NCEventArgs(NCEventType.AlertArchived) { DashboardAlert = alert });
         }
     }
 }

@@ -248,8 +248,9 @@ namespace NoahClient
         }
 
         /// <summary>
-        /// The user logged on and the server (the machine the stand-in runs on); SetTimeAllDisconnected
-        /// keeps now as the time all modules were disconnected.
+        /// The user logged on, the current patient of the connection that made one current last (kept
+        /// after it disconnects, as the user is) and the server (the machine the stand-in runs on);
+        /// SetTimeAllDisconnected keeps now as the time all modules were disconnected.
         /// </summary>
         public void GetNoahClientData(out int CurrentUserID, out string CurrentUserName, out int CurrentPatientID,
                                       out string CurrentPatientName, out string ServerName, bool SetTimeAllDisconnected)
@@ -258,8 +259,17 @@ namespace NoahClient
             UserData user = userID == 0 ? null : _service.FindUser(u => u.ID == userID);
             CurrentUserID = userID;
             CurrentUserName = user == null ? null : user.Name;
-            CurrentPatientID = 0;
-            CurrentPatientName = null;
+            Connection patientConnection = _service.CurrentPatientConnection;
+            PatientData patient;
+            lock (_service) patient = patientConnection == null ? null : _service.FindPatient(patientConnection.CurrentPatientID);
+            object firstName = null, lastName = null;
+            if (patient != null)
+            {
+                patient.Fields.TryGetValue("FirstName", out firstName);
+                patient.Fields.TryGetValue("LastName", out lastName);
+            }
+            CurrentPatientID = patient == null ? 0 : patient.PatientID;
+            CurrentPatientName = patient == null ? null : (firstName + " " + lastName).Trim();
             ServerName = Dns.GetHostName();
             if (SetTimeAllDisconnected)
             {

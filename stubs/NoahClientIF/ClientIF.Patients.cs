@@ -109,8 +109,8 @@ namespace Privevex.Noah.ClientIF
 
     /// <summary>
     /// An action: ObjectGUID, UserGUID, ActionGroup, ActionGroupGUID, CreateDate, LastModifiedDate,
-    /// DataType, DeviceType, Hidden, ModuleID, ReferencedActions, UserInitials, PatientID, SessionID
-    /// and IsRemoved fields; its description and data are its FastView.
+    /// DataType, DeviceType, Hidden, ModuleID, ReferencedActions, UserInitials, PatientID, SessionID,
+    /// ActionID and IsRemoved fields; its description and data are its FastView.
     /// </summary>
     [Serializable]
     public class ActionData : NCObject, IAction

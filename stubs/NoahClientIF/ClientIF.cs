@@ -54,6 +54,7 @@ namespace Privevex.Noah.ClientIF
         public NCEventType EventType { get; set; }
         public int PatientID { get; set; }
         public int SessionID { get; set; }
+        public IDashboardAlert DashboardAlert { get; set; }
     }
 
     /// <summary>

@@ -1120,6 +1120,8 @@ namespace Privevex.Noah.BusinessAPI
                 }
             case NOAHEventType.AlertAdded:case NOAHEventType.AlertUpdated:case NOAHEventType.AlertArchived:
                 {
+                        if (eventArg.NCDashboardAlert != null)
+                            eventArg.DashboardAlert = this.ToDataBAPIDashboadAlert(eventArg.NCDashboardAlert);
                         eventArg.Broadcast = true;
                         return false;
                     }

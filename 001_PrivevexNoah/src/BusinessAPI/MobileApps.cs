@@ -11,14 +11,8 @@ namespace Privevex.Noah.BusinessAPI
         {
             foreach (ClientIF.IMobileApp app in iMobileApp)
             {
-                Privevex.Noah.BusinessAPI.Manufacturer manufacturer = null;
-                for (int i = 0; manufactures != null && i < manufactures.Count; i++)
-                {
-                    if (manufactures.Item(i).Code == app.ManufacturerID)
-                    {
-                        manufacturer = manufactures.Item(i);
-                    }
-                }
+                // Manufacturers.Item takes a manufacturer code.
+                Privevex.Noah.BusinessAPI.Manufacturer manufacturer = manufactures == null ? null : manufactures.Item(app.ManufacturerID);
                 Add(new MobileApp(app.ModuleID, app.Version, app.Name, manufacturer, app.MobileAppType, app.AcceptState,
                     app.ActiveRequirements, app.PendingRequirements));
             }

@@ -124,6 +124,7 @@ namespace Privevex.Noah.BusinessAPI
         internal object ModuleStateArg { get; set; }
         internal bool UserRelated { get; set; }
         internal DashboardAlert DashboardAlert { get; set; }
+        internal Privevex.Noah.ClientIF.IDashboardAlert NCDashboardAlert { get; set; }
         internal ModuleClosureArg CloseModuleArg { get; set; }
         internal Int32 PatientID { get { return m_PatientId; } set { m_PatientId = value; } }
         internal Int32 SessionID { get { return m_SessionId; } set { m_SessionId = value; } }

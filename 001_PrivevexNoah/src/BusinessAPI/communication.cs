@@ -282,6 +282,7 @@ namespace Privevex.Noah.BusinessAPI
             {
                 arg.PatientID = data.PatientID;
                 arg.SessionID = data.SessionID;
+                arg.NCDashboardAlert = data.DashboardAlert;
             }
             NCModuleEventArgs module = args as NCModuleEventArgs;
             if (module != null)
