@@ -22,6 +22,10 @@ namespace NoahClient
         /// </summary>
         internal bool ModulesCanSetPatient = true;
         internal Connection PatientSetter;
+        /// <summary>
+        /// The connection that made a patient current last; its current patient is the Noah client's.
+        /// </summary>
+        internal Connection CurrentPatientConnection;
         private int _lastPatientID;
         internal int LastSessionID;
         internal int LastActionID;
@@ -109,6 +113,11 @@ namespace NoahClient
         private int _currentPatientID;
         private bool _switchingPatient;
 
+        internal int CurrentPatientID
+        {
+            get { return _currentPatientID; }
+        }
+
         /// <summary>
         /// The patient becomes current when no other connection holds it; it is locked for this
         /// connection, the previous current patient is freed, the patient gets a session of today
@@ -134,6 +143,7 @@ namespace NoahClient
                     _service.PatientLocks.Remove(_currentPatientID);
                 _service.PatientLocks[PatientID] = this;
                 _currentPatientID = PatientID;
+                _service.CurrentPatientConnection = this;
                 SessionData latest = patient.Sessions.Count == 0 ? null : patient.Sessions[patient.Sessions.Count - 1];
                 if (latest == null || latest.CreateDate.Date != DateTime.Today)
                 {
@@ -397,6 +407,22 @@ namespace NoahClient
         {
             lock (_service)
                 PatientData = NoahClientService.Copy(_service.Patients.Find(patient => PatientGUID.Equals(patient.Fields["PatientGUID"])));
+        }
+
+        /// <summary>
+        /// The ActionIDs of the patients' actions whose ActionGroupGUID is the group (a dashboard
+        /// alert's ItemGroup).
+        /// </summary>
+        public void GetActionIDsFromDashboardGroup(Guid Group, out object ActionIDs)
+        {
+            List<int> ids = new List<int>();
+            lock (_service)
+                foreach (PatientData patient in _service.Patients)
+                    foreach (SessionData session in patient.Sessions)
+                        foreach (ActionData action in session.OnEventActions)
+                            if (new Guid(action.ActionGroupGUID) == Group)
+                                ids.Add((int)action.Fields["ActionID"]);
+            ActionIDs = ids.ToArray();
         }
     }
 }
