@@ -57,6 +57,19 @@ namespace NoahSync4.Tests
         }
 
         [Fact]
+        public void RefusedInstanceHoldsNoConnectionAndCannotReachTheNoahClient()
+        {
+            using (BusinessAPI api = new BusinessAPI())
+            {
+                Assert.Throws<ArgumentException>(() => api.Initialize(_callBack, NoahAppType.NoahSuite));
+                Assert.Empty(_noahClient.ConnectedInstanceIDs);
+                object preference;
+                Assert.Throws<Privevex.Noah.Exceptions.Noah_E_BusinessAPI_AllreadyDisConnectedException>(() => api.GetPreference(1, out preference));
+                Assert.Empty(_noahClient.ConnectedInstanceIDs);
+            }
+        }
+
+        [Fact]
         public void UnknownAppTypeIsRefusedBeforeTheLicenceIsAsked()
         {
             using (BusinessAPI api = new BusinessAPI())

@@ -184,6 +184,7 @@ namespace Privevex.Noah.BusinessAPI
 
 			communication communication = new communication();
 			this.m_root = communication;
+			this.m_root.WaitForLicenceCheck = true;
 			this.m_root.NewNoahClientEvent += new NoahClientToBSEventHandler(this.m_root_NewNoahClientEvent);
 			BusinessSystem.ActionEvent += this.BusinessSystem_ActionEvent;
 			// currentConnectionState is static. Constructing a new instance resets it to
@@ -3165,8 +3166,13 @@ namespace Privevex.Noah.BusinessAPI
             IStaticCmds cmds;
             Privevex.Noah.ClientIF.LicenseInfo lci;
 
-            m_root.StaticCommands(out cmds);
-            cmds.GetLicenseInfo(out lci);
+            // The licence is asked through a connection of its own, closed again whatever the
+            // check decides.
+            using (communication root = new communication())
+            {
+                root.StaticCommands(out cmds);
+                cmds.GetLicenseInfo(out lci);
+            }
             licenseInfo = new LicenseInfo();
             licenseInfo.CompanyLicense = new CompanyLicense();
             CompanyLicense companyLicense = new CompanyLicense();

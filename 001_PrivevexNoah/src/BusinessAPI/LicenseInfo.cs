@@ -23,25 +23,25 @@ namespace Privevex.Noah.BusinessAPI
     /// </summary>
     public class CompanyLicense
     {
-        public int ID { get; set; }
-        public Core.Licensing.NoahLicenseType Type { get; set; }
-        public Core.Licensing.LevelOfNoah Level { get; set; }
+        public int ID { get; internal set; }
+        public Core.Licensing.NoahLicenseType Type { get; internal set; }
+        public Core.Licensing.LevelOfNoah Level { get; internal set; }
         public System.Collections.Generic.Dictionary<Core.Licensing.LevelOfNoah, System.Collections.Generic.List<string>> Versions { get; private set; }
-        public string PatientNumberFormat { get; set; }
-        public int InstanceIDLevel { get; set; }
-        public string Name { get; set; }
-        public string Address1 { get; set; }
-        public string Address2 { get; set; }
-        public string ProvinceCountry { get; set; }
-        public string PeronalNumber1 { get; set; }
-        public string PeronalNumber2 { get; set; }
-        public string PeronalNumberXT { get; set; }
-        public string Email { get; set; }
-        public string Fax { get; set; }
-        public string Region { get; set; }
-        public Core.Licensing.SupportedLanguage Language { get; set; }
-        public bool Released { get; set; }
-        public Customer Customer { get; set; }
+        public string PatientNumberFormat { get; internal set; }
+        public int InstanceIDLevel { get; internal set; }
+        public string Name { get; internal set; }
+        public string Address1 { get; internal set; }
+        public string Address2 { get; internal set; }
+        public string ProvinceCountry { get; internal set; }
+        public string PeronalNumber1 { get; internal set; }
+        public string PeronalNumber2 { get; internal set; }
+        public string PeronalNumberXT { get; internal set; }
+        public string Email { get; internal set; }
+        public string Fax { get; internal set; }
+        public string Region { get; internal set; }
+        public Core.Licensing.SupportedLanguage Language { get; internal set; }
+        public bool Released { get; internal set; }
+        public Customer Customer { get; internal set; }
 
         public CompanyLicense()
         {

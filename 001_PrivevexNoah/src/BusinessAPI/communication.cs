@@ -82,6 +82,10 @@ namespace Privevex.Noah.BusinessAPI
                 {
                     if (_noahClient2 == null)
                     {
+                        if (WaitForLicenceCheck)
+                        {
+                            throw new Privevex.Noah.Exceptions.Noah_E_BusinessAPI_AllreadyDisConnectedException("Noah: not connected; Initialize has not passed the licence check.");
+                        }
                         SetUpRemoting(_serverName, _serverTCPPort, _appType, _bpiToken, _idPServerName, _idPPortNo);
                     }
                     return _noahClient2;
@@ -335,6 +339,11 @@ namespace Privevex.Noah.BusinessAPI
 
         internal bool WaveSpecificsAreFlagSet;
         internal bool RequestToDisconnectFromNoah;
+        /// <summary>
+        /// Set on a business API's connection: the Noah client is not reached until Initialize has
+        /// passed the licence check.
+        /// </summary>
+        internal bool WaitForLicenceCheck;
 
         public communication()
             : this(AppType)
@@ -357,6 +366,7 @@ namespace Privevex.Noah.BusinessAPI
             {
                 _callBack = callBack;
             }
+            WaitForLicenceCheck = false;
             try
             {
                 _noahClient.Initialize(this);
