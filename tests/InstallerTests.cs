@@ -49,6 +49,7 @@ namespace NoahSync4.Tests
         public void Dispose()
         {
             Environment.CurrentDirectory = _previousDirectory;
+            Directory.Delete(_root, true);
         }
 
         static void InstallUtil(params string[] args)

@@ -30,6 +30,8 @@ namespace NoahSync4.Tests
         public void Dispose()
         {
             _server.Stop();
+            if (Directory.Exists(_received))
+                Directory.Delete(_received, true);
         }
 
         static int FreePort()

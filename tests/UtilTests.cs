@@ -8,15 +8,21 @@ using Xunit;
 
 namespace NoahSync4.Tests
 {
-    public class UtilTests
+    public class UtilTests : IDisposable
     {
         static readonly byte[] Text = Encoding.UTF8.GetBytes("<EVDERIA postURL=\"http://127.0.0.1/\">" + new string('x', 5000) + "</EVDERIA>");
+        readonly string _folder = Path.Combine(Path.GetTempPath(), "utiltests-" + Guid.NewGuid().ToString("N"));
 
-        static string NewFolder()
+        string NewFolder()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "utiltests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
+            Directory.CreateDirectory(_folder);
+            return _folder;
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(_folder))
+                Directory.Delete(_folder, true);
         }
 
         [Fact]
