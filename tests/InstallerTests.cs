@@ -4,6 +4,7 @@ using System.Configuration.Install;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml;
 using EVDERIA.Common;
 using Microsoft.Win32;
@@ -110,7 +111,20 @@ namespace NoahSync4.Tests
             Assert.True(File.Exists(Path.Combine(_product, "BRIVAVIKInstaller.ShortcutCreator_.exe")));
             Assert.Equal(Company + "\\" + Product, Preferred());
 
-            InstallUtil("/SNSID=SN-43", "/INSTALLMODE=MSI", "/Reinstall=1", Path.Combine(Here, "BRIVAVIK.CustomActions.dll"));
+            // The registration program writes more to its standard error than a pipe holds (its runtime's debug log).
+            BusinessAPI.UnregisterNoahApp(Company, Product);
+            Environment.SetEnvironmentVariable("MONO_LOG_LEVEL", "debug");
+            Environment.SetEnvironmentVariable("MONO_LOG_DEST", "/dev/stderr");
+            try
+            {
+                Assert.True(Task.Run(() => InstallUtil("/SNSID=SN-43", "/INSTALLMODE=MSI", "/Reinstall=1", Path.Combine(Here, "BRIVAVIK.CustomActions.dll"))).Wait(60000));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MONO_LOG_LEVEL", null);
+                Environment.SetEnvironmentVariable("MONO_LOG_DEST", null);
+            }
+            Assert.Equal(Company + "\\" + Product, Preferred());
 
             Assert.Equal("SN-43", Setting("EvderiaID"));
             Assert.Equal("EXE", Setting("InstallMode"));

@@ -134,10 +134,11 @@ namespace BRIVAVIK.CustomActions
             {
                 using (Process proc = Process.Start(theInfo))
                 {
+                    string errors = proc.StandardError.ReadToEnd();
                     proc.WaitForExit();
                     if (proc.ExitCode != 0)
                         throw new OperationCanceledException("Process cancelled or finished with errors "
-                            + proc.ExitCode + ".\n" + proc.StandardError.ReadToEnd());
+                            + proc.ExitCode + ".\n" + errors);
                 }
             }
             catch (System.ComponentModel.Win32Exception ex)
@@ -173,6 +174,11 @@ namespace BRIVAVIK.CustomActions
                         CreateNoWindow = false
                     };
                     pReconfigure.Start();
+                    string output = pReconfigure.StandardOutput.ReadToEnd();
+                    pReconfigure.WaitForExit();
+                    if (pReconfigure.ExitCode != 0)
+                        throw new OperationCanceledException("NoahConfig finished with errors "
+                            + pReconfigure.ExitCode + ".\n" + output);
                 }
                 EVDERIA.Common.EventLog.WriteToEventLog("DB layer set up.", EventLogEntryType.Information);
 
@@ -254,7 +260,7 @@ namespace BRIVAVIK.CustomActions
             System.Security.AccessControl.FileSystemRights NeededRights
                 = new System.Security.AccessControl.FileSystemRights();
 
-            NeededRights = FileSystemRights.FullControl;
+            NeededRights = FileSystemRights.Modify;
 
             //setup the access rule for the current object
             FileSystemAccessRule accessRule =
@@ -358,9 +364,11 @@ namespace BRIVAVIK.CustomActions
         {
             try
             {
-                ServiceController theSvc = new ServiceController();
-                theSvc.ServiceName = serviceName;
-                theSvc.Start();
+                using (ServiceController theSvc = new ServiceController())
+                {
+                    theSvc.ServiceName = serviceName;
+                    theSvc.Start();
+                }
                 EVDERIA.Common.EventLog.WriteToEventLog(serviceName + " Started.", EventLogEntryType.Information);
             }
             catch (Exception ex)
@@ -373,23 +381,26 @@ namespace BRIVAVIK.CustomActions
         {
             try
             {
-                ServiceController theSvc = new ServiceController();
-                theSvc.ServiceName = serviceName;
-                if (theSvc.Status == ServiceControllerStatus.Running)
+                using (ServiceController theSvc = new ServiceController())
                 {
-                    if (theSvc.CanStop)
+                    theSvc.ServiceName = serviceName;
+                    if (theSvc.Status == ServiceControllerStatus.Running)
                     {
-                        theSvc.Stop();
-                        EVDERIA.Common.EventLog.WriteToEventLog(serviceName + " Stopped.", EventLogEntryType.Information);
+                        if (theSvc.CanStop)
+                        {
+                            theSvc.Stop();
+                            theSvc.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                            EVDERIA.Common.EventLog.WriteToEventLog(serviceName + " Stopped.", EventLogEntryType.Information);
+                        }
+                        else
+                        {
+                            EVDERIA.Common.EventLog.WriteToEventLog(serviceName + " can't be stopped.", EventLogEntryType.Warning);
+                        }
                     }
                     else
                     {
-                        EVDERIA.Common.EventLog.WriteToEventLog(serviceName + " can't be stopped.", EventLogEntryType.Warning);
+                        EVDERIA.Common.EventLog.WriteToEventLog(serviceName + " is not running.", EventLogEntryType.Information);
                     }
-                }
-                else
-                {
-                    EVDERIA.Common.EventLog.WriteToEventLog(serviceName + " is not running.", EventLogEntryType.Information);
                 }
             
             }
@@ -491,6 +502,8 @@ namespace BRIVAVIK.CustomActions
                 string ixdaviaBkpFolder = Path.Combine(noahFilesPath, "IxdaviaBKP");
                 string noahConfigBackupFilesPath = Path.Combine(ixdaviaBkpFolder, "ConfigFiles");
                 IxdaviaBkpFolderExists = Directory.Exists(ixdaviaBkpFolder);
+                if (!IxdaviaBkpFolderExists)
+                    return;
                 Directory.GetFiles(ixdaviaBkpFolder, "*.xml").ToList().
                     ForEach(f => File.Copy(f, Path.Combine( noahFilesPath, Path.GetFileName(f)),true));
                 Directory.GetFiles(noahConfigBackupFilesPath).ToList().
