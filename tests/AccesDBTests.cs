@@ -51,6 +51,9 @@ namespace NoahSync4.Tests
             Assert.Equal("Ins A", patient.Insurance1);
             Assert.Equal("Dr Lee", patient.Physician);
             Assert.Equal(0, patient.SessionCount);
+            NoahDatabase.Sql("insert into [Client] (ClientID, ClientNo, LastName) values (22, 'P-4711', 'Lund')");
+            _db.PutClient2(new Patient { PatientNo = "P-4711", FirstName = "Per", LastName = "Lund" });
+            Assert.Equal("Per", _db.GetPatient(22, null).FirstName);
 
             Patient[] found = new Patient[5];
             _db.QueryClient(new Patient { LastName = "Be%" }, ref found);

@@ -560,8 +560,8 @@ namespace EVDERIA.ManagedDB
 					this.GetParameter("?Alpha2", client.Insurance2, DbType.String),
 					this.GetParameter("?Alpha3", client.Physician, DbType.String),
 					this.GetParameter("?Alpha4", client.Referral, DbType.String),
-					this.GetParameter("?Alpha5", "" ,DbType.String),
-					this.GetParameter("?ClientNo", client.PatientNo, DbType.Int32) };
+					this.GetParameter("?Alpha5", client.CreatedBy ,DbType.String),
+					this.GetParameter("?ClientNo", client.PatientNo, DbType.String) };
 				// This connection is also closed by ExecuteNonQuery itself, so the second close
 				// has no further effect.
 				this.ExecuteNonQuery(sql, parameters);
@@ -580,6 +580,7 @@ namespace EVDERIA.ManagedDB
 		/// </summary>
 		public void QueryClient(Patient queryClient, ref Patient[] clients) 
         {
+			IDataReader reader = null;
 			try
 			{
 				String sql = "SELECT * From [Client] WHERE 1=1";
@@ -604,7 +605,6 @@ namespace EVDERIA.ManagedDB
 					sql += " AND [Alpha 3] like ?";
 					parameters.Add(this.GetParameter("?Alpha3", queryClient.Physician, DbType.String));
 				}
-				IDataReader reader = null;
 				// A birth date on or before 1900-01-01, including DateTime.MinValue, means no
 				// birth-date filter.
 				if (queryClient.BirthDate > new DateTime(1900, 01, 01))
@@ -652,6 +652,7 @@ namespace EVDERIA.ManagedDB
 			}
 			catch (Exception ex)
 			{
+				if (reader != null) reader.Close();
 				throw new NoahDatabaseException(ex, NOAHErrorType.NOAH_E_DB_BAD_OBJECT);
 			}
 		}
@@ -1058,8 +1059,8 @@ namespace EVDERIA.ManagedDB
 				this.GetParameter("?DataFmtCodeStd", action.DataFmtStd, DbType.Int16),
 				this.GetParameter("?DataFmtCodePriv", action.DataFmtExt, DbType.Int16),
 				this.GetParameter("?Description", action.Description, DbType.String),
-				this.GetParameter("?Removed", action.Removed, DbType.Boolean), 
-				this.GetParameter("?Hidden", action.Hidden, DbType.Boolean), 
+				this.GetParameter("?Removed", action.Removed ? 1 : 0, DbType.Int32), 
+				this.GetParameter("?Hidden", action.Hidden ? 1 : 0, DbType.Int32), 
 				this.GetParameter("?ActionGroup", action.ActionGroup, DbType.DateTime) };
  				if (action.ID == 0) 
 				{
@@ -1490,8 +1491,8 @@ namespace EVDERIA.ManagedDB
 				{
 					String strSqlInsert = "INSERT Into [session](ClientID, CreateDate)" +
 						"VALUES (@PARAMS) ";
-					String strSqlUpdate = "Update [Session] SET ClientID=?ClientID, " +
-						"CreateDate=?CreateDate " +
+					String strSqlUpdate = "Update [Session] SET ClientID=?, " +
+						"CreateDate=? " +
 						" WHERE SessionID= " + session.ID; 
 
 					OleDbParameter[] parameters = {
@@ -1727,6 +1728,7 @@ namespace EVDERIA.ManagedDB
                 }
                 else
                 {
+                    reader.Close();
                     throw new NoahDatabaseException(NOAHErrorType.NOAH_E_DB_PREFERENCE_NOT_FOUND);
                 }
             
