@@ -38,6 +38,20 @@ namespace NoahSync4.Tests
         }
 
         [Fact]
+        public void ShownModallyStopsItsTimerWhenTheFileIsTaken()
+        {
+            string file = Path.GetTempFileName();
+            FileSubmitedScreen screen = new FileSubmitedScreen();
+            screen.filePath = file;
+            screen.Shown += (sender, e) => { File.Delete(file); Tick(screen, 1); };
+            screen.ShowDialog();
+
+            // Close only hides a modal dialog; no timer may tick on towards the 30th tick's warning.
+            Assert.False(((System.Windows.Forms.Timer)typeof(FileSubmitedScreen).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen)).Enabled);
+            screen.Dispose();
+        }
+
+        [Fact]
         public void WarnsAfterThirtyTicksWhileTheFileStays()
         {
             string file = Path.GetTempFileName();

@@ -32,8 +32,8 @@ namespace NoahSync4.Tests
             File.Delete(Pending);
             File.Delete(Path.Combine(Config.SyncServiceBackupFolderFullPath, ClientID + ".xml"));
             Tools.Instance.SilentMode = silent;
-            // A legacy archive and the cached locale stay with the one Tools instance; start anew.
-            foreach (string field in new[] { "_legacyParentCoID", "_locale" })
+            // A legacy archive, the cached locale and post URL stay with the one Tools instance; start anew.
+            foreach (string field in new[] { "_legacyParentCoID", "_locale", "_postURL" })
                 typeof(Tools).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Tools.Instance, "");
             return Tools.Instance;
         }
@@ -157,6 +157,26 @@ namespace NoahSync4.Tests
         }
 
         [Fact]
+        public void T2_ExportKeepsAPostUrlWithAQueryString()
+        {
+            Tools tools = Setup(true);
+            XmlDocument scl = new XmlDocument();
+            scl.Load(Sample);
+            scl.DocumentElement.SetAttribute("postURL", "http://127.0.0.1:8090/upload?site=1&user=2");
+            string path = Path.Combine(Path.GetTempPath(), "query" + Guid.NewGuid().ToString("N") + ".xml");
+            scl.Save(path);
+            tools.ExtractXmlFileFromSclFile(path, false);
+            tools.FillDBFromXmlFile();
+
+            tools.CreateXmlFromDB();
+
+            XmlDocument doc = new XmlDocument();
+            doc.Load(Pending);
+            Assert.Equal("http://127.0.0.1:8090/upload?site=1&user=2", doc.DocumentElement.GetAttribute("postURL"));
+            File.Delete(path);
+        }
+
+        [Fact]
         public void PendingClientFileIsUsedOnlyWhenTheMessageMayBeShown()
         {
             string extracted = Path.Combine(Config.EvderiaFolderFullPath, Config.EVDERIA_XML);
@@ -203,7 +223,7 @@ namespace NoahSync4.Tests
         /// A legacy SCL: a tar of NOAH.MDB (an older database without Action.isArchived and
         /// ArchivedActions, holding the client under user 1 and no [User] row) and NOAH.xml.
         /// </summary>
-        static string LegacyScl(bool useSeedMdb)
+        static string LegacyScl(bool useSeedMdb, string birthDate = "5/17/1950")
         {
             File.Copy(Path.Combine(Here, Config.EVDERIA_OFFLINE_XML), Path.Combine(Config.EvderiaFolderFullPath, Config.EVDERIA_OFFLINE_XML), true);
             NoahDatabase.CreateEmpty();
@@ -211,7 +231,7 @@ namespace NoahSync4.Tests
                 " insert into Client (ClientID, UserID, FirstName) values (" + ClientID + ", 1, 'Old')");
             string noahXml = "<NOAH><Client ParentCompanyNo=\"1300\" ClientNo=\"" + ClientID + "\" UseSeedMDB=\"" + useSeedMdb.ToString().ToLower() + "\"" +
                 " CreateDate=\"10/23/2009\" PatientFirstName=\"Otto\" PatientLastName=\"Legacy\" PatientMiddleName=\"L\" Gender=\"Male\"" +
-                " BirthDate=\"5/17/1950\" Address1=\"Main St 1\" Address2=\"\" State=\"TX\" PostalCode=\"75001\" City=\"Dallas\"" +
+                " BirthDate=\"" + birthDate + "\" Address1=\"Main St 1\" Address2=\"\" State=\"TX\" PostalCode=\"75001\" City=\"Dallas\"" +
                 " HomeTelephone=\"555-1\" WorkTelephone=\"555-2\" Insurance1=\"Ins A\" Insurance2=\"Ins B\" Physician=\"Dr. Smith\" Referral=\"Dr. Jones\"/></NOAH>";
             string scl = Path.Combine(Path.GetTempPath(), "legacy" + Guid.NewGuid().ToString("N") + ".scl");
             using (TarOutputStream tar = new TarOutputStream(File.Create(scl), Encoding.ASCII))
@@ -254,8 +274,9 @@ namespace NoahSync4.Tests
             string scl = LegacyScl(false);
 
             Assert.Equal(2, tools.ExtractXmlFileFromSclFile(scl, false));
-            Assert.Equal(new[] { "4711|1|Otto|L|Legacy|1|1950-05-17|Dallas" },
-                Rows("select ClientID, UserID, FirstName, MiddleName, LastName, Sex, date(BirthDate), City from Client"));
+            // Insurance, physician and referral land where import and export keep them; CreatedBy stays.
+            Assert.Equal(new[] { "4711|1|Otto|L|Legacy|1|1950-05-17|Dallas|Ins A|Ins B|Dr. Smith|Dr. Jones|" },
+                Rows("select ClientID, UserID, FirstName, MiddleName, LastName, Sex, date(BirthDate), City, [Alpha 1], [Alpha 2], [Alpha 3], [Alpha 4], [Alpha 5] from Client"));
             Assert.Equal(-1, tools.GetUserIDFromDB());
 
             tools.FixLegacyDB();
@@ -267,6 +288,18 @@ namespace NoahSync4.Tests
             Assert.Equal(new[] { "4|scl|Administrator|255" }, Rows("select UserID, Initials, Name, Rights from [User]"));
             Assert.Equal(ClientID, tools.GetClientIDFromDB());
             Assert.Equal(new[] { "4" }, Rows("select UserID from Client"));
+            File.Delete(scl);
+        }
+
+        [Fact]
+        public void T3_LegacyArchiveWithoutABirthDateIsLoaded()
+        {
+            Tools tools = Setup(true);
+            string scl = LegacyScl(false, "");
+
+            // An empty birth date is unknown, stored as 9999-12-12.
+            Assert.Equal(2, tools.ExtractXmlFileFromSclFile(scl, false));
+            Assert.Equal(new[] { "4711|Otto|9999-12-12" }, Rows("select ClientID, FirstName, date(BirthDate) from Client"));
             File.Delete(scl);
         }
 

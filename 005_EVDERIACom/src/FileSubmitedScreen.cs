@@ -39,8 +39,9 @@ namespace EVDERIA.Com {
 			progressBar.Value++;
 
             // The file disappearing means it was picked up, so the dialog closes without a
-            // warning.
+            // warning. A modal dialog is only hidden by Close, so the timer is stopped first.
             if (!File.Exists(filePath)) {
+				timer.Stop();
 				Close();
 				return;
 			}

@@ -39,14 +39,20 @@ namespace EVDERIA.Com {
 
             object[] args = new object[] { connectionString, target.ConnectionString };
 
-            jro.GetType().InvokeMember("CompactDatabase", BindingFlags.InvokeMethod, null, jro, args);
+            try {
+                jro.GetType().InvokeMember("CompactDatabase", BindingFlags.InvokeMethod, null, jro, args);
 
-            // The original must be gone before the move, because File.Move fails if the
-            // destination exists.
-            File.Delete(MdbPath);
-            File.Move(tempName, MdbPath);
-
-            Marshal.ReleaseComObject(jro);
+                // The original must be gone before the move, because File.Move fails if the
+                // destination exists.
+                File.Delete(MdbPath);
+                File.Move(tempName, MdbPath);
+            } finally {
+                Marshal.ReleaseComObject(jro);
+                // A copy left by a failed compaction goes, unless it is all that is left.
+                if (File.Exists(tempName) && File.Exists(MdbPath)) {
+                    File.Delete(tempName);
+                }
+            }
 
             jro = null; 
         }
@@ -188,10 +194,15 @@ namespace EVDERIA.Com {
             // none gives an empty string.
             sql = sql.Replace("@PARAMS", paramString);
             cmd.CommandText = sql;
-            cmd.Prepare();
-            int result = cmd.ExecuteNonQuery();
-            // The commit runs only after the statement succeeds.
-            trans.Commit();
+            int result;
+            try {
+                cmd.Prepare();
+                result = cmd.ExecuteNonQuery();
+                // The commit runs only after the statement succeeds; otherwise Dispose rolls back.
+                trans.Commit();
+            } finally {
+                trans.Dispose();
+            }
             return result;
         }
 

@@ -656,11 +656,12 @@ namespace EVDERIA.Com
             // An unknown birth date, one starting with "00", is stored as 9999-12-12. AddElement
             // later exports any date in year 9999 as "0000-00-00".
             DateTime dt = new DateTime(9999, 12, 12);
-            if (!legacyDoc.SelectSingleNode("//Client").Attributes["BirthDate"].Value.StartsWith("00"))
+            // GetDateTimeFromLegacy returns "0000-00-00 00:00:00" for unparsable input, which is
+            // unknown as well.
+            string birthDate = GetDateTimeFromLegacy(legacyDoc.SelectSingleNode("//Client").Attributes["BirthDate"].Value);
+            if (!legacyDoc.SelectSingleNode("//Client").Attributes["BirthDate"].Value.StartsWith("00") && !birthDate.StartsWith("0000"))
             {
-                // GetDateTimeFromLegacy returns "0000-00-00 00:00:00" for unparsable input, and
-                // parsing that value here throws.
-                dt = DateTime.ParseExact(GetDateTimeFromLegacy(legacyDoc.SelectSingleNode("//Client").Attributes["BirthDate"].Value), "yyyy-MM-dd HH:mm:ss", new CultureInfo("EN-us", false), DateTimeStyles.AllowWhiteSpaces);
+                dt = DateTime.ParseExact(birthDate, "yyyy-MM-dd HH:mm:ss", new CultureInfo("EN-us", false), DateTimeStyles.AllowWhiteSpaces);
             }
 
             using (OleDbConnection mdbCon = new OleDbConnection(Config.MdbConnectionString))
@@ -705,8 +706,11 @@ namespace EVDERIA.Com
             ReadDemograpchis(xmlLegacyDoc, xmlNoahDoc);
             xmlNoahDoc.Save(noahFilePath);
             // The template, once filled with the legacy demographics, is loaded through the normal
-            // XML-to-database path.
-            FillDBFromXmlFile();
+            // XML-to-database path; a failed load fails the extraction.
+            if (FillDBFromXmlFile() < 0)
+            {
+                throw new Exception("Loading the legacy demographics failed.");
+            }
         }
 
 
@@ -818,7 +822,7 @@ namespace EVDERIA.Com
                 postURL = GetPostURL();
 
                 // SCL file template
-                string template = string.Format("<EVDERIA locale='{0}' postURL='{1}'/>", locale, postURL);
+                string template = string.Format("<EVDERIA locale='{0}' postURL='{1}'/>", System.Security.SecurityElement.Escape(locale), System.Security.SecurityElement.Escape(postURL));
                 XmlDocument dom = new XmlDocument();
                 dom.LoadXml(template);
                 XmlNode root = dom.DocumentElement;
@@ -1731,9 +1735,9 @@ namespace EVDERIA.Com
             {
 
                 // Parameters are positional: the order of prms must match the order of the
-                // placeholders. Here, the Physician value is written to Alpha 6 and the Referral
-                // value to Alpha 5.
-                string strUpdate = "Update [Client] set FirstName=? , LastName=?,MiddleName= ?,Sex= ?,BirthDate= ?,Address1=?,Address2= ?,State= ?,Zip= ?,City= ?,PhoneHome= ?,PhoneWork= ?, [Alpha 3]= ?, [Alpha 4]= ? , [Alpha 5]= ? , [Alpha 6]= ? where ClientID=?";
+                // placeholders. Insurance, physician and referral go to Alpha 1 to 4, as on import
+                // and export.
+                string strUpdate = "Update [Client] set FirstName=? , LastName=?,MiddleName= ?,Sex= ?,BirthDate= ?,Address1=?,Address2= ?,State= ?,Zip= ?,City= ?,PhoneHome= ?,PhoneWork= ?, [Alpha 1]= ?, [Alpha 2]= ? , [Alpha 3]= ? , [Alpha 4]= ? where ClientID=?";
 
                 OleDbParameter[] prms = new OleDbParameter[]
                 {
@@ -1749,10 +1753,10 @@ namespace EVDERIA.Com
                         MDBUtil.GetParameter("?City", city, DbType.String),
                         MDBUtil.GetParameter("?PhoneHome", ph, DbType.String),
                         MDBUtil.GetParameter("?PhoneWork", pw, DbType.String),
-                        MDBUtil.GetParameter("?Alpha3", ins1, DbType.String),
-                        MDBUtil.GetParameter("?Alpha4", ins2, DbType.String),
-                        MDBUtil.GetParameter("?Alpha5", rfr, DbType.String),
-                        MDBUtil.GetParameter("?Alpha6", phi, DbType.String),
+                        MDBUtil.GetParameter("?Alpha1", ins1, DbType.String),
+                        MDBUtil.GetParameter("?Alpha2", ins2, DbType.String),
+                        MDBUtil.GetParameter("?Alpha3", phi, DbType.String),
+                        MDBUtil.GetParameter("?Alpha4", rfr, DbType.String),
                         MDBUtil.GetParameter("?ClientID", clientNo, DbType.Int32) //In a future version this field will be an string.
                 };
                 string connectionString = Config.MdbConnectionString;
