@@ -36,10 +36,12 @@ namespace NoahSync4.Tests
             return _noahClient.AddPatient(patient);
         }
 
-        private void AssertEvent(NOAHEventType eventType)
+        /// <summary>The event of the type, raised once.</summary>
+        private IBusinessAPIEventArg AssertEvent(NOAHEventType eventType)
         {
-            Assert.Contains(_callBack.Events, e => e.EventType == eventType);
+            IBusinessAPIEventArg e = Assert.Single(_callBack.Events, a => a.EventType == eventType);
             _callBack.Events.Clear();
+            return e;
         }
 
         [Fact]
@@ -118,6 +120,15 @@ namespace NoahSync4.Tests
                 Assert.Equal("Audiogram", added.Description);
                 Assert.Equal(new byte[] { 1, 2, 3 }, added.PublicData);
 
+                // A session's actions set again still reach the Noah client.
+                api.CurrentSession.Actions = api.CurrentSession.Actions;
+                api.CurrentSession.Actions.AddAction(new Action { DataType = new DataType(7, 1), Description = "Tympanogram", ModuleID = ModuleID });
+                AssertEvent(NOAHEventType.ActionsAdded);
+                api.ReloadCurrentPatient();
+                Assert.Equal(2, api.CurrentSession.Actions.Count);
+                api.CurrentSession.Actions.Purge(2);
+                AssertEvent(NOAHEventType.ActionPurged);
+
                 api.CurrentSession.Actions.Remove(1);
                 AssertEvent(NOAHEventType.ActionRemoved);
                 api.ReloadCurrentPatient();
@@ -194,6 +205,7 @@ namespace NoahSync4.Tests
                 UnboundAction kept = Assert.Single(new UnboundActions(api.Communication.InstanceID, api.Communication._noahClient.GetUnboundActions(), null));
                 Assert.Equal(unboundAction.ActionGUID, kept.ActionGUID);
                 Assert.Equal("Fitting", kept.Description);
+                Assert.Equal(ModuleID, Assert.Single(kept.CompatibleModules).ModuleID);
 
                 api.UnboundActions.Remove(0);
                 AssertEvent(NOAHEventType.UnBoundActionRemoved);
@@ -220,7 +232,7 @@ namespace NoahSync4.Tests
                 Assert.Equal("Audiogram", api.ActionCategories.Item(0).Name);
                 Assert.Equal(1, api.ActionCategories.Single().Ear);
                 _noahClient.AddActionConverter(new ActionConverterData { CLSID = typeof(UpperCase).AssemblyQualifiedName, DataType = 7, FromDataFmt = 1, ToDataFmt = 2 });
-                AssertEvent(NOAHEventType.ActionConverterAdded);
+                Assert.Same(api.ActionConverters, ((BusinessAPIEventArg)AssertEvent(NOAHEventType.ActionConverterAdded)).ActionConverters);
                 Assert.Equal(typeof(UpperCase).AssemblyQualifiedName, api.ActionConverters.Item(1).CLSID);
 
                 Assert.Equal("ABC", Encoding.ASCII.GetString(api.ConvertPublicData(7, 1, 2, Encoding.ASCII.GetBytes("abc"))));

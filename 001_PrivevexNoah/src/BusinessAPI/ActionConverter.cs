@@ -309,7 +309,7 @@ namespace Privevex.Noah.BusinessAPI
 
         internal Actions(Session parent) : base(parent)
         {
-
+            m_InstanceID = parent == null ? 0 : parent.InstanceID;
         }
 
         internal Actions() : base()
@@ -326,6 +326,7 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         internal Actions(Session parent, Actions clone, Type type) : base(parent)
         {
+            m_InstanceID = parent == null ? 0 : parent.InstanceID;
             Import(clone, false);
         }
 
@@ -343,13 +344,9 @@ namespace Privevex.Noah.BusinessAPI
                 ((Sessions)Parent.Parent).OnEvent(eventType, action, Parent);
         }
 
-        /// <summary>
-        /// m_InstanceID is only set by the five-argument constructor; the other constructors leave
-        /// it at 0 for the trace lines.
-        /// </summary>
         internal Actions(int InstanceID) : base(InstanceID)
         {
-
+            m_InstanceID = InstanceID;
         }
 
         internal Actions(int InstanceID, System.Collections.Generic.IList<Noah.IAction> list, Modules moduleList, MobileApps mobileApps, Session session)

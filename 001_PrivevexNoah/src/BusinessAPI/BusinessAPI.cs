@@ -879,10 +879,8 @@ namespace Privevex.Noah.BusinessAPI
 				case BusinessAPI.NOAHEventType.ActionRefsDeleted:
 				case BusinessAPI.NOAHEventType.ActionRefsUpdated:
 				{
-					// Action events go to the client once through RefreshCurrentActionCollection,
-					// and again as the broadcast copy because Broadcast is set.
+					// Action events go to the client once, through RefreshCurrentActionCollection.
 					this.RefreshCurrentActionCollection(eventArg);
-					eventArg.Broadcast = true;
 					return false;
                 }
                 case BusinessAPI.NOAHEventType.PatientChanged:
@@ -1206,6 +1204,11 @@ namespace Privevex.Noah.BusinessAPI
 				businessAPIEventArg.ModuleStateArg = e.ModuleStateArg;
 				businessAPIEventArg.UserRelated = e.UserRelated;
 				businessAPIEventArg.DashboardAlert = e.DashboardAlert;
+				businessAPIEventArg.NCDashboardAlert = e.NCDashboardAlert;
+				businessAPIEventArg.UnboundAction = e.UnboundAction;
+				businessAPIEventArg.ActionConverters = e.ActionConverters;
+				businessAPIEventArg.CloseModuleArg = e.CloseModuleArg;
+				businessAPIEventArg.CustomEventData = e.CustomEventData;
 				this.OnRaiseEvent(businessAPIEventArg);
 			}
 		}
@@ -1429,7 +1432,8 @@ namespace Privevex.Noah.BusinessAPI
 		public void Initialize(string ServerName, int? ServerTCPPort, IBSCallBack callBack, NoahAppType AppType, string BPIToken, string IdPServerName, int IdPPortNo)
 		{
 			// The callback is subscribed before the AppType checks. If a check throws, the
-			// subscription stays in place.
+			// subscription stays in place, and a retry does not subscribe it a second time.
+			this.BusinessAPIEvent -= new BusinessAPIEventDelegate(callBack.BusinessAPIEvent);
 			this.BusinessAPIEvent += new BusinessAPIEventDelegate(callBack.BusinessAPIEvent);
 
 			// Wave4 - we need to make sure that the app type matches what is in the license.

@@ -114,8 +114,8 @@ namespace Privevex.Noah.BusinessAPI
 					//Iterate through all the manufacturers
 					for (int i = 0; i < manufacList.Count; i++)
 					{
-						//Check if the manufacturer code is lower than 128, if so add the manufacturer to the list
-						if (manufacList.Item(i).Code < 128)
+						//Check if the manufacturer code is not higher than 128, if so add the manufacturer to the list
+						if (manufacList.Item(i).Code <= 128)
 							sortManufacList[manufacList.Item(i).Code] = manufacList.Item(i);
 					}
 
@@ -142,9 +142,9 @@ namespace Privevex.Noah.BusinessAPI
 						//Check whether the module has the correct status to be added to the list;
 						//The two status we are allowed to add are full ui and info only. Because we are
 						//checking which kind of administrator is opening the manager, if it is using the
-						//easy system management we are including the module no_ui protocol or if it is 
-						//using the advanced administrator interface we exclude them.
-						if (!(module.CompatibleWithActiveProtocols(new Protocol(Protocol.FULL_UI)) || module.CompatibleWithActiveProtocols(new Protocol(Protocol.INFO_ONLY))) || !NoahApplication.Instance.SystemManagement && module.CompatibleWithActiveProtocols(new Protocol(Protocol.NO_UI)))
+						//advanced administrator interface we are including the module no_ui protocol, as it
+						//was requested above; the easy system management lists full ui and info only.
+						if (!(module.CompatibleWithActiveProtocols(new Protocol(Protocol.FULL_UI)) || module.CompatibleWithActiveProtocols(new Protocol(Protocol.INFO_ONLY)) || !NoahApplication.Instance.SystemManagement && module.CompatibleWithActiveProtocols(new Protocol(Protocol.NO_UI))))
 							continue;
 						// Also skips modules with no manufacturer, manufacturer 128 with codes 36
 						// or 1, and modules outside the allow group or inside the deny group. A
@@ -153,7 +153,7 @@ namespace Privevex.Noah.BusinessAPI
 						{
 							//Contionue to add the module if the manufacturer code and module code is not 128(e.g Startup or Patbrowse)
 							//Since we do not want to add them to the collection, as they should not be visible
-							if (!(module.Manufacturer == null || modulesCollection.Item(i).Manufacturer.Code == 128 && (modulesCollection.Item(i).Code == 36 || modulesCollection.Item(i).Code == 1) || !Managers.NoahManager.ModulesInGroup(modulesCollection.Item(i).Code, NoahApplication.Instance.DenyModuleGroup) || !Managers.NoahManager.ModulesInGroup(modulesCollection.Item(i).Code, NoahApplication.Instance.AllowModuleGroup)))
+							if (!(module.Manufacturer == null || modulesCollection.Item(i).Manufacturer.Code == 128 && (modulesCollection.Item(i).Code == 36 || modulesCollection.Item(i).Code == 1) || NoahApplication.Instance.DenyModuleGroup?.Length > 0 && Managers.NoahManager.ModulesInGroup(modulesCollection.Item(i).Code, NoahApplication.Instance.DenyModuleGroup) || !Managers.NoahManager.ModulesInGroup(modulesCollection.Item(i).Code, NoahApplication.Instance.AllowModuleGroup)))
 								base.Add(module);
 						}
 						catch(Exception e)
@@ -498,6 +498,7 @@ namespace Privevex.Noah.BusinessAPI
 				startInfo.FileName = filename;
 				process.StartInfo = startInfo;
 				process.Start();
+				process.Dispose();
 			}
 			catch(Exception ex)
 			{
@@ -552,9 +553,8 @@ namespace Privevex.Noah.BusinessAPI
 
 
 		/// <summary>
-		/// For every module, refreshes the running count from the service and replaces or adds the
-		/// entry with the given handle. The entry is added to every module in the list, not only
-		/// the matching one.
+		/// For every module, refreshes the running count from the service and replaces the entry
+		/// with the given handle; the entry is added to the module it runs.
 		/// </summary>
 		internal void SetRunningModule(RunningModule runningModule)
 		{
@@ -589,7 +589,8 @@ namespace Privevex.Noah.BusinessAPI
 				if (runningModuleFound != null)
 					module.m_RunningModules.Remove(runningModuleFound);
 
-				module.m_RunningModules.Add(runningModule);
+				if (module.ModuleID == runningModule.ModuleID)
+					module.m_RunningModules.Add(runningModule);
 
 				iter.Next();
 			}

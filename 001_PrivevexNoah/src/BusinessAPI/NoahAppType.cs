@@ -20,11 +20,7 @@ namespace Privevex.Noah.BusinessAPI
 		NoahInfPlugin = 262144L,
 		UpdateSoftwareAPI = 2097152L,
 		NoahMessagePlugin = 4194304L,
-		/// <summary>
-		/// 6291456 = 2097152 + 4194304, so this value has both the UpdateSoftwareAPI and
-		/// NoahMessagePlugin bits set.
-		/// </summary>
-		NoahLogUtillPlugin = 6291456L,
+		NoahLogUtillPlugin = 8388608L,
 		ServerAdministrationPlugin = 33554432L,
 		SoftwareUpdatePlugin = 67108864L,
 		DuplicatePatientSearchPlugin = 536870912L,

@@ -525,6 +525,8 @@ namespace Privevex.Noah.BusinessAPI
         {
             get
             {
+                if (m_CompatibleModules == null)
+                    m_CompatibleModules = GetCompatibleModules(new Modules(m_InstanceID, true));
                 return m_CompatibleModules;
             }
         }
@@ -571,8 +573,7 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         public int[] ReferencedUnBoundActionsAsIntArray
         {
-            // The result array is sized from the base referenced collection, but it is filled by
-            // looping over _ReferencedUnBoundActions and reading each item's ID. Values set
+            // The result array holds the IDs of the base referenced collection. Values set
             // through the setter are replaced whenever this getter runs.
             get
             {
@@ -584,9 +585,9 @@ namespace Privevex.Noah.BusinessAPI
                 else
                 {
                     _ReferencedUnBoundActionsAsInt = new int[((UnboundActions)base.LoReferencedUnboundActions).Count];
-                    for (int i = 0; i < _ReferencedUnBoundActions.Count; i++)
+                    for (int i = 0; i < base.LoReferencedUnboundActions.Count; i++)
                     {
-                        _ReferencedUnBoundActionsAsInt[i] = _ReferencedUnBoundActions[i].ID;
+                        _ReferencedUnBoundActionsAsInt[i] = base.LoReferencedUnboundActions[i].ID;
                     }
                 }
                 return _ReferencedUnBoundActionsAsInt;
