@@ -881,6 +881,7 @@ namespace Privevex.Noah.BusinessAPI
 				{
 					// Action events go to the client once, through RefreshCurrentActionCollection.
 					this.RefreshCurrentActionCollection(eventArg);
+					eventArg.Broadcast = false;
 					return false;
                 }
                 case BusinessAPI.NOAHEventType.PatientChanged:

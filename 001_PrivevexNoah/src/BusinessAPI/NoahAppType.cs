@@ -20,7 +20,11 @@ namespace Privevex.Noah.BusinessAPI
 		NoahInfPlugin = 262144L,
 		UpdateSoftwareAPI = 2097152L,
 		NoahMessagePlugin = 4194304L,
-		NoahLogUtillPlugin = 8388608L,
+		/// <summary>
+		/// 6291456 = 2097152 + 4194304, so this value has both the UpdateSoftwareAPI and
+		/// NoahMessagePlugin bits set.
+		/// </summary>
+		NoahLogUtillPlugin = 6291456L,
 		ServerAdministrationPlugin = 33554432L,
 		SoftwareUpdatePlugin = 67108864L,
 		DuplicatePatientSearchPlugin = 536870912L,
