@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.ServiceProcess;
+using System.Text;
 using System.Threading;
 using BRIVAVIK.Sync;
 using EVDERIA.Common;
@@ -100,6 +101,32 @@ namespace NoahSync4.Tests
             string queued = Queue("6.xml", "<EVDERIA postURL=\"http://127.0.0.1:" + FreePort() + "/\"/>");
 
             new SyncWorker(true).Sincronize();
+
+            Assert.True(File.Exists(queued));
+            Assert.Empty(Directory.GetFiles(Config.SyncServiceBackupFolderFullPath));
+        }
+
+        [Fact]
+        public void AServerClosingTheConnectionDuringTheUploadLeavesTheFileQueued()
+        {
+            // The server answers 413 after the request head and closes, so writing the body fails.
+            TcpListener early = new TcpListener(IPAddress.Loopback, 0);
+            early.Start();
+            early.BeginAcceptTcpClient(ar =>
+            {
+                using (TcpClient client = early.EndAcceptTcpClient(ar))
+                {
+                    client.GetStream().Read(new byte[1000], 0, 1000);
+                    byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 413 Request Entity Too Large\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                    client.GetStream().Write(answer, 0, answer.Length);
+                }
+            }, null);
+            byte[] data = new byte[4000000];
+            new Random(1).NextBytes(data);
+            string queued = Queue("9.xml", "<EVDERIA postURL=\"http://127.0.0.1:" + ((IPEndPoint)early.LocalEndpoint).Port + "/\"><Action Data=\"" + Convert.ToBase64String(data) + "\"/></EVDERIA>");
+
+            new SyncWorker(false).Sincronize();
+            early.Stop();
 
             Assert.True(File.Exists(queued));
             Assert.Empty(Directory.GetFiles(Config.SyncServiceBackupFolderFullPath));

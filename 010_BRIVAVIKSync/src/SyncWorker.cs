@@ -254,9 +254,9 @@ namespace BRIVAVIK.Sync
             }
             catch (Exception webEx)
             {
-                // Any exception here becomes a PostException; a non-WebException passes null as
-                // inner.
-                throw new PostException("Can't connect to url", webEx as WebException);
+                // Any exception here becomes a PostException with it as inner; one that is not a
+                // WebException has no response.
+                throw new PostException("Can't connect to url", webEx);
             }
 
             // check for the return value "ok" to determine the final outcome of the post
