@@ -38,6 +38,8 @@ namespace BRIVAVIK.Sync
             }
             catch
             {
+                // Without its settings and log the worker cannot run; the caller gets the cause.
+                throw;
             }
         }
 
@@ -123,9 +125,9 @@ namespace BRIVAVIK.Sync
             //If file already exists, rename the existing backup appending a unique id to its name
             if (File.Exists(backUpFile))
             {
-                // The older backup is renamed with a 32-character hex GUID before ".xml"; the file
-                // name is lowercased, so ".XML" names match too.
-                File.Move(backUpFile, Path.Combine(Config.SyncServiceBackupFolderFullPath, Path.GetFileName(file).ToLower().Replace(".xml", "_" + Guid.NewGuid().ToString().Replace("-", "") + ".xml")));
+                // The older backup is renamed with a 32-character hex GUID before its extension; the
+                // file name is lowercased.
+                File.Move(backUpFile, Path.Combine(Config.SyncServiceBackupFolderFullPath, Path.GetFileNameWithoutExtension(file).ToLower() + "_" + Guid.NewGuid().ToString().Replace("-", "") + Path.GetExtension(file).ToLower()));
             }
             File.Move(file, backUpFile);
             VerboseLog("Backing up " + file);
@@ -154,12 +156,12 @@ namespace BRIVAVIK.Sync
                     using (var fo = File.Open(fullFilePath, FileMode.Open, FileAccess.Read, FileShare.None))
                     {
 
-                        // An empty entry, as from a trailing comma, returns false even if an
-                        // earlier URL already succeeded.
+                        // An empty entry, as from a trailing comma, ends the list; the file counts as
+                        // posted only if an earlier URL already succeeded.
                         if (string.IsNullOrEmpty(postUrl))
                         {
                             VerboseLog("Post URL is empty on the file. Aborting...");
-                            return false;
+                            return postResult;
                         }
 
                         using (var returnstream = new MemoryStream())
