@@ -10,13 +10,33 @@ namespace NoahSync4.Tests
         [Fact]
         public void OverrideWinsKeyByKeyAndMissingKeysGiveTheDefault()
         {
-            ConfigFiles.Write(ConfigFiles.Setting("SyncServicePostUrl", "http://shared/") + ConfigFiles.Setting("DefaultLocale", "en-GB"),
-                ConfigFiles.Setting("SyncServicePostUrl", "http://machine/"));
+            ConfigFiles.Write(ConfigFiles.Setting("SyncServicePostUrl", "http://shared/") + ConfigFiles.Setting("DefaultLocale", "en-GB")
+                + ConfigFiles.Setting("SyncServiceTimerIntervalInMilliseconds", "60000"), ConfigFiles.Setting("SyncServicePostUrl", "http://machine/"));
 
             Assert.Equal("http://machine/", Config.SyncServicePostUrl);
             Assert.Equal("en-GB", Config.DefaultLocale);
             Assert.Equal(20, Config.MaxLogFiles);
             Assert.Equal("NO_INSTALLATION_UID", Config.EvderiaInstallationUID);
+            Assert.Equal(60000, Config.SyncServiceTimerIntervalInMilliseconds);
+        }
+
+        [Fact]
+        public void AnUnreadableFileLosesNothingOfTheOther()
+        {
+            // a malformed override keeps the shared settings
+            ConfigFiles.Write(ConfigFiles.Setting("DefaultLocale", "en-GB"), null);
+            File.WriteAllText(Config.OverridenConfigFilePath, "<BRIVAVIK_Config>");
+            Assert.Equal("en-GB", Config.DefaultLocale);
+
+            // a fresh machine without the shared file, read before the setter, stores the setter's params
+            ConfigFiles.Write("", null);
+            File.Delete(Config.ConfigFilePath);
+            Assert.Equal("", Config.EvderiaID);
+            Config.SetInstallationParams("SN-2", "EXE");
+
+            XmlDocument saved = new XmlDocument();
+            saved.Load(Config.ConfigFilePath);
+            Assert.Equal("SN-2", saved.SelectSingleNode("//Setting[@Name='EvderiaID']/@Value").Value);
         }
 
         [Fact]

@@ -82,6 +82,22 @@ namespace NoahSync4.Tests
         }
 
         [Fact]
+        public void TheFilesMutexIsReleasedByWhoeverAcquiredItAndOnlyThen()
+        {
+            // a creator that never acquired it closes it without error, so the next one creates it anew
+            new SyncSvcFilesMutex().Dispose();
+            using (EvderiaMutex service = new SyncSvcFilesMutex())
+            {
+                Assert.True(service.MutexCreated);
+                // an opener, as Tools, that acquired it on its own thread releases it, so it is not abandoned
+                Thread tools = new Thread(() => { using (EvderiaMutex mutex = new SyncSvcFilesMutex()) mutex.WaitOne(1000); });
+                tools.Start();
+                tools.Join();
+                Assert.True(service.WaitOne(1000));
+            }
+        }
+
+        [Fact]
         public void ARejectedFileMovesToBackupKeepingTheOlderBackup()
         {
             File.WriteAllText(Backup("5.xml"), "older");

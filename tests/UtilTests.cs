@@ -43,6 +43,12 @@ namespace NoahSync4.Tests
         }
 
         [Fact]
+        public void ReplaceNonPrintableCharsReplacesControlCodesOnly()
+        {
+            Assert.Equal("\u0106wik \u0100?", Util.ReplaceNonPrintableChars("\u0106wik \u0100\u0007", "?"));
+        }
+
+        [Fact]
         public void ExtractZipFileRefusesAnEntryOutsideTheDestination()
         {
             string folder = NewFolder();

@@ -58,10 +58,8 @@ namespace EVDERIA.Common
         {
             get
             {
-                // Convert.ToInt16 throws OverflowException above 32767, so these millisecond and
-                // retry values must stay below that limit; a non-numeric value throws
-                // FormatException.
-                return Convert.ToInt16(ReadParam("EvderiaMutexRetries", "5"));
+                // A non-numeric value throws FormatException.
+                return Convert.ToInt32(ReadParam("EvderiaMutexRetries", "5"));
             }
         }
 
@@ -70,7 +68,7 @@ namespace EVDERIA.Common
             get
             {
                 // With the default of 3000 this gives a three-second wait.
-                return Convert.ToInt16(ReadParam("EvderiaMutexTimeoutInMilliseconds", "3000"));
+                return Convert.ToInt32(ReadParam("EvderiaMutexTimeoutInMilliseconds", "3000"));
             }
         }
 
@@ -79,7 +77,7 @@ namespace EVDERIA.Common
         {
             get
             {
-                return Convert.ToInt16(ReadParam("SyncServiceMutexTimeoutInMilliseconds", "3000"));
+                return Convert.ToInt32(ReadParam("SyncServiceMutexTimeoutInMilliseconds", "3000"));
             }
         }
 
@@ -87,7 +85,7 @@ namespace EVDERIA.Common
         {
             get
             {
-                return Convert.ToInt16(ReadParam("SyncServiceTimerIntervalInMilliseconds", "1500"));
+                return Convert.ToInt32(ReadParam("SyncServiceTimerIntervalInMilliseconds", "1500"));
             }
         }
 
@@ -467,8 +465,8 @@ namespace EVDERIA.Common
             {
                 try
                 {
-                    // If the shared file cannot be read, any override that was loaded is still
-                    // used, but _paramsDoc becomes an empty root.
+                    // If the shared file cannot be read, _paramsDoc becomes an empty Settings
+                    // document; if only the override cannot be read, the shared settings stay.
                     using (Stream stream = System.IO.File.OpenRead(ConfigFilePath))
                     {
                         _paramsDoc = new XmlDocument();
@@ -488,10 +486,12 @@ namespace EVDERIA.Common
                 catch (Exception e)
                 {
                     System.Diagnostics.EventLog.WriteEntry("BRIVAVIK", "Error reading configuration file.\n" + e.Message);
-                    _paramsDoc = new XmlDocument();
-                    // This fallback has no Settings element, so a later SetParam on this document
-                    // would fail when it looks for //Settings.
-                    _paramsDoc.LoadXml("<BRIVAVIK_Config/>");
+                    if (_paramsDoc == null || _paramsDoc.DocumentElement == null)
+                    {
+                        _paramsDoc = new XmlDocument();
+                        // Like SetParam's fallback, this one has Settings so that new nodes can be appended.
+                        _paramsDoc.LoadXml("<BRIVAVIK_Config><Settings/></BRIVAVIK_Config>");
+                    }
                 }
             }
 

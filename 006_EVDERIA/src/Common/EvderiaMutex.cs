@@ -17,6 +17,8 @@ namespace EVDERIA.Common
 
 		private bool OpenedExisting { get; set; }
 
+		private int timesAcquired;
+
 		public EvderiaMutex(string mutexName)
 		{
 			if (String.IsNullOrEmpty(mutexName))
@@ -37,7 +39,8 @@ namespace EVDERIA.Common
 			{
 				try
 				{
-					mutex = Mutex.OpenExisting(mutexName, MutexRights.Synchronize);
+					mutex.Close();
+					mutex = Mutex.OpenExisting(mutexName, MutexRights.Synchronize | MutexRights.Modify);
 					OpenedExisting = true;
 				}
 				catch
@@ -56,7 +59,10 @@ namespace EVDERIA.Common
 			if (!this.MutexCreated && !this.OpenedExisting)
 				throw new InvalidOperationException("Cannot wait for a non-created mutex!");
 
-			return mutex.WaitOne(millisencondsTimeOut, false);
+			if (!mutex.WaitOne(millisencondsTimeOut, false))
+				return false;
+			timesAcquired++;
+			return true;
 		}
 
 		/// <summary>
@@ -65,7 +71,7 @@ namespace EVDERIA.Common
 		/// </summary>
 		public bool IsSingleInstance()
 		{
-			return MutexCreated && mutex.WaitOne(0, false);
+			return MutexCreated && WaitOne(0);
 		}
 
 
@@ -76,9 +82,8 @@ namespace EVDERIA.Common
 		{
 			if (mutex != null)
 			{
-				// Releasing assumes the creator still holds the mutex; if it is not held,
-				// ReleaseMutex throws.
-				if (MutexCreated) 
+				// Each successful wait, by the creator or by an opener, is released once.
+				for (; timesAcquired > 0; timesAcquired--)
 					mutex.ReleaseMutex();
 				
 				mutex.Close();

@@ -44,9 +44,7 @@ namespace EVDERIA.Common
 			for (int i = 0; i < input.Length; i++)
 			{
 				char ch = input[i];
-				// The (byte) cast keeps only the low 8 bits, so characters such as U+0100 through
-				// U+011F are also replaced, not just control codes.
-				if ((byte)ch < 32)
+				if (ch < 32)
 				{
 					sb.Append(replaceWith);
 				}
