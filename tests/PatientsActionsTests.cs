@@ -166,6 +166,56 @@ namespace NoahSync4.Tests
         }
 
         [Fact]
+        public void ActionOfTheSessionKeepsWhatIsSetOnItAndIsCopiedWhole()
+        {
+            int patientID = AddPatient("Ada", "Lovelace");
+            using (BusinessAPI api = Connect())
+            {
+                int lockedBy;
+                api.SetCurrentPatientID(patientID, out lockedBy);
+                api.CurrentSession.Actions.AddAction(new Action { DataType = new DataType(7, 1), Description = "Audiogram", ModuleID = ModuleID });
+                api.ReloadCurrentPatient();
+                Action action = api.CurrentSession.Actions.Single();
+                Guid group = Guid.NewGuid();
+                action.ActionGroupGUID = group;
+                action.LastModifiedDate = new DateTime(2021, 3, 4);
+                Assert.Equal(group, action.ActionGroupGUID);
+                Assert.Equal(new DateTime(2021, 3, 4), action.LastModifiedDate);
+
+                api.ReloadCurrentPatient();
+                Assert.Equal("Audiogram", api.CurrentSession.Actions.Single().Copy().Description);
+            }
+        }
+
+        [Fact]
+        public void FilteredActionsStayReversed()
+        {
+            int patientID = AddPatient("Ada", "Lovelace");
+            using (BusinessAPI api = Connect())
+            {
+                int lockedBy;
+                api.SetCurrentPatientID(patientID, out lockedBy);
+                api.CurrentSession.Actions.AddAction(new Action { DataType = new DataType(7, 1), Description = "Left", ModuleID = ModuleID });
+                api.CurrentSession.Actions.AddAction(new Action { DataType = new DataType(7, 1), Description = "Right", ModuleID = ModuleID });
+                Actions actions = api.CurrentSession.Actions;
+                string[] order = actions.Select(a => a.Description).ToArray();
+
+                actions.Filter = a => !a.Hidden;
+                actions.Reverse();
+                Assert.Equal(2, actions.Count);
+                Assert.Equal(order.Reverse(), actions.Select(a => a.Description));
+            }
+        }
+
+        [Fact]
+        public void ClientWithoutAFirstNameSortsFirst()
+        {
+            List<Privevex.Noah.Common.Client> clients = new List<Privevex.Noah.Common.Client> { new Privevex.Noah.Common.Client(), new Privevex.Noah.Common.Client { FirstName = "Ada" } };
+            clients.Sort();
+            Assert.Null(clients[0].FirstName);
+        }
+
+        [Fact]
         public void ActionWithoutADataTypeIsNotRemoved()
         {
             int patientID = AddPatient("Ada", "Lovelace");
@@ -217,6 +267,7 @@ namespace NoahSync4.Tests
             using (BusinessAPI api = Connect())
             {
                 Assert.Equal(7, api.DataTypes.Item(0).Code);
+                Assert.Contains(api.DataTypes.Item(0).Copy(), new HashSet<Privevex.Noah.Common.DataType>(api.DataTypes));
                 Assert.Equal("Audiogram", api.ActionCategories.Item(0).Name);
                 Assert.Equal(1, api.ActionCategories.Single().Ear);
                 _noahClient.AddActionConverter(new ActionConverterData { CLSID = typeof(UpperCase).AssemblyQualifiedName, DataType = 7, FromDataFmt = 1, ToDataFmt = 2 });

@@ -230,6 +230,7 @@ namespace Privevex.Noah.Common
         /// Internal but not private constructor.
         /// This constructor is used to create copies.
         /// ReferencedActions arrays are shared with clone.
+        /// Properties the clone has not read yet are read from its client action first.
         /// </summary>
         /// <param Name="clone">Src object.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -239,6 +240,7 @@ namespace Privevex.Noah.Common
                 ExceptionHandler.ThrowException(
                     new InValidArgException("Specified action is null"));
 
+            clone.RetriveProperties();
             _InstanceID = clone._InstanceID;
 
             _actionGroup = clone._actionGroup;
@@ -274,7 +276,8 @@ namespace Privevex.Noah.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Action Copy()
         {
-            /// Copy action members of noah core object don't perform any request to NOAH engine. 
+            /// Copy action members of noah core object don't perform any request to NOAH engine beyond
+            /// reading what the clone has not loaded yet.
             /// Unlike NoahPatientBase, as example, wd perform copy with remote query in each case to
             /// retrive public, private contents.
             /// All items of NaohActionBase is copied on this objecte privately in constructor, including
@@ -326,7 +329,7 @@ namespace Privevex.Noah.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void Update(string description, short? devicetype, int? moduleid, byte[] publicdata, byte[] privatedata, IFastView fastView, int[] refactionids, DateTime? actionGroup, Guid? actionGroupGUID, DateTime ETag)
         {
-            bool is_suspend = ((Root)(this.GetRoot())).ETag_Generated_On_Off == false;
+            bool is_suspend = this.GetRoot() != null && ((Root)(this.GetRoot())).ETag_Generated_On_Off == false;
             if (is_suspend)
             {
                 this.ReportMessage("Resuming _OnOffForETagsGeneration by recieving event NCEventType.FieldContentChanged.", LogLevel.DEBUG, 11003);
@@ -350,7 +353,7 @@ namespace Privevex.Noah.Common
 #if DSC_TRACE
 						Trace.WriteLine(ex.Message, "Deadlock.");
 #endif
-                        if (ex.Message != "No messages currently available to be dequeued for this service")
+                        if (ex.Message != "No messages currently available to be dequeued for this service" || retryCount == 1)
                             throw;
 
                         --retryCount;
@@ -361,12 +364,12 @@ namespace Privevex.Noah.Common
             finally
             {
                 parent.ActionsLock.ReleaseReaderLock();
-            }
 
-            if (is_suspend)
-            {
-                this.ReportMessage("Suspend again to recieving event NCEventType.FieldContentChanged.", LogLevel.DEBUG, 11003);
-                ((Root)(this.GetRoot())).ETag_Generated_On_Off = false;
+                if (is_suspend)
+                {
+                    this.ReportMessage("Suspend again to recieving event NCEventType.FieldContentChanged.", LogLevel.DEBUG, 11003);
+                    ((Root)(this.GetRoot())).ETag_Generated_On_Off = false;
+                }
             }
         }
 
@@ -455,6 +458,9 @@ namespace Privevex.Noah.Common
             {
                 _actionGroupGUID = value;
 
+                if (noahActionReference != null)
+                    ((IObject)noahActionReference).Fields["ActionGroupGUID"] = value;
+
                 InvalidateCashedProperty("ActionGroupGUID");
             }
         }
@@ -477,6 +483,8 @@ namespace Privevex.Noah.Common
             internal set
             {
                 _createDate = value;
+                if (noahActionReference != null)
+                    ((IObject)noahActionReference).Fields["CreateDate"] = value;
                 InvalidateCashedProperty("_createDate");
             }
         }
@@ -603,6 +611,8 @@ namespace Privevex.Noah.Common
             set
             {
                 _lastModifiedDate = value;
+                if (noahActionReference != null)
+                    ((IObject)noahActionReference).Fields["LastModifiedDate"] = value;
                 InvalidateCashedProperty("_lastModifiedDate");
             }
         }
@@ -781,7 +791,7 @@ namespace Privevex.Noah.Common
         {
             if (other == null) return 1;
 
-            return _createDate.CompareTo(other._createDate);
+            return CreateDate.CompareTo(other.CreateDate);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -789,13 +799,13 @@ namespace Privevex.Noah.Common
         {
             if (ReferenceEquals(other, null)) return false;
 
-            return _createDate.Equals(other._createDate);
+            return CreateDate.Equals(other.CreateDate);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int GetHashCode()
         {
-            return this._createDate.GetHashCode();
+            return this.CreateDate.GetHashCode();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -301,8 +301,11 @@ namespace Privevex.Noah.Common
                 );
         }
 
-        //Suppress warning over overriding equals but not GetHashCode.  We use default GetHashCode behaviour, which is what we want.
-        #pragma warning disable 659
+        public override int GetHashCode()
+        {
+            // From the values Equals compares, so equal data types hash alike.
+            return (this.Code << 16) ^ (this.Format << 8) ^ this.FormatExt;
+        }
         #endregion
 
         #region Static methods

@@ -358,11 +358,11 @@ namespace Privevex.Noah.Common
 
 		/// <summary>
 		/// Ordering is by first name only; clients with equal first names compare as equal. A null
-		/// FirstName on this instance throws.
+		/// FirstName sorts first.
 		/// </summary>
 		public int CompareTo(Client other)
         {
-            return this.FirstName.CompareTo(other.FirstName);
+            return string.Compare(this.FirstName, other.FirstName);
         }
 
 		/// <summary>

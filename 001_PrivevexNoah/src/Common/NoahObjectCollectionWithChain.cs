@@ -121,20 +121,11 @@ namespace Privevex.Noah.Common
 		/// </summary>
 		public void Reverse()
         {
-            // Rebuilding first means a reversal of the filtered view is lost at the next rebuild
-            // (Count, enumeration or a replace), since the rebuild follows the unfiltered order
-            // again.
+            // The unfiltered list is reversed, so a filtered view rebuilt from it (Count,
+            // enumeration or a replace) keeps the reversal.
+            this.internalList.Reverse();
+            this.IsReversed = !this.IsReversed;
             this.UpdateFilteredCollection();
-            if (this.filteredCollection != null)
-            {
-                this.filteredCollection.Reverse();
-            }
-            else
-            {
-                this.internalList.Reverse();
-                // IsReversed tracks only reversals of the unfiltered list.
-                this.IsReversed = !this.IsReversed;
-            }
         }
 
 		/// <summary>
@@ -150,13 +141,11 @@ namespace Privevex.Noah.Common
                 item.Parent = this;
 
                 this.internalList.Add(item);
-            }
 
-            // Runs outside the lock, so the filter check and filtered insert are not synchronized
-            // with other writers.
-            if(this.filteredCollection != null && this.Filter(item))
-            {
-                this.filteredCollection.Add(item);
+                if(this.filteredCollection != null && this.Filter(item))
+                {
+                    this.filteredCollection.Add(item);
+                }
             }
 
         }
@@ -242,8 +231,7 @@ namespace Privevex.Noah.Common
         {
             get
             {
-                // Reading Count rebuilds the filtered list, so it costs a full pass and discards
-                // any reversal of the filtered view.
+                // Reading Count rebuilds the filtered list, so it costs a full pass.
                 this.UpdateFilteredCollection();
 
                 if(this.filteredCollection != null)
@@ -261,11 +249,14 @@ namespace Privevex.Noah.Common
 
         private void UpdateFilteredCollection()
         {
-            if (this.filteredCollection != null)
+            lock (this._syncRoot)
             {
-                this.filteredCollection = new List<T>(base.internalList.ConvertAll(clone => (T)clone));
+                if (this.filteredCollection != null)
+                {
+                    this.filteredCollection = new List<T>(base.internalList.ConvertAll(clone => (T)clone));
 
-                this.filteredCollection.RemoveAll(element => !this.Filter(element));
+                    this.filteredCollection.RemoveAll(element => !this.Filter(element));
+                }
             }
         }
 
@@ -297,10 +288,8 @@ namespace Privevex.Noah.Common
         {
             if (this.filteredCollection != null)
             {
-                // Enumeration rebuilds the view and clears IsReversed even though the underlying
-                // order is unchanged.
+                // Enumeration rebuilds the view from the list in its current order.
                 this.UpdateFilteredCollection();
-                this.IsReversed = false;
 
                 foreach (T element in this.filteredCollection)
                 {
