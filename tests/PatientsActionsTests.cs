@@ -166,29 +166,7 @@ namespace NoahSync4.Tests
         }
 
         [Fact]
-        public void ActionOfTheSessionKeepsWhatIsSetOnItAndIsCopiedWhole()
-        {
-            int patientID = AddPatient("Ada", "Lovelace");
-            using (BusinessAPI api = Connect())
-            {
-                int lockedBy;
-                api.SetCurrentPatientID(patientID, out lockedBy);
-                api.CurrentSession.Actions.AddAction(new Action { DataType = new DataType(7, 1), Description = "Audiogram", ModuleID = ModuleID });
-                api.ReloadCurrentPatient();
-                Action action = api.CurrentSession.Actions.Single();
-                Guid group = Guid.NewGuid();
-                action.ActionGroupGUID = group;
-                action.LastModifiedDate = new DateTime(2021, 3, 4);
-                Assert.Equal(group, action.ActionGroupGUID);
-                Assert.Equal(new DateTime(2021, 3, 4), action.LastModifiedDate);
-
-                api.ReloadCurrentPatient();
-                Assert.Equal("Audiogram", api.CurrentSession.Actions.Single().Copy().Description);
-            }
-        }
-
-        [Fact]
-        public void FilteredActionsStayReversed()
+        public void ActionsOfTheSessionKeepWhatIsSetOnThemAndAreCopiedWholeAndReversed()
         {
             int patientID = AddPatient("Ada", "Lovelace");
             using (BusinessAPI api = Connect())
@@ -196,10 +174,19 @@ namespace NoahSync4.Tests
                 int lockedBy;
                 api.SetCurrentPatientID(patientID, out lockedBy);
                 api.CurrentSession.Actions.AddAction(new Action { DataType = new DataType(7, 1), Description = "Left", ModuleID = ModuleID });
+                api.ReloadCurrentPatient();
+                Action action = api.CurrentSession.Actions.Single();
+                Guid group = Guid.NewGuid();
+                action.ActionGroupGUID = group;
+                action.LastModifiedDate = new DateTime(2021, 3, 4);
+                Assert.Equal(group, action.ActionGroupGUID);
+                Assert.Equal(new DateTime(2021, 3, 4), action.LastModifiedDate);
+                api.ReloadCurrentPatient();
+                Assert.Equal("Left", api.CurrentSession.Actions.Single().Copy().Description);
+
                 api.CurrentSession.Actions.AddAction(new Action { DataType = new DataType(7, 1), Description = "Right", ModuleID = ModuleID });
                 Actions actions = api.CurrentSession.Actions;
                 string[] order = actions.Select(a => a.Description).ToArray();
-
                 actions.Filter = a => !a.Hidden;
                 actions.Reverse();
                 Assert.Equal(2, actions.Count);
