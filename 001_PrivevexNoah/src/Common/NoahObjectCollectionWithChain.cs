@@ -121,11 +121,21 @@ namespace Privevex.Noah.Common
 		/// </summary>
 		public void Reverse()
         {
-            // The unfiltered list is reversed, so a filtered view rebuilt from it (Count,
-            // enumeration or a replace) keeps the reversal.
-            this.internalList.Reverse();
-            this.IsReversed = !this.IsReversed;
             this.UpdateFilteredCollection();
+            if (this.filteredCollection != null)
+            {
+                // The unfiltered list is reversed too, so a filtered view rebuilt from it (Count,
+                // enumeration or a replace) keeps the reversal.
+                this.internalList.Reverse();
+                this.IsReversed = !this.IsReversed;
+                this.filteredCollection.Reverse();
+            }
+            else
+            {
+                this.internalList.Reverse();
+                // IsReversed tracks reversals of the unfiltered list.
+                this.IsReversed = !this.IsReversed;
+            }
         }
 
 		/// <summary>
