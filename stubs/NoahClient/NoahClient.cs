@@ -1,4 +1,4 @@
-// Stand-in for the Noah client service, the process the business API (001_PrivevexNoah) connects to
+// Stand-in for the Noah client service, the process the business API (Privevex.Noah) connects to
 // over .NET remoting. Usage: NoahClient.exe [port] (8200 by default). It listens on 127.0.0.1 only,
 // publishes a NoahClientConnect at tcp://127.0.0.1:<port>/NoahClient, gives each connecting module
 // its own connection (INoahClient) with an instance id, keeps in memory what it is given and raises

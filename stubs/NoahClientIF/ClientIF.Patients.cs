@@ -1,5 +1,5 @@
 // Stands in for the part of Noah's Privevex.Noah.ClientIF assembly that the business API
-// (001_PrivevexNoah) uses for the current patient, its sessions and actions, unbound actions, data
+// (Privevex.Noah) uses for the current patient, its sessions and actions, unbound actions, data
 // types and action converters. The objects passed across are [Serializable] copies whose values are
 // named fields (IObject), as the business API reads them.
 using System;

@@ -1,5 +1,5 @@
 // Stands in for Noah's Privevex.Noah.ClientIF assembly (continued): the members and types the business
-// API (001_PrivevexNoah) uses for the HIPAA log, mobile apps and services, remote host names, console
+// API (Privevex.Noah) uses for the HIPAA log, mobile apps and services, remote host names, console
 // actions and messages to the clients, and the engine commands of its software update and remote log.
 using System;
 using NoahSystemCS_SharedLib;

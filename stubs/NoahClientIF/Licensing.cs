@@ -1,4 +1,4 @@
-// Stands in for Noah's Core.Licensing assembly: the licence types BusinessAPI.cs of 001_PrivevexNoah
+// Stands in for Noah's Core.Licensing assembly: the licence types BusinessAPI.cs of Privevex.Noah
 // names. Types only; the licence answer itself comes from the Noah client, which always refuses.
 namespace Core.Licensing
 {

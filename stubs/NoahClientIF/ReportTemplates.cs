@@ -1,5 +1,5 @@
 // Stands in for Noah's Privevex.Noah.ReportTemplatesRelease3 assembly: the report template
-// administrators record that BusinessAPI.DataAccessNoLogin of 001_PrivevexNoah reads back.
+// administrators record that BusinessAPI.DataAccessNoLogin of Privevex.Noah reads back.
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -1,4 +1,4 @@
-// Stands in for Noah's NoahSystemCS_SharedLib assembly: the types 001_PrivevexNoah uses from it
+// Stands in for Noah's NoahSystemCS_SharedLib assembly: the types Privevex.Noah uses from it
 // (NoahSoftwareUpdateAPI, NoahClassesUser). Only the types and members 001 calls are here.
 using System;
 

@@ -1,4 +1,4 @@
-// Stands in for Noah's Privevex.Noah.Common32 types that ModuleCategories.cs of 001_PrivevexNoah
+// Stands in for Noah's Privevex.Noah.Common32 types that ModuleCategories.cs of Privevex.Noah
 // uses; compiled as source into 001. Only the types and members 001 calls are here.
 using System;
 
