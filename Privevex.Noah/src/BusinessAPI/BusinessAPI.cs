@@ -182,8 +182,7 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			this.moduleListNew = null;
 
-			communication communication = new communication();
-			this.m_root = communication;
+			this.m_root = new communication();
 			this.m_root.WaitForLicenceCheck = true;
 			this.m_root.NewNoahClientEvent += new NoahClientToBSEventHandler(this.m_root_NewNoahClientEvent);
 			BusinessSystem.ActionEvent += this.BusinessSystem_ActionEvent;
@@ -520,40 +519,18 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         private void AddActions(object[] actions, Session session)
 		{
-			Object[] objArray = actions;
-			for (int i = 0; i < (int)objArray.Length; i++)
+			for (int i = 0; i < actions.Length; i++)
 			{
-                Action action = this.actionCategoriesCollection.NewActionFromIActionNP(objArray[i], this.modulesCollection, true);
+                Action action = this.actionCategoriesCollection.NewActionFromIActionNP(actions[i], this.modulesCollection, true);
                 Modules modules = this.modulesCollection;
-                if ((object)modules == null)
+                if (modules == null)
                 {
                     modules = new Modules();
                     this.modulesCollection = modules;
                 }
-                Modules modules1 = modules;
-                int moduleID = action.LastUpdateModule.ModuleID;
-                Modules modules2 = this.modulesCollection;
-                if (modules2 == null)
+                if (modules[action.LastUpdateModule.ModuleID, modules.ModuleVersion] == null)
                 {
-                    modules2 = new Modules();
-                    this.modulesCollection = modules2;
-                }
-                if (modules1[moduleID, modules2.ModuleVersion] == null)
-                {
-                    Modules modules3 = this.modulesCollection;
-                    if (modules3 == null)
-                    {
-                        modules3 = new Modules();
-                        this.modulesCollection = modules3;
-                    }
-                    Modules modules4 = modules3;
-                    Modules modules5 = this.modulesCollection;
-                    if (modules5 == null)
-                    {
-                        modules5 = new Modules();
-                        this.modulesCollection = modules5;
-                    }
-                    modules4.Add(modules5.NewModule(action.LastUpdateModule), true);
+                    modules.Add(modules.NewModule(action.LastUpdateModule), true);
                 }
                 this.AddAction(action, session);
             }
@@ -569,7 +546,6 @@ namespace Privevex.Noah.BusinessAPI
             this.GetActionConverters();
             if (string.IsNullOrEmpty(action.ConverterName))
             {
-                Action action1 = action;
                 // The converter is looked up by type code and class ID. When none matches, a
                 // default ActionConverter supplies the name.
                 ActionConverter actionConverter = this.actionConvertersCollection[action.TypeCode.ToString(), action.ClassIDCode];
@@ -577,7 +553,7 @@ namespace Privevex.Noah.BusinessAPI
                 {
                     actionConverter = new ActionConverter();
                 }
-                action1.ConverterName = actionConverter.Name;
+                action.ConverterName = actionConverter.Name;
             }
             // With no current patient, the first patient from the server becomes the target. An
             // empty patient list throws. Only the patient ID is copied into the new current
@@ -863,7 +839,6 @@ namespace Privevex.Noah.BusinessAPI
 		/// </summary>
 		private bool HandleEventFromNoahClient(BusinessAPIEventArg eventArg)
 		{
-			string str;
 			if (Enum.GetName(typeof(BusinessAPI.NOAHEventType), eventArg.EventType) != null)
 			{
 				BusinessAPI.log.Debug(Enum.GetName(typeof(BusinessAPI.NOAHEventType), eventArg.EventType));
@@ -1025,32 +1000,29 @@ namespace Privevex.Noah.BusinessAPI
 				case BusinessAPI.NOAHEventType.EnableEtona:
 				{
 					ModuleCloseArgServer moduleCloseArgServer = new ModuleCloseArgServer();
-					str = "";
 					string[] parameterStrings = new string[1];
-					parameterStrings[0] = str;
+					parameterStrings[0] = "";
 					moduleCloseArgServer.ParameterString = parameterStrings;
-					ModuleCloseArgServer moduleCloseArgServer1 = moduleCloseArgServer;
 					ModuleClosureCallWaiter closureWaiter = new ModuleClosureCallWaiter();
 					closureWaiter.CloseModule += new ModuleClosureCallbackDelegate(this.ModuleClosure_CloseModule);
 					ModuleCallClose moduleCallClose = new ModuleCallClose(closureWaiter.CloseModule);
 					// Asks the modules to close before the event is raised.
 					// ModuleClosure_CloseModule relays the close requests to the client.
-					if (this.m_root.SetNoahObject(moduleCloseArgServer1, moduleCallClose))
+					if (this.m_root.SetNoahObject(moduleCloseArgServer, moduleCallClose))
 					{
-						if (moduleCloseArgServer1.ModuleResponse == null)
+						if (moduleCloseArgServer.ModuleResponse == null)
 						{
 							this.BusinessAPIEvent(this, eventArg);
 							return false;
 						}
-						string str1 = moduleCloseArgServer1.ModuleResponse as string;
-						String str2 = str1;
-						if (str1 != null)
+						string response = moduleCloseArgServer.ModuleResponse as string;
+						if (response != null)
 						{
 							// When a module answers with a string, the event is passed to the
 							// client only if that string is "DeactivateICE.exe". Any other string
 							// drops the event. A null response, a non-string response, or a failed
 							// SetNoahObject call all pass the event on.
-							if (str2 != "DeactivateICE.exe")
+							if (response != "DeactivateICE.exe")
 							{
 								return false;
 							}
@@ -1243,8 +1215,7 @@ namespace Privevex.Noah.BusinessAPI
             this.GetManufactures();
             this.modulesCollection = this.modulesCollectionInitial.FilterModules(e.ModuleFilter, this.manufacturersCollection, this);
             BusinessAPIEventArg businessAPIEventArg = new BusinessAPIEventArg();
-			BusinessAPI.NOAHEventType eModuleFilterChanged = BusinessAPI.NOAHEventType.ModuleFilterChanged;
-			businessAPIEventArg.EventType = eModuleFilterChanged;
+			businessAPIEventArg.EventType = BusinessAPI.NOAHEventType.ModuleFilterChanged;
 			this.OnRaiseEvent(businessAPIEventArg);
 		}
 
@@ -1448,8 +1419,6 @@ namespace Privevex.Noah.BusinessAPI
 				throw new ArgumentException("Invalid AppType, License require '" + LicenseInfo.CompanyLicense.Type + "'.");
 			}
 
-			communication communication
-				= this.m_root;
             // A blank ServerName leaves LocationSelection unchanged. The port is applied only
             // together with a non-blank server name.
             if (!String.IsNullOrWhiteSpace(ServerName))
@@ -1614,10 +1583,9 @@ namespace Privevex.Noah.BusinessAPI
 		{
             User user = new User();
 			user.ID = userID;
-			User user1 = user;
-			bool ok = this.m_root.SetNoahObject(user1.TheUser, null);
-			user1.RefreshUser += new User.UserRefreshHandler(this.userObj_RefreshUser);
-			user1.Refresh();
+			bool ok = this.m_root.SetNoahObject(user.TheUser, null);
+			user.RefreshUser += new User.UserRefreshHandler(this.userObj_RefreshUser);
+			user.Refresh();
 			if (!ok)
 			{
 				return false;
