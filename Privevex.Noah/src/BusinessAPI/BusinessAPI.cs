@@ -146,7 +146,7 @@ namespace Privevex.Noah.BusinessAPI
 			x = 1
 		}
 
-		private bool? hIPAALogEnabled;
+		private bool? hipaaLogEnabled;
 
 		private static object PatientLock = new object();
 
@@ -709,16 +709,16 @@ namespace Privevex.Noah.BusinessAPI
 		private void GetManufactures()
 		{
 			this.m_root.GetManufactures();
-			Manufacturers manufacturer = new Manufacturers(this.m_root.InstanceID, this.m_root._manufacturers);
-			this.manufacturersCollection = manufacturer;
-			Managers.NoahManager.Manufacturers = manufacturer;
+			Manufacturers manufacturers = new Manufacturers(this.m_root.InstanceID, this.m_root._manufacturers);
+			this.manufacturersCollection = manufacturers;
+			Managers.NoahManager.Manufacturers = manufacturers;
 		}
 
 		private void GetModuleAliases()
 		{
 			this.m_root.GetModuleAliases();
-			ModuleAliases module = new ModuleAliases(this.m_root.InstanceID, this.m_root._moduleAliases);
-			this.moduleAliasesCollection = module;
+			ModuleAliases moduleAliases = new ModuleAliases(this.m_root.InstanceID, this.m_root._moduleAliases);
+			this.moduleAliasesCollection = moduleAliases;
 		}
 
 		private Module GetModuleFromID(int moduleId)
@@ -736,9 +736,9 @@ namespace Privevex.Noah.BusinessAPI
 		private void GetModuleCategories()
 		{
 			this.m_root.GetModuleCategories();
-			ModuleCategories module = new ModuleCategories(this.m_root.InstanceID, this.m_root._moduleCategories);
-			this.moduleCategoriesCollection = module;
-			Managers.NoahManager.ModuleCategories = module;
+			ModuleCategories moduleCategories = new ModuleCategories(this.m_root.InstanceID, this.m_root._moduleCategories);
+			this.moduleCategoriesCollection = moduleCategories;
+			Managers.NoahManager.ModuleCategories = moduleCategories;
 		}
 
 		private void GetRunningModules()
@@ -748,11 +748,11 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void GetUnboundActions()
 		{
-			UnboundActions unboundAction = new UnboundActions();
-			unboundAction.GetUnboundActions(this, this.actionConvertersCollection, this.modulesCollection);
-			unboundAction.UnBoundActionEvent += this.UnboundActions_UnBoundActionEvent;
+			UnboundActions unboundActions = new UnboundActions();
+			unboundActions.GetUnboundActions(this, this.actionConvertersCollection, this.modulesCollection);
+			unboundActions.UnBoundActionEvent += this.UnboundActions_UnBoundActionEvent;
 
-			this.unboundActionsCollection = unboundAction;
+			this.unboundActionsCollection = unboundActions;
 		}
 
 		/// <summary>
@@ -1606,18 +1606,18 @@ namespace Privevex.Noah.BusinessAPI
 
         public Boolean LogoffCurrentUserID(bool LogOffOnThisDevice)
         {
-            NCUserLogOff uSERLOGOFF_OPEN_SESSION;
+            NCUserLogOff logOff;
             // true logs off only the open session on this device; false logs off all sessions of
             // the user.
             if (LogOffOnThisDevice)
             {
-                uSERLOGOFF_OPEN_SESSION = NCUserLogOff.USERLOGOFF_OPEN_SESSION;
+                logOff = NCUserLogOff.USERLOGOFF_OPEN_SESSION;
             }
             else
             {
-                uSERLOGOFF_OPEN_SESSION = NCUserLogOff.USERLOGOFF_ALL_SESSIONS;
+                logOff = NCUserLogOff.USERLOGOFF_ALL_SESSIONS;
             }
-            this.m_root.LogOff(uSERLOGOFF_OPEN_SESSION);
+            this.m_root.LogOff(logOff);
             this.currentUserObj = null;
             return true;
         }
@@ -1725,8 +1725,8 @@ namespace Privevex.Noah.BusinessAPI
                    , StringComparison.OrdinalIgnoreCase))
             {
                 Privevex.Noah.ReportTemplatesRelease3.ReportTemplateAdmins rec = new Privevex.Noah.ReportTemplatesRelease3.ReportTemplateAdmins(null);
-                byte[] xx = result.DataBytes;
-                rec.Deserialize(ref xx);
+                byte[] bytes = result.DataBytes;
+                rec.Deserialize(ref bytes);
                 return rec;
             }
 
@@ -1758,7 +1758,7 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			// The nullable field tells "never set" apart from false. The getter reports false
 			// until the first call to HIPAALogEnable.
-			this.hIPAALogEnabled = new bool?(Enable);
+			this.hipaaLogEnabled = new bool?(Enable);
 			communication.HIPAALogEnable = Enable;
 			this.m_root.SetHIPAALogEnable(Enable);
 		}
@@ -1767,7 +1767,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             get
             {
-                return this.hIPAALogEnabled.GetValueOrDefault();
+                return this.hipaaLogEnabled.GetValueOrDefault();
             }
         }
         #endregion
@@ -1812,24 +1812,24 @@ namespace Privevex.Noah.BusinessAPI
         #region	HIPAALogActivity
         public List<HIPAALog> HIPAALogRetrieveRecs(DateTime StartDate, DateTime StopDate)
         {
-            List<HIPAALog> x = new List<HIPAALog>();
+            List<HIPAALog> logs = new List<HIPAALog>();
             foreach (HIPAALogRecord rec in this.m_root.HIPAALogRetrieveRecs(StartDate, StopDate, null))
             {
-                x.Add(HIPAALog.FromRecord(rec));
+                logs.Add(HIPAALog.FromRecord(rec));
             }
-            return x;
+            return logs;
         }
         #endregion
 
         #region	HIPAALogActivity
         public List<HIPAALog> HIPAALogRetrieveArchivedRecs(DateTime StartDate, DateTime StopDate, string archiveFile)
         {
-            List<HIPAALog> x = new List<HIPAALog>();
+            List<HIPAALog> logs = new List<HIPAALog>();
             foreach (HIPAALogRecord rec in this.m_root.HIPAALogRetrieveRecs(StartDate, StopDate, archiveFile))
             {
-                x.Add(HIPAALog.FromRecord(rec));
+                logs.Add(HIPAALog.FromRecord(rec));
             }
-            return x;
+            return logs;
         }
         #endregion
 
@@ -2029,36 +2029,36 @@ namespace Privevex.Noah.BusinessAPI
         {
             try
             {
-                string str = "NoahES";
+                string baseName = "NoahES";
                 // In remote access mode the folder and file names get a "_NoWin" suffix, for
                 // example "NoahES_NoWin_12".
                 if (Module.RemoteAccessMode)
                 {
-                    str = string.Concat(str, "_NoWin");
+                    baseName = string.Concat(baseName, "_NoWin");
                 }
                 IStaticCmds cmds = null;
-                object obj = this.m_root.StaticCommands(out cmds);
-                string str1 = cmds.NoahConsoleWebstationURL();
-                if (str1 != null)
+                this.m_root.StaticCommands(out cmds);
+                string url = cmds.NoahConsoleWebstationURL();
+                if (url != null)
                 {
                     int InstanceID = cmds.GetInstanceID();
                     // The server host in the web-station URL is replaced with localhost.
-                    str1 = str1.Replace(cmds.ServerNameFromWSUrl, "localhost");
-                    string str2 = string.Concat(str, "_", InstanceID);
-                    string str3 = Path.Combine(Path.GetTempPath(), str2);
+                    url = url.Replace(cmds.ServerNameFromWSUrl, "localhost");
+                    string name = string.Concat(baseName, "_", InstanceID);
+                    string folder = Path.Combine(Path.GetTempPath(), name);
                     // The folder under the temp path is per instance ID and is created on first
                     // use. The file is overwritten on each call.
-                    if (!Directory.Exists(str3))
+                    if (!Directory.Exists(folder))
                     {
-                        Directory.CreateDirectory(str3);
+                        Directory.CreateDirectory(folder);
                     }
-                    string str4 = Path.Combine(str3, string.Concat(str2, ".html"));
-                    StreamWriter streamWriter = new StreamWriter(str4, false);
-                    string str5 = string.Concat("<html><body onLoad=\"window.location='", str1, "'\"></body></html>");
-                    streamWriter.WriteLine(str5);
+                    string htmlFile = Path.Combine(folder, string.Concat(name, ".html"));
+                    StreamWriter streamWriter = new StreamWriter(htmlFile, false);
+                    string html = string.Concat("<html><body onLoad=\"window.location='", url, "'\"></body></html>");
+                    streamWriter.WriteLine(html);
                     streamWriter.Close();
                     streamWriter.Dispose();
-                    FileInfo fileInfo = new FileInfo(str4);
+                    FileInfo fileInfo = new FileInfo(htmlFile);
                     Process cProcess = new Process();
                     cProcess.StartInfo.FileName = "Explorer";
                     cProcess.StartInfo.Arguments = "\"" + fileInfo.FullName + "\"";
@@ -2557,7 +2557,7 @@ namespace Privevex.Noah.BusinessAPI
                     }
                 }
                 // Might as well do the local app itself
-                cmds.PutAcceptState(m_root.InstanceID, ConvertToAcceptState(m_root.InstanceID, (AcceptState)item));
+                cmds.PutAcceptState(m_root.InstanceID, ConvertToAcceptState(m_root.InstanceID, item));
             }
         }
 
@@ -2813,7 +2813,7 @@ namespace Privevex.Noah.BusinessAPI
                 return null;
             }
             Privevex.Noah.ClientIF.IDashboardAlert[] nCAlerts = ((Privevex.Noah.ClientIF.IDashboardAlert[])obj);
-            DashboardAlert[] alerts = new DashboardAlert[((Privevex.Noah.ClientIF.IDashboardAlert[])obj).Length];
+            DashboardAlert[] alerts = new DashboardAlert[nCAlerts.Length];
 
             for (int i = 0; i < nCAlerts.Length; i++)
             {
@@ -2836,11 +2836,11 @@ namespace Privevex.Noah.BusinessAPI
             // as its Resource. Any other value updates an existing alert.
             if (DashboardAlert.AlertSerialNumber == 0)
             {
-                if (!this.GetUserIDFromUserManager(out int num))
+                if (!this.GetUserIDFromUserManager(out int userID))
                 {
                     throw new Exception("Failed to get the resource aka. user id from user manager!");
                 }
-                DashboardAlert.Resource = num;
+                DashboardAlert.Resource = userID;
                 this.m_root.StaticCommands(out cmds);
                 cmds.AddDashboardAlert(this.ToNCDashboadAlert(DashboardAlert));
             }
