@@ -1332,7 +1332,7 @@ namespace Privevex.Noah.BusinessAPI
 		}
 		#endregion
 
-        #region P_BAPI_04  get number of clients currently connected to Noah
+        #region get number of clients currently connected to Noah
         public int GetNumberOfConnectedNoahClients()
         {
             int ret = m_root.GetNumberOfConnectedNoahClients();
@@ -1341,7 +1341,7 @@ namespace Privevex.Noah.BusinessAPI
         }
         #endregion
 
-        #region P_BAPI_05  get list of pc clients currently connected to Noah
+        #region get list of pc clients currently connected to Noah
         public List<ConnectedPcClientInfo> GetListOfConnectedPcClients()
         {
             var ret = m_root.GetListOfConnectedPcClients();
@@ -1912,7 +1912,7 @@ namespace Privevex.Noah.BusinessAPI
         }
 
         #endregion
-        #region P_BAPI_03 Noah Console Action Methods
+        #region Noah Console Action Methods
 
         #region Common Methods
 

@@ -1,7 +1,7 @@
 namespace Privevex.Noah.BusinessAPI
 {
     /// <summary>
-    /// The Noah client calls of the modules (job N5): launching a module and asking it to close.
+    /// The Noah client calls of the modules: launching a module and asking it to close.
     /// </summary>
     internal partial class communication
     {

@@ -354,8 +354,7 @@ namespace Privevex.Noah.BusinessAPI
             get { return _noahClientInstanceId; }
         }
 
-        // The members below are calls to the Noah client; the issues of the jobs N2-N7 finish those
-        // still returning defaults.
+        // The members below are calls to the Noah client.
         /// <summary>
         /// Connects (if not yet), asks the Noah client for its events and fills the caches; false
         /// when the Noah client cannot be reached.
