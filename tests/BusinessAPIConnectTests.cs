@@ -76,7 +76,7 @@ namespace NoahSync4.Tests
             {
                 ArgumentException e = Assert.Throws<ArgumentException>(() => api.Initialize(_callBack, (NoahAppType)3));
                 Assert.StartsWith("Invalid AppType, expected", e.Message);
-                Assert.Null(api.Communication._noahClient2);
+                Assert.Null(api.Communication._connectedNoahClient);
             }
         }
     }

@@ -29,7 +29,7 @@ namespace Privevex.Noah.BusinessAPI
         /// Backing connection for the _noahClient property; access to it should go through that
         /// property.
         /// </summary>
-        public INoahClient _noahClient2;
+        public INoahClient _connectedNoahClient;
         NoahClientConnect _connection;
         public int _noahClientInstanceId;
         IPatient _patient;
@@ -80,7 +80,7 @@ namespace Privevex.Noah.BusinessAPI
                 // The first use connects, so the location set before it is the one reached.
                 lock (NoahClientAccessLocker)
                 {
-                    if (_noahClient2 == null)
+                    if (_connectedNoahClient == null)
                     {
                         if (WaitForLicenceCheck)
                         {
@@ -88,12 +88,12 @@ namespace Privevex.Noah.BusinessAPI
                         }
                         SetUpRemoting(_serverName, _serverTCPPort, _appType, _bpiToken, _idPServerName, _idPPortNo);
                     }
-                    return _noahClient2;
+                    return _connectedNoahClient;
                 }
             }
             set
             {
-                _noahClient2 = value;
+                _connectedNoahClient = value;
             }
         }
 
@@ -205,10 +205,10 @@ namespace Privevex.Noah.BusinessAPI
                                    string BPIToken, string IdPServerName, int IdPPortNo)
         {
             _connection = GetNoahClientConnect(ServerName, ServerTCPPort);
-            _noahClient2 = _connection.Connect((long)AppType);
-            _noahClientInstanceId = _noahClient2.InstanceID;
+            _connectedNoahClient = _connection.Connect((long)AppType);
+            _noahClientInstanceId = _connectedNoahClient.InstanceID;
             Managers.NoahManager.instance.Connect(this);
-            _noahClient2.CallContext = ModuleInitialCallContext;
+            _connectedNoahClient.CallContext = ModuleInitialCallContext;
         }
 
         /// <summary>
@@ -247,13 +247,13 @@ namespace Privevex.Noah.BusinessAPI
         {
             lock (NoahClientAccessLocker)
             {
-                if (_noahClient2 == null)
+                if (_connectedNoahClient == null)
                 {
                     return;
                 }
                 try
                 {
-                    _noahClient2.Disconnect();
+                    _connectedNoahClient.Disconnect();
                 }
                 catch (SocketException)
                 {
@@ -263,7 +263,7 @@ namespace Privevex.Noah.BusinessAPI
                 {
                 }
                 Managers.NoahManager.instance.Disconnect(_noahClientInstanceId);
-                _noahClient2 = null;
+                _connectedNoahClient = null;
                 _connection = null;
             }
         }
