@@ -1352,7 +1352,7 @@ namespace Privevex.Noah.BusinessAPI
         #endregion
 
 
-        #region	GetPreference(const int, out bool)
+        #region	GetPreference(int, out object)
         public void GetPreference(int dwID, out object preference)
 		{
 			this.m_root.GetPreference(dwID, out preference, null);
@@ -1385,14 +1385,14 @@ namespace Privevex.Noah.BusinessAPI
         }
 		#endregion
 
-		#region	Initialize(string, bool, IBSCallBack)
+		#region	Initialize(IBSCallBack, NoahAppType)
 		public void Initialize(IBSCallBack callBack, NoahAppType AppType)
 		{
 			this.Initialize(null, null, callBack, AppType);
 		}
 		#endregion
 
-		#region	Initialize(string, bool, IBSCallBack)
+		#region	Initialize(string, int?, IBSCallBack, NoahAppType)
 		public void Initialize(string ServerName, int? ServerTCPPort, IBSCallBack callBack, NoahAppType AppType)
 		{
 			// This will call the other initialize() method with no BSI token.
@@ -1400,7 +1400,7 @@ namespace Privevex.Noah.BusinessAPI
         }
 		#endregion
 
-		#region	Initialize(string, bool, IBSCallBack)
+		#region	Initialize(string, int?, IBSCallBack, NoahAppType, string, string, int)
 		public void Initialize(string ServerName, int? ServerTCPPort, IBSCallBack callBack, NoahAppType AppType, string BPIToken, string IdPServerName, int IdPPortNo)
 		{
 			// The callback is subscribed before the AppType checks. If a check throws, the
@@ -1782,7 +1782,7 @@ namespace Privevex.Noah.BusinessAPI
 		}
 		#endregion
 
-		#region	HIPAALogPatientActivity(HIPAPatientActivityInf, string, string, object)
+		#region	HIPAALogPatientActivity(HIPAPatientActivityInf, string, string, int, string, object, string, string)
 		public void HIPAALogPatientActivity(HIPAPatientActivityInf ActivityInf, string PatientFirstName, string PatientLastName, int PatientID, string Notes, object ProprietaryData, string PatientMiddleName, string PatientNo)
 		{
 			Privevex.Noah.ClientIF.HIPAAActivityInf activityInf = HIPAALog.ConvertPatientActivityInf(ActivityInf);
@@ -1809,7 +1809,7 @@ namespace Privevex.Noah.BusinessAPI
 		}
 		#endregion
 
-        #region	HIPAALogActivity
+        #region	HIPAALogRetrieveRecs(DateTime, DateTime)
         public List<HIPAALog> HIPAALogRetrieveRecs(DateTime StartDate, DateTime StopDate)
         {
             List<HIPAALog> logs = new List<HIPAALog>();
@@ -1821,7 +1821,7 @@ namespace Privevex.Noah.BusinessAPI
         }
         #endregion
 
-        #region	HIPAALogActivity
+        #region	HIPAALogRetrieveArchivedRecs(DateTime, DateTime, string)
         public List<HIPAALog> HIPAALogRetrieveArchivedRecs(DateTime StartDate, DateTime StopDate, string archiveFile)
         {
             List<HIPAALog> logs = new List<HIPAALog>();
