@@ -441,9 +441,9 @@ namespace Privevex.Noah.BusinessAPI
             {
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionRemoved;
-                Action[] actionArray1 = new Action[1];
-                actionArray1[0] = (Action)arg.Action[0];
-                businessAPIEventArg.Actions = actionArray1;
+                Action[] actionArray = new Action[1];
+                actionArray[0] = (Action)arg.Action[0];
+                businessAPIEventArg.Actions = actionArray;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
                 businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
@@ -459,9 +459,9 @@ namespace Privevex.Noah.BusinessAPI
             {
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionRestored;
-                Action[] actionArray2 = new Action[1];
-                actionArray2[0] = (Action)arg.Action[0];
-                businessAPIEventArg.Actions = actionArray2;
+                Action[] actionArray = new Action[1];
+                actionArray[0] = (Action)arg.Action[0];
+                businessAPIEventArg.Actions = actionArray;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
                 businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
@@ -479,9 +479,9 @@ namespace Privevex.Noah.BusinessAPI
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionPurged;
                 Action action = new Action();
                 action.ID = arg.ActionID;
-                Action[] actionArray3 = new Action[1];
-                actionArray3[0] = action;
-                businessAPIEventArg.Actions = actionArray3;
+                Action[] actionArray = new Action[1];
+                actionArray[0] = action;
+                businessAPIEventArg.Actions = actionArray;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
                 businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
@@ -497,9 +497,9 @@ namespace Privevex.Noah.BusinessAPI
             {
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionUpdated;
-                Action[] actionArray4 = new Action[1];
-                actionArray4[0] = (Action)arg.Action[0];
-                businessAPIEventArg.Actions = actionArray4;
+                Action[] actionArray = new Action[1];
+                actionArray[0] = (Action)arg.Action[0];
+                businessAPIEventArg.Actions = actionArray;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
                 businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
@@ -569,10 +569,9 @@ namespace Privevex.Noah.BusinessAPI
                 }
                 else
                 {
-                    uint countPatient = 0;
                     uint countAction = 0;
-                    patients[(int)countPatient].GetActions(session, false, out countAction, this);
-                    currentPatientObj.ID = patients[(int)countPatient].ID;
+                    patients[0].GetActions(session, false, out countAction, this);
+                    currentPatientObj.ID = patients[0].ID;
                     session.PatientID = currentPatientObj.ID;
                     // A first patient with no actions in this session is logged as a warning but
                     // still receives the action.
@@ -1227,9 +1226,9 @@ namespace Privevex.Noah.BusinessAPI
 			}
 			// The loop walks backwards so that removing an item does not skip the next one.
 			// Starting at Length is covered by the bounds check inside.
-			for (int i = (int)this.modulesCollection.Length; i >= 0; i--)
+			for (int i = this.modulesCollection.Length; i >= 0; i--)
 			{
-                if (i < (int)this.modulesCollection.Length)
+                if (i < this.modulesCollection.Length)
                 {
                     Module item = this.modulesCollection[i];
                     if (e.RemovedModule.ModuleID != item.ModuleID)
@@ -1335,8 +1334,7 @@ namespace Privevex.Noah.BusinessAPI
         #region get number of clients currently connected to Noah
         public int GetNumberOfConnectedNoahClients()
         {
-            int ret = m_root.GetNumberOfConnectedNoahClients();
-            return ret;
+            return m_root.GetNumberOfConnectedNoahClients();
 
         }
         #endregion
@@ -1551,12 +1549,12 @@ namespace Privevex.Noah.BusinessAPI
 		{
             BusinessAPI.log.Debug("SetCurrentPatientID " + PatientID.ToString());
             Patient patient = this.NewCurrentPatient();
-			Privevex.Noah.ClientIF.SwitchPatientRes result_src = patient.SetCurrentPatientEx(PatientID, out LockedByUserID);
-            if (result_src == Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchOk)
+			Privevex.Noah.ClientIF.SwitchPatientRes result = patient.SetCurrentPatientEx(PatientID, out LockedByUserID);
+            if (result == Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchOk)
             {
                 this.SetCurrentPatient(patient);
             }
-			return ToBusinessAPISwitchPatientRes(result_src);
+			return ToBusinessAPISwitchPatientRes(result);
 		}
 
         private Patient NewCurrentPatient()
@@ -1634,8 +1632,8 @@ namespace Privevex.Noah.BusinessAPI
         public bool ValidateLogin(Guid TenantId, string LoginName, object Password, out int UserID)
         {
             UserID = 0;
-            NCUsers nCUsersClass = this.m_root.GetUsers();
-            bool ret = nCUsersClass.Login(LoginName, Password, TenantId, out int outUserId);
+            NCUsers users = this.m_root.GetUsers();
+            bool ret = users.Login(LoginName, Password, TenantId, out int outUserId);
             if (ret)
             {
                 UserID = outUserId;
@@ -2985,12 +2983,7 @@ namespace Privevex.Noah.BusinessAPI
 
         public IEnumerable<string> GetNamesForRemoteHost()
         {
-            var result = m_root.NameManagement.GetHostNames();
-            if (result == null)
-            {
-                return null;
-            }
-            return result;
+            return m_root.NameManagement.GetHostNames();
         }
 
         public IEnumerable<string> ClaimRemoteHostNames(string ownershipKey)
@@ -2998,12 +2991,7 @@ namespace Privevex.Noah.BusinessAPI
             NoahSystemUtilities noahSystemUtilities = new NoahSystemUtilities();
 
             // Will also take in to account the settings which are controlling domain consistency. default.
-            var result = noahSystemUtilities.ClaimRemoteHostNames_TakeIntoAccountDomainSettings(ownershipKey);
-            if (result == null)
-            {
-                return null;
-            }
-            return result;
+            return noahSystemUtilities.ClaimRemoteHostNames_TakeIntoAccountDomainSettings(ownershipKey);
         }
 
 
