@@ -2692,7 +2692,7 @@ namespace Privevex.Noah.BusinessAPI
 
         private DashboardAlert ToDataBAPIDashboadAlert(Privevex.Noah.ClientIF.IDashboardAlert NCAlert)
         {
-            System.Collections.ArrayList arrayLists = null;
+            System.Collections.ArrayList assignees = null;
             if (NCAlert.Assignees != null)
             {
                 List<AlertAssignee> alertAssignees = new List<AlertAssignee>();
@@ -2700,12 +2700,12 @@ namespace Privevex.Noah.BusinessAPI
                 {
                     alertAssignees.Add(ToBAPIAssignee(assignee));
                 }
-                arrayLists = alertAssignees.ToArrayList();
+                assignees = alertAssignees.ToArrayList();
             }
             // Timestamps become local time on the way in and UTC on the way out. ItemGroup must
             // parse as a Guid, or Guid.Parse throws. The serial number crosses between ulong and
             // long by cast.
-            DashboardAlert dashboardAlert = new DashboardAlert(NCAlert.GUID, (ulong)NCAlert.AlertSerialNumber, ToBAPIPriority(NCAlert.Priority), NCAlert.AddedTimestamp.ToLocalTime(), NCAlert.LastUpdateTimestamp.ToLocalTime(), NCAlert.UserDescription, NCAlert.SystemDescription, Guid.Parse(NCAlert.ItemGroup), NCAlert.ItemGUIDs.ToArrayList(), arrayLists, (int)NCAlert.ObsoletedStatus, NCAlert.AdditionalInformation, NCAlert.CompletionStatus, NCAlert.SystemRequestedAction, NCAlert.SystemRequestedActionParameters)
+            DashboardAlert dashboardAlert = new DashboardAlert(NCAlert.GUID, (ulong)NCAlert.AlertSerialNumber, ToBAPIPriority(NCAlert.Priority), NCAlert.AddedTimestamp.ToLocalTime(), NCAlert.LastUpdateTimestamp.ToLocalTime(), NCAlert.UserDescription, NCAlert.SystemDescription, Guid.Parse(NCAlert.ItemGroup), NCAlert.ItemGUIDs.ToArrayList(), assignees, (int)NCAlert.ObsoletedStatus, NCAlert.AdditionalInformation, NCAlert.CompletionStatus, NCAlert.SystemRequestedAction, NCAlert.SystemRequestedActionParameters)
             {
                 ExternalAlertId = NCAlert.ExternalAlertId
                 ,

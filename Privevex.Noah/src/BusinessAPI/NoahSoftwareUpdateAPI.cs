@@ -227,7 +227,7 @@ namespace Privevex.Noah.BusinessAPI
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetServerVersion()
         {
-            return default(string);
+            return null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -330,7 +330,7 @@ namespace Privevex.Noah.BusinessAPI
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetCollectComand(string fileName)
         {
-            return default(string);
+            return null;
         }        
     }
 }

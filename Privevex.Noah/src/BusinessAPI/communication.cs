@@ -194,7 +194,7 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         public override object InitializeLifetimeService()
         {
-            return default(object);
+            return null;
         }
 
         /// <summary>
