@@ -3006,7 +3006,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             IStaticCmds cmds;
             IMobileCnf mobCnf;
-            // copy data to ENRUIClient.IMobileCnf.
+            // copy data to ClientIF.IMobileCnf.
 
             m_root.StaticCommands(out cmds);
 
