@@ -146,7 +146,7 @@ namespace Privevex.Noah.BusinessAPI
 			x = 1
 		}
 
-		private bool? hIPAALogEnabled;
+		private bool? hipaaLogEnabled;
 
 		private static object PatientLock = new object();
 
@@ -182,8 +182,7 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			this.moduleListNew = null;
 
-			communication communication = new communication();
-			this.m_root = communication;
+			this.m_root = new communication();
 			this.m_root.WaitForLicenceCheck = true;
 			this.m_root.NewNoahClientEvent += new NoahClientToBSEventHandler(this.m_root_NewNoahClientEvent);
 			BusinessSystem.ActionEvent += this.BusinessSystem_ActionEvent;
@@ -442,9 +441,9 @@ namespace Privevex.Noah.BusinessAPI
             {
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionRemoved;
-                Action[] actionArray1 = new Action[1];
-                actionArray1[0] = (Action)arg.Action[0];
-                businessAPIEventArg.Actions = actionArray1;
+                Action[] actionArray = new Action[1];
+                actionArray[0] = (Action)arg.Action[0];
+                businessAPIEventArg.Actions = actionArray;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
                 businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
@@ -460,9 +459,9 @@ namespace Privevex.Noah.BusinessAPI
             {
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionRestored;
-                Action[] actionArray2 = new Action[1];
-                actionArray2[0] = (Action)arg.Action[0];
-                businessAPIEventArg.Actions = actionArray2;
+                Action[] actionArray = new Action[1];
+                actionArray[0] = (Action)arg.Action[0];
+                businessAPIEventArg.Actions = actionArray;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
                 businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
@@ -480,9 +479,9 @@ namespace Privevex.Noah.BusinessAPI
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionPurged;
                 Action action = new Action();
                 action.ID = arg.ActionID;
-                Action[] actionArray3 = new Action[1];
-                actionArray3[0] = action;
-                businessAPIEventArg.Actions = actionArray3;
+                Action[] actionArray = new Action[1];
+                actionArray[0] = action;
+                businessAPIEventArg.Actions = actionArray;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
                 businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
@@ -498,9 +497,9 @@ namespace Privevex.Noah.BusinessAPI
             {
                 businessAPIEventArg = new BusinessAPIEventArg();
                 businessAPIEventArg.EventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType.ActionUpdated;
-                Action[] actionArray4 = new Action[1];
-                actionArray4[0] = (Action)arg.Action[0];
-                businessAPIEventArg.Actions = actionArray4;
+                Action[] actionArray = new Action[1];
+                actionArray[0] = (Action)arg.Action[0];
+                businessAPIEventArg.Actions = actionArray;
                 businessAPIEventArg.Broadcast = false;
                 businessAPIEventArg.DisplayName = arg.DisplayName;
                 businessAPIEventArg.FirstNameRef = arg.FirstNameReference;
@@ -520,40 +519,18 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         private void AddActions(object[] actions, Session session)
 		{
-			Object[] objArray = actions;
-			for (int i = 0; i < (int)objArray.Length; i++)
+			for (int i = 0; i < actions.Length; i++)
 			{
-                Action action = this.actionCategoriesCollection.NewActionFromIActionNP(objArray[i], this.modulesCollection, true);
+                Action action = this.actionCategoriesCollection.NewActionFromIActionNP(actions[i], this.modulesCollection, true);
                 Modules modules = this.modulesCollection;
-                if ((object)modules == null)
+                if (modules == null)
                 {
                     modules = new Modules();
                     this.modulesCollection = modules;
                 }
-                Modules modules1 = modules;
-                int moduleID = action.LastUpdateModule.ModuleID;
-                Modules modules2 = this.modulesCollection;
-                if (modules2 == null)
+                if (modules[action.LastUpdateModule.ModuleID, modules.ModuleVersion] == null)
                 {
-                    modules2 = new Modules();
-                    this.modulesCollection = modules2;
-                }
-                if (modules1[moduleID, modules2.ModuleVersion] == null)
-                {
-                    Modules modules3 = this.modulesCollection;
-                    if (modules3 == null)
-                    {
-                        modules3 = new Modules();
-                        this.modulesCollection = modules3;
-                    }
-                    Modules modules4 = modules3;
-                    Modules modules5 = this.modulesCollection;
-                    if (modules5 == null)
-                    {
-                        modules5 = new Modules();
-                        this.modulesCollection = modules5;
-                    }
-                    modules4.Add(modules5.NewModule(action.LastUpdateModule), true);
+                    modules.Add(modules.NewModule(action.LastUpdateModule), true);
                 }
                 this.AddAction(action, session);
             }
@@ -569,7 +546,6 @@ namespace Privevex.Noah.BusinessAPI
             this.GetActionConverters();
             if (string.IsNullOrEmpty(action.ConverterName))
             {
-                Action action1 = action;
                 // The converter is looked up by type code and class ID. When none matches, a
                 // default ActionConverter supplies the name.
                 ActionConverter actionConverter = this.actionConvertersCollection[action.TypeCode.ToString(), action.ClassIDCode];
@@ -577,7 +553,7 @@ namespace Privevex.Noah.BusinessAPI
                 {
                     actionConverter = new ActionConverter();
                 }
-                action1.ConverterName = actionConverter.Name;
+                action.ConverterName = actionConverter.Name;
             }
             // With no current patient, the first patient from the server becomes the target. An
             // empty patient list throws. Only the patient ID is copied into the new current
@@ -593,10 +569,9 @@ namespace Privevex.Noah.BusinessAPI
                 }
                 else
                 {
-                    uint countPatient = 0;
                     uint countAction = 0;
-                    patients[(int)countPatient].GetActions(session, false, out countAction, this);
-                    currentPatientObj.ID = patients[(int)countPatient].ID;
+                    patients[0].GetActions(session, false, out countAction, this);
+                    currentPatientObj.ID = patients[0].ID;
                     session.PatientID = currentPatientObj.ID;
                     // A first patient with no actions in this session is logged as a warning but
                     // still receives the action.
@@ -733,16 +708,16 @@ namespace Privevex.Noah.BusinessAPI
 		private void GetManufactures()
 		{
 			this.m_root.GetManufactures();
-			Manufacturers manufacturer = new Manufacturers(this.m_root.InstanceID, this.m_root._manufacturers);
-			this.manufacturersCollection = manufacturer;
-			Managers.NoahManager.Manufacturers = manufacturer;
+			Manufacturers manufacturers = new Manufacturers(this.m_root.InstanceID, this.m_root._manufacturers);
+			this.manufacturersCollection = manufacturers;
+			Managers.NoahManager.Manufacturers = manufacturers;
 		}
 
 		private void GetModuleAliases()
 		{
 			this.m_root.GetModuleAliases();
-			ModuleAliases module = new ModuleAliases(this.m_root.InstanceID, this.m_root._moduleAliases);
-			this.moduleAliasesCollection = module;
+			ModuleAliases moduleAliases = new ModuleAliases(this.m_root.InstanceID, this.m_root._moduleAliases);
+			this.moduleAliasesCollection = moduleAliases;
 		}
 
 		private Module GetModuleFromID(int moduleId)
@@ -760,9 +735,9 @@ namespace Privevex.Noah.BusinessAPI
 		private void GetModuleCategories()
 		{
 			this.m_root.GetModuleCategories();
-			ModuleCategories module = new ModuleCategories(this.m_root.InstanceID, this.m_root._moduleCategories);
-			this.moduleCategoriesCollection = module;
-			Managers.NoahManager.ModuleCategories = module;
+			ModuleCategories moduleCategories = new ModuleCategories(this.m_root.InstanceID, this.m_root._moduleCategories);
+			this.moduleCategoriesCollection = moduleCategories;
+			Managers.NoahManager.ModuleCategories = moduleCategories;
 		}
 
 		private void GetRunningModules()
@@ -772,11 +747,11 @@ namespace Privevex.Noah.BusinessAPI
 
 		private void GetUnboundActions()
 		{
-			UnboundActions unboundAction = new UnboundActions();
-			unboundAction.GetUnboundActions(this, this.actionConvertersCollection, this.modulesCollection);
-			unboundAction.UnBoundActionEvent += this.UnboundActions_UnBoundActionEvent;
+			UnboundActions unboundActions = new UnboundActions();
+			unboundActions.GetUnboundActions(this, this.actionConvertersCollection, this.modulesCollection);
+			unboundActions.UnBoundActionEvent += this.UnboundActions_UnBoundActionEvent;
 
-			this.unboundActionsCollection = unboundAction;
+			this.unboundActionsCollection = unboundActions;
 		}
 
 		/// <summary>
@@ -863,7 +838,6 @@ namespace Privevex.Noah.BusinessAPI
 		/// </summary>
 		private bool HandleEventFromNoahClient(BusinessAPIEventArg eventArg)
 		{
-			string str;
 			if (Enum.GetName(typeof(BusinessAPI.NOAHEventType), eventArg.EventType) != null)
 			{
 				BusinessAPI.log.Debug(Enum.GetName(typeof(BusinessAPI.NOAHEventType), eventArg.EventType));
@@ -1025,32 +999,29 @@ namespace Privevex.Noah.BusinessAPI
 				case BusinessAPI.NOAHEventType.EnableEtona:
 				{
 					ModuleCloseArgServer moduleCloseArgServer = new ModuleCloseArgServer();
-					str = "";
 					string[] parameterStrings = new string[1];
-					parameterStrings[0] = str;
+					parameterStrings[0] = "";
 					moduleCloseArgServer.ParameterString = parameterStrings;
-					ModuleCloseArgServer moduleCloseArgServer1 = moduleCloseArgServer;
 					ModuleClosureCallWaiter closureWaiter = new ModuleClosureCallWaiter();
 					closureWaiter.CloseModule += new ModuleClosureCallbackDelegate(this.ModuleClosure_CloseModule);
 					ModuleCallClose moduleCallClose = new ModuleCallClose(closureWaiter.CloseModule);
 					// Asks the modules to close before the event is raised.
 					// ModuleClosure_CloseModule relays the close requests to the client.
-					if (this.m_root.SetNoahObject(moduleCloseArgServer1, moduleCallClose))
+					if (this.m_root.SetNoahObject(moduleCloseArgServer, moduleCallClose))
 					{
-						if (moduleCloseArgServer1.ModuleResponse == null)
+						if (moduleCloseArgServer.ModuleResponse == null)
 						{
 							this.BusinessAPIEvent(this, eventArg);
 							return false;
 						}
-						string str1 = moduleCloseArgServer1.ModuleResponse as string;
-						String str2 = str1;
-						if (str1 != null)
+						string response = moduleCloseArgServer.ModuleResponse as string;
+						if (response != null)
 						{
 							// When a module answers with a string, the event is passed to the
 							// client only if that string is "DeactivateICE.exe". Any other string
 							// drops the event. A null response, a non-string response, or a failed
 							// SetNoahObject call all pass the event on.
-							if (str2 != "DeactivateICE.exe")
+							if (response != "DeactivateICE.exe")
 							{
 								return false;
 							}
@@ -1243,8 +1214,7 @@ namespace Privevex.Noah.BusinessAPI
             this.GetManufactures();
             this.modulesCollection = this.modulesCollectionInitial.FilterModules(e.ModuleFilter, this.manufacturersCollection, this);
             BusinessAPIEventArg businessAPIEventArg = new BusinessAPIEventArg();
-			BusinessAPI.NOAHEventType eModuleFilterChanged = BusinessAPI.NOAHEventType.ModuleFilterChanged;
-			businessAPIEventArg.EventType = eModuleFilterChanged;
+			businessAPIEventArg.EventType = BusinessAPI.NOAHEventType.ModuleFilterChanged;
 			this.OnRaiseEvent(businessAPIEventArg);
 		}
 
@@ -1256,9 +1226,9 @@ namespace Privevex.Noah.BusinessAPI
 			}
 			// The loop walks backwards so that removing an item does not skip the next one.
 			// Starting at Length is covered by the bounds check inside.
-			for (int i = (int)this.modulesCollection.Length; i >= 0; i--)
+			for (int i = this.modulesCollection.Length; i >= 0; i--)
 			{
-                if (i < (int)this.modulesCollection.Length)
+                if (i < this.modulesCollection.Length)
                 {
                     Module item = this.modulesCollection[i];
                     if (e.RemovedModule.ModuleID != item.ModuleID)
@@ -1361,16 +1331,15 @@ namespace Privevex.Noah.BusinessAPI
 		}
 		#endregion
 
-        #region P_BAPI_04  get number of clients currently connected to Noah
+        #region get number of clients currently connected to Noah
         public int GetNumberOfConnectedNoahClients()
         {
-            int ret = m_root.GetNumberOfConnectedNoahClients();
-            return ret;
+            return m_root.GetNumberOfConnectedNoahClients();
 
         }
         #endregion
 
-        #region P_BAPI_05  get list of pc clients currently connected to Noah
+        #region get list of pc clients currently connected to Noah
         public List<ConnectedPcClientInfo> GetListOfConnectedPcClients()
         {
             var ret = m_root.GetListOfConnectedPcClients();
@@ -1381,7 +1350,7 @@ namespace Privevex.Noah.BusinessAPI
         #endregion
 
 
-        #region	GetPreference(const int, out bool)
+        #region	GetPreference(int, out object)
         public void GetPreference(int dwID, out object preference)
 		{
 			this.m_root.GetPreference(dwID, out preference, null);
@@ -1414,14 +1383,14 @@ namespace Privevex.Noah.BusinessAPI
         }
 		#endregion
 
-		#region	Initialize(string, bool, IBSCallBack)
+		#region	Initialize(IBSCallBack, NoahAppType)
 		public void Initialize(IBSCallBack callBack, NoahAppType AppType)
 		{
 			this.Initialize(null, null, callBack, AppType);
 		}
 		#endregion
 
-		#region	Initialize(string, bool, IBSCallBack)
+		#region	Initialize(string, int?, IBSCallBack, NoahAppType)
 		public void Initialize(string ServerName, int? ServerTCPPort, IBSCallBack callBack, NoahAppType AppType)
 		{
 			// This will call the other initialize() method with no BSI token.
@@ -1429,7 +1398,7 @@ namespace Privevex.Noah.BusinessAPI
         }
 		#endregion
 
-		#region	Initialize(string, bool, IBSCallBack)
+		#region	Initialize(string, int?, IBSCallBack, NoahAppType, string, string, int)
 		public void Initialize(string ServerName, int? ServerTCPPort, IBSCallBack callBack, NoahAppType AppType, string BPIToken, string IdPServerName, int IdPPortNo)
 		{
 			// The callback is subscribed before the AppType checks. If a check throws, the
@@ -1448,8 +1417,6 @@ namespace Privevex.Noah.BusinessAPI
 				throw new ArgumentException("Invalid AppType, License require '" + LicenseInfo.CompanyLicense.Type + "'.");
 			}
 
-			communication communication
-				= this.m_root;
             // A blank ServerName leaves LocationSelection unchanged. The port is applied only
             // together with a non-blank server name.
             if (!String.IsNullOrWhiteSpace(ServerName))
@@ -1582,12 +1549,12 @@ namespace Privevex.Noah.BusinessAPI
 		{
             BusinessAPI.log.Debug("SetCurrentPatientID " + PatientID.ToString());
             Patient patient = this.NewCurrentPatient();
-			Privevex.Noah.ClientIF.SwitchPatientRes result_src = patient.SetCurrentPatientEx(PatientID, out LockedByUserID);
-            if (result_src == Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchOk)
+			Privevex.Noah.ClientIF.SwitchPatientRes result = patient.SetCurrentPatientEx(PatientID, out LockedByUserID);
+            if (result == Privevex.Noah.ClientIF.SwitchPatientRes.patientSwitchOk)
             {
                 this.SetCurrentPatient(patient);
             }
-			return ToBusinessAPISwitchPatientRes(result_src);
+			return ToBusinessAPISwitchPatientRes(result);
 		}
 
         private Patient NewCurrentPatient()
@@ -1614,10 +1581,9 @@ namespace Privevex.Noah.BusinessAPI
 		{
             User user = new User();
 			user.ID = userID;
-			User user1 = user;
-			bool ok = this.m_root.SetNoahObject(user1.TheUser, null);
-			user1.RefreshUser += new User.UserRefreshHandler(this.userObj_RefreshUser);
-			user1.Refresh();
+			bool ok = this.m_root.SetNoahObject(user.TheUser, null);
+			user.RefreshUser += new User.UserRefreshHandler(this.userObj_RefreshUser);
+			user.Refresh();
 			if (!ok)
 			{
 				return false;
@@ -1638,18 +1604,18 @@ namespace Privevex.Noah.BusinessAPI
 
         public Boolean LogoffCurrentUserID(bool LogOffOnThisDevice)
         {
-            NCUserLogOff uSERLOGOFF_OPEN_SESSION;
+            NCUserLogOff logOff;
             // true logs off only the open session on this device; false logs off all sessions of
             // the user.
             if (LogOffOnThisDevice)
             {
-                uSERLOGOFF_OPEN_SESSION = NCUserLogOff.USERLOGOFF_OPEN_SESSION;
+                logOff = NCUserLogOff.USERLOGOFF_OPEN_SESSION;
             }
             else
             {
-                uSERLOGOFF_OPEN_SESSION = NCUserLogOff.USERLOGOFF_ALL_SESSIONS;
+                logOff = NCUserLogOff.USERLOGOFF_ALL_SESSIONS;
             }
-            this.m_root.LogOff(uSERLOGOFF_OPEN_SESSION);
+            this.m_root.LogOff(logOff);
             this.currentUserObj = null;
             return true;
         }
@@ -1666,8 +1632,8 @@ namespace Privevex.Noah.BusinessAPI
         public bool ValidateLogin(Guid TenantId, string LoginName, object Password, out int UserID)
         {
             UserID = 0;
-            NCUsers nCUsersClass = this.m_root.GetUsers();
-            bool ret = nCUsersClass.Login(LoginName, Password, TenantId, out int outUserId);
+            NCUsers users = this.m_root.GetUsers();
+            bool ret = users.Login(LoginName, Password, TenantId, out int outUserId);
             if (ret)
             {
                 UserID = outUserId;
@@ -1757,8 +1723,8 @@ namespace Privevex.Noah.BusinessAPI
                    , StringComparison.OrdinalIgnoreCase))
             {
                 Privevex.Noah.ReportTemplatesRelease3.ReportTemplateAdmins rec = new Privevex.Noah.ReportTemplatesRelease3.ReportTemplateAdmins(null);
-                byte[] xx = result.DataBytes;
-                rec.Deserialize(ref xx);
+                byte[] bytes = result.DataBytes;
+                rec.Deserialize(ref bytes);
                 return rec;
             }
 
@@ -1790,7 +1756,7 @@ namespace Privevex.Noah.BusinessAPI
 		{
 			// The nullable field tells "never set" apart from false. The getter reports false
 			// until the first call to HIPAALogEnable.
-			this.hIPAALogEnabled = new bool?(Enable);
+			this.hipaaLogEnabled = new bool?(Enable);
 			communication.HIPAALogEnable = Enable;
 			this.m_root.SetHIPAALogEnable(Enable);
 		}
@@ -1799,7 +1765,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             get
             {
-                return this.hIPAALogEnabled.GetValueOrDefault();
+                return this.hipaaLogEnabled.GetValueOrDefault();
             }
         }
         #endregion
@@ -1814,7 +1780,7 @@ namespace Privevex.Noah.BusinessAPI
 		}
 		#endregion
 
-		#region	HIPAALogPatientActivity(HIPAPatientActivityInf, string, string, object)
+		#region	HIPAALogPatientActivity(HIPAPatientActivityInf, string, string, int, string, object, string, string)
 		public void HIPAALogPatientActivity(HIPAPatientActivityInf ActivityInf, string PatientFirstName, string PatientLastName, int PatientID, string Notes, object ProprietaryData, string PatientMiddleName, string PatientNo)
 		{
 			Privevex.Noah.ClientIF.HIPAAActivityInf activityInf = HIPAALog.ConvertPatientActivityInf(ActivityInf);
@@ -1841,27 +1807,27 @@ namespace Privevex.Noah.BusinessAPI
 		}
 		#endregion
 
-        #region	HIPAALogActivity
+        #region	HIPAALogRetrieveRecs(DateTime, DateTime)
         public List<HIPAALog> HIPAALogRetrieveRecs(DateTime StartDate, DateTime StopDate)
         {
-            List<HIPAALog> x = new List<HIPAALog>();
+            List<HIPAALog> logs = new List<HIPAALog>();
             foreach (HIPAALogRecord rec in this.m_root.HIPAALogRetrieveRecs(StartDate, StopDate, null))
             {
-                x.Add(HIPAALog.FromRecord(rec));
+                logs.Add(HIPAALog.FromRecord(rec));
             }
-            return x;
+            return logs;
         }
         #endregion
 
-        #region	HIPAALogActivity
+        #region	HIPAALogRetrieveArchivedRecs(DateTime, DateTime, string)
         public List<HIPAALog> HIPAALogRetrieveArchivedRecs(DateTime StartDate, DateTime StopDate, string archiveFile)
         {
-            List<HIPAALog> x = new List<HIPAALog>();
+            List<HIPAALog> logs = new List<HIPAALog>();
             foreach (HIPAALogRecord rec in this.m_root.HIPAALogRetrieveRecs(StartDate, StopDate, archiveFile))
             {
-                x.Add(HIPAALog.FromRecord(rec));
+                logs.Add(HIPAALog.FromRecord(rec));
             }
-            return x;
+            return logs;
         }
         #endregion
 
@@ -1944,7 +1910,7 @@ namespace Privevex.Noah.BusinessAPI
         }
 
         #endregion
-        #region P_BAPI_03 Noah Console Action Methods
+        #region Noah Console Action Methods
 
         #region Common Methods
 
@@ -2061,36 +2027,36 @@ namespace Privevex.Noah.BusinessAPI
         {
             try
             {
-                string str = "NoahES";
+                string baseName = "NoahES";
                 // In remote access mode the folder and file names get a "_NoWin" suffix, for
                 // example "NoahES_NoWin_12".
                 if (Module.RemoteAccessMode)
                 {
-                    str = string.Concat(str, "_NoWin");
+                    baseName = string.Concat(baseName, "_NoWin");
                 }
                 IStaticCmds cmds = null;
-                object obj = this.m_root.StaticCommands(out cmds);
-                string str1 = cmds.NoahConsoleWebstationURL();
-                if (str1 != null)
+                this.m_root.StaticCommands(out cmds);
+                string url = cmds.NoahConsoleWebstationURL();
+                if (url != null)
                 {
                     int InstanceID = cmds.GetInstanceID();
                     // The server host in the web-station URL is replaced with localhost.
-                    str1 = str1.Replace(cmds.ServerNameFromWSUrl, "localhost");
-                    string str2 = string.Concat(str, "_", InstanceID);
-                    string str3 = Path.Combine(Path.GetTempPath(), str2);
+                    url = url.Replace(cmds.ServerNameFromWSUrl, "localhost");
+                    string name = string.Concat(baseName, "_", InstanceID);
+                    string folder = Path.Combine(Path.GetTempPath(), name);
                     // The folder under the temp path is per instance ID and is created on first
                     // use. The file is overwritten on each call.
-                    if (!Directory.Exists(str3))
+                    if (!Directory.Exists(folder))
                     {
-                        Directory.CreateDirectory(str3);
+                        Directory.CreateDirectory(folder);
                     }
-                    string str4 = Path.Combine(str3, string.Concat(str2, ".html"));
-                    StreamWriter streamWriter = new StreamWriter(str4, false);
-                    string str5 = string.Concat("<html><body onLoad=\"window.location='", str1, "'\"></body></html>");
-                    streamWriter.WriteLine(str5);
+                    string htmlFile = Path.Combine(folder, string.Concat(name, ".html"));
+                    StreamWriter streamWriter = new StreamWriter(htmlFile, false);
+                    string html = string.Concat("<html><body onLoad=\"window.location='", url, "'\"></body></html>");
+                    streamWriter.WriteLine(html);
                     streamWriter.Close();
                     streamWriter.Dispose();
-                    FileInfo fileInfo = new FileInfo(str4);
+                    FileInfo fileInfo = new FileInfo(htmlFile);
                     Process cProcess = new Process();
                     cProcess.StartInfo.FileName = "Explorer";
                     cProcess.StartInfo.Arguments = "\"" + fileInfo.FullName + "\"";
@@ -2589,7 +2555,7 @@ namespace Privevex.Noah.BusinessAPI
                     }
                 }
                 // Might as well do the local app itself
-                cmds.PutAcceptState(m_root.InstanceID, ConvertToAcceptState(m_root.InstanceID, (AcceptState)item));
+                cmds.PutAcceptState(m_root.InstanceID, ConvertToAcceptState(m_root.InstanceID, item));
             }
         }
 
@@ -2726,7 +2692,7 @@ namespace Privevex.Noah.BusinessAPI
 
         private DashboardAlert ToDataBAPIDashboadAlert(Privevex.Noah.ClientIF.IDashboardAlert NCAlert)
         {
-            System.Collections.ArrayList arrayLists = null;
+            System.Collections.ArrayList assignees = null;
             if (NCAlert.Assignees != null)
             {
                 List<AlertAssignee> alertAssignees = new List<AlertAssignee>();
@@ -2734,12 +2700,12 @@ namespace Privevex.Noah.BusinessAPI
                 {
                     alertAssignees.Add(ToBAPIAssignee(assignee));
                 }
-                arrayLists = alertAssignees.ToArrayList();
+                assignees = alertAssignees.ToArrayList();
             }
             // Timestamps become local time on the way in and UTC on the way out. ItemGroup must
             // parse as a Guid, or Guid.Parse throws. The serial number crosses between ulong and
             // long by cast.
-            DashboardAlert dashboardAlert = new DashboardAlert(NCAlert.GUID, (ulong)NCAlert.AlertSerialNumber, ToBAPIPriority(NCAlert.Priority), NCAlert.AddedTimestamp.ToLocalTime(), NCAlert.LastUpdateTimestamp.ToLocalTime(), NCAlert.UserDescription, NCAlert.SystemDescription, Guid.Parse(NCAlert.ItemGroup), NCAlert.ItemGUIDs.ToArrayList(), arrayLists, (int)NCAlert.ObsoletedStatus, NCAlert.AdditionalInformation, NCAlert.CompletionStatus, NCAlert.SystemRequestedAction, NCAlert.SystemRequestedActionParameters)
+            DashboardAlert dashboardAlert = new DashboardAlert(NCAlert.GUID, (ulong)NCAlert.AlertSerialNumber, ToBAPIPriority(NCAlert.Priority), NCAlert.AddedTimestamp.ToLocalTime(), NCAlert.LastUpdateTimestamp.ToLocalTime(), NCAlert.UserDescription, NCAlert.SystemDescription, Guid.Parse(NCAlert.ItemGroup), NCAlert.ItemGUIDs.ToArrayList(), assignees, (int)NCAlert.ObsoletedStatus, NCAlert.AdditionalInformation, NCAlert.CompletionStatus, NCAlert.SystemRequestedAction, NCAlert.SystemRequestedActionParameters)
             {
                 ExternalAlertId = NCAlert.ExternalAlertId
                 ,
@@ -2845,7 +2811,7 @@ namespace Privevex.Noah.BusinessAPI
                 return null;
             }
             Privevex.Noah.ClientIF.IDashboardAlert[] nCAlerts = ((Privevex.Noah.ClientIF.IDashboardAlert[])obj);
-            DashboardAlert[] alerts = new DashboardAlert[((Privevex.Noah.ClientIF.IDashboardAlert[])obj).Length];
+            DashboardAlert[] alerts = new DashboardAlert[nCAlerts.Length];
 
             for (int i = 0; i < nCAlerts.Length; i++)
             {
@@ -2868,11 +2834,11 @@ namespace Privevex.Noah.BusinessAPI
             // as its Resource. Any other value updates an existing alert.
             if (DashboardAlert.AlertSerialNumber == 0)
             {
-                if (!this.GetUserIDFromUserManager(out int num))
+                if (!this.GetUserIDFromUserManager(out int userID))
                 {
                     throw new Exception("Failed to get the resource aka. user id from user manager!");
                 }
-                DashboardAlert.Resource = num;
+                DashboardAlert.Resource = userID;
                 this.m_root.StaticCommands(out cmds);
                 cmds.AddDashboardAlert(this.ToNCDashboadAlert(DashboardAlert));
             }
@@ -3017,12 +2983,7 @@ namespace Privevex.Noah.BusinessAPI
 
         public IEnumerable<string> GetNamesForRemoteHost()
         {
-            var result = m_root.NameManagement.GetHostNames();
-            if (result == null)
-            {
-                return null;
-            }
-            return result;
+            return m_root.NameManagement.GetHostNames();
         }
 
         public IEnumerable<string> ClaimRemoteHostNames(string ownershipKey)
@@ -3030,12 +2991,7 @@ namespace Privevex.Noah.BusinessAPI
             NoahSystemUtilities noahSystemUtilities = new NoahSystemUtilities();
 
             // Will also take in to account the settings which are controlling domain consistency. default.
-            var result = noahSystemUtilities.ClaimRemoteHostNames_TakeIntoAccountDomainSettings(ownershipKey);
-            if (result == null)
-            {
-                return null;
-            }
-            return result;
+            return noahSystemUtilities.ClaimRemoteHostNames_TakeIntoAccountDomainSettings(ownershipKey);
         }
 
 
@@ -3050,7 +3006,7 @@ namespace Privevex.Noah.BusinessAPI
         {
             IStaticCmds cmds;
             IMobileCnf mobCnf;
-            // copy data to ENRUIClient.IMobileCnf.
+            // copy data to ClientIF.IMobileCnf.
 
             m_root.StaticCommands(out cmds);
 
