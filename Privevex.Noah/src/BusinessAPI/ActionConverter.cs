@@ -6,8 +6,6 @@ using NoahCommon = Privevex.Noah.Common;
 
 namespace Privevex.Noah.BusinessAPI
 {
-    using Noah = Privevex.Noah.ClientIF;
-
     /// <summary>
     /// Describes a converter from one data format to another for a single data type; the setters
     /// are internal, so callers outside this assembly see it as read-only.
@@ -128,13 +126,13 @@ namespace Privevex.Noah.BusinessAPI
         /// The list is handed to the base unchanged; only the instance id is kept here for trace
         /// output.
         /// </summary>
-        internal ActionConverters(int InstanceID, System.Collections.Generic.IList<Noah.IActionConverter> list) : base(list)
+        internal ActionConverters(int InstanceID, System.Collections.Generic.IList<ClientIF.IActionConverter> list) : base(list)
         {
             // this will always be a 1 based collection.
             m_InstanceID = InstanceID;
         }
 
-        internal ActionConverters() : this(0, new System.Collections.Generic.List<Noah.IActionConverter>())
+        internal ActionConverters() : this(0, new System.Collections.Generic.List<ClientIF.IActionConverter>())
         {
         }
 
@@ -170,10 +168,9 @@ namespace Privevex.Noah.BusinessAPI
             // Callers pass a one-based index; anything below 1 or above Count is rejected before
             // the base collection is touched.
             if (Index < 1 || Index > Count) throw new ArgumentOutOfRangeException("GetActionConvertersItem");
-            ActionConverter ret;
             // The base collection is zero-based, so one-based Index 1 reads base slot 0 and Index
             // Count reads slot Count - 1.
-            ret = (ActionConverter)base.Item(Index - 1);
+            ActionConverter ret = base.Item(Index - 1);
             System.Diagnostics.Debug.WriteLine("BusinessAPI leave: " + methodName);
             return ret;
         }
@@ -316,7 +313,7 @@ namespace Privevex.Noah.BusinessAPI
         {
         }
 
-        internal Actions(Session session, System.Collections.Generic.IList<Noah.IAction> list, Modules moduleList, MobileApps mobileApps)
+        internal Actions(Session session, System.Collections.Generic.IList<ClientIF.IAction> list, Modules moduleList, MobileApps mobileApps)
             : this(session == null ? 0 : session.InstanceID, list, moduleList, mobileApps, session)
         {
         }
@@ -349,7 +346,7 @@ namespace Privevex.Noah.BusinessAPI
             m_InstanceID = InstanceID;
         }
 
-        internal Actions(int InstanceID, System.Collections.Generic.IList<Noah.IAction> list, Modules moduleList, MobileApps mobileApps, Session session)
+        internal Actions(int InstanceID, System.Collections.Generic.IList<ClientIF.IAction> list, Modules moduleList, MobileApps mobileApps, Session session)
             : base(InstanceID, list, moduleList, mobileApps, session)
         {
             m_InstanceID = InstanceID;
@@ -364,10 +361,9 @@ namespace Privevex.Noah.BusinessAPI
             string methodName = MethodInfo.GetCurrentMethod().Name;
             Debug.WriteLine("BusinessAPI enter: " + methodName + ", m_InstanceID = " + m_InstanceID.
                 ToString() + ", Index = " + index.ToString());
-            string eventType = "DeleteAction";
                 // The index is converted from one-based to zero-based before the action at it is
                 // passed to the event.
-                OnEvent(eventType, base.Item(base.ConvertOneBasedToZeroBasedIndex(index)));
+                OnEvent("DeleteAction", base.Item(base.ConvertOneBasedToZeroBasedIndex(index)));
         }
 
         /// <summary>
@@ -378,10 +374,9 @@ namespace Privevex.Noah.BusinessAPI
         {
             string methodName = MethodInfo.GetCurrentMethod().Name;
             System.Diagnostics.Debug.WriteLine("BusinessAPI enter: " + methodName + ", m_InstanceID = " + m_InstanceID.ToString() + ", Index = " + index.ToString());
-            string eventType = "RestoreAction";
             try
             {
-                OnEvent(eventType, base.Item(base.ConvertOneBasedToZeroBasedIndex(index)));
+                OnEvent("RestoreAction", base.Item(base.ConvertOneBasedToZeroBasedIndex(index)));
             }
             catch (NoahNormalException ex)
             {
@@ -391,7 +386,7 @@ namespace Privevex.Noah.BusinessAPI
             catch (System.Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine("BusinessAPI leave: " + methodName + "<exception>");
-                throw (ActionsNonGenerateException)(new ActionsNonGenerateException(methodName, ex)).Intercept();
+                throw new ActionsNonGenerateException(methodName, ex).Intercept();
             }
         }
 
@@ -402,10 +397,9 @@ namespace Privevex.Noah.BusinessAPI
         {
             string methodName = System.Reflection.MethodInfo.GetCurrentMethod().Name;
             System.Diagnostics.Debug.WriteLine("BusinessAPI enter: " + methodName + ", m_InstanceID = " + m_InstanceID.ToString() + ", Index = " + index.ToString());
-            string eventType = "PurgeAction";
             try
             {
-                OnEvent(eventType, base.Item(base.ConvertOneBasedToZeroBasedIndex(index)));
+                OnEvent("PurgeAction", base.Item(base.ConvertOneBasedToZeroBasedIndex(index)));
             }
             catch (NoahNormalException ex)
             {
@@ -415,7 +409,7 @@ namespace Privevex.Noah.BusinessAPI
             catch (System.Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine("BusinessAPI leave: " + methodName + "<Exception>");
-                throw (ActionsNonGenerateException)(new ActionsNonGenerateException(methodName, ex)).Intercept();
+                throw new ActionsNonGenerateException(methodName, ex).Intercept();
             }
         }
 
@@ -452,9 +446,8 @@ namespace Privevex.Noah.BusinessAPI
             }
             catch (System.Exception ex)
             {
-                ActionsNonGenerateException excep = (ActionsNonGenerateException)
-                    new ActionsNonGenerateException("Actions.GetActionById", ex).Intercept();
-                throw InterfaceExceptionHelper.Wrapper(excep);
+                throw InterfaceExceptionHelper.Wrapper(
+                    new ActionsNonGenerateException("Actions.GetActionById", ex).Intercept());
 
             }
             return null;
@@ -466,34 +459,32 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         private void OnEvent(System.String eventType, Action action)
         {
-            Noah.IAction arg = action.MutableData;
+            ClientIF.IAction clientAction = action.MutableData;
 
             // The event context takes an array even for one action, so the single action is
             // wrapped in a one-element array.
             Action[] actions = new Action[] { action };
-            Noah.IAction[] actionData = (Noah.IAction[])(actions.Select(
-                delegate(Action a) { return a.WrappedAction; }).ToArray());
 
             Session sessionCB = Session.GetInstance(Instance);
             try
             {
                 // The context is set before validation and before the event is raised, so handlers
                 // read this event's actions and type.
-                sessionCB.EventContext = new Noah.BSEventContext(Session.GetInstance(Instance), this, actions, eventType);
+                sessionCB.EventContext = new ClientIF.BSEventContext(Session.GetInstance(Instance), this, actions, eventType);
 
                 // Only these event types trigger full validation; "AddAction" is not in the list,
                 // so actions added through AddAction or AddActions reach the business system
                 // without this check.
                 if (eventType.Equals(
                      "SaveAction") || eventType.Equals("DeleteAction") || eventType.Equals("RestoreAction") || eventType.Equals("PurgeAction") || eventType.Equals("UpdateAction"))
-                    arg.ValidateData(Noah.ActionValidationType.Full);
+                    clientAction.ValidateData(ClientIF.ActionValidationType.Full);
                 // The index sent to the business system comes from GetIndexOfThis, not from the
                 // action being processed.
                 OnEvent(eventType, GetIndexOfThis());
             }
             catch (NoahNormalException)
             {
-                sessionCB.LastValidationException = arg.ValidationException;
+                sessionCB.LastValidationException = clientAction.ValidationException;
                 throw;
             }
         }
@@ -504,10 +495,8 @@ namespace Privevex.Noah.BusinessAPI
         private void OnEvent(System.String eventType, int index)
         {
             Debug.WriteLine("BusinessAPI enter: " + MethodInfo.GetCurrentMethod().Name);
-            BSEventArgs Arg;
-            BusinessSystem BS = new BusinessSystem(this.m_InstanceID);
-            Arg = new BSEventArgs(BS, eventType, index);
-            BS.Internal_OnAction(Arg);
+            BusinessSystem businessSystem = new BusinessSystem(this.m_InstanceID);
+            businessSystem.Internal_OnAction(new BSEventArgs(businessSystem, eventType, index));
             Debug.WriteLine("BusinessAPI leave: " + MethodInfo.GetCurrentMethod().Name);
         }
         /// <summary>
@@ -516,19 +505,19 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         private void OnEvent(System.String eventType, Action[] actions)
         {
-            Noah.IAction[] arg = (Noah.IAction[])(actions.Select(
-                delegate(Action a) { return a.WrappedAction; }).ToArray());
+            ClientIF.IAction[] clientActions = actions.Select(
+                delegate(Action a) { return a.WrappedAction; }).ToArray();
             
             Session sessionCB = Session.GetInstance(Instance);
             try
             {
                 // This overload passes the session as the event source, where the single-action
                 // overload passes this collection.
-                sessionCB.EventContext = new Noah.BSEventContext(Session.GetInstance(Instance), sessionCB, actions, eventType);
+                sessionCB.EventContext = new ClientIF.BSEventContext(Session.GetInstance(Instance), sessionCB, actions, eventType);
 
                 if (eventType.Equals("SaveAction") || eventType.Equals("DeleteAction") || eventType.Equals("RestoreAction") || eventType.Equals("PurgeAction") || eventType.Equals("UpdateAction"))
-                    foreach (var a in arg)
-                        a.ValidateData(Noah.ActionValidationType.Full);
+                    foreach (var a in clientActions)
+                        a.ValidateData(ClientIF.ActionValidationType.Full);
                 OnEvent(eventType, GetIndexOfThis());
             }
             catch (NoahNormalException)
@@ -536,7 +525,7 @@ namespace Privevex.Noah.BusinessAPI
                 // Whichever action failed, the session records the validation exception of the
                 // first action in the array; an empty array throws IndexOutOfRangeException here
                 // instead of the original exception.
-                sessionCB.LastValidationException = arg[0].ValidationException;
+                sessionCB.LastValidationException = clientActions[0].ValidationException;
                 throw;
             }
         }
