@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Privevex.Noah.Common;
 using Privevex.Noah.Common.NoahIF;
-using System.Reflection;
 using System.Resources;
 using Privevex.Noah.Common.Data;
 
@@ -314,9 +313,9 @@ namespace Privevex.Noah.BusinessAPI
 
                 // The grandparent collection, when it is a Modules, is notified first so its
                 // listeners see the close before the direct parent.
-                Modules modsBusDependencies = m_Parent.Parent as Modules;
-                if (modsBusDependencies != null)
-                    modsBusDependencies.OnCloseModule(runningModule);
+                Modules grandParent = m_Parent.Parent as Modules;
+                if (grandParent != null)
+                    grandParent.OnCloseModule(runningModule);
 
                 m_Parent.OnCloseModule(runningModule);
             }

@@ -156,7 +156,7 @@ namespace Privevex.Noah.BusinessAPI
 							if (!(module.Manufacturer == null || modulesCollection.Item(i).Manufacturer.Code == 128 && (modulesCollection.Item(i).Code == 36 || modulesCollection.Item(i).Code == 1) || NoahApplication.Instance.DenyModuleGroup?.Length > 0 && Managers.NoahManager.ModulesInGroup(modulesCollection.Item(i).Code, NoahApplication.Instance.DenyModuleGroup) || !Managers.NoahManager.ModulesInGroup(modulesCollection.Item(i).Code, NoahApplication.Instance.AllowModuleGroup)))
 								base.Add(module);
 						}
-						catch(Exception e)
+						catch(Exception)
 						{}
 					}
 				}
@@ -321,7 +321,7 @@ namespace Privevex.Noah.BusinessAPI
 
 			for (int i = 0; i < list.Count; i++)
 			{
-				IModule module = (IModule) list[i];
+				IModule module = list[i];
 				Protocols protocols = new Protocols();
 
 				for (int j = 0; j < module.moduleAccessList.Length; j++)
@@ -357,9 +357,8 @@ namespace Privevex.Noah.BusinessAPI
 					path = String.Empty;
 				if (manfacturersList.Item(module.manufacturerID) != null)
 				{
-					// Index is set to int.MaxValue.
-					Module module1 = new Module(InstanceID, new DataTypes(InstanceID, new List<IDataDescr>(module.moduleCanMake)), new DataTypes(InstanceID, new List<IDataDescr>(module.moduleCanShow)), modCategory, module.typeName, module.moduleCode, module.helpPath, module.imcServer, module.installedDate, module.logoDLLPath, manfacturersList.Item(module.manufacturerID), module.moduleID, module.manufacturerModuleID, module.moduleName, path, module.printHandler, module.typeName, protocols, module.show, null, (NoahVersionType) module.noahVersion, this, 2147483647, module.moduleVersion, null);
-					module1.m_Module = module;
+					Module newModule = new Module(InstanceID, new DataTypes(InstanceID, new List<IDataDescr>(module.moduleCanMake)), new DataTypes(InstanceID, new List<IDataDescr>(module.moduleCanShow)), modCategory, module.typeName, module.moduleCode, module.helpPath, module.imcServer, module.installedDate, module.logoDLLPath, manfacturersList.Item(module.manufacturerID), module.moduleID, module.manufacturerModuleID, module.moduleName, path, module.printHandler, module.typeName, protocols, module.show, null, (NoahVersionType) module.noahVersion, this, int.MaxValue, module.moduleVersion, null);
+					newModule.m_Module = module;
 					
 					// The running count is the number of descriptors with this module's ID; a null
 					// list leaves it at zero.
@@ -367,15 +366,15 @@ namespace Privevex.Noah.BusinessAPI
 					{
 						foreach (IRunningModuleDescr item in listRunningModules)
 						{
-							if (item.ModuleID == module1.ModuleID)
+							if (item.ModuleID == newModule.ModuleID)
 							{
-								module1.RunningInstances = module1.RunningInstances + 1;
-								module1.AddModuleToListOfRunningModules(new RunningModule(item));
+								newModule.RunningInstances = newModule.RunningInstances + 1;
+								newModule.AddModuleToListOfRunningModules(new RunningModule(item));
 							}
 						}
 					}
 
-					base.Add(module1);
+					base.Add(newModule);
 				}
 			}
 		}
@@ -476,10 +475,9 @@ namespace Privevex.Noah.BusinessAPI
 			{
 				if (runningModule.IsStillAlive == true)
 				{
-					ModuleClosureArg moduleClosureArgs2 = new ModuleClosureArg(runningModule.ModuleID, runningModule.RunningModuleID);
 					// Invoke throws NullReferenceException when no handler is subscribed to
 					// CloseModule.
-					CloseModule.Invoke(this, moduleClosureArgs2);
+					CloseModule.Invoke(this, new ModuleClosureArg(runningModule.ModuleID, runningModule.RunningModuleID));
 				}
 			}
 		}
