@@ -107,8 +107,8 @@ namespace Privevex.Noah.BusinessAPI
             set
             {
                 actions = value;
-                if (((Common.Actions)actions).Parent != null)
-                    ((Session)((Common.Actions)actions).Parent).actions = new Actions(((Common.Actions)actions).Parent, value, value.GetType());
+                if (actions.Parent != null)
+                    actions.Parent.actions = new Actions(actions.Parent, value, value.GetType());
             }
         }
 
@@ -350,9 +350,6 @@ namespace Privevex.Noah.BusinessAPI
     }
 
     /// <summary>
-    /// Class for the representation of unbound actions
-    /// </summary>
-    /// <summary>
     /// An object that can be removed, restored and purged.
     /// </summary>
     internal interface UpdateableObject
@@ -362,6 +359,9 @@ namespace Privevex.Noah.BusinessAPI
         void Purge();
     }
 
+    /// <summary>
+    /// Class for the representation of unbound actions
+    /// </summary>
     public class UnboundAction : Common.UnboundAction, UpdateableObject
     {
         private bool m_IsRemoved;
@@ -534,9 +534,9 @@ namespace Privevex.Noah.BusinessAPI
         /// <summary>
         /// Returns the full module list unchanged, so every module counts as compatible.
         /// </summary>
-        private Modules GetCompatibleModules(Modules compleateModuleslist)
+        private Modules GetCompatibleModules(Modules completeModuleList)
         {
-            return compleateModuleslist;
+            return completeModuleList;
         }
         /// <summary>
         /// Get or Set the PublicData of the record
@@ -725,8 +725,7 @@ namespace Privevex.Noah.BusinessAPI
         /// <param name="unboundAction">The unbound action to add</param>
         public void AddUnBoundAction(UnboundAction unboundAction)
         {
-            UnboundAction unboundact = unboundAction;           
-            OnEvent("EventUnBoundActionAdded", unboundact);
+            OnEvent("EventUnBoundActionAdded", unboundAction);
 
         }
     }
