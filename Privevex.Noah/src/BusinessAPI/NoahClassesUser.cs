@@ -205,37 +205,37 @@ namespace Privevex.Noah.BusinessAPI
         /// </summary>
         internal static NoahESUser Create(NoahSystemCS_SharedLib.NoahESUser org)
         {
-            NoahESUser ps = new NoahESUser();
+            NoahESUser user = new NoahESUser();
 
             if (org.IsDeleted == false)
             {
-                ps.UserAccountId = org.UserAccountId;
-                ps.LegacyUserId = org.LegacyUserId;
-                ps.Initials = org.Initials;
-                ps.IsEmailVerified = org.IsEmailVerified;
-                ps.DefaultStoreId = org.DefaultStoreId;
-                ps.IsActive = org.IsActive;
-                ps.IsLocked = org.IsLocked;
-                ps.LastPasswordReset = org.LastPasswordReset;
-                ps.LastLogin = org.LastLogin;
-                ps.Created = org.Created;
-                ps.Updated = org.Updated;
-                ps.EmailAddress = org.EmailAddress;
+                user.UserAccountId = org.UserAccountId;
+                user.LegacyUserId = org.LegacyUserId;
+                user.Initials = org.Initials;
+                user.IsEmailVerified = org.IsEmailVerified;
+                user.DefaultStoreId = org.DefaultStoreId;
+                user.IsActive = org.IsActive;
+                user.IsLocked = org.IsLocked;
+                user.LastPasswordReset = org.LastPasswordReset;
+                user.LastLogin = org.LastLogin;
+                user.Created = org.Created;
+                user.Updated = org.Updated;
+                user.EmailAddress = org.EmailAddress;
                 // The role is converted by its numeric value. A value with no matching
                 // NoahESRoleId member is still kept as that number.
-                ps.NoahRoleId = (NoahESRoleId)org.NoahRoleId;
-                ps.FirstName = org.FirstName;
-                ps.MiddleName = org.MiddleName;
-                ps.LastName = org.LastName;
-                ps.Image = org.Image;
-                ps.Notes = org.Notes;
-                ps.PhoneNumber = org.PhoneNumber;
+                user.NoahRoleId = (NoahESRoleId)org.NoahRoleId;
+                user.FirstName = org.FirstName;
+                user.MiddleName = org.MiddleName;
+                user.LastName = org.LastName;
+                user.Image = org.Image;
+                user.Notes = org.Notes;
+                user.PhoneNumber = org.PhoneNumber;
             }
             else
             {
-                ps = null;
+                user = null;
             }
-            return ps;
+            return user;
         }
 
         public NoahESUser()
