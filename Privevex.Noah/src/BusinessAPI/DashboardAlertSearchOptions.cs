@@ -21,9 +21,6 @@ namespace Privevex.Noah.BusinessAPI
             this.Assignee = assignee;
         }
 
-        /// <summary>
-        /// Gets or sets the assignee for the alerts to search for. <see cref="AlertAssignee.NotSpecified"/> means all alerts
-        /// </summary>
         internal DashboardAlertSearchOptions(int InstanceID, bool archived, System.DateTime dateStart, System.DateTime dateEnd)
         {
             this.Archived = archived;
@@ -38,6 +35,9 @@ namespace Privevex.Noah.BusinessAPI
         public System.DateTime DateStart { get; set; }
         public System.DateTime DateEnd { get; set; }
 
+        /// <summary>
+        /// Gets or sets the assignee for the alerts to search for. <see cref="AlertAssignee.NotSpecified"/> means all alerts
+        /// </summary>
         public AlertAssignee Assignee
         {
             get;

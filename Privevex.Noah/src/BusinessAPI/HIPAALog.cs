@@ -95,9 +95,9 @@ namespace Privevex.Noah.BusinessAPI
             return ConvertActivityInf("User", ui);
         }
 
-        internal static Privevex.Noah.ClientIF.HIPAAActivityInf ConvertSystemActivityInf(Privevex.Noah.BusinessAPI.HIPAASystemActivityInf ui)
+        internal static Privevex.Noah.ClientIF.HIPAAActivityInf ConvertSystemActivityInf(Privevex.Noah.BusinessAPI.HIPAASystemActivityInf sai)
         {
-            return ConvertActivityInf("System", ui);
+            return ConvertActivityInf("System", sai);
         }
 
     }

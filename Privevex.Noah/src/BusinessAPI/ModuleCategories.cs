@@ -51,7 +51,7 @@ namespace Privevex.Noah.BusinessAPI
 			m_InstanceID = InstanceID;
 			for(int i = 0; i < list.Count; i++)
 			{
-				IModuleCategory interfaceModCat = (IModuleCategory) list[i];
+				IModuleCategory interfaceModCat = list[i];
 				ModuleCategory moduleCategory = new ModuleCategory(interfaceModCat.Code, interfaceModCat.Name, (int) interfaceModCat.Cardinality, this);
 				moduleCategory.CzechName = interfaceModCat.CzechName;
 				ModuleCategoriesList[interfaceModCat.Code] = interfaceModCat;

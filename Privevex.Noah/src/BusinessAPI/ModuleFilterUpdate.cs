@@ -1,5 +1,4 @@
 using System;
-using NS_BusinessAPI = Privevex.Noah.BusinessAPI;
 
 namespace Privevex.Noah.BusinessAPI
 {
@@ -12,7 +11,7 @@ namespace Privevex.Noah.BusinessAPI
 		/// <summary>
 		/// Writes the new filter to the console only.
 		/// </summary>
-		public void HandleTheFilterUpdate(object obj, NS_BusinessAPI.ModuleFilterEventArg e)
+		public void HandleTheFilterUpdate(object obj, ModuleFilterEventArg e)
         {
             Console.WriteLine("Display Module combo please! New filter is \r\n" + e.ModuleFilter.ToString());
         }

@@ -15,7 +15,7 @@ namespace Privevex.Noah.BusinessAPI
         /// Backing field for the Sessions property.
         /// </summary>
         private Sessions m_Sessions;
-        private IPatient m_PatientSessionList;
+        private IPatient m_ClientPatient;
         private Modules m_ClientSessionModuleList;
         private MobileApps m_MobileApps;
         /// <summary>
@@ -67,7 +67,7 @@ namespace Privevex.Noah.BusinessAPI
         internal void SetDemograhicData(int InstanceID, IPatient patient)
         {
             m_InstanceID = InstanceID;
-            m_PatientSessionList = patient;
+            m_ClientPatient = patient;
             Ipatient = patient;
             m_Sessions = null;
             IObject data = patient as IObject;
@@ -89,7 +89,7 @@ namespace Privevex.Noah.BusinessAPI
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeSessions()
         {
-            PatientData patientData = m_PatientSessionList as PatientData;
+            PatientData patientData = m_ClientPatient as PatientData;
             m_Sessions = new Sessions(m_InstanceID, patientData == null ? new System.Collections.Generic.List<ISession>() : new System.Collections.Generic.List<ISession>(patientData.Sessions), m_ClientSessionModuleList, m_MobileApps, this);
         }
 
@@ -112,17 +112,17 @@ namespace Privevex.Noah.BusinessAPI
             }
         }
 
-        internal IPatient PatientSessionList
+        internal IPatient ClientPatient
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return m_PatientSessionList;
+                return m_ClientPatient;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                m_PatientSessionList = value;
+                m_ClientPatient = value;
             }
         }
 
