@@ -85,7 +85,7 @@ namespace Privevex.Noah.Common
             }
             if (!_propertyCached.ContainsKey("_description"))
             {
-                _description = (string)((IFastView)noahActionReference.FastView).Contents;
+                _description = noahActionReference.FastView.Contents;
                 _propertyCached.Add("_description", true);
             }
             if (!_propertyCached.ContainsKey("actionGroup"))
@@ -131,17 +131,17 @@ namespace Privevex.Noah.Common
             }
             if (!_propertyCached.ContainsKey("_privateData"))
             {
-                _privateData = (_dataType.IsXML ? ((IFastView)noahActionReference.FastView).PrivateContents : null);
+                _privateData = (_dataType.IsXML ? noahActionReference.FastView.PrivateContents : null);
                 _propertyCached.Add("_privateData", true);
             }
             if (!_propertyCached.ContainsKey("_publicData"))
             {
-                _publicData = (_dataType.IsXML ? ((IFastView)noahActionReference.FastView).PublicContents : null);
+                _publicData = (_dataType.IsXML ? noahActionReference.FastView.PublicContents : null);
                 _propertyCached.Add("_publicData", true);
             }
             if (!_propertyCached.ContainsKey("_fastView"))
             {
-                _fastView = new FastView(this, _dataType, (IFastView)noahActionReference.FastView, GetRoot());
+                _fastView = new FastView(this, _dataType, noahActionReference.FastView, GetRoot());
                 _propertyCached.Add("_fastView", true);
             }
             if (!_propertyCached.ContainsKey("ActionGroupGUID"))
@@ -638,7 +638,7 @@ namespace Privevex.Noah.Common
                 _moduleID = value;
 
                 if (noahActionReference != null)
-                    ((IObject)noahActionReference).Fields["ModuleID"] = (int)value;
+                    ((IObject)noahActionReference).Fields["ModuleID"] = value;
 
                 InvalidateCashedProperty("moduleID");
             }
