@@ -329,11 +329,11 @@ namespace Privevex.Noah.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void Update(string description, short? devicetype, int? moduleid, byte[] publicdata, byte[] privatedata, IFastView fastView, int[] refactionids, DateTime? actionGroup, Guid? actionGroupGUID, DateTime ETag)
         {
-            bool is_suspend = this.GetRoot() != null && this.GetRoot().ETag_Generated_On_Off == false;
+            bool is_suspend = this.GetRoot() != null && this.GetRoot().ETagGenerationOn == false;
             if (is_suspend)
             {
                 this.ReportMessage("Resuming _OnOffForETagsGeneration by recieving event NCEventType.FieldContentChanged.", LogLevel.DEBUG, 11003);
-                this.GetRoot().ETag_Generated_On_Off = true;
+                this.GetRoot().ETagGenerationOn = true;
             }
 
             int retryCount = Root._DEADLOCK_VICTIM_RETRY_COUNT;
@@ -368,7 +368,7 @@ namespace Privevex.Noah.Common
                 if (is_suspend)
                 {
                     this.ReportMessage("Suspend again to recieving event NCEventType.FieldContentChanged.", LogLevel.DEBUG, 11003);
-                    this.GetRoot().ETag_Generated_On_Off = false;
+                    this.GetRoot().ETagGenerationOn = false;
                 }
             }
         }

@@ -43,7 +43,7 @@ namespace Privevex.Noah.Common
         /// <summary>
         /// False while ETag generation on field-content events is suspended.
         /// </summary>
-        internal bool ETag_Generated_On_Off = true;
+        internal bool ETagGenerationOn = true;
         #endregion
         #region local properties
 
