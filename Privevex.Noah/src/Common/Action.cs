@@ -156,8 +156,8 @@ namespace Privevex.Noah.Common
                 {
                     //! Further code maximize an extraction ETag from the received IAction action object and;
                     //  It may be using in Synchronization process by Push/Pull actions.
-                    Root rt = GetRoot();
-                    if (rt != null)
+                    Root root = GetRoot();
+                    if (root != null)
                     {
                         try
                         {
@@ -166,7 +166,7 @@ namespace Privevex.Noah.Common
                             byte[] actionsBytes = _publicData == null ? null : this._fastView.table.getPublicXMLFromBytes(this._publicData);
                             if (actionsBytes != null)
                             {
-                                DeletedActions deleted = new DeletedActions(actionsBytes, rt);
+                                DeletedActions deleted = new DeletedActions(actionsBytes, root);
                                 if ((deleted != null) && (deleted.Count > 0))
                                 {
                                     ETag = (deleted[0].ETag != DateTime.MinValue) ? deleted[0].ETag : deleted[0]._lastModifiedDate;

@@ -69,20 +69,20 @@ namespace Privevex.Noah.Common
                 this._actionGroupGUID = null;
             this._userGUID = new Guid(unboundAction.UserGUID);
             // The client's unbound actions carry the other values as an action does.
-            IAction data = unboundAction as IAction;
-            if (data != null)
+            IAction action = unboundAction as IAction;
+            if (action != null)
             {
-                this._createDate = data.CreateDate;
-                this._lastModifiedDate = data.LastModifiedDate;
-                this._deviceType = data.DeviceType;
-                this._hidden = data.Hidden;
-                this._moduleID = data.ModuleID;
-                this._userInitials = data.UserInitials;
-                this._description = data.FastView.Contents;
-                this._publicData = data.FastView.PublicContents;
-                this._privateData = data.FastView.PrivateContents;
-                this._dataType = new BusinessAPI.DataType(InstanceID, data);
-                this._actionGroup = (DateTime)((IObject)data).Fields["ActionGroup"];
+                this._createDate = action.CreateDate;
+                this._lastModifiedDate = action.LastModifiedDate;
+                this._deviceType = action.DeviceType;
+                this._hidden = action.Hidden;
+                this._moduleID = action.ModuleID;
+                this._userInitials = action.UserInitials;
+                this._description = action.FastView.Contents;
+                this._publicData = action.FastView.PublicContents;
+                this._privateData = action.FastView.PrivateContents;
+                this._dataType = new BusinessAPI.DataType(InstanceID, action);
+                this._actionGroup = (DateTime)((IObject)action).Fields["ActionGroup"];
             }
         }
 
