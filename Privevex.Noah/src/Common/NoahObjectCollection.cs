@@ -127,7 +127,7 @@ namespace Privevex.Noah.Common
         /// </summary>
         public virtual int Count
         {
-            get { this.internalList = internalList; return this.internalList.Count; }
+            get { return this.internalList.Count; }
         }
         #endregion
 

@@ -72,7 +72,7 @@ namespace Privevex.Noah.Common
                 {
                     // Builds a snapshot of the unfiltered list; later Adds keep it in sync, and
                     // Count, Reverse and enumeration rebuild it.
-                    this.filteredCollection = new List<T>(base.internalList.ConvertAll(clone => (T)clone));
+                    this.filteredCollection = new List<T>(base.internalList);
                     this.filteredCollection.RemoveAll(element => !this.Filter(element));
                 }
                 else
@@ -263,7 +263,7 @@ namespace Privevex.Noah.Common
             {
                 if (this.filteredCollection != null)
                 {
-                    this.filteredCollection = new List<T>(base.internalList.ConvertAll(clone => (T)clone));
+                    this.filteredCollection = new List<T>(base.internalList);
 
                     this.filteredCollection.RemoveAll(element => !this.Filter(element));
                 }
