@@ -69,7 +69,7 @@ namespace Privevex.Noah.Common
         }
 
         /// <summary>
-        /// Guards the actions while one of them is updated.
+        /// Turns a one-based position into a zero-based one.
         /// </summary>
         internal int ConvertOneBasedToZeroBasedIndex(int index)
         {

@@ -18,7 +18,7 @@ namespace Privevex.Noah.Common
         [SuppressMessage("Microsoft.Usage", "CA2213:DisposableFieldsShouldBeDisposed")]
         private Root _root;
         /// <summary>
-        /// Not assigned by any constructor shown, so it stays Guid.Empty.
+        /// Not assigned by any constructor, so it stays Guid.Empty.
         /// </summary>
         private Guid _guid;
 
@@ -28,7 +28,7 @@ namespace Privevex.Noah.Common
         /// <summary>NOAH PatientReference</summary>
         internal NOAHIF.IPatient noahPatientReference;
 
-        /// <summary>str Cache</summary>
+        /// <summary>Property Cache</summary>
         private Dictionary<string, bool> _propertyCached;
 
         /// <summary>Address1</summary>

@@ -21,7 +21,7 @@ namespace Privevex.Noah.Common
         internal RootEventHandler _moduleServerCallBack;
 
         /// <summary>
-        /// Kept from construction and not changed afterwards by the code shown.
+        /// Kept from construction and not changed afterwards.
         /// </summary>
         private int _InstanceID = 0;
         private bool _remotingInitialized = false;

@@ -48,7 +48,7 @@ namespace Privevex.Noah.Exceptions
         #region Public Properties
 
         /// <summary>
-        /// Always returns null; internalTime is never read or written by the shown code.
+        /// Always returns null; internalTime is never read or written here.
         /// </summary>
         public string Time
         {
