@@ -562,9 +562,6 @@ namespace Privevex.Noah.Common
     }
 
     /// <summary>
-    /// Represents a manufacturer.
-    /// </summary>
-    /// <summary>
     /// Keeps the public XML read from a FastView, so the last one can be dropped again.
     /// </summary>
     internal class FastViewTable
@@ -584,6 +581,9 @@ namespace Privevex.Noah.Common
         }
     }
 
+    /// <summary>
+    /// Represents a manufacturer.
+    /// </summary>
     public abstract class Manufacturer :
         NoahInformationHolder,
         IComparable<Manufacturer>
