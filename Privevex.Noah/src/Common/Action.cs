@@ -85,7 +85,7 @@ namespace Privevex.Noah.Common
             }
             if (!_propertyCached.ContainsKey("_description"))
             {
-                _description = (string)((IFastView)noahActionReference.FastView).Contents;
+                _description = noahActionReference.FastView.Contents;
                 _propertyCached.Add("_description", true);
             }
             if (!_propertyCached.ContainsKey("actionGroup"))
@@ -131,17 +131,17 @@ namespace Privevex.Noah.Common
             }
             if (!_propertyCached.ContainsKey("_privateData"))
             {
-                _privateData = (_dataType.IsXML ? ((IFastView)noahActionReference.FastView).PrivateContents : null);
+                _privateData = (_dataType.IsXML ? noahActionReference.FastView.PrivateContents : null);
                 _propertyCached.Add("_privateData", true);
             }
             if (!_propertyCached.ContainsKey("_publicData"))
             {
-                _publicData = (_dataType.IsXML ? ((IFastView)noahActionReference.FastView).PublicContents : null);
+                _publicData = (_dataType.IsXML ? noahActionReference.FastView.PublicContents : null);
                 _propertyCached.Add("_publicData", true);
             }
             if (!_propertyCached.ContainsKey("_fastView"))
             {
-                _fastView = new FastView(this, _dataType, (IFastView)noahActionReference.FastView, GetRoot());
+                _fastView = new FastView(this, _dataType, noahActionReference.FastView, GetRoot());
                 _propertyCached.Add("_fastView", true);
             }
             if (!_propertyCached.ContainsKey("ActionGroupGUID"))
@@ -156,8 +156,8 @@ namespace Privevex.Noah.Common
                 {
                     //! Further code maximize an extraction ETag from the received IAction action object and;
                     //  It may be using in Synchronization process by Push/Pull actions.
-                    Root rt = GetRoot();
-                    if (rt != null)
+                    Root root = GetRoot();
+                    if (root != null)
                     {
                         try
                         {
@@ -166,7 +166,7 @@ namespace Privevex.Noah.Common
                             byte[] actionsBytes = _publicData == null ? null : this._fastView.table.getPublicXMLFromBytes(this._publicData);
                             if (actionsBytes != null)
                             {
-                                DeletedActions deleted = new DeletedActions(actionsBytes, rt);
+                                DeletedActions deleted = new DeletedActions(actionsBytes, root);
                                 if ((deleted != null) && (deleted.Count > 0))
                                 {
                                     ETag = (deleted[0].ETag != DateTime.MinValue) ? deleted[0].ETag : deleted[0]._lastModifiedDate;
@@ -329,11 +329,11 @@ namespace Privevex.Noah.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void Update(string description, short? devicetype, int? moduleid, byte[] publicdata, byte[] privatedata, IFastView fastView, int[] refactionids, DateTime? actionGroup, Guid? actionGroupGUID, DateTime ETag)
         {
-            bool is_suspend = this.GetRoot() != null && ((Root)(this.GetRoot())).ETag_Generated_On_Off == false;
+            bool is_suspend = this.GetRoot() != null && this.GetRoot().ETagGenerationOn == false;
             if (is_suspend)
             {
                 this.ReportMessage("Resuming _OnOffForETagsGeneration by recieving event NCEventType.FieldContentChanged.", LogLevel.DEBUG, 11003);
-                ((Root)(this.GetRoot())).ETag_Generated_On_Off = true;
+                this.GetRoot().ETagGenerationOn = true;
             }
 
             int retryCount = Root._DEADLOCK_VICTIM_RETRY_COUNT;
@@ -368,7 +368,7 @@ namespace Privevex.Noah.Common
                 if (is_suspend)
                 {
                     this.ReportMessage("Suspend again to recieving event NCEventType.FieldContentChanged.", LogLevel.DEBUG, 11003);
-                    ((Root)(this.GetRoot())).ETag_Generated_On_Off = false;
+                    this.GetRoot().ETagGenerationOn = false;
                 }
             }
         }
@@ -638,7 +638,7 @@ namespace Privevex.Noah.Common
                 _moduleID = value;
 
                 if (noahActionReference != null)
-                    ((IObject)noahActionReference).Fields["ModuleID"] = (int)value;
+                    ((IObject)noahActionReference).Fields["ModuleID"] = value;
 
                 InvalidateCashedProperty("moduleID");
             }

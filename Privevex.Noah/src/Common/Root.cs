@@ -21,7 +21,7 @@ namespace Privevex.Noah.Common
         internal RootEventHandler _moduleServerCallBack;
 
         /// <summary>
-        /// Kept from construction and not changed afterwards by the code shown.
+        /// Kept from construction and not changed afterwards.
         /// </summary>
         private int _InstanceID = 0;
         private bool _remotingInitialized = false;
@@ -43,7 +43,7 @@ namespace Privevex.Noah.Common
         /// <summary>
         /// False while ETag generation on field-content events is suspended.
         /// </summary>
-        internal bool ETag_Generated_On_Off = true;
+        internal bool ETagGenerationOn = true;
         #endregion
         #region local properties
 
