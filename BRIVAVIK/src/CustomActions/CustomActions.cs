@@ -273,14 +273,14 @@ namespace BRIVAVIK.CustomActions
 
 
             // Get a DirectoryInfo object for the directory. If this were a file use a FileInfo object
-            DirectoryInfo m_Directory = new DirectoryInfo(Pathname);
+            DirectoryInfo directory = new DirectoryInfo(Pathname);
 
             // Get a DirectorySecurity object that represents the 
             // current security settings.
-            DirectorySecurity m_DirectorySecurity = m_Directory.GetAccessControl(AccessControlSections.Access);
+            DirectorySecurity directorySecurity = directory.GetAccessControl(AccessControlSections.Access);
             bool result = false;
             // Set the new access settings.
-            m_DirectorySecurity.ModifyAccessRule(AccessControlModification.Set, accessRule, out result);
+            directorySecurity.ModifyAccessRule(AccessControlModification.Set, accessRule, out result);
             if (!result) return false; // exit on error;
 
             //now set up one that applies to child object
@@ -290,10 +290,10 @@ namespace BRIVAVIK.CustomActions
             accessRule = new FileSystemAccessRule(Username, NeededRights, inherits, PropagationFlags.InheritOnly, AccessControlType.Allow);
             result = false;
             // Set the new access settings.
-            m_DirectorySecurity.ModifyAccessRule(AccessControlModification.Add, accessRule, out result);
+            directorySecurity.ModifyAccessRule(AccessControlModification.Add, accessRule, out result);
             if (!result) return false; // exit on error;
 
-            m_Directory.SetAccessControl(m_DirectorySecurity);
+            directory.SetAccessControl(directorySecurity);
             return true;
         }
 
