@@ -258,9 +258,7 @@ namespace BRIVAVIK.CustomActions
 
             // Establish what rights need to be assigned
             System.Security.AccessControl.FileSystemRights NeededRights
-                = new System.Security.AccessControl.FileSystemRights();
-
-            NeededRights = FileSystemRights.Modify;
+                = FileSystemRights.Modify;
 
             //setup the access rule for the current object
             FileSystemAccessRule accessRule =
@@ -284,8 +282,7 @@ namespace BRIVAVIK.CustomActions
             if (!result) return false; // exit on error;
 
             //now set up one that applies to child object
-            InheritanceFlags inherits = InheritanceFlags.ObjectInherit;
-            inherits = InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit;
+            InheritanceFlags inherits = InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit;
 
             accessRule = new FileSystemAccessRule(Username, NeededRights, inherits, PropagationFlags.InheritOnly, AccessControlType.Allow);
             result = false;
