@@ -214,12 +214,12 @@ namespace BRIVAVIK.CustomActions
                     Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
                     @"Privevex\Noah\ClientSettings.xml");
                 xmldoc.Load(clientFilePath);
-                XmlNode node2Set = xmldoc.SelectSingleNode("//item[key/string='NOAH\\Version-4.0\\ServerCommunication\\ServerName']");
-                if (node2Set != null)
+                XmlNode serverNameItem = xmldoc.SelectSingleNode("//item[key/string='NOAH\\Version-4.0\\ServerCommunication\\ServerName']");
+                if (serverNameItem != null)
                 {
-                    XmlNode node2Set2 = node2Set.SelectSingleNode("value/DataItem/Data");
-                    if (node2Set2 != null)
-                        node2Set2.InnerText = "localhost";
+                    XmlNode serverNameData = serverNameItem.SelectSingleNode("value/DataItem/Data");
+                    if (serverNameData != null)
+                        serverNameData.InnerText = "localhost";
                 }
                 xmldoc.Save(clientFilePath);
                 EVDERIA.Common.EventLog.WriteToEventLog("ClientSettings.XML localhost set up."
