@@ -524,11 +524,11 @@ namespace BRIVAVIK.CustomActions
             }
             catch (Exception ex)
             {
-                string text = "Error uninstalling noah 4:\n" + ex.Message;
-                text += "\nlauncher:" + launcherPath;
+                string message = "Error uninstalling noah 4:\n" + ex.Message;
+                message += "\nlauncher:" + launcherPath;
                 if (ex.InnerException != null)
-                    text += "\n" + ex.InnerException.Message;
-                System.Diagnostics.EventLog.WriteEntry("BRIVAVIK4", text);
+                    message += "\n" + ex.InnerException.Message;
+                System.Diagnostics.EventLog.WriteEntry("BRIVAVIK4", message);
             }
         }
 
