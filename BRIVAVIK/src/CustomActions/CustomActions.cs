@@ -32,8 +32,7 @@ namespace BRIVAVIK.CustomActions
         {
             get
             {
-                Assembly assem = System.Reflection.Assembly.GetExecutingAssembly();
-                return string.Format("{0}", assem.GetName().Version.ToString());
+                return Assembly.GetExecutingAssembly().GetName().Version.ToString();
             }
         }
 
