@@ -14,7 +14,7 @@ using Xunit;
 namespace NoahSync4.Tests
 {
     /// <summary>
-    /// Jobs I1 and I2: the installer class run by the installutil stand-in, with its parameters, in a
+    /// The installer class run by the installutil stand-in, with its parameters, in a
     /// scratch install root laid out as the README says (program paths start at the current directory).
     /// </summary>
     public class InstallerTests : IDisposable
