@@ -32,8 +32,7 @@ namespace BRIVAVIK.CustomActions
         {
             get
             {
-                Assembly assem = System.Reflection.Assembly.GetExecutingAssembly();
-                return string.Format("{0}", assem.GetName().Version.ToString());
+                return Assembly.GetExecutingAssembly().GetName().Version.ToString();
             }
         }
 
@@ -214,12 +213,12 @@ namespace BRIVAVIK.CustomActions
                     Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
                     @"Privevex\Noah\ClientSettings.xml");
                 xmldoc.Load(clientFilePath);
-                XmlNode node2Set = xmldoc.SelectSingleNode("//item[key/string='NOAH\\Version-4.0\\ServerCommunication\\ServerName']");
-                if (node2Set != null)
+                XmlNode serverNameItem = xmldoc.SelectSingleNode("//item[key/string='NOAH\\Version-4.0\\ServerCommunication\\ServerName']");
+                if (serverNameItem != null)
                 {
-                    XmlNode node2Set2 = node2Set.SelectSingleNode("value/DataItem/Data");
-                    if (node2Set2 != null)
-                        node2Set2.InnerText = "localhost";
+                    XmlNode serverNameData = serverNameItem.SelectSingleNode("value/DataItem/Data");
+                    if (serverNameData != null)
+                        serverNameData.InnerText = "localhost";
                 }
                 xmldoc.Save(clientFilePath);
                 EVDERIA.Common.EventLog.WriteToEventLog("ClientSettings.XML localhost set up."
@@ -258,9 +257,7 @@ namespace BRIVAVIK.CustomActions
 
             // Establish what rights need to be assigned
             System.Security.AccessControl.FileSystemRights NeededRights
-                = new System.Security.AccessControl.FileSystemRights();
-
-            NeededRights = FileSystemRights.Modify;
+                = FileSystemRights.Modify;
 
             //setup the access rule for the current object
             FileSystemAccessRule accessRule =
@@ -273,27 +270,26 @@ namespace BRIVAVIK.CustomActions
 
 
             // Get a DirectoryInfo object for the directory. If this were a file use a FileInfo object
-            DirectoryInfo m_Directory = new DirectoryInfo(Pathname);
+            DirectoryInfo directory = new DirectoryInfo(Pathname);
 
             // Get a DirectorySecurity object that represents the 
             // current security settings.
-            DirectorySecurity m_DirectorySecurity = m_Directory.GetAccessControl(AccessControlSections.Access);
+            DirectorySecurity directorySecurity = directory.GetAccessControl(AccessControlSections.Access);
             bool result = false;
             // Set the new access settings.
-            m_DirectorySecurity.ModifyAccessRule(AccessControlModification.Set, accessRule, out result);
+            directorySecurity.ModifyAccessRule(AccessControlModification.Set, accessRule, out result);
             if (!result) return false; // exit on error;
 
             //now set up one that applies to child object
-            InheritanceFlags inherits = InheritanceFlags.ObjectInherit;
-            inherits = InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit;
+            InheritanceFlags inherits = InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit;
 
             accessRule = new FileSystemAccessRule(Username, NeededRights, inherits, PropagationFlags.InheritOnly, AccessControlType.Allow);
             result = false;
             // Set the new access settings.
-            m_DirectorySecurity.ModifyAccessRule(AccessControlModification.Add, accessRule, out result);
+            directorySecurity.ModifyAccessRule(AccessControlModification.Add, accessRule, out result);
             if (!result) return false; // exit on error;
 
-            m_Directory.SetAccessControl(m_DirectorySecurity);
+            directory.SetAccessControl(directorySecurity);
             return true;
         }
 
@@ -527,11 +523,11 @@ namespace BRIVAVIK.CustomActions
             }
             catch (Exception ex)
             {
-                string text = "Error uninstalling noah 4:\n" + ex.Message;
-                text += "\nlauncher:" + launcherPath;
+                string message = "Error uninstalling noah 4:\n" + ex.Message;
+                message += "\nlauncher:" + launcherPath;
                 if (ex.InnerException != null)
-                    text += "\n" + ex.InnerException.Message;
-                System.Diagnostics.EventLog.WriteEntry("BRIVAVIK4", text);
+                    message += "\n" + ex.InnerException.Message;
+                System.Diagnostics.EventLog.WriteEntry("BRIVAVIK4", message);
             }
         }
 
