@@ -7,7 +7,7 @@ using Action = NoahDataObjects.Action;
 
 namespace NoahSync4.Tests
 {
-    /// <summary>Jobs D1-D3 through the database layer, on a database made from the empty one.</summary>
+    /// <summary>Patients, sessions, actions and setups through the database layer, on a database made from the empty one.</summary>
     public class AccesDBTests : IDisposable
     {
         readonly AccesDB _db;

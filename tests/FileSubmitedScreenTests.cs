@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NoahSync4.Tests
 {
-    /// <summary>Job T4: the wait dialog, its timer ticks driven here instead of once a second.</summary>
+    /// <summary>The wait dialog, its timer ticks driven here instead of once a second.</summary>
     public class FileSubmitedScreenTests
     {
         static void Tick(FileSubmitedScreen screen, int times)

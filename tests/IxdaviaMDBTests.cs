@@ -10,7 +10,7 @@ using Action = NoahDataObjects.Action;
 
 namespace NoahSync4.Tests
 {
-    /// <summary>Job E1: the export loads the database layer that ServerSettings.xml names.</summary>
+    /// <summary>The export loads the database layer that ServerSettings.xml names.</summary>
     public class IxdaviaMDBTests
     {
         static void NameDatabaseLayer(string settings)

@@ -15,7 +15,7 @@ using NOAHEventType = Privevex.Noah.BusinessAPI.BusinessAPI.NOAHEventType;
 namespace NoahSync4.Tests
 {
     /// <summary>
-    /// The business API's modules (job N5) against the Noah client stand-in, behind the licence check.
+    /// The business API's modules against the Noah client stand-in, behind the licence check.
     /// </summary>
     public class ModulesTests : NoahClientTests
     {

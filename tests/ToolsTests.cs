@@ -15,7 +15,7 @@ using Xunit;
 
 namespace NoahSync4.Tests
 {
-    /// <summary>Jobs T1, T2 and T3 through Tools, with the sample SCL that ships with the example.</summary>
+    /// <summary>Opening, export and legacy SCL files through Tools, with the sample SCL that ships with the example.</summary>
     public class ToolsTests : IDisposable
     {
         const int ClientID = 4711;

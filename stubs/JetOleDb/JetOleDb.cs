@@ -1,5 +1,5 @@
 // Stand-in for the Jet/Access OLE DB provider (System.Data.OleDb), which Mono does not implement.
-// Only the members that EVDERIA.Com (005) and the database layer (003) call are here. They are
+// Only the members that EVDERIA.Com and the database layer (EVDERIA.ManagedDB) call are here. They are
 // compiled as source into those projects, take precedence over System.Data's classes (CS0436), and
 // hand the work on to Mono.Data.Sqlite: an .mdb file is an SQLite file. The Jet SQL these files
 // send and SQLite does not take is translated in OleDbCommand.Translate.

@@ -1,5 +1,5 @@
 // Stands in for Noah's Privevex.Noah.ClientIF assembly, its module part: the module list, the running
-// modules and their launch and close, with the records passed across (job N5 of the business API).
+// modules and their launch and close, with the records passed across (the business API's modules).
 using System;
 using System.Collections.Generic;
 

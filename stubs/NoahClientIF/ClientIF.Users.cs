@@ -1,6 +1,6 @@
 // Stands in for Noah's Privevex.Noah.ClientIF assembly (see ClientIF.cs): the Noah client's users and
 // current user, its preferences, language and region, the module's call context, and what the calls
-// without a login give (the client's properties and data). Only the members 001 calls are here.
+// without a login give (the client's properties and data). Only the members Privevex.Noah calls are here.
 using System;
 
 namespace Privevex.Noah.ClientIF

@@ -1,6 +1,6 @@
 // Stands in for Noah's Privevex.Noah.ClientIF assembly: the interfaces and types through which the
 // business API (Privevex.Noah) talks to the Noah client service over .NET remoting. Only the types
-// and members 001 uses are here; the objects passed across are [Serializable].
+// and members Privevex.Noah uses are here; the objects passed across are [Serializable].
 using System;
 
 namespace Privevex.Noah.ClientIF

@@ -1,5 +1,5 @@
 // Stands in for Noah's PRIVEVEX.Noah.CommonUtil assembly: the command-line types LaunchInfo of
-// Privevex.Noah uses. Only the types and members 001 calls are here.
+// Privevex.Noah uses. Only the types and members Privevex.Noah calls are here.
 using System;
 
 namespace PRIVEVEX.Noah.CommonUtil

@@ -1,5 +1,5 @@
 // Stands in for Noah's NoahSystemCS_SharedLib assembly: the types Privevex.Noah uses from it
-// (NoahSoftwareUpdateAPI, NoahClassesUser). Only the types and members 001 calls are here.
+// (NoahSoftwareUpdateAPI, NoahClassesUser). Only the types and members Privevex.Noah calls are here.
 using System;
 
 namespace NoahSystemCS_SharedLib

@@ -1,5 +1,5 @@
 // Stands in for Noah's Privevex.Noah.UtilityLibrarySourceCode assembly: the helpers BusinessAPI.cs of
-// Privevex.Noah uses. Only the types and members 001 calls are here.
+// Privevex.Noah uses. Only the types and members Privevex.Noah calls are here.
 using System;
 using System.Collections;
 using System.Collections.Generic;

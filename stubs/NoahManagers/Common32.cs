@@ -1,5 +1,5 @@
 // Stands in for Noah's Privevex.Noah.Common32 types that ModuleCategories.cs of Privevex.Noah
-// uses; compiled as source into 001. Only the types and members 001 calls are here.
+// uses; compiled as source into Privevex.Noah. Only the types and members Privevex.Noah calls are here.
 using System;
 
 namespace Privevex.Noah.Common32

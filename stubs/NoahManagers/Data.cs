@@ -1,5 +1,5 @@
 // Stands in for Noah's Privevex.Noah.Common.Data types that Module.cs and Modules.cs of
-// Privevex.Noah use; compiled as source into 001. Only the types and members 001 calls are here.
+// Privevex.Noah use; compiled as source into Privevex.Noah. Only the types and members Privevex.Noah calls are here.
 using System;
 using System.Collections.Generic;
 using Privevex.Noah.BusinessAPI;

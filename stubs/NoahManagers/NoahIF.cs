@@ -1,7 +1,7 @@
 // Stands in for the module-management side of Noah (namespace Privevex.Noah.Common.NoahIF): the
 // managers, LocalBusiness and running-module types that Module.cs and Modules.cs use.
-// They refer to 001's own Module/Modules types, so these files are compiled as source into 001.
-// Only the types and members 001 calls are here. The stand-in keeps the modules, categories,
+// They refer to Privevex.Noah's own Module/Modules types, so these files are compiled as source into Privevex.Noah.
+// Only the types and members Privevex.Noah calls are here. The stand-in keeps the modules, categories,
 // manufacturers and running modules it is given in memory (Managers.NoahManager) and answers from them;
 // an instance connected to the Noah client (LocalBusiness of its instance id) answers with the modules
 // and running modules of the Noah client, which also launches the modules.
@@ -18,7 +18,7 @@ namespace Privevex.Noah.Common.NoahIF
     /// <summary>Kinds of executables NoahManager resolves.</summary>
     public enum ApplicationTypes { MODULE }
 
-    /// <summary>The access protocols of a module, as codes; converts to 001's Protocol.</summary>
+    /// <summary>The access protocols of a module, as codes; converts to Privevex.Noah's Protocol.</summary>
     public struct NoahProtocol
     {
         public const short ALL_MODULES = 0;

@@ -1,5 +1,5 @@
 // Stands in for Noah's Privevex.Noah.Common.Utility types that Modules.cs of Privevex.Noah uses;
-// compiled as source into 001. Only the types and members 001 calls are here.
+// compiled as source into Privevex.Noah. Only the types and members Privevex.Noah calls are here.
 using System;
 
 namespace Privevex.Noah.Common.Utility
