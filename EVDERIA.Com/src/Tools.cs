@@ -256,7 +256,7 @@ namespace EVDERIA.Com
         public int GetClientIDFromDB()
         {
             string connectionString = Config.MdbConnectionString;
-            object obj = null;
+            object clientID = null;
             using (OleDbConnection cn = new OleDbConnection(connectionString))
             {
                 cn.Open();
@@ -264,12 +264,12 @@ namespace EVDERIA.Com
                 cmdAccess.Connection = cn;
                 cmdAccess.CommandText = "Select ClientID from Client";
                 cmdAccess.CommandType = CommandType.Text;
-                obj = cmdAccess.ExecuteScalar();
+                clientID = cmdAccess.ExecuteScalar();
             }
 
-            if (obj != null)
+            if (clientID != null)
             {
-                return Convert.ToInt32(obj);
+                return Convert.ToInt32(clientID);
             }
             return -1;
         }
@@ -277,7 +277,7 @@ namespace EVDERIA.Com
         public int GetUserIDFromDB()
         {
             string connectionString = Config.MdbConnectionString;
-            object obj = null;
+            object userID = null;
             using (OleDbConnection cn = new OleDbConnection(connectionString))
             {
                 cn.Open();
@@ -285,12 +285,12 @@ namespace EVDERIA.Com
                 cmdAccess.Connection = cn;
                 cmdAccess.CommandText = "Select UserID from [User]";
                 cmdAccess.CommandType = CommandType.Text;
-                obj = cmdAccess.ExecuteScalar();
+                userID = cmdAccess.ExecuteScalar();
             }
 
-            if (obj != null)
+            if (userID != null)
             {
-                return Convert.ToInt32(obj);
+                return Convert.ToInt32(userID);
             }
             return -1;
         }
