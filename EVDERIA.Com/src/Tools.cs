@@ -1143,7 +1143,7 @@ namespace EVDERIA.Com
         public int FillDBFromXmlFile()
         {
             int clientID = -1;
-            string xmlFixError = null;
+            string xmlFilePath = null;
             try
             {
                 int userID;
@@ -1152,7 +1152,7 @@ namespace EVDERIA.Com
                 string xmlPathInput = Path.Combine(EvderiaPath, XML_FILE_NAME);
                 String emptyDb = Path.Combine(EvderiaPath, MDB_EMPTY_FILE_NAME);
                 String newDb = Path.Combine(EvderiaPath, MDB_FILE_NAME);
-                xmlFixError = xmlPathInput;
+                xmlFilePath = xmlPathInput;
                 // The live database is overwritten with the empty template first, so every load
                 // starts from an empty database. On failure, the database is left partly filled.
                 File.Copy(emptyDb, newDb, true);
@@ -1313,7 +1313,7 @@ namespace EVDERIA.Com
             }
             catch (Exception ex)
             {
-                LogBrokenFile(xmlFixError, clientID);
+                LogBrokenFile(xmlFilePath, clientID);
                 Log.Instance.Write("FillDBFromXmlFile", ex);
             }
             return -1;
@@ -1486,16 +1486,16 @@ namespace EVDERIA.Com
                                 // Automation dates. Any value starting with "0", such as
                                 // "0000-00-00 00:00:00" produced by GetDateTimeFromLegacy or
                                 // AddElement, is stored as this date instead of being parsed.
-                                DateTime dt1 = new DateTime(1899, 12, 30, 0, 0, 0);
+                                DateTime date = new DateTime(1899, 12, 30, 0, 0, 0);
 
                                 if (!value.StartsWith("0"))
                                 {
                                     // Non-zero dates must match exactly "yyyy-MM-dd HH:mm:ss", for
                                     // example "2009-10-23 00:00:00". A date-only value such as
                                     // "2009-10-23" throws a FormatException here.
-                                    dt1 = DateTime.ParseExact(value, "yyyy-MM-dd HH:mm:ss", new CultureInfo("EN-us", false), DateTimeStyles.AllowWhiteSpaces);
+                                    date = DateTime.ParseExact(value, "yyyy-MM-dd HH:mm:ss", new CultureInfo("EN-us", false), DateTimeStyles.AllowWhiteSpaces);
                                 }
-                                AddParameter(cm, triplet.Field, dt1, DbType.DateTime);
+                                AddParameter(cm, triplet.Field, date, DbType.DateTime);
                             }
                              break;
                         default:
@@ -1671,7 +1671,7 @@ namespace EVDERIA.Com
                 {
                     found = false;
                     sb.Append(" where ");
-                    foreach (Field triplet in condition)
+                    foreach (Field field in condition)
                     {
                         if (found)
                         {
@@ -1682,12 +1682,12 @@ namespace EVDERIA.Com
                             sb.Append("[");
                             found = true;
                         }
-                        sb.Append(triplet.Name);
+                        sb.Append(field.Name);
                         sb.Append("] = [@");
-                        sb.Append(triplet.Name);
+                        sb.Append(field.Name);
                         sb.Append("]");
 
-                        AddParameter(cm, triplet.Name, triplet.Value, triplet.Type);
+                        AddParameter(cm, field.Name, field.Value, field.Type);
                     }
                 }
 
