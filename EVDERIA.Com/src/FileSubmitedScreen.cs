@@ -49,8 +49,7 @@ namespace EVDERIA.Com {
 			if (progressBar.Value == 30) {
 				timer.Enabled = false;
 				timer.Stop();
-                string msg = LocalizedStringTable.Msg_DataNotSubmited;
-                MessageBox.Show(this, msg, LocalizedStringTable.GenericMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(this, LocalizedStringTable.Msg_DataNotSubmited, LocalizedStringTable.GenericMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				Close();
 			}
 		}

@@ -608,8 +608,7 @@ namespace EVDERIA.Com
         {
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(xmlfile);
-            XmlNode userNode = null;
-              userNode = xmlDoc.DocumentElement.SelectSingleNode("User");
+            XmlNode userNode = xmlDoc.DocumentElement.SelectSingleNode("User");
             _trackingInfo = userNode.CloneNode(true);
         }
 
@@ -807,7 +806,6 @@ namespace EVDERIA.Com
         {
             String debugReference = "0";
             String EvderiaPath = Config.EvderiaFolderFullPath;
-            String xmlPathInput = Path.Combine(EvderiaPath, XML_FILE_NAME);
             String mdbPathInput = Path.Combine(EvderiaPath, MDB_FILE_NAME);
             try
             {
@@ -1759,7 +1757,6 @@ namespace EVDERIA.Com
                         MDBUtil.GetParameter("?Alpha4", rfr, DbType.String),
                         MDBUtil.GetParameter("?ClientID", clientNo, DbType.Int32) //In a future version this field will be an string.
                 };
-                string connectionString = Config.MdbConnectionString;
                 MDBUtil.ExecuteNonQuery(strUpdate, cn, prms);
 
             }
