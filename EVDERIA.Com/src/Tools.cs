@@ -923,7 +923,7 @@ namespace EVDERIA.Com
                     {
                         debugReference = "4";
                         element = AddElement(root, "UserSetups", null);
-                        InsertIntoXml(cn, true, element, "UserSetup", "User Setup", userContext.ToArray(),
+                        InsertIntoXml(cn, ADD_DUMMY, element, "UserSetup", "User Setup", userContext.ToArray(),
                             new Triplet("UserID", "UserID", DbType.Int32),
                             new Triplet("ModuleID", "ModuleID", DbType.Int32), // It's stupid to have to test for the feature at this level...
                             new Triplet("SetupData", "SetupData", DbType.Binary));
@@ -967,7 +967,7 @@ namespace EVDERIA.Com
                     userContext.Add(new Field("ClientID", clientID, DbType.Int32));
 
                     debugReference = "9";
-                    InsertIntoXml(cn, true, element, "ClientSetup", "Client Setup", userContext.ToArray(),
+                    InsertIntoXml(cn, ADD_DUMMY, element, "ClientSetup", "Client Setup", userContext.ToArray(),
                         new Triplet("ClientID", "ClientID", DbType.Int32),
                         new Triplet("ModuleID", "ModuleID", DbType.Int32),
                         new Triplet("SetupData", "SetupData", DbType.Binary));
@@ -978,7 +978,7 @@ namespace EVDERIA.Com
                     userContext.Add(new Field("ClientID", clientID, DbType.Int32));
 
                     debugReference = "11";
-                    InsertIntoXml(cn, true, element, "Session", "Session", userContext.ToArray(),
+                    InsertIntoXml(cn, ADD_DUMMY, element, "Session", "Session", userContext.ToArray(),
                         new Triplet("SessionID", "SessionID", DbType.Int32),
                         new Triplet("CreateDate", "CreateDate", DbType.DateTime));
 
@@ -994,7 +994,7 @@ namespace EVDERIA.Com
                         userContext.Add(new Field("SessionID", sessionID, DbType.Int32));
 
                         debugReference = "13";
-                        InsertIntoXml(cn, true, element, "Action", "Action", userContext.ToArray(),
+                        InsertIntoXml(cn, ADD_DUMMY, element, "Action", "Action", userContext.ToArray(),
                             new Triplet("ActionID", "ActionID", DbType.Int32),
                             new Triplet("CreateDate", "CreateDate", DbType.DateTime),
                             new Triplet("LastModifiedDate", "LastModifiedDate", DbType.DateTime2),
@@ -1014,7 +1014,7 @@ namespace EVDERIA.Com
 
                     debugReference = "14";
                     element = AddElement(root, "ActionReferences", null);
-                    InsertIntoXml(cn, true, element, "ActionReference", "ActionReference", null,
+                    InsertIntoXml(cn, ADD_DUMMY, element, "ActionReference", "ActionReference", null,
                             new Triplet("ActionID", "ActionID", DbType.Int32),
                             new Triplet("Reference", "Reference", DbType.Int32));
 
@@ -1022,7 +1022,7 @@ namespace EVDERIA.Com
                     // there exist COM-side dependent code that relies on the order of the arquived actions being after the action references.
                     debugReference = "15";
                     element = AddElement(root, "ArchivedActions", null);
-                    InsertIntoXml(cn, true, element, "ArchivedAction", "ArchivedActions", null,
+                    InsertIntoXml(cn, ADD_DUMMY, element, "ArchivedAction", "ArchivedActions", null,
                             new Triplet("OriginalActionID", "OriginalActionID", DbType.Int32),
                             new Triplet("ArchivedActionID", "ArchivedActionID", DbType.Int32));
                 }
