@@ -702,7 +702,7 @@ namespace EVDERIA.Com
             xmlLegacyDoc.Load(xmlLegacyFile);
             XmlDocument xmlNoahDoc = new XmlDocument();
             xmlNoahDoc.Load(noahFilePath);
-            ReadDemograpchis(xmlLegacyDoc, xmlNoahDoc);
+            ReadDemographics(xmlLegacyDoc, xmlNoahDoc);
             xmlNoahDoc.Save(noahFilePath);
             // The template, once filled with the legacy demographics, is loaded through the normal
             // XML-to-database path; a failed load fails the extraction.
@@ -714,7 +714,7 @@ namespace EVDERIA.Com
 
 
 
-        private void ReadDemograpchis(XmlDocument legacyDoc, XmlDocument noahDoc)
+        private void ReadDemographics(XmlDocument legacyDoc, XmlDocument noahDoc)
         {
             noahDoc.SelectSingleNode("//Client/ClientID").InnerText = legacyDoc.SelectSingleNode("//Client").Attributes["ClientNo"].Value;
             noahDoc.SelectSingleNode("//Client/ClientNo").InnerText = legacyDoc.SelectSingleNode("//Client").Attributes["ClientNo"].Value;
