@@ -256,7 +256,7 @@ namespace EVDERIA.Com
         public int GetClientIDFromDB()
         {
             string connectionString = Config.MdbConnectionString;
-            object obj = null;
+            object clientID = null;
             using (OleDbConnection cn = new OleDbConnection(connectionString))
             {
                 cn.Open();
@@ -264,12 +264,12 @@ namespace EVDERIA.Com
                 cmdAccess.Connection = cn;
                 cmdAccess.CommandText = "Select ClientID from Client";
                 cmdAccess.CommandType = CommandType.Text;
-                obj = cmdAccess.ExecuteScalar();
+                clientID = cmdAccess.ExecuteScalar();
             }
 
-            if (obj != null)
+            if (clientID != null)
             {
-                return Convert.ToInt32(obj);
+                return Convert.ToInt32(clientID);
             }
             return -1;
         }
@@ -277,7 +277,7 @@ namespace EVDERIA.Com
         public int GetUserIDFromDB()
         {
             string connectionString = Config.MdbConnectionString;
-            object obj = null;
+            object userID = null;
             using (OleDbConnection cn = new OleDbConnection(connectionString))
             {
                 cn.Open();
@@ -285,12 +285,12 @@ namespace EVDERIA.Com
                 cmdAccess.Connection = cn;
                 cmdAccess.CommandText = "Select UserID from [User]";
                 cmdAccess.CommandType = CommandType.Text;
-                obj = cmdAccess.ExecuteScalar();
+                userID = cmdAccess.ExecuteScalar();
             }
 
-            if (obj != null)
+            if (userID != null)
             {
-                return Convert.ToInt32(obj);
+                return Convert.ToInt32(userID);
             }
             return -1;
         }
@@ -608,8 +608,7 @@ namespace EVDERIA.Com
         {
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(xmlfile);
-            XmlNode userNode = null;
-              userNode = xmlDoc.DocumentElement.SelectSingleNode("User");
+            XmlNode userNode = xmlDoc.DocumentElement.SelectSingleNode("User");
             _trackingInfo = userNode.CloneNode(true);
         }
 
@@ -703,7 +702,7 @@ namespace EVDERIA.Com
             xmlLegacyDoc.Load(xmlLegacyFile);
             XmlDocument xmlNoahDoc = new XmlDocument();
             xmlNoahDoc.Load(noahFilePath);
-            ReadDemograpchis(xmlLegacyDoc, xmlNoahDoc);
+            ReadDemographics(xmlLegacyDoc, xmlNoahDoc);
             xmlNoahDoc.Save(noahFilePath);
             // The template, once filled with the legacy demographics, is loaded through the normal
             // XML-to-database path; a failed load fails the extraction.
@@ -715,7 +714,7 @@ namespace EVDERIA.Com
 
 
 
-        private void ReadDemograpchis(XmlDocument legacyDoc, XmlDocument noahDoc)
+        private void ReadDemographics(XmlDocument legacyDoc, XmlDocument noahDoc)
         {
             noahDoc.SelectSingleNode("//Client/ClientID").InnerText = legacyDoc.SelectSingleNode("//Client").Attributes["ClientNo"].Value;
             noahDoc.SelectSingleNode("//Client/ClientNo").InnerText = legacyDoc.SelectSingleNode("//Client").Attributes["ClientNo"].Value;
@@ -807,7 +806,6 @@ namespace EVDERIA.Com
         {
             String debugReference = "0";
             String EvderiaPath = Config.EvderiaFolderFullPath;
-            String xmlPathInput = Path.Combine(EvderiaPath, XML_FILE_NAME);
             String mdbPathInput = Path.Combine(EvderiaPath, MDB_FILE_NAME);
             try
             {
@@ -925,7 +923,7 @@ namespace EVDERIA.Com
                     {
                         debugReference = "4";
                         element = AddElement(root, "UserSetups", null);
-                        InsertIntoXml(cn, true, element, "UserSetup", "User Setup", userContext.ToArray(),
+                        InsertIntoXml(cn, ADD_DUMMY, element, "UserSetup", "User Setup", userContext.ToArray(),
                             new Triplet("UserID", "UserID", DbType.Int32),
                             new Triplet("ModuleID", "ModuleID", DbType.Int32), // It's stupid to have to test for the feature at this level...
                             new Triplet("SetupData", "SetupData", DbType.Binary));
@@ -969,7 +967,7 @@ namespace EVDERIA.Com
                     userContext.Add(new Field("ClientID", clientID, DbType.Int32));
 
                     debugReference = "9";
-                    InsertIntoXml(cn, true, element, "ClientSetup", "Client Setup", userContext.ToArray(),
+                    InsertIntoXml(cn, ADD_DUMMY, element, "ClientSetup", "Client Setup", userContext.ToArray(),
                         new Triplet("ClientID", "ClientID", DbType.Int32),
                         new Triplet("ModuleID", "ModuleID", DbType.Int32),
                         new Triplet("SetupData", "SetupData", DbType.Binary));
@@ -980,7 +978,7 @@ namespace EVDERIA.Com
                     userContext.Add(new Field("ClientID", clientID, DbType.Int32));
 
                     debugReference = "11";
-                    InsertIntoXml(cn, true, element, "Session", "Session", userContext.ToArray(),
+                    InsertIntoXml(cn, ADD_DUMMY, element, "Session", "Session", userContext.ToArray(),
                         new Triplet("SessionID", "SessionID", DbType.Int32),
                         new Triplet("CreateDate", "CreateDate", DbType.DateTime));
 
@@ -996,7 +994,7 @@ namespace EVDERIA.Com
                         userContext.Add(new Field("SessionID", sessionID, DbType.Int32));
 
                         debugReference = "13";
-                        InsertIntoXml(cn, true, element, "Action", "Action", userContext.ToArray(),
+                        InsertIntoXml(cn, ADD_DUMMY, element, "Action", "Action", userContext.ToArray(),
                             new Triplet("ActionID", "ActionID", DbType.Int32),
                             new Triplet("CreateDate", "CreateDate", DbType.DateTime),
                             new Triplet("LastModifiedDate", "LastModifiedDate", DbType.DateTime2),
@@ -1016,7 +1014,7 @@ namespace EVDERIA.Com
 
                     debugReference = "14";
                     element = AddElement(root, "ActionReferences", null);
-                    InsertIntoXml(cn, true, element, "ActionReference", "ActionReference", null,
+                    InsertIntoXml(cn, ADD_DUMMY, element, "ActionReference", "ActionReference", null,
                             new Triplet("ActionID", "ActionID", DbType.Int32),
                             new Triplet("Reference", "Reference", DbType.Int32));
 
@@ -1024,7 +1022,7 @@ namespace EVDERIA.Com
                     // there exist COM-side dependent code that relies on the order of the arquived actions being after the action references.
                     debugReference = "15";
                     element = AddElement(root, "ArchivedActions", null);
-                    InsertIntoXml(cn, true, element, "ArchivedAction", "ArchivedActions", null,
+                    InsertIntoXml(cn, ADD_DUMMY, element, "ArchivedAction", "ArchivedActions", null,
                             new Triplet("OriginalActionID", "OriginalActionID", DbType.Int32),
                             new Triplet("ArchivedActionID", "ArchivedActionID", DbType.Int32));
                 }
@@ -1143,7 +1141,7 @@ namespace EVDERIA.Com
         public int FillDBFromXmlFile()
         {
             int clientID = -1;
-            string xmlFixError = null;
+            string xmlFilePath = null;
             try
             {
                 int userID;
@@ -1152,7 +1150,7 @@ namespace EVDERIA.Com
                 string xmlPathInput = Path.Combine(EvderiaPath, XML_FILE_NAME);
                 String emptyDb = Path.Combine(EvderiaPath, MDB_EMPTY_FILE_NAME);
                 String newDb = Path.Combine(EvderiaPath, MDB_FILE_NAME);
-                xmlFixError = xmlPathInput;
+                xmlFilePath = xmlPathInput;
                 // The live database is overwritten with the empty template first, so every load
                 // starts from an empty database. On failure, the database is left partly filled.
                 File.Copy(emptyDb, newDb, true);
@@ -1313,7 +1311,7 @@ namespace EVDERIA.Com
             }
             catch (Exception ex)
             {
-                LogBrokenFile(xmlFixError, clientID);
+                LogBrokenFile(xmlFilePath, clientID);
                 Log.Instance.Write("FillDBFromXmlFile", ex);
             }
             return -1;
@@ -1486,16 +1484,16 @@ namespace EVDERIA.Com
                                 // Automation dates. Any value starting with "0", such as
                                 // "0000-00-00 00:00:00" produced by GetDateTimeFromLegacy or
                                 // AddElement, is stored as this date instead of being parsed.
-                                DateTime dt1 = new DateTime(1899, 12, 30, 0, 0, 0);
+                                DateTime date = new DateTime(1899, 12, 30, 0, 0, 0);
 
                                 if (!value.StartsWith("0"))
                                 {
                                     // Non-zero dates must match exactly "yyyy-MM-dd HH:mm:ss", for
                                     // example "2009-10-23 00:00:00". A date-only value such as
                                     // "2009-10-23" throws a FormatException here.
-                                    dt1 = DateTime.ParseExact(value, "yyyy-MM-dd HH:mm:ss", new CultureInfo("EN-us", false), DateTimeStyles.AllowWhiteSpaces);
+                                    date = DateTime.ParseExact(value, "yyyy-MM-dd HH:mm:ss", new CultureInfo("EN-us", false), DateTimeStyles.AllowWhiteSpaces);
                                 }
-                                AddParameter(cm, triplet.Field, dt1, DbType.DateTime);
+                                AddParameter(cm, triplet.Field, date, DbType.DateTime);
                             }
                              break;
                         default:
@@ -1671,7 +1669,7 @@ namespace EVDERIA.Com
                 {
                     found = false;
                     sb.Append(" where ");
-                    foreach (Field triplet in condition)
+                    foreach (Field field in condition)
                     {
                         if (found)
                         {
@@ -1682,12 +1680,12 @@ namespace EVDERIA.Com
                             sb.Append("[");
                             found = true;
                         }
-                        sb.Append(triplet.Name);
+                        sb.Append(field.Name);
                         sb.Append("] = [@");
-                        sb.Append(triplet.Name);
+                        sb.Append(field.Name);
                         sb.Append("]");
 
-                        AddParameter(cm, triplet.Name, triplet.Value, triplet.Type);
+                        AddParameter(cm, field.Name, field.Value, field.Type);
                     }
                 }
 
@@ -1759,7 +1757,6 @@ namespace EVDERIA.Com
                         MDBUtil.GetParameter("?Alpha4", rfr, DbType.String),
                         MDBUtil.GetParameter("?ClientID", clientNo, DbType.Int32) //In a future version this field will be an string.
                 };
-                string connectionString = Config.MdbConnectionString;
                 MDBUtil.ExecuteNonQuery(strUpdate, cn, prms);
 
             }
