@@ -38,7 +38,7 @@ namespace EVDERIA.Common
                     return;
 
                 evlog.Source = strLogName;
-                evlog.WriteEntry(Convert.ToString(strErrDetail), type);
+                evlog.WriteEntry(strErrDetail, type);
 
                 return;
             }
