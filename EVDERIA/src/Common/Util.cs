@@ -39,11 +39,10 @@ namespace EVDERIA.Common
 
 		public static string ReplaceNonPrintableChars(string value, string replaceWith)
 		{
-			string input = value;
 			StringBuilder sb = new StringBuilder();
-			for (int i = 0; i < input.Length; i++)
+			for (int i = 0; i < value.Length; i++)
 			{
-				char ch = input[i];
+				char ch = value[i];
 				if (ch < 32)
 				{
 					sb.Append(replaceWith);
