@@ -61,8 +61,8 @@ namespace EVDERIA.Common
 
 
             // Step 4. Define rules 
-            LoggingRule rule1 = new LoggingRule("*", LogLevel.Debug, fileTarget);
-            config.LoggingRules.Add(rule1);
+            LoggingRule rule = new LoggingRule("*", LogLevel.Debug, fileTarget);
+            config.LoggingRules.Add(rule);
 
             // Step 5. Activate the configuration 
 
