@@ -46,8 +46,7 @@ namespace BRIVAVIK.Migrations.Noah4
                         // Needs a public parameterless constructor; any failure here, including
                         // the class constructor, is rethrown as the wrapped exception and aborts
                         // the scan.
-                        System.Object obj = Activator.CreateInstance(type, null);
-                        returnValue = obj as INoah4Database;
+                        returnValue = Activator.CreateInstance(type, null) as INoah4Database;
                     }
                 }
                 catch (Exception ex)
