@@ -90,10 +90,9 @@ namespace BRIVAVIK.Migrations.Noah4
         public int[] GetAllPatientIDs()
         {
             //Retrieve IDs of all patients.
-            System.Object cmd;
             IxdaviaCommand command = new IxdaviaCommand();
             command.CommandType = IxdaviaCommandType.GetClientIDs;
-            cmd = command;
+            System.Object cmd = command;
             // The command is passed by ref as object; the result is assumed to carry an int array
             // and the cast throws otherwise.
             return (int[])_db.HandleNoahDataObjectWrapper(ref cmd).NotificationData;
