@@ -254,11 +254,11 @@ namespace BRIVAVIK.Sync
                     VerboseLog("file posted.");
                 }
             }
-            catch (Exception webEx)
+            catch (Exception ex)
             {
                 // Any exception here becomes a PostException with it as inner; one that is not a
                 // WebException has no response.
-                throw new PostException("Can't connect to url", webEx);
+                throw new PostException("Can't connect to url", ex);
             }
 
             // check for the return value "ok" to determine the final outcome of the post
