@@ -205,7 +205,6 @@ namespace BRIVAVIK.Sync
         bool PostToServer(Stream fs, string url)
         {
             string responseText = "";
-            string serverId = "";
 
             VerboseLog("creating http Request Object");
 
@@ -282,8 +281,7 @@ namespace BRIVAVIK.Sync
             }
             catch (WebException webEx)
             {
-                serverId = GetServerID(webEx.Response, req);
-                throw new PostException("Exception caught on Post.", webEx) { ServerID = serverId };
+                throw new PostException("Exception caught on Post.", webEx) { ServerID = GetServerID(webEx.Response, req) };
             }
             VerboseLog("Server Response:" + responseText);
             VerboseLog("Done!");
