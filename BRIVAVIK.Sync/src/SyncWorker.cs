@@ -153,7 +153,7 @@ namespace BRIVAVIK.Sync
                     lastException = null;
                     // FileShare.None fails with IOException while another process holds the file;
                     // that exception is rethrown and skips the remaining URLs.
-                    using (var fo = File.Open(fullFilePath, FileMode.Open, FileAccess.Read, FileShare.None))
+                    using (var fileStream = File.Open(fullFilePath, FileMode.Open, FileAccess.Read, FileShare.None))
                     {
 
                         // An empty entry, as from a trailing comma, ends the list; the file counts as
@@ -164,20 +164,20 @@ namespace BRIVAVIK.Sync
                             return postResult;
                         }
 
-                        using (var returnstream = new MemoryStream())
+                        using (var compressedStream = new MemoryStream())
                         {
-                            VerboseLog("size before gzipping:" + fo.Length);
+                            VerboseLog("size before gzipping:" + fileStream.Length);
                             if (_rawCompress)
-                                Util.RawCompress(fo, returnstream, true);
+                                Util.RawCompress(fileStream, compressedStream, true);
                             else
-                                Util.GZipCompress(fo, returnstream, true);
-                            VerboseLog("size after gzipping:" + returnstream.Length);
+                                Util.GZipCompress(fileStream, compressedStream, true);
+                            VerboseLog("size after gzipping:" + compressedStream.Length);
                             // Rewind after compressing so the posting method reads from the start.
-                            returnstream.Position = 0;
+                            compressedStream.Position = 0;
 
                             // Short-circuit: after one success the remaining URLs are not posted,
                             // yet the file is still reopened for each.
-                            postResult = postResult || PostToServer(returnstream, postUrl.Trim());
+                            postResult = postResult || PostToServer(compressedStream, postUrl.Trim());
                         }
                     }
                 }
