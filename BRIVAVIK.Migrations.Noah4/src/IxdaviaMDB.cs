@@ -46,8 +46,7 @@ namespace BRIVAVIK.Migrations.Noah4
                         // Needs a public parameterless constructor; any failure here, including
                         // the class constructor, is rethrown as the wrapped exception and aborts
                         // the scan.
-                        System.Object obj = Activator.CreateInstance(type, null);
-                        returnValue = obj as INoah4Database;
+                        returnValue = Activator.CreateInstance(type, null) as INoah4Database;
                     }
                 }
                 catch (Exception ex)
@@ -91,10 +90,9 @@ namespace BRIVAVIK.Migrations.Noah4
         public int[] GetAllPatientIDs()
         {
             //Retrieve IDs of all patients.
-            System.Object cmd;
             IxdaviaCommand command = new IxdaviaCommand();
             command.CommandType = IxdaviaCommandType.GetClientIDs;
-            cmd = command;
+            System.Object cmd = command;
             // The command is passed by ref as object; the result is assumed to carry an int array
             // and the cast throws otherwise.
             return (int[])_db.HandleNoahDataObjectWrapper(ref cmd).NotificationData;
