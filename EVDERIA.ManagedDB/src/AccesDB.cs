@@ -215,8 +215,8 @@ namespace EVDERIA.ManagedDB
 
         private int ExecuteInsertGetID(string sql, params OleDbParameter[] parameters)
         {
-            String sql2 = "SELECT @@identity";
-            String param2 = "";
+            String identitySql = "SELECT @@identity";
+            String param = "";
             // Open connection
             if (conn.State == ConnectionState.Closed)
             {
@@ -234,12 +234,12 @@ namespace EVDERIA.ManagedDB
                 {
                     command.Parameters.Add(parameters[i]);
                     if (i == 0)
-                        param2 += "?";
+                        param += "?";
                     else
-                        param2 += ",?";
+                        param += ",?";
                 }
             }
-            sql = sql.Replace("@PARAMS", param2);
+            sql = sql.Replace("@PARAMS", param);
             command.CommandText = sql;
             command.Prepare();
             // An insert that affects no rows is reported as an exception, so the caller never
@@ -254,7 +254,7 @@ namespace EVDERIA.ManagedDB
             OleDbCommand cmd = conn.CreateCommand();
             cmd.Connection = conn;
             cmd.CommandType = CommandType.Text;
-            cmd.CommandText = sql2;
+            cmd.CommandText = identitySql;
             int id = (int)cmd.ExecuteScalar();
             conn.Close();
 
@@ -1039,10 +1039,10 @@ namespace EVDERIA.ManagedDB
 		/// </summary>
 		public void PutAction(ref Action action, Byte[] publicData, Byte[] privateData, object callContext)
         {
-			String commandPart1 = "INSERT INTO [action] " +
+			String sql = "INSERT INTO [action] " +
 					"(SessionID, CreateDate, LastModifiedDate, UserID, ModuleID, DevTypeCode, DataTypeCode, DataFmtCodeStd, DataFmtCodePriv, Description, Removed, Hidden, ActionGroup) VALUES (@PARAMS) ";
 
-			String commandPart11 = "Update [action] SET SessionID=?, CreateDate=?, LastModifiedDate=?, UserID=?, ModuleID=?, DevTypeCode=?, DataTypeCode=?, DataFmtCodeStd=?, DataFmtCodePriv=?, Description=?, Removed=?, Hidden=?, ActionGroup=? WHERE ActionID= " + action.ID;
+			String updateSql = "Update [action] SET SessionID=?, CreateDate=?, LastModifiedDate=?, UserID=?, ModuleID=?, DevTypeCode=?, DataTypeCode=?, DataFmtCodeStd=?, DataFmtCodePriv=?, Description=?, Removed=?, Hidden=?, ActionGroup=? WHERE ActionID= " + action.ID;
 
 			try
 			{
@@ -1064,29 +1064,29 @@ namespace EVDERIA.ManagedDB
 				this.GetParameter("?ActionGroup", action.ActionGroup, DbType.DateTime) };
  				if (action.ID == 0) 
 				{
-					action.ID = this.ExecuteInsertGetID(commandPart1, parameters);
+					action.ID = this.ExecuteInsertGetID(sql, parameters);
 				}
 				else 
 				{
-                    this.ExecuteNonQuery(commandPart11, parameters);
+                    this.ExecuteNonQuery(updateSql, parameters);
 				}
                 // The data columns are written only when an array is passed. A null array leaves
                 // the stored data unchanged, and an empty array clears it to NULL.
                 if (publicData != null)
 				{
-				    commandPart1 = "Update [action] set PublicData=? where ActionID=" + action.ID;
+				    sql = "Update [action] set PublicData=? where ActionID=" + action.ID;
                     if (publicData.Length == 0)
                         publicData = null;
 				    OleDbParameter[] p = {this.GetParameter("?PublicData", this.GetDBValue(publicData), DbType.Binary)};
-					this.ExecuteNonQuery(commandPart1, p);
+					this.ExecuteNonQuery(sql, p);
 				}
 				if (privateData != null)
 				{
-                    commandPart1 = "Update [action] set PrivateData=? where ActionID=" + action.ID;
+                    sql = "Update [action] set PrivateData=? where ActionID=" + action.ID;
                     if (privateData.Length == 0)
                         privateData = null;
 					OleDbParameter[] p = {this.GetParameter("?PrivateData", this.GetDBValue(privateData), DbType.Binary)};
-					this.ExecuteNonQuery(commandPart1, p);
+					this.ExecuteNonQuery(sql, p);
 				}
 			}
 			catch (Exception ex)
@@ -1194,15 +1194,15 @@ namespace EVDERIA.ManagedDB
         public void DeleteArchivedActions(int actionId, object callContext)
         {
             // delete action
-            string sql1 = "Delete from [Action] where ActionID in ( select ArchivedActionID FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString() + ")";
-            string sql2 = "Delete FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString();
+            string deleteCopies = "Delete from [Action] where ActionID in ( select ArchivedActionID FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString() + ")";
+            string deleteLinks = "Delete FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString();
             
             try
             {
                 // delete action row
-                this.ExecuteNonQuery(sql1);
+                this.ExecuteNonQuery(deleteCopies);
                 // delete actionReferenece rows
-                this.ExecuteNonQuery(sql2);
+                this.ExecuteNonQuery(deleteLinks);
             }
             catch (Exception ex)
             {
@@ -1218,11 +1218,11 @@ namespace EVDERIA.ManagedDB
         {
 			publicData = null;
 			privateData=null;
-			String sql1 = "SELECT PublicData,PrivateData FROM [action] WHERE ActionID = " + actionID;
+			String sql = "SELECT PublicData,PrivateData FROM [action] WHERE ActionID = " + actionID;
 			IDataReader reader = null;
 			try
 			{
-				reader = this.ExecuteQuery(sql1);
+				reader = this.ExecuteQuery(sql);
 			}
 			catch(Exception ex) 
 			{
@@ -1681,13 +1681,13 @@ namespace EVDERIA.ManagedDB
         /// </summary>
         public int[] GetPatientFromIdentification(string identification, int manufactureID, object callContext)
         {
-            String sql1 = "Select PatientID from [PatientIdentification]  where identification=? and ManufactureID={0}";
+            String sql = "Select PatientID from [PatientIdentification]  where identification=? and ManufactureID={0}";
             List<int> result = new List<int>();
             try
             {
                 OleDbParameter[] parameters = {
                                                   this.GetParameter("?identification", identification, DbType.String) };
-                IDataReader reader = this.ExecuteQuery(String.Format(sql1, manufactureID), parameters);
+                IDataReader reader = this.ExecuteQuery(String.Format(sql, manufactureID), parameters);
                 while (reader.Read())
                 {
                     result.Add(reader.GetInt32(0));
@@ -1710,11 +1710,11 @@ namespace EVDERIA.ManagedDB
         {
             byte[] pref = new byte[1];
 
-            String sql1 = "SELECT Preference FROM [Preference] WHERE ID = " + id;
+            String sql = "SELECT Preference FROM [Preference] WHERE ID = " + id;
             IDataReader reader = null;
             try
             {
-                reader = this.ExecuteQuery(sql1);
+                reader = this.ExecuteQuery(sql);
             }
             catch (Exception ex)
             {
