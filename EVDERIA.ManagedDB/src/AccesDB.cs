@@ -291,7 +291,7 @@ namespace EVDERIA.ManagedDB
             command.CommandText = sql;
             command.Prepare();
             
-            int nr = (int)command.ExecuteNonQuery();
+            int nr = command.ExecuteNonQuery();
 
             conn.Close();
             return nr;
@@ -1579,7 +1579,7 @@ namespace EVDERIA.ManagedDB
 					retVal.Add(action);
 				}
 				reader.Close();
-				return (Action[])retVal.ToArray(new Action().GetType());
+				return (Action[])retVal.ToArray(typeof(Action));
 			}
 			catch (Exception ex)
 			{
@@ -1846,7 +1846,7 @@ namespace EVDERIA.ManagedDB
             {
                 foreach (ManufacturerSetup data in setupdata)
                 {
-                    if (data != null && data.Data != null && data.Data != null)
+                    if (data != null && data.Data != null)
                     {
                         String cmd;
                         if(data.Data.Length > 0)
