@@ -760,7 +760,7 @@ namespace EVDERIA.ManagedDB
         {
 			//Retrieve the client to check if Client really exists.
 			//This method will throw a CLIENT_NOT_FOUND error.
-			Patient patient = GetPatient(clientID, callContext);
+			GetPatient(clientID, callContext);
                 
 			String sql = "SELECT setupData FROM [client setup] WHERE ClientID = " +
 				(clientID).ToString() + " AND ModuleID = " +
@@ -789,7 +789,7 @@ namespace EVDERIA.ManagedDB
         {
 			//Retrieve the client to check if Client really exists.
 			//This method will throw a CLIENT_NOT_FOUND error.
-			Patient patient = GetPatient(clientID, callContext);
+			GetPatient(clientID, callContext);
 
 			try
 			{
@@ -818,12 +818,11 @@ namespace EVDERIA.ManagedDB
 		/// </summary>
 		public void DeletePatientSetup(int clientID, int moduleID,object callContext) 
         {
-			new Patient();
 			try 
 			{
 				//Retrieve the client to check if Client really exists.
 				//This method will throw a CLIENT_NOT_FOUND error.
-				Patient client = GetPatient(clientID, callContext);
+				GetPatient(clientID, callContext);
 			}
 			catch (Exception ) 
 			{
@@ -885,7 +884,7 @@ namespace EVDERIA.ManagedDB
         {
             //Retrieve the user to check if User really exists.
             //This method will throw a USER_NOT_FOUND error.
-            User user = GetUser(userID, callContext);
+            GetUser(userID, callContext);
 
             string sql = "SELECT SetupData FROM [user setup] WHERE UserID = " + userID + " AND ModuleID = " + moduleID;
 
@@ -921,7 +920,7 @@ namespace EVDERIA.ManagedDB
         {
             //Retrieve the user to check if User really exists.
             //This method will throw a USER_NOT_FOUND error.
-            User User = GetUser(userID, callContext);
+            GetUser(userID, callContext);
 
             //delete the old
            string delete = "DELETE FROM [user setup]  WHERE UserID={0} AND ModuleID={1}";
@@ -952,10 +951,9 @@ namespace EVDERIA.ManagedDB
 
         public void DeleteUserSetup(int userID, int moduleID, object callContext)
         {
-            new User();
             //Retrieve the user to check if User really exists.
             //This method will throw a USER_NOT_FOUND error.
-            User user = GetUser(userID, callContext);
+            GetUser(userID, callContext);
             string sql = "DELETE FROM [user setup] WHERE UserID = " + userID +
                                     " AND ModuleID = " + moduleID;
             try
@@ -1006,7 +1004,6 @@ namespace EVDERIA.ManagedDB
 				throw new NoahDatabaseException(ex, NOAHErrorType.NOAH_E_DB_BAD_OBJECT);
 			}
 			
-			int count = 0;
 			List<Action> result = new List<NoahDataObjects.Action>();
 			while (reader.Read()) 
 			{
@@ -1027,7 +1024,6 @@ namespace EVDERIA.ManagedDB
 				action.ActionGroup = getDateTime(reader["ActionGroup"]);
                 action.UserInitials = "scl";
 				result.Add(action); 
-				count++;
 			}
 			reader.Close();
 			return result.ToArray();
@@ -1151,7 +1147,7 @@ namespace EVDERIA.ManagedDB
 			try 
 			{
 				// This will throw an exception if action not found!
-				Action refAction = GetAction(actionId, callContext);
+				GetAction(actionId, callContext);
 			
 				string fields="SessionID, CreateDate, LastModifiedDate, UserID, ModuleID, DevTypeCode, DataTypeCode, DataFmtCodeStd, DataFmtCodePriv, Description, PublicData, PrivateData, Removed, Hidden, ActionGroup";
 				string sqlC = "INSERT INTO [Action]  (isArchived, " + fields + ")  SELECT  1," + fields + " FROM            [Action] Action_1  WHERE ActionID = " + actionId.ToString() + "";
@@ -1254,7 +1250,7 @@ namespace EVDERIA.ManagedDB
 		/// </summary>
 		public int[] GetActionReferences(int actionID, object callContext)
         {
-			Action action = GetAction(actionID, callContext);
+			GetAction(actionID, callContext);
 			ArrayList result = new ArrayList();
             
 			string sqlRefList = "SELECT Reference FROM ActionReference WHERE ActionID = " + actionID + " order by Reference asc";
@@ -1282,7 +1278,6 @@ namespace EVDERIA.ManagedDB
 	 public Action GetAction(int actionID, object callContext) 
      {
 		 try{
-			ArrayList retVal = new ArrayList();
 			IDataReader reader = null;
 			StringBuilder sql = new StringBuilder("SELECT * FROM [action] WHERE ActionID = ");
 			sql.Append(actionID);
@@ -1305,7 +1300,6 @@ namespace EVDERIA.ManagedDB
                 action.Removed = reader["Removed"].ToString() == "1";
 				action.Hidden = reader["Hidden"].ToString() == "1";
 				action.ActionGroup = getDateTime(reader["ActionGroup"]);
-				retVal.Add(action);
 			}
 			reader.Close();
 			if (action == null) 
@@ -1636,7 +1630,6 @@ namespace EVDERIA.ManagedDB
                 throw new NoahDatabaseException(ex, NOAHErrorType.NOAH_E_DB_BAD_OBJECT);
             }
 
-            int count = 0;
             List<Action> result = new List<NoahDataObjects.Action>();
             while (reader.Read())
             {
@@ -1656,7 +1649,6 @@ namespace EVDERIA.ManagedDB
                 action.Hidden = reader["Hidden"].ToString() == "1";
                 action.ActionGroup = getDateTime(reader["ActionGroup"]);
                 result.Add(action);
-                count++;
             }
             reader.Close();
             return result.ToArray();
