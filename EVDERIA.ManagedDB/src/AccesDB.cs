@@ -1150,10 +1150,10 @@ namespace EVDERIA.ManagedDB
 				GetAction(actionId, callContext);
 			
 				string fields="SessionID, CreateDate, LastModifiedDate, UserID, ModuleID, DevTypeCode, DataTypeCode, DataFmtCodeStd, DataFmtCodePriv, Description, PublicData, PrivateData, Removed, Hidden, ActionGroup";
-				string sqlC = "INSERT INTO [Action]  (isArchived, " + fields + ")  SELECT  1," + fields + " FROM            [Action] Action_1  WHERE ActionID = " + actionId.ToString() + "";
+				string copySql = "INSERT INTO [Action]  (isArchived, " + fields + ")  SELECT  1," + fields + " FROM            [Action] Action_1  WHERE ActionID = " + actionId.ToString() + "";
 				// This SQL has no "@PARAMS" token and no parameters are passed, so it runs
 				// unchanged. The identity returned is the ID of the copy.
-				int newID = this.ExecuteInsertGetID(sqlC);
+				int newID = this.ExecuteInsertGetID(copySql);
                 UpdateArchivedAction(actionId, newID);	
 
 			}
@@ -1656,10 +1656,10 @@ namespace EVDERIA.ManagedDB
 
         public int GetArchivedActionsCount(int actionId, object callContext)
         {
-            string sqlC = "select count(*) FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString();
+            string countSql = "select count(*) FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString();
             try
             {
-                return (int)this.ExecuteScalar(sqlC, new OleDbParameter[] { });
+                return (int)this.ExecuteScalar(countSql, new OleDbParameter[] { });
             }
             catch (Exception ex)
             {
