@@ -354,7 +354,7 @@ namespace EVDERIA.ManagedDB
         }
 	    #endregion
 
-        #region IDAbase methods
+        #region IDatabase methods
         /// <summary>
         /// Returns the patient associated with the given clientID.
         /// </summary>
