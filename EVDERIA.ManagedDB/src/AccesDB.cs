@@ -215,8 +215,8 @@ namespace EVDERIA.ManagedDB
 
         private int ExecuteInsertGetID(string sql, params OleDbParameter[] parameters)
         {
-            String sql2 = "SELECT @@identity";
-            String param2 = "";
+            String identitySql = "SELECT @@identity";
+            String param = "";
             // Open connection
             if (conn.State == ConnectionState.Closed)
             {
@@ -234,12 +234,12 @@ namespace EVDERIA.ManagedDB
                 {
                     command.Parameters.Add(parameters[i]);
                     if (i == 0)
-                        param2 += "?";
+                        param += "?";
                     else
-                        param2 += ",?";
+                        param += ",?";
                 }
             }
-            sql = sql.Replace("@PARAMS", param2);
+            sql = sql.Replace("@PARAMS", param);
             command.CommandText = sql;
             command.Prepare();
             // An insert that affects no rows is reported as an exception, so the caller never
@@ -254,7 +254,7 @@ namespace EVDERIA.ManagedDB
             OleDbCommand cmd = conn.CreateCommand();
             cmd.Connection = conn;
             cmd.CommandType = CommandType.Text;
-            cmd.CommandText = sql2;
+            cmd.CommandText = identitySql;
             int id = (int)cmd.ExecuteScalar();
             conn.Close();
 
@@ -291,7 +291,7 @@ namespace EVDERIA.ManagedDB
             command.CommandText = sql;
             command.Prepare();
             
-            int nr = (int)command.ExecuteNonQuery();
+            int nr = command.ExecuteNonQuery();
 
             conn.Close();
             return nr;
@@ -354,7 +354,7 @@ namespace EVDERIA.ManagedDB
         }
 	    #endregion
 
-        #region IDAbase methods
+        #region IDatabase methods
         /// <summary>
         /// Returns the patient associated with the given clientID.
         /// </summary>
@@ -760,7 +760,7 @@ namespace EVDERIA.ManagedDB
         {
 			//Retrieve the client to check if Client really exists.
 			//This method will throw a CLIENT_NOT_FOUND error.
-			Patient patient = GetPatient(clientID, callContext);
+			GetPatient(clientID, callContext);
                 
 			String sql = "SELECT setupData FROM [client setup] WHERE ClientID = " +
 				(clientID).ToString() + " AND ModuleID = " +
@@ -789,7 +789,7 @@ namespace EVDERIA.ManagedDB
         {
 			//Retrieve the client to check if Client really exists.
 			//This method will throw a CLIENT_NOT_FOUND error.
-			Patient patient = GetPatient(clientID, callContext);
+			GetPatient(clientID, callContext);
 
 			try
 			{
@@ -818,12 +818,11 @@ namespace EVDERIA.ManagedDB
 		/// </summary>
 		public void DeletePatientSetup(int clientID, int moduleID,object callContext) 
         {
-			new Patient();
 			try 
 			{
 				//Retrieve the client to check if Client really exists.
 				//This method will throw a CLIENT_NOT_FOUND error.
-				Patient client = GetPatient(clientID, callContext);
+				GetPatient(clientID, callContext);
 			}
 			catch (Exception ) 
 			{
@@ -885,7 +884,7 @@ namespace EVDERIA.ManagedDB
         {
             //Retrieve the user to check if User really exists.
             //This method will throw a USER_NOT_FOUND error.
-            User user = GetUser(userID, callContext);
+            GetUser(userID, callContext);
 
             string sql = "SELECT SetupData FROM [user setup] WHERE UserID = " + userID + " AND ModuleID = " + moduleID;
 
@@ -921,7 +920,7 @@ namespace EVDERIA.ManagedDB
         {
             //Retrieve the user to check if User really exists.
             //This method will throw a USER_NOT_FOUND error.
-            User User = GetUser(userID, callContext);
+            GetUser(userID, callContext);
 
             //delete the old
            string delete = "DELETE FROM [user setup]  WHERE UserID={0} AND ModuleID={1}";
@@ -952,10 +951,9 @@ namespace EVDERIA.ManagedDB
 
         public void DeleteUserSetup(int userID, int moduleID, object callContext)
         {
-            new User();
             //Retrieve the user to check if User really exists.
             //This method will throw a USER_NOT_FOUND error.
-            User user = GetUser(userID, callContext);
+            GetUser(userID, callContext);
             string sql = "DELETE FROM [user setup] WHERE UserID = " + userID +
                                     " AND ModuleID = " + moduleID;
             try
@@ -1006,7 +1004,6 @@ namespace EVDERIA.ManagedDB
 				throw new NoahDatabaseException(ex, NOAHErrorType.NOAH_E_DB_BAD_OBJECT);
 			}
 			
-			int count = 0;
 			List<Action> result = new List<NoahDataObjects.Action>();
 			while (reader.Read()) 
 			{
@@ -1027,7 +1024,6 @@ namespace EVDERIA.ManagedDB
 				action.ActionGroup = getDateTime(reader["ActionGroup"]);
                 action.UserInitials = "scl";
 				result.Add(action); 
-				count++;
 			}
 			reader.Close();
 			return result.ToArray();
@@ -1039,10 +1035,10 @@ namespace EVDERIA.ManagedDB
 		/// </summary>
 		public void PutAction(ref Action action, Byte[] publicData, Byte[] privateData, object callContext)
         {
-			String commandPart1 = "INSERT INTO [action] " +
+			String sql = "INSERT INTO [action] " +
 					"(SessionID, CreateDate, LastModifiedDate, UserID, ModuleID, DevTypeCode, DataTypeCode, DataFmtCodeStd, DataFmtCodePriv, Description, Removed, Hidden, ActionGroup) VALUES (@PARAMS) ";
 
-			String commandPart11 = "Update [action] SET SessionID=?, CreateDate=?, LastModifiedDate=?, UserID=?, ModuleID=?, DevTypeCode=?, DataTypeCode=?, DataFmtCodeStd=?, DataFmtCodePriv=?, Description=?, Removed=?, Hidden=?, ActionGroup=? WHERE ActionID= " + action.ID;
+			String updateSql = "Update [action] SET SessionID=?, CreateDate=?, LastModifiedDate=?, UserID=?, ModuleID=?, DevTypeCode=?, DataTypeCode=?, DataFmtCodeStd=?, DataFmtCodePriv=?, Description=?, Removed=?, Hidden=?, ActionGroup=? WHERE ActionID= " + action.ID;
 
 			try
 			{
@@ -1064,29 +1060,29 @@ namespace EVDERIA.ManagedDB
 				this.GetParameter("?ActionGroup", action.ActionGroup, DbType.DateTime) };
  				if (action.ID == 0) 
 				{
-					action.ID = this.ExecuteInsertGetID(commandPart1, parameters);
+					action.ID = this.ExecuteInsertGetID(sql, parameters);
 				}
 				else 
 				{
-                    this.ExecuteNonQuery(commandPart11, parameters);
+                    this.ExecuteNonQuery(updateSql, parameters);
 				}
                 // The data columns are written only when an array is passed. A null array leaves
                 // the stored data unchanged, and an empty array clears it to NULL.
                 if (publicData != null)
 				{
-				    commandPart1 = "Update [action] set PublicData=? where ActionID=" + action.ID;
+				    sql = "Update [action] set PublicData=? where ActionID=" + action.ID;
                     if (publicData.Length == 0)
                         publicData = null;
 				    OleDbParameter[] p = {this.GetParameter("?PublicData", this.GetDBValue(publicData), DbType.Binary)};
-					this.ExecuteNonQuery(commandPart1, p);
+					this.ExecuteNonQuery(sql, p);
 				}
 				if (privateData != null)
 				{
-                    commandPart1 = "Update [action] set PrivateData=? where ActionID=" + action.ID;
+                    sql = "Update [action] set PrivateData=? where ActionID=" + action.ID;
                     if (privateData.Length == 0)
                         privateData = null;
 					OleDbParameter[] p = {this.GetParameter("?PrivateData", this.GetDBValue(privateData), DbType.Binary)};
-					this.ExecuteNonQuery(commandPart1, p);
+					this.ExecuteNonQuery(sql, p);
 				}
 			}
 			catch (Exception ex)
@@ -1151,13 +1147,13 @@ namespace EVDERIA.ManagedDB
 			try 
 			{
 				// This will throw an exception if action not found!
-				Action refAction = GetAction(actionId, callContext);
+				GetAction(actionId, callContext);
 			
 				string fields="SessionID, CreateDate, LastModifiedDate, UserID, ModuleID, DevTypeCode, DataTypeCode, DataFmtCodeStd, DataFmtCodePriv, Description, PublicData, PrivateData, Removed, Hidden, ActionGroup";
-				string sqlC = "INSERT INTO [Action]  (isArchived, " + fields + ")  SELECT  1," + fields + " FROM            [Action] Action_1  WHERE ActionID = " + actionId.ToString() + "";
+				string copySql = "INSERT INTO [Action]  (isArchived, " + fields + ")  SELECT  1," + fields + " FROM            [Action] Action_1  WHERE ActionID = " + actionId.ToString() + "";
 				// This SQL has no "@PARAMS" token and no parameters are passed, so it runs
 				// unchanged. The identity returned is the ID of the copy.
-				int newID = this.ExecuteInsertGetID(sqlC);
+				int newID = this.ExecuteInsertGetID(copySql);
                 UpdateArchivedAction(actionId, newID);	
 
 			}
@@ -1194,15 +1190,15 @@ namespace EVDERIA.ManagedDB
         public void DeleteArchivedActions(int actionId, object callContext)
         {
             // delete action
-            string sql1 = "Delete from [Action] where ActionID in ( select ArchivedActionID FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString() + ")";
-            string sql2 = "Delete FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString();
+            string deleteCopies = "Delete from [Action] where ActionID in ( select ArchivedActionID FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString() + ")";
+            string deleteLinks = "Delete FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString();
             
             try
             {
                 // delete action row
-                this.ExecuteNonQuery(sql1);
+                this.ExecuteNonQuery(deleteCopies);
                 // delete actionReferenece rows
-                this.ExecuteNonQuery(sql2);
+                this.ExecuteNonQuery(deleteLinks);
             }
             catch (Exception ex)
             {
@@ -1218,11 +1214,11 @@ namespace EVDERIA.ManagedDB
         {
 			publicData = null;
 			privateData=null;
-			String sql1 = "SELECT PublicData,PrivateData FROM [action] WHERE ActionID = " + actionID;
+			String sql = "SELECT PublicData,PrivateData FROM [action] WHERE ActionID = " + actionID;
 			IDataReader reader = null;
 			try
 			{
-				reader = this.ExecuteQuery(sql1);
+				reader = this.ExecuteQuery(sql);
 			}
 			catch(Exception ex) 
 			{
@@ -1254,7 +1250,7 @@ namespace EVDERIA.ManagedDB
 		/// </summary>
 		public int[] GetActionReferences(int actionID, object callContext)
         {
-			Action action = GetAction(actionID, callContext);
+			GetAction(actionID, callContext);
 			ArrayList result = new ArrayList();
             
 			string sqlRefList = "SELECT Reference FROM ActionReference WHERE ActionID = " + actionID + " order by Reference asc";
@@ -1282,7 +1278,6 @@ namespace EVDERIA.ManagedDB
 	 public Action GetAction(int actionID, object callContext) 
      {
 		 try{
-			ArrayList retVal = new ArrayList();
 			IDataReader reader = null;
 			StringBuilder sql = new StringBuilder("SELECT * FROM [action] WHERE ActionID = ");
 			sql.Append(actionID);
@@ -1305,7 +1300,6 @@ namespace EVDERIA.ManagedDB
                 action.Removed = reader["Removed"].ToString() == "1";
 				action.Hidden = reader["Hidden"].ToString() == "1";
 				action.ActionGroup = getDateTime(reader["ActionGroup"]);
-				retVal.Add(action);
 			}
 			reader.Close();
 			if (action == null) 
@@ -1579,7 +1573,7 @@ namespace EVDERIA.ManagedDB
 					retVal.Add(action);
 				}
 				reader.Close();
-				return (Action[])retVal.ToArray(new Action().GetType());
+				return (Action[])retVal.ToArray(typeof(Action));
 			}
 			catch (Exception ex)
 			{
@@ -1636,7 +1630,6 @@ namespace EVDERIA.ManagedDB
                 throw new NoahDatabaseException(ex, NOAHErrorType.NOAH_E_DB_BAD_OBJECT);
             }
 
-            int count = 0;
             List<Action> result = new List<NoahDataObjects.Action>();
             while (reader.Read())
             {
@@ -1656,7 +1649,6 @@ namespace EVDERIA.ManagedDB
                 action.Hidden = reader["Hidden"].ToString() == "1";
                 action.ActionGroup = getDateTime(reader["ActionGroup"]);
                 result.Add(action);
-                count++;
             }
             reader.Close();
             return result.ToArray();
@@ -1664,10 +1656,10 @@ namespace EVDERIA.ManagedDB
 
         public int GetArchivedActionsCount(int actionId, object callContext)
         {
-            string sqlC = "select count(*) FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString();
+            string countSql = "select count(*) FROM [ArchivedActions] where OriginalActionID=" + actionId.ToString();
             try
             {
-                return (int)this.ExecuteScalar(sqlC, new OleDbParameter[] { });
+                return (int)this.ExecuteScalar(countSql, new OleDbParameter[] { });
             }
             catch (Exception ex)
             {
@@ -1681,13 +1673,13 @@ namespace EVDERIA.ManagedDB
         /// </summary>
         public int[] GetPatientFromIdentification(string identification, int manufactureID, object callContext)
         {
-            String sql1 = "Select PatientID from [PatientIdentification]  where identification=? and ManufactureID={0}";
+            String sql = "Select PatientID from [PatientIdentification]  where identification=? and ManufactureID={0}";
             List<int> result = new List<int>();
             try
             {
                 OleDbParameter[] parameters = {
                                                   this.GetParameter("?identification", identification, DbType.String) };
-                IDataReader reader = this.ExecuteQuery(String.Format(sql1, manufactureID), parameters);
+                IDataReader reader = this.ExecuteQuery(String.Format(sql, manufactureID), parameters);
                 while (reader.Read())
                 {
                     result.Add(reader.GetInt32(0));
@@ -1710,11 +1702,11 @@ namespace EVDERIA.ManagedDB
         {
             byte[] pref = new byte[1];
 
-            String sql1 = "SELECT Preference FROM [Preference] WHERE ID = " + id;
+            String sql = "SELECT Preference FROM [Preference] WHERE ID = " + id;
             IDataReader reader = null;
             try
             {
-                reader = this.ExecuteQuery(sql1);
+                reader = this.ExecuteQuery(sql);
             }
             catch (Exception ex)
             {
@@ -1846,7 +1838,7 @@ namespace EVDERIA.ManagedDB
             {
                 foreach (ManufacturerSetup data in setupdata)
                 {
-                    if (data != null && data.Data != null && data.Data != null)
+                    if (data != null && data.Data != null)
                     {
                         String cmd;
                         if(data.Data.Length > 0)
